@@ -1,0 +1,7 @@
+namespace Talrerio.Platform.Communication.Connection
+{
+    public interface IConnectionEventHandler
+    {
+        void ConnectionEventOccurred(ConnectionEvent connectionEvent);
+    }
+}

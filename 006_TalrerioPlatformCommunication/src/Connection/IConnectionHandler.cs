@@ -1,0 +1,10 @@
+using System;
+
+namespace Talrerio.Platform.Communication.Connection
+{
+    public interface IConnectionHandler
+    {
+        void CloseConnection();
+        Boolean IsClosed();
+    }
+}

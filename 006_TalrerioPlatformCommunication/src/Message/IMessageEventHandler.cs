@@ -1,0 +1,7 @@
+namespace Talrerio.Platform.Communication.Message
+{
+    public interface IMessageEventHandler
+    {
+        void MessageEventOccurred(MessageEvent messageEvent);
+    }
+}

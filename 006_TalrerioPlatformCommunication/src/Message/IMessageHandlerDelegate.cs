@@ -1,0 +1,7 @@
+namespace Talrerio.Platform.Communication.Message
+{
+    public interface IMessageHandlerDelegate
+    {
+        void MessageHandlerStatusUpdated(IMessageHandlerStatus status);
+    }
+}

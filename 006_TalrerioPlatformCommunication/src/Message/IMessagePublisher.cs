@@ -1,0 +1,7 @@
+namespace Talrerio.Platform.Communication.Message
+{
+    public interface IMessagePublisher
+    {
+        void Send(IMessage message);
+    }
+}

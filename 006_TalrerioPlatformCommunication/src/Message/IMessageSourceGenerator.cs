@@ -1,0 +1,7 @@
+namespace Talrerio.Platform.Communication.Message
+{
+	public interface IMessageSourceGenerator
+	{
+		IMessageSource Generate();
+	}
+}

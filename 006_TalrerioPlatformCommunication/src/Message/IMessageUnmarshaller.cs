@@ -1,0 +1,9 @@
+using System;
+
+namespace Talrerio.Platform.Communication.Message
+{
+    public interface IMessageUnmarshaller
+    {
+        IMessage Unmarshall(Byte[] rawBytes);
+    }
+}

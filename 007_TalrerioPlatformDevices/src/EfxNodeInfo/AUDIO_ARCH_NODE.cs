@@ -1,0 +1,72 @@
+using System.Runtime.InteropServices;
+
+namespace EfxNodeInfo
+{
+    /// <summary>
+    /// Embedded interop type with implicit zero-based values that must stay in declaration order,
+    /// since they travel as integers, including inside __tagQUERY_EFFECT_STRUCT.
+    /// </summary>
+    [TypeIdentifier("996BD80A-2474-479D-87A0-0B4666106121", "EfxNodeInfo.AUDIO_ARCH_NODE")]
+    public enum AUDIO_ARCH_NODE
+    {
+        EFXNODE_PASSTHRU,
+        EFXNODE_SWAP,
+        EFXNODE_CRYSTALIZER,
+        EFXNODE_CMSS1,
+        EFXNODE_CMSS3,
+        EFXNODE_REVERB,
+        EFXNODE_BASSMGT,
+        EFXNODE_BASSBOOST,
+        EFXNODE_EQ,
+        EFXNODE_THXSPKCAL,
+        EFXNODE_TESTMIX,
+        EFXNODE_SVM,
+        EFXNODE_PITCHSHIFT,
+        EFXNODE_THX_PASSTHRU,
+        EFXNODE_THX_TESTMIX,
+        EFXNODE_THX_MATRIXENCODER,
+        EFXNODE_THX_CMSS3D,
+        EFXNODE_THX_SPEAKEREQ,
+        EFXNODE_THX_CRYSTALIZER,
+        EFXNODE_THX_GRAPHICEQ,
+        EFXNODE_THX_LIMITER,
+        EFXNODE_THX_BASSMGMT,
+        EFXNODE_THX_BANDSPLIT,
+        EFXNODE_THX_BANDCOMBINE,
+        EFXNODE_THX_CALIBRATOR,
+        EFXNODE_THX_SIMPLEMIX,
+        EFXNODE_THX_GAMEEQ,
+        EFXNODE_STEREO_SURROUND_FIXED,
+        EFXNODE_THX_NOISEREDUCTION,
+        EFXNODE_THX_MICBEAMPLUS,
+        EFXNODE_THX_PARAMETRICEQ,
+        EFXNODE_THX_SVM,
+        EFXNODE_THX_MICBEAM,
+        EFXNODE_ENCODER_DDLIVE,
+        EFXNODE_ENCODER_DTS,
+        EFXNODE_CMSS_DTSNeoPC,
+        EFXNODE_THX_SCOUT_CMSS3D,
+        EFXNODE_THX_SCOUT_GRAPHICEQ,
+        EFXNODE_THX_SCOUT_REVERB,
+        EFXNODE_THX_SPEAKER_CALIBRATOR,
+        EFXNODE_THX_AEC,
+        EFXNODE_AUDIO_POSITION,
+        EFXNODE_THX_REALITY3D_SCOUT_CMSS3D,
+        EFXNODE_THX_REALITY3D_CRYSTALIZER,
+        EFXNODE_THX_REALITY3D_BASSMGMT,
+        EFXNODE_THX_REALITY3D_SCOUT_GRAPHICEQ,
+        EFXNODE_THX_REALITY3D_SCOUT_REVERB,
+        EFXNODE_THX_CHANNEL_GRAPHICEQ,
+        EFXNODE_THX_KEYCLICK_NS,
+        EFXNODE_THX_MIC_SIGNAL_CONDITION,
+        EFXNODE_THX_STEREO_ENHANCE,
+        EFXNODE_THX_FEEDBACK_SUPPRESSION,
+        EFXNODE_THX_TDNOISEREDUCTION,
+        EFXNODE_VAD_AUTO_MUTE,
+        EFXNODE_THX_VOCAL_SUPPRESSOR,
+        /// <summary>
+        /// Equals the number of effect nodes before it; keep it last.
+        /// </summary>
+        EFXNODE_TOTAL
+    }
+}

@@ -1,0 +1,16 @@
+using Talrerio.Platform.Devices.Features.SoundCore;
+using Talrerio.Platform.Devices.Models;
+
+namespace Talrerio.Platform.Devices.Features
+{
+    /// <summary>
+    /// Behaves exactly like SoundCoreEnumerableFeature, with the index stored directly under
+    /// EffectKey.
+    /// </summary>
+    public class SoundCoreDACFilterEnumerableFeature : SoundCoreEnumerableFeature
+    {
+        public SoundCoreDACFilterEnumerableFeature(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository, string featureId, IDeviceRepositoryKey enumKey, IDeviceRepositoryKey effectKey) : base(deviceEndpoint, deviceRepository, featureId, enumKey, effectKey)
+        {
+        }
+    }
+}

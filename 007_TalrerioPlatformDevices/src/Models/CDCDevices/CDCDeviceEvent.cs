@@ -1,0 +1,7 @@
+namespace Talrerio.Platform.Devices.Models.CDCDevices
+{
+    /// <summary>
+    /// The argument is untyped; handlers cast it.
+    /// </summary>
+    public delegate void CDCDeviceEvent(object args);
+}

@@ -1,0 +1,20 @@
+namespace Talrerio.Platform.Devices.Models
+{
+    public enum DeviceEventType
+    {
+        /// <summary>
+        /// Added and removed events come in pairs for devices, endpoints, mixer endpoints and
+        /// invalid-driver devices.
+        /// </summary>
+        DeviceAdded = 0,
+        DeviceRemoved = 1,
+        DeviceActiveStateChanged = 2,
+        DeviceEndpointAdded = 3,
+        DeviceEndpointRemoved = 4,
+        DeviceMixerEndpointAdded = 5,
+        DeviceMixerEndpointRemoved = 6,
+        DeviceDiscovered = 7,
+        InvalidDriverDeviceAdded = 8,
+        InvalidDriverDeviceRemoved = 9
+    }
+}

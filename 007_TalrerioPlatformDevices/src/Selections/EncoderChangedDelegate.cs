@@ -1,0 +1,7 @@
+namespace Talrerio.Platform.Devices.Selections
+{
+    /// <summary>
+    /// Receives the newly selected encoder.
+    /// </summary>
+    public delegate void EncoderChangedDelegate(Encoder newEncoder);
+}

@@ -1,0 +1,90 @@
+using System;
+using GalaSoft.MvvmLight;
+using ZalnoBex.UI.Framework.ViewModels;
+using Talrerio.Platform.Analytics;
+using Talrerio.Platform.Devices.Selections;
+using System.Windows.Threading;
+using Talrerio.Platform.Devices.Features.Effects;
+using log4net;
+
+namespace ZalnoBex.MB.ViewModels
+{
+    /// <summary>
+    /// Long-valued variant of the base view model. It maps a device range of longs onto the
+    /// Minimum..Maximum percent slider.
+    /// </summary>
+    public class AggregatedLongFeatureViewModel:AggregatedFeatureViewModel
+    {
+        private long realMaximum;
+        private long realMinimum = 1;
+
+        public AggregatedLongFeatureViewModel()
+        {
+        }
+
+        public AggregatedLongFeatureViewModel(IAggregatedFeature toggleableFeature): this(toggleableFeature, string.Empty)
+        {            
+        }
+
+        public AggregatedLongFeatureViewModel(IAggregatedFeature toggleableFeature, string effectId):base(toggleableFeature, effectId)
+        {
+        }
+
+        protected override void InitializeEffect()
+        {
+            if (!String.IsNullOrEmpty(effectId))
+            {
+                EffectParameterRangeConfig<long> effectCrossDeviceRangeConfig = this.toggleableFeature.GetRangeConfig<long>(this.effectId);
+                realMaximum = effectCrossDeviceRangeConfig.Max;
+                realMinimum = effectCrossDeviceRangeConfig.Min;
+                // Converts one device granularity unit into percent. Example: range 0..200 with
+                // Granularity 1 gives 100/200*1 = 0.5.
+                step = (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * effectCrossDeviceRangeConfig.Granularity;
+                effectValue = (int)CalculatePercentage((long)this.toggleableFeature.GetValue<long>(this.effectId));
+                this.toggleableFeature.EffectParameterValueChangedHanlder += OnEffectValueChanged;
+
+                EffectValueCommand = new RelayCommand(EffectValueAction);
+            }
+        }
+
+        protected override void OnEffectValueChanged(Object paras)
+        {
+            EffectParameterRangeConfig<long> effectCrossDeviceRangeConfig = this.toggleableFeature.GetRangeConfig<long>(this.effectId);
+            realMaximum = effectCrossDeviceRangeConfig.Max;
+            realMinimum = effectCrossDeviceRangeConfig.Min;
+            Step = (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * effectCrossDeviceRangeConfig.Granularity;
+
+            Value = (int)CalculatePercentage((long)this.toggleableFeature.GetValue<long>(this.effectId));
+        }
+
+        protected float CalculatePercentage(long value)
+        {
+            // No rounding is applied, and callers cast to int, which truncates. Example: range
+            // 0..200 and value 101 give 50.5, which becomes 50.
+            return (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * (value - realMinimum);
+        }
+
+        private long CalculateValue(int percent)
+        {
+            // Multiplies before dividing so integer division loses less. Example: range 0..200 at
+            // 50% gives 200*50/100+0 = 100.
+            return (realMaximum - realMinimum) * percent / (Maximum - Minimum) + realMinimum;
+        }
+
+        /// <summary>
+        /// Unlike the base, this checks neither IsActive nor isValueChanged. It writes whenever the
+        /// percent is within 0–100.
+        /// </summary>
+        protected override void EffectValueAction(object parameters)
+        {
+            if (this.toggleableFeature != null)
+            {
+                if (Value < minPercent || Value > maxPercent)
+                {
+                    return;
+                }
+                this.toggleableFeature.SetValue((long)CalculateValue(Value), this.effectId);
+            }
+        }
+    }
+}

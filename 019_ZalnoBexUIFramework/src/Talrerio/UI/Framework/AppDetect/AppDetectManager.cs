@@ -1,0 +1,7 @@
+namespace Talrerio.UI.Framework.AppDetect
+{
+    /// <summary>
+    /// The id is a plain string.
+    /// </summary>
+    public delegate void AppDetectedDelegate(string id);
+}

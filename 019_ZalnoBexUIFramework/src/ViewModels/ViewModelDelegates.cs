@@ -1,0 +1,22 @@
+using System;
+
+namespace ZalnoBex.UI.Framework.ViewModels
+{
+    public delegate void AppDetectItemViewRemoveDelegate(string id);
+
+    /// <summary>
+    /// The event object carries the event's details, including a ProductPageViewModelEventType.
+    /// </summary>
+    public delegate void ProductPageViewModelDelegate(object sender, ProductPageViewModelEvent viewModelEvent);
+
+    public enum ProductPageViewModelEventType
+    {
+        /// <summary>
+        /// FEATURE_AVAILABLE is 0 and FEATURE_UNAVAILABLE is 1.
+        /// </summary>
+        FEATURE_AVAILABLE = 0,
+        FEATURE_UNAVAILABLE,
+    }
+
+    public delegate void ProductViewModelDelegate(ProductViewModelEvent viewModelEvent, object sender, EventArgs eventArgs);
+}

@@ -1,0 +1,587 @@
+using Talrerio.Platform.Analytics;
+using Talrerio.Platform.CoreAudio.Enumerations;
+using Talrerio.Platform.Devices.Features;
+using Talrerio.Platform.Devices.Features.SpeakerConfigs;
+using Talrerio.Platform.Devices.Models;
+using Talrerio.Platform.Devices.Selections;
+using ZalnoBex.UI.Framework.CMDViewModels.GameVoice;
+using ZalnoBex.UI.Framework.CMDViewModels.Login;
+using ZalnoBex.UI.Framework.CMDViewModels.SBX;
+using ZalnoBex.UI.Framework.Localization;
+using ZalnoBex.UI.Framework.UICommands;
+using ZalnoBex.UI.Framework.Utils;
+using ZalnoBex.UI.Framework.ViewModels;
+using ZalnoBex.UI.Framework.ViewModels.FeatureGroup;
+using ZalnoBex.UI.Framework.ViewModels.Login;
+using GalaSoft.MvvmLight;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Threading;
+using Feature = ZalnoBex.UI.Framework.ViewModels.FeatureGroup.Feature;
+
+namespace Talrerio.SBConnect2.X3.ViewModels.SBX
+{
+	public class SBXPageViewModel : BaseSBXPageViewModel
+	{
+		private Feature sbxMasterFeature;
+
+		protected readonly Dispatcher mainThreadDispatcher = Dispatcher.CurrentDispatcher;
+
+		private AggregatedHeadphoneOutputFeature aggregatedHeadphoneOutputFeature;
+
+		private bool isHPLineOut;
+
+		private AggregatedFeature outputTargetFeature;
+
+		private bool isOutputHP;
+
+		public override string LIMGPREFIX => "ImageLargeProfileX3";
+
+		public override string SIMGPREFIX => "ImageSmallProfileX3";
+
+		public override string LIMGNEWPROFILE => LIMGPREFIX + "Personal";
+
+		public override string SIMGNEWPROFILE => SIMGPREFIX + "Personal";
+
+		public override string SBXDisabledInfo => string.Format(Utility.GetLocalizedValue<string>("resFeatureDisabledInfo"), "SBX");
+
+		public override Feature SBXMasterFeature
+		{
+			get
+			{
+				return sbxMasterFeature;
+			}
+			set
+			{
+				// Unsubscribe from the old feature before replacing it, so it no longer calls
+				// UpdateFeatureAvailability. PropertyChanged is raised only when the new value is
+				// non-null.
+				if (sbxMasterFeature != null)
+				{
+					sbxMasterFeature.UpdateFeatureAvailabilityHandler -= UpdateFeatureAvailability;
+				}
+				sbxMasterFeature = value;
+				if (sbxMasterFeature != null)
+				{
+					sbxMasterFeature.UpdateFeatureAvailabilityHandler += UpdateFeatureAvailability;
+					RaisePropertyChanged(() => SBXMasterFeature);
+				}
+			}
+		}
+
+		public override bool IsX3HPLineOut
+		{
+			get
+			{
+				return isHPLineOut;
+			}
+			set
+			{
+				if (isHPLineOut != value)
+				{
+					isHPLineOut = value;
+					RaisePropertyChanged(() => IsX3HPLineOut);
+				}
+			}
+		}
+
+		public SBXPageViewModel(Device device)
+			: base(device)
+		{
+			// The page is available exactly when the acoustic engine page is.
+			// OnProductPageViewModelEventArrived keeps the two in step after construction.
+			base.IsPageAvailable = base.AcousticEnginePageViewModel.IsPageAvailable;
+			// Headphone line-out state is read before the output target, because
+			// InitOutputTargetFeature and GetOutputMode depend on isHPLineOut.
+			InitHeadphoneVirtualization();
+			InitOutputTargetFeature();
+		}
+
+		protected override void InitAEPageViewModel()
+		{
+			// Detach from the previous acoustic engine page model so it no longer raises events
+			// into this page after being replaced.
+			if (base.AcousticEnginePageViewModel != null)
+			{
+				base.AcousticEnginePageViewModel.ProductPageViewModelEventHandler -= OnProductPageViewModelEventArrived;
+			}
+			base.AcousticEnginePageViewModel = new AcousticEnginePageViewModel(device);
+			if (base.AcousticEnginePageViewModel != null)
+			{
+				base.AcousticEnginePageViewModel.ProductPageViewModelEventHandler += OnProductPageViewModelEventArrived;
+			}
+		}
+
+		private void InitHeadphoneVirtualization()
+		{
+			// Unsubscribe first so that calling this again does not leave a handler on the old
+			// feature.
+			if (aggregatedHeadphoneOutputFeature != null)
+			{
+				aggregatedHeadphoneOutputFeature.FeatureToggledHandler -= OnHeadphoneOutputFeatureChange;
+			}
+			aggregatedHeadphoneOutputFeature = DeviceEndpointSelectionService.Instance.GetAggregatedHeadphoneOutputFeature(device);
+			if (aggregatedHeadphoneOutputFeature != null)
+			{
+				aggregatedHeadphoneOutputFeature.FeatureToggledHandler += OnHeadphoneOutputFeatureChange;
+				// The field is set directly and the notification raised here, because the setter
+				// would skip it when the value matches.
+				isHPLineOut = aggregatedHeadphoneOutputFeature.IsEnabled();
+				RaisePropertyChanged(() => IsX3HPLineOut);
+			}
+		}
+
+		private void InitOutputTargetFeature()
+		{
+			if (outputTargetFeature != null)
+			{
+				outputTargetFeature.EffectParameterValueChangedHanlder -= OnOutputTargetChanged;
+			}
+			outputTargetFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "MultiplexOutputFeatureId", EDataFlow.eRender);
+			if (outputTargetFeature != null)
+			{
+				outputTargetFeature.EffectParameterValueChangedHanlder += OnOutputTargetChanged;
+				uint value = outputTargetFeature.GetValue<uint>("MultiplexOutputParameterId");
+				// Output target value 4 is the one treated as headphone output;
+				// OnOutputTargetChanged uses the same value, so both must change together.
+				isOutputHP = value == 4;
+				if (isHeadphone != isOutputHP)
+				{
+					isHeadphone = isOutputHP;
+					RaisePropertyChanged(() => IsHeadphone);
+					RaisePropertyChanged(() => IsSpeakerMode);
+				}
+			}
+		}
+
+		protected void OnProductPageViewModelEventArrived(object sender, ProductPageViewModelEvent args)
+		{
+			// The event may come from another thread, so the state change is marshalled to the
+			// dispatcher captured at construction. A page event is raised only when availability
+			// actually changes.
+			mainThreadDispatcher.BeginInvoke(new Action(delegate
+			{
+				bool isPageAvailable = base.AcousticEnginePageViewModel.IsPageAvailable;
+				if (base.IsPageAvailable != isPageAvailable)
+				{
+					base.IsPageAvailable = isPageAvailable;
+					ProductPageViewModelEventType pageEventType = (isPageAvailable ? ProductPageViewModelEventType.ProductPageEnabled : ProductPageViewModelEventType.ProductPageDisabled);
+					ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(pageEventType, "resSetup"));
+				}
+			}), DispatcherPriority.DataBind);
+		}
+
+		private void UpdateFeatureAvailability()
+		{
+			RaisePropertyChanged(() => IsSBXAvailable);
+		}
+
+		private void OnHeadphoneOutputFeatureChange(object parameters)
+		{
+			object value = ((IPropertyChangedEvent)parameters)?.GetValue();
+			if (value is uint)
+			{
+				uint num = (uint)value;
+				// A value of 1 means line-out. If the event carries no uint, the state is read
+				// back from the feature itself.
+				isHPLineOut = (num == 1);
+			}
+			else
+			{
+				isHPLineOut = (aggregatedHeadphoneOutputFeature.GetHeadphoneOutput() == 1);
+			}
+			RaisePropertyChanged(() => IsX3HPLineOut);
+			// Profile switching depends on the output target feature. Without it, only the
+			// line-out flag is updated.
+			if (outputTargetFeature == null)
+			{
+				return;
+			}
+			// This applies only when speaker mode is active. Line-out switches to the stored
+			// headphone profile, and leaving line-out restores the stored speaker profile.
+			// Headphone mode keeps its current profile.
+			if (isHPLineOut && !isHeadphone && selectedHPProfile != null)
+			{
+				base.SelectedProfile = selectedHPProfile;
+			}
+			else if (!isHPLineOut && !isHeadphone && selectedSPProfile != null)
+			{
+				base.SelectedProfile = selectedSPProfile;
+			}
+		}
+
+		protected override void UpdateHpSpSelectedPreset()
+		{
+			if (isSyncSPHP)
+			{
+				base.SelectedHPProfile = selectedProfile;
+				base.SelectedSPProfile = selectedProfile;
+			}
+			else
+			{
+				base.SelectedHPProfile = (isHeadphone ? selectedProfile : selectedHPProfile);
+				// In speaker mode with line-out off, the current profile is the speaker profile.
+				// With line-out on, the current profile belongs to the headphone path, so the
+				// stored speaker profile is kept.
+				if (!isHeadphone && !isHPLineOut)
+				{
+					base.SelectedSPProfile = selectedProfile;
+				}
+				else if ((!isHeadphone && isHPLineOut) || isHeadphone)
+				{
+					base.SelectedSPProfile = selectedSPProfile;
+				}
+			}
+		}
+
+		protected override void OnSpeakerConfigFeatureChange(object parameters)
+		{
+			// Devices without an output target feature use the base speaker-config handling
+			// unchanged.
+			if (outputTargetFeature == null)
+			{
+				base.OnSpeakerConfigFeatureChange(parameters);
+				return;
+			}
+			// The output mode has to be refreshed before a profile is chosen, because the branches
+			// below read isHeadphone.
+			GetOutputMode();
+			if (isHeadphone && selectedHPProfile != null)
+			{
+				base.SelectedProfile = selectedHPProfile;
+			}
+			else if (!isHeadphone && !isHPLineOut && selectedSPProfile != null)
+			{
+				base.SelectedProfile = selectedSPProfile;
+			}
+		}
+
+		protected override void GetOutputMode()
+		{
+			SpeakerConfig speakerConfig = aggregatedSpeakerConfigFeature?.GetSpeakerConfig();
+			if (speakerConfig != null)
+			{
+				// SpHp counts as headphone mode, the same as Headphone.
+				if (speakerConfig.SpeakerMode == SpeakerMode.Headphone || speakerConfig.SpeakerMode == SpeakerMode.SpHp)
+				{
+					isHeadphone = true;
+				}
+				else
+				{
+					isHeadphone = false;
+				}
+				if (outputTargetFeature != null && isHPLineOut)
+				{
+					// When the headphone jack is in line-out mode and an output target feature
+					// exists, the output target decides headphone mode and overrides the speaker
+					// config read above.
+					isHeadphone = isOutputHP;
+				}
+				RaisePropertyChanged(() => IsHeadphone);
+				RaisePropertyChanged(() => IsSpeakerMode);
+			}
+		}
+
+		private void OnOutputTargetChanged(object obj)
+		{
+			IPropertyChangedEvent propertyChangedEvent = (IPropertyChangedEvent)obj;
+			// Speaker config changes arrive through this same handler; they are skipped here so
+			// they do not reset the headphone flags, because OnSpeakerConfigFeatureChange handles
+			// them.
+			if (propertyChangedEvent?.GetEffectParameterId() == "SpeakerConfigFirmwareParameterId")
+			{
+				return;
+			}
+			object value = propertyChangedEvent?.GetValue();
+			// The cast assumes the event value is a boxed uint; any other non-null type throws. A
+			// null value, or a null event, counts as not headphone.
+			if (value != null && (uint)value == 4)
+			{
+				isHeadphone = true;
+				isOutputHP = true;
+			}
+			else
+			{
+				isHeadphone = false;
+				isOutputHP = false;
+			}
+			RaisePropertyChanged(() => IsHeadphone);
+			RaisePropertyChanged(() => IsSpeakerMode);
+		}
+	}
+}
+
+namespace Talrerio.SBConnect2.X3.ViewModels.Login
+{
+	public class LoginPageViewModel : ZalnoBex.UI.Framework.ViewModels.Login.LoginPageViewModel
+	{
+		protected UserAndProductInfoPageViewModel InfoPages;
+
+		protected SignInPageViewModel SignInPage;
+
+		protected SignUpPageViewModel SignUpPage;
+
+		public LoginPageViewModel(Device device)
+			: base(device)
+		{
+			defaultUserPhoto = "ImageSBCLogin";
+			userPhotoPath = defaultUserPhoto;
+		}
+
+		public string GetUserPhotoPath()
+		{
+			// An empty path falls back to the default photo. A null path is returned as it is.
+			if (!(userPhotoPath == ""))
+			{
+				return userPhotoPath;
+			}
+			return defaultUserPhoto;
+		}
+
+		protected override void InitialFirstPage()
+		{
+			// Only one tab is created at first: sign-in when signed out, or user info when signed
+			// in. The first tab is then selected.
+			isSignedIn = IsSignedInUser();
+			if (!isSignedIn)
+			{
+				SignInPage = new SignInPageViewModel(device);
+				SignInPage.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
+				SignInTabItem = new TabItem("resLoginTitle", SignInPage);
+				base.Tabs.Add(SignInTabItem);
+			}
+			else
+			{
+				// A login event is reported for every start-up that finds the user already signed
+				// in.
+				GoogleAnalyticsTracker.Instance.SendEvent("User", "Login", device.DeviceName, 1L);
+				InfoPages = new UserAndProductInfoPageViewModel(device);
+				InfoPages.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
+				InfoPages.RefreshUserName += RefreshUserName;
+				InfoPagesTabItem = new TabItem("resInfoLowerCase", InfoPages);
+				InfoPages.UpdatePage();
+				InfoPagesTabItem.Header = userName;
+				base.Tabs.Add(InfoPagesTabItem);
+			}
+			SelectedTab = base.Tabs[0];
+			RefreshUserName();
+		}
+
+		protected override void InitialPage(string pageName)
+		{
+			switch (pageName)
+			{
+			case "resLoginTitle":
+				SignInPage = new SignInPageViewModel(device);
+				SignInPage.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
+				SignInTabItem = new TabItem("resLoginTitle", SignInPage);
+				TabItemMapper[pageName] = SignInTabItem;
+				break;
+			case "resSignUpButton":
+				SignUpPage = new SignUpPageViewModel(device);
+				SignUpPage.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
+				SignUpTabItem = new TabItem("resSignUpButton", SignUpPage);
+				TabItemMapper[pageName] = SignUpTabItem;
+				break;
+			case "resInfoLowerCase":
+				InfoPages = new UserAndProductInfoPageViewModel(device);
+				InfoPages.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
+				InfoPages.RefreshUserName += RefreshUserName;
+				InfoPagesTabItem = new TabItem("resInfoLowerCase", InfoPages);
+				TabItemMapper[pageName] = InfoPagesTabItem;
+				break;
+			}
+		}
+
+		protected override void OnUILanguageChanged()
+		{
+			userPhotoPath = ((userPhotoPath == "") ? defaultUserPhoto : userPhotoPath);
+			if (!isSignedIn)
+			{
+				userName = Utility.GetLocalizedValue<string>("resLogin");
+			}
+			if (SelectedTab != null)
+			{
+				// The info tab is rebuilt on a language change so that its tab headers are
+				// recreated. It is assumed to be at index 0, the only tab.
+				if (SelectedTab.Key == "resInfoLowerCase")
+				{
+					RefreshUserName();
+					base.Tabs.RemoveAt(0);
+					InfoPages = new UserAndProductInfoPageViewModel(device);
+					InfoPages.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
+					InfoPages.RefreshUserName += RefreshUserName;
+					InfoPagesTabItem = new TabItem("resInfoLowerCase", InfoPages);
+					InfoPages.UpdatePage();
+					InfoPagesTabItem.Header = userName;
+					base.Tabs.Add(InfoPagesTabItem);
+					SelectedTab = base.Tabs[0];
+				}
+				else
+				{
+					UpdateUserName(userName, userPhotoPath);
+				}
+			}
+		}
+
+		protected override void RefreshUserName()
+		{
+			if (isSignedIn)
+			{
+				// For a signed-in user, the display name is "First Last", taken from the cloud
+				// account.
+				userName = ((Platform.Cloud.IUserAccountManagement)Platform.Cloud.TalrerioAccount.Instance).User.FirstName + " " + ((Platform.Cloud.IUserAccountManagement)Platform.Cloud.TalrerioAccount.Instance).User.LastName;
+			}
+			else
+			{
+				userName = Utility.GetLocalizedValue<string>("resLogin");
+			}
+			selectedTab.Header = (isSignedIn ? userName : Utility.GetLocalizedValue<string>("resLoginTitle"));
+			userPhotoPath = ((userPhotoPath == "") ? defaultUserPhoto : userPhotoPath);
+			UpdateUserName?.Invoke(userName, userPhotoPath);
+		}
+
+		protected override void UpdateInfoPage()
+		{
+			// The name comes from whichever page completed the sign-in. Any tab other than sign-in
+			// is assumed to be sign-up, so SignUpPage must exist.
+			userName = ((SelectedTab.Key == "resLoginTitle") ? SignInPage.GetUserName() : SignUpPage.GetUserName());
+			isSignedIn = true;
+			InfoPages.UpdatePage();
+		}
+
+		protected override void InitializeTabPageViewModelMapper()
+		{
+			// Entries may start as null. InitialPage fills in the tab items later, keyed by the
+			// same resource names.
+			TabItemMapper = new Dictionary<string, TabItem>();
+			TabItemMapper.Add("resSigInOptUpperCase", SignInOptionTabItem);
+			TabItemMapper.Add("resLoginTitle", SignInTabItem);
+			TabItemMapper.Add("resSignUpButton", SignUpTabItem);
+			TabItemMapper.Add("resInfoLowerCase", InfoPagesTabItem);
+		}
+	}
+
+	public class ProductRegisterDialogViewModel : BaseProductRegisterDialogViewModel
+	{
+		public ProductRegisterDialogViewModel(Platform.Cloud.IProduct product, List<Platform.Cloud.IProduct> productList)
+			: base(product, productList)
+		{
+		}
+	}
+
+	public class ProductsPageViewModel : BaseProductsPageViewModel
+	{
+		public ProductsPageViewModel(Device device)
+			: base(device)
+		{
+		}
+	}
+
+	public class SignInPageViewModel : ZalnoBex.UI.Framework.ViewModels.Login.SignInPageViewModel
+	{
+		public SignInPageViewModel(Device device)
+			: base(device)
+		{
+			FacebookAppID = "YOUR_FACEBOOK_APP_ID";
+		}
+	}
+
+	public class SignUpPageViewModel : ZalnoBex.UI.Framework.ViewModels.Login.SignUpPageViewModel
+	{
+		public override string SignInPageName => "resLoginTitle";
+
+		public override string EmptyCountryInfo => Utility.GetLocalizedValue<string>("resEmptyUserCountry");
+
+		public SignUpPageViewModel(Device device)
+			: base(device)
+		{
+		}
+
+		protected override void OpenEUGDPR()
+		{
+			Utility.ShowSpecialMessageBox(Utility.GetLocalizedValue<string>("resEUGDPRMsg1"), Utility.GetLocalizedValue<string>("resEUGDPRMsg2"), "Sound Blaster Command", MessageBoxButton.OKCancel);
+		}
+
+		protected override void LearnMore()
+		{
+			Utility.ShowSpecialMessageBox(Utility.GetLocalizedValue<string>("resLearnMoreMsg1"), "", "Sound Blaster Command", MessageBoxButton.OKCancel);
+		}
+	}
+
+	public class UserAndProductInfoPageViewModel : ZalnoBex.UI.Framework.ViewModels.Login.UserAndProductInfoPageViewModel
+	{
+		public override TabItem SelectedTab
+		{
+			get
+			{
+				// Every read of this property sends a page view to analytics, not only a tab
+				// change. Bindings that re-read it send duplicate views.
+				if (selectedTab != null)
+				{
+					GoogleAnalyticsTracker.Instance.SendView(device.DeviceName + "\\" + Utility.GetEnglishString(selectedTab.Key, ""));
+				}
+				return selectedTab;
+			}
+			set
+			{
+				if (selectedTab != value)
+				{
+					selectedTab = value;
+					// The product list is refreshed each time its tab becomes selected.
+					if (selectedTab == ProductTabItem)
+					{
+						ProductPage.UpdatePage();
+					}
+					RaisePropertyChanged(() => SelectedTab);
+				}
+			}
+		}
+
+		public UserAndProductInfoPageViewModel(Device device)
+			: base(device)
+		{
+		}
+
+		protected override void InitPages()
+		{
+			UserInfoPage = new UserInfoPageViewModel(device);
+			UserInfoPage.LoginPageNavigatingEventHandler += base.Logout;
+			UserInfoPage.RefreshUserName += base.UpdateUserName;
+			UserInfoTabItem = new TabItem("resInfoLowerCase", UserInfoPage);
+			base.Tabs.Add(UserInfoTabItem);
+			// The user info tab is selected before the products tab is added, so the products page
+			// is not refreshed on creation.
+			SelectedTab = base.Tabs[0];
+			ProductPage = new ProductsPageViewModel(device);
+			ProductTabItem = new TabItem("resProductsLowerCase", ProductPage);
+			base.Tabs.Add(ProductTabItem);
+		}
+
+		public override void UpdatePage()
+		{
+			UserInfoPage.UpdatePage();
+		}
+	}
+
+	public class UserInfoPageViewModel : BaseUserInfoPageViewModel
+	{
+		public UserInfoPageViewModel(Device device)
+			: base(device)
+		{
+			defaultPhotoPath = "ImageSBCLogin";
+		}
+	}
+}
+
+namespace Talrerio.SBConnect2.X3.ViewModels.GameVoice
+{
+	public class GameVoicePageViewModel : BaseGameVoicePageViewModel
+	{
+		public GameVoicePageViewModel(Device device)
+			: base(device)
+		{
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using ZalnoBex.UI.Framework.UserControls;
+using ZalnoBex.UI.Framework.Utils;
+using System;
+using System.Globalization;
+using System.Windows.Data;
+
+namespace Talrerio.SXFiConnect.SX.Converters
+{
+    /// <summary>
+    /// Maps a voice button state to its localized status text.
+    /// </summary>
+    public class VoiceButtonStateConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Throws if the bound value is not a VoiceButtonState.
+            VoiceButtonState state = (VoiceButtonState)value;
+            string text = string.Empty;
+
+            switch (state)
+            {
+                case VoiceButtonState.LISTENING:
+                    text = Utility.GetLocalizedValue<string>("resVoiceListening");
+                    break;
+                case VoiceButtonState.RECOGNIZING:
+                    text = Utility.GetLocalizedValue<string>("resVoiceRecognizing");
+                    break;
+                case VoiceButtonState.HEARD_NOTHING:
+                    text = Utility.GetLocalizedValue<string>("resNothingHeard");
+                    break;
+                // States without a listed label show an empty string.
+                default:
+                    break;
+            }
+
+            return text;
+        }
+
+        /// <summary>
+        /// Returns the text unchanged; it is never turned back into a state.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value;
+        }
+    }
+}

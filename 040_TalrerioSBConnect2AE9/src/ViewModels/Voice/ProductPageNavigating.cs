@@ -1,0 +1,12 @@
+using Talrerio.SBConnect2.AE9.Library;
+using Talrerio.SBConnect2.AE9.SDKProxy;
+using Talrerio.SBConnect2.AE9.Pages;
+using Talrerio.SBConnect2.AE9.Resource;
+
+namespace Talrerio.SBConnect2.AE9.ViewModels.Voice
+{
+	/// <summary>
+	/// The first argument is the group name and the second is the page name within that group.
+	/// </summary>
+	public delegate void ProductPageNavigatingDelegate(string groupName, string pageName);
+}
