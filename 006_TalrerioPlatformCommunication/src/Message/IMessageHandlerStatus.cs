@@ -1,0 +1,6 @@
+namespace Talrerio.Platform.Communication.Message
+{
+    public interface IMessageHandlerStatus
+    {
+    }
+}
