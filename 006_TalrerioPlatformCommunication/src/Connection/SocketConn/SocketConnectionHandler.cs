@@ -10,7 +10,7 @@ namespace Talrerio.Platform.Communication.Connection.SocketConn
         public Message.IMessageContext MessageContext { get; set; }
         public IConnectionEventHandler ConnectionEventHandler { get; set; }
 
-        public SocketConnectionHandler(Socket handler, IConnectionEventHandler connectionEventHandler)
+        public SocketConnectionHandler(Socket handler, IConnectionEventHandler connectionEventHandler = null)
         {
             this._handler = handler;
             this.ConnectionEventHandler = connectionEventHandler;
