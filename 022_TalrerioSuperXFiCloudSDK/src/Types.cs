@@ -1,4 +1,3 @@
-using Talrerio.SuperXFi.CloudSDK.Utils;
 using System;
 
 

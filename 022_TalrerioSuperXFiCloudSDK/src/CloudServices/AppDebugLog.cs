@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using RestSharp;
-using static Talrerio.SuperXFi.CloudSDK.DebugInfo;
 
 namespace Talrerio.SuperXFi.CloudSDK.CloudServices
 {

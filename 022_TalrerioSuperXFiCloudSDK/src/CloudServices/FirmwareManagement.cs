@@ -1,5 +1,3 @@
-using Talrerio.SuperXFi.CloudSDK.CloudSys;
-using Talrerio.SuperXFi.CloudSDK.Utils;
 using RestSharp;
 using System;
 using System.Collections.Generic;

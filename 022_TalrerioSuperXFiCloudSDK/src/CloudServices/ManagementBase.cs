@@ -72,8 +72,9 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
 		protected string AccessToken { get; private set; }
 
 		/// <summary>
-		/// debugMode only chooses the staging or production gateway. Any non-zero debugLogLevel
-		/// turns on all tracing in ThrowIfError.
+		/// CloudSettings.GatewayUrl, when set, is the gateway; otherwise debugMode only chooses the
+		/// staging or production gateway. Any non-zero debugLogLevel turns on all tracing in
+		/// ThrowIfError.
 		/// </summary>
 		public ManagementBase(string appAccessToken, bool debugMode, int debugLogLevel)
 		{
@@ -81,7 +82,11 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
 
 			debug = debugMode;
 
-			if (debug)
+			if (!string.IsNullOrEmpty(CloudSettings.GatewayUrl))
+			{
+				BASE_GATEWAY_URL = CloudSettings.GatewayUrl;
+			}
+			else if (debug)
 			{
 				BASE_GATEWAY_URL = "https://api-gateway-staging.audio-service.example/v1";
 			}

@@ -1,5 +1,3 @@
-using Talrerio.SuperXFi.CloudSDK.Diagnostics;
-using Talrerio.SuperXFi.CloudSDK.Exceptions;
 using RestSharp;
 using RestSharp.Deserializers;
 using System;
@@ -440,15 +438,5 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
     public class UserB2bKeys
     {
         public Store Store { get; set; }
-    }
-
-    public class Store
-    {
-        public Microsoft Microsoft { get; set; }
-    }
-
-    public class Microsoft
-    {
-        public List<string> B2bKeys { get; set; }
     }
 }

@@ -1,5 +1,3 @@
-using Talrerio.SuperXFi.CloudSDK.CloudExtensions;
-using Talrerio.SuperXFi.CloudSDK.PreInvokationCloudServices;
 using RestSharp;
 using System;
 using System.Collections.Generic;
