@@ -115,7 +115,7 @@ namespace Talrerio.Platform.Communication.Tests
         {
             Send("9:Start<EOF>");
             Assert.True(factory.Removed.Wait(5000));
-            Assert.Equal(0, factory.Handler.Received.Count);
+            Assert.Empty(factory.Handler.Received);
         }
     }
 
@@ -127,7 +127,7 @@ namespace Talrerio.Platform.Communication.Tests
             var handler = new RecordingHandler();
             var context = ServerFactory.ServerContext(handler);
             context.Process(Encoding.UTF8.GetBytes("5:Sto"));
-            Assert.Equal(0, handler.Received.Count);
+            Assert.Empty(handler.Received);
             context.Process(Encoding.UTF8.GetBytes("p<EOF>5:GetStatus<EOF>5:Sta"));
             Assert.Equal(new[] { "Stop", "GetStatus" }, Commands(handler));
             context.Process(Encoding.UTF8.GetBytes("rt<EOF>"));
