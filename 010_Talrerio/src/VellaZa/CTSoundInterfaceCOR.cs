@@ -9,7 +9,6 @@ namespace VellaZa
     /// resizing a field shifts every later offset the native side reads.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stAssociatedDeviceInfo")]
     public struct _stAssociatedDeviceInfo
     {
         public int index;
@@ -28,7 +27,6 @@ namespace VellaZa
     }
 
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stCallbackParam")]
     public struct _stCallbackParam
     {
         /// <summary>
@@ -40,7 +38,6 @@ namespace VellaZa
     }
 
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stContextInfo")]
     public struct _stContextInfo
     {
         public VellaZa._etContext contextId;
@@ -53,7 +50,6 @@ namespace VellaZa
     }
 
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stDirectMonitorInputSourceInfo")]
     public struct _stDirectMonitorInputSourceInfo
     {
         public int index;
@@ -70,7 +66,6 @@ namespace VellaZa
     }
 
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stEnumMultiplexInputItemsData")]
     public struct _stEnumMultiplexInputItemsData
     {
         public int index;
@@ -78,14 +73,12 @@ namespace VellaZa
     }
 
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stEnumMultiplexOutputsItemsData")]
     public struct _stEnumMultiplexOutputsItemsData
     {
         public int index;
         public uint dwItem;
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stEnumSpeakerConfigData")]
     [StructLayout(LayoutKind.Sequential, Pack=4)]
     public struct _stEnumSpeakerConfigData
     {
@@ -94,7 +87,6 @@ namespace VellaZa
     }
 
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stEnumSpeakerEnhancementPreset")]
     public struct _stEnumSpeakerEnhancementPreset
     {
         public VellaZa._stSpeakerEnhancementPreset SEPreset;
@@ -109,7 +101,6 @@ namespace VellaZa
     /// record is larger; pass it only with the V2 enumeration id.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stEnumSpeakerEnhancementPresetV2")]
     public struct _stEnumSpeakerEnhancementPresetV2
     {
         public VellaZa._stSpeakerEnhancementPreset SEPreset;
@@ -120,7 +111,6 @@ namespace VellaZa
         public uint presetId;
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stEventInfo")]
     [StructLayout(LayoutKind.Sequential, Pack=4)]
     public struct _stEventInfo
     {
@@ -131,7 +121,6 @@ namespace VellaZa
         public VellaZa._utEventData eventData;
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stFeatureInfo")]
     [StructLayout(LayoutKind.Sequential, Pack=4)]
     public struct _stFeatureInfo
     {
@@ -143,14 +132,12 @@ namespace VellaZa
     }
 
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stHardwareInfo")]
     public struct _stHardwareInfo
     {
         public _etHardwareInfoType infoType;
         public VellaZa._utInfo info;
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stMicrophoneConfigSourceInfo")]
     [StructLayout(LayoutKind.Sequential, Pack=4)]
     public struct _stMicrophoneConfigSourceInfo
     {
@@ -158,7 +145,6 @@ namespace VellaZa
         public _etMicrophoneConfigSource source;
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stMicrophoneConfigTypeInfo")]
     [StructLayout(LayoutKind.Sequential, Pack=4)]
     public struct _stMicrophoneConfigTypeInfo
     {
@@ -167,7 +153,6 @@ namespace VellaZa
     }
 
     [StructLayout(LayoutKind.Sequential, Pack=4)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stParam")]
     public struct _stParam
     {
         public _utParamId paramId;
@@ -175,7 +160,6 @@ namespace VellaZa
         public VellaZa._etContext contextId;
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stParamInfo")]
     [StructLayout(LayoutKind.Sequential, Pack=4)]
     public struct _stParamInfo
     {
@@ -202,7 +186,6 @@ namespace VellaZa
         public sbyte[] szDescription;
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stParamValue")]
     [StructLayout(LayoutKind.Sequential, Pack=4)]
     public struct _stParamValue
     {
@@ -210,7 +193,6 @@ namespace VellaZa
         public VellaZa._utParamValue paramVal;
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._stSpeakerEnhancementPreset")]
     [StructLayout(LayoutKind.Sequential, Pack=4)]
     public struct _stSpeakerEnhancementPreset
     {
@@ -222,7 +204,6 @@ namespace VellaZa
     /// Explicit layout overlays data and callbackParam at offset 0; Size=8 fixes the union at the
     /// size of _stCallbackParam, so data reads only its first 4 bytes, the feature id.
     /// </summary>
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._utEventData")]
     [StructLayout(LayoutKind.Explicit, Pack=4, Size=8)]
     public struct _utEventData
     {
@@ -237,7 +218,6 @@ namespace VellaZa
     /// but it must stay matching the native union if fields are added.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack=2)]
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._utInfo")]
     public struct _utInfo
     {
         /// <summary>

@@ -7,7 +7,6 @@ namespace VellaZa
     /// member needs a value the native engine knows, and renumbering breaks calls that already pass
     /// these ids.
     /// </summary>
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamProcessingControl")]
     public enum _etParamProcessingControl
     {
         eParamProcessingControl_DirectMode = 7,
@@ -33,16 +32,27 @@ namespace VellaZa
         eParamProcessingControl_SpeakersOutputTarget = 0x13,
         eParamProcessingControl_SpeakersPreset = 0x10,
         eParamProcessingControl_StereoDirectMode = 8,
-        eParamProcessingControl_VIPSourceSelect = 4
+        eParamProcessingControl_VIPSourceSelect = 4,
+        // names the device-control code uses for the same ids
+        eSpeakerConfig = eParamProcessingControl_SpeakerConfig,
+        ePhysicalSpeakerConfig = eParamProcessingControl_PhysicalSpeakerConfig,
+        eSpeakerSizeConfig = eParamProcessingControl_SizeSpeakerConfig,
+        eEnumSpeakerConfig = eParamProcessingControl_EnumSpeakerConfig,
+        eSelectVoiceInputSource = eParamProcessingControl_VIPSourceSelect,
+        eVoiceInputSourceInfoList = eParamProcessingControl_EnumVIPSource,
+        eDirectMode = eParamProcessingControl_DirectMode,
+        eStereoDirectMode = eParamProcessingControl_StereoDirectMode,
+        eSpdifInPassThrough = eParamProcessingControl_SPDIFInPassThrough,
+        eSpdifOutPassThrough = eParamProcessingControl_SPDIFOutPassThrough,
+        eHighPowerAmplifier = eParamProcessingControl_HighPowerAmplifier,
+        eHRTFMode = eParamProcessingControl_SpeakersHRTFMode
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamProductInfo")]
     public enum _etParamProductInfo
     {
         eParamProductInfo_GUID = 0
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamReverb")]
     public enum _etParamReverb
     {
         /// <summary>
@@ -95,32 +105,44 @@ namespace VellaZa
         eParamReverb_RoomLevel = 1,
         eParamReverb_RoomLF = 3,
         eParamReverb_SavePreset = 0x103,
-        eParamReverb_Size = 11
+        eParamReverb_Size = 11,
+        // names the device-control code uses for the same ids
+        eReverbEnable = eParamReverb_Enable,
+        eReverbEnumPreset = eParamReverb_EnumPreset,
+        eReverbActivePreset = eParamReverb_ActivePreset,
+        eReverbSavePreset = eParamReverb_SavePreset,
+        eReverbRemovePreset = eParamReverb_RemovePreset
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamSimpleSurround")]
     public enum _etParamSimpleSurround
     {
         eParamSimpleSurround_Enable = 0,
-        eParamSimpleSurround_Level = 1
+        eParamSimpleSurround_Level = 1,
+        // names the device-control code uses for the same ids
+        eSimpleSurroundEnable = eParamSimpleSurround_Enable,
+        eSimpleSurroundValue = eParamSimpleSurround_Level
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamSirenControl")]
     public enum _etParamSirenControl
     {
-        eParamSirenControl_Enable = 0
+        eParamSirenControl_Enable = 0,
+        // names the device-control code uses for the same ids
+        eSirenEnable = eParamSirenControl_Enable
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamSmartVolume")]
     public enum _etParamSmartVolume
     {
         eParamSmartVolume_Enable = 0,
         eParamSmartVolume_Mode = 2,
         eParamSmartVolume_PlusMode = 3,
-        eParamSmartVolume_Strength = 1
+        eParamSmartVolume_Strength = 1,
+        // names the device-control code uses for the same ids
+        eAdaptiveDynamicRangeControlEnable = eParamSmartVolume_Enable,
+        eAdaptiveDynamicRangeControlValue = eParamSmartVolume_Strength,
+        eAdaptiveDynamicRangeControlReleaseTime = eParamSmartVolume_Mode,
+        eAdaptiveDynamicRangeControlIntelligentTimeConstant = eParamSmartVolume_PlusMode
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamSpeakerCalibrator")]
     public enum _etParamSpeakerCalibrator
     {
         eParamSpeakerCalibrator_CenterEQ = 0,
@@ -159,10 +181,38 @@ namespace VellaZa
         eParamSpeakerCalibrator_SurroundLeft_Level = 7,
         eParamSpeakerCalibrator_SurroundRight_Delay = 0x18,
         eParamSpeakerCalibrator_SurroundRight_Invert = 0x10,
-        eParamSpeakerCalibrator_SurroundRight_Level = 8
+        eParamSpeakerCalibrator_SurroundRight_Level = 8,
+        // names the device-control code uses for the same ids
+        eCenterEQ = eParamSpeakerCalibrator_CenterEQ,
+        eFrontLeftLevel = eParamSpeakerCalibrator_FrontLeft_Level,
+        eFrontLeftInvert = eParamSpeakerCalibrator_FrontLeft_Invert,
+        eFrontLeftDelay = eParamSpeakerCalibrator_FrontLeft_Delay,
+        eFrontRightLevel = eParamSpeakerCalibrator_FrontRight_Level,
+        eFrontRightInvert = eParamSpeakerCalibrator_FrontRight_Invert,
+        eFrontRightDelay = eParamSpeakerCalibrator_FrontRight_Delay,
+        eFrontCenterLevel = eParamSpeakerCalibrator_FrontCenter_Level,
+        eFrontCenterInvert = eParamSpeakerCalibrator_FrontCenter_Invert,
+        eFrontCenterDelay = eParamSpeakerCalibrator_FrontCenter_Delay,
+        eLFE_Level = eParamSpeakerCalibrator_LFE_Level,
+        eLFE_Invert = eParamSpeakerCalibrator_LFE_Invert,
+        eLFE_Delay = eParamSpeakerCalibrator_LFE_Delay,
+        eRearLeftLevel = eParamSpeakerCalibrator_RearLeft_Level,
+        eRearLeftInvert = eParamSpeakerCalibrator_RearLeft_Invert,
+        eRearLeftDelay = eParamSpeakerCalibrator_RearLeft_Delay,
+        eRearRightLevel = eParamSpeakerCalibrator_RearRight_Level,
+        eRearRightInvert = eParamSpeakerCalibrator_RearRight_Invert,
+        eRearRightDelay = eParamSpeakerCalibrator_RearRight_Delay,
+        eSurroundLeftLevel = eParamSpeakerCalibrator_SurroundLeft_Level,
+        eSurroundLeftInvert = eParamSpeakerCalibrator_SurroundLeft_Invert,
+        eSurroundLeftDelay = eParamSpeakerCalibrator_SurroundLeft_Delay,
+        eSurroundRightLevel = eParamSpeakerCalibrator_SurroundRight_Level,
+        eSurroundRightInvert = eParamSpeakerCalibrator_SurroundRight_Invert,
+        eSurroundRightDelay = eParamSpeakerCalibrator_SurroundRight_Delay,
+        eMasterVolumeControl = eParamSpeakerCalibrator_MasterVolume,
+        eMuteControl = eParamSpeakerCalibrator_Mute,
+        eMax_speaker_distance = eParamSpeakerCalibrator_MaxSpeakerDistance
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamSpeakerEnhancement")]
     public enum _etParamSpeakerEnhancement
     {
         eParamSpeakerEnhancement_BypassAttenuation = 1,
@@ -173,25 +223,34 @@ namespace VellaZa
         /// </summary>
         eParamSpeakerEnhancement_EnumPresetV2 = 3,
         eParamSpeakerEnhancement_EQEnable = 0,
-        eParamSpeakerEnhancement_Preset = 4
+        eParamSpeakerEnhancement_Preset = 4,
+        // names the device-control code uses for the same ids
+        eCurrentSpeakerEQBandLevels = eParamSpeakerEnhancement_EQEnable,
+        eEnumSpeakerEQ = eParamSpeakerEnhancement_EnumPreset,
+        eSpeakerEQEnhancementPreset = eParamSpeakerEnhancement_EnumPresetV2,
+        eSECurrentSpeakerEQBandLevel = eParamSpeakerEnhancement_Preset
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamSurroundType")]
     public enum _etParamSurroundType
     {
-        eParamSurroundType_Active = 0
+        eParamSurroundType_Active = 0,
+        // names the device-control code uses for the same ids
+        eMalcolmActiveSurroundType = eParamSurroundType_Active
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamSystemMicrophoneConfig")]
     public enum _etParamSystemMicrophoneConfig
     {
         eParamSystemMicrophoneConfig_EnumMicrophoneSource = 0,
         eParamSystemMicrophoneConfig_EnumMicrophoneType = 1,
         eParamSystemMicrophoneConfig_Mic1Type = 2,
-        eParamSystemMicrophoneConfig_Mic2Type = 3
+        eParamSystemMicrophoneConfig_Mic2Type = 3,
+        // names the device-control code uses for the same ids
+        eSysMicrophoneConfigEnumSource = eParamSystemMicrophoneConfig_EnumMicrophoneSource,
+        eSysMicrophoneConfigEnumType = eParamSystemMicrophoneConfig_EnumMicrophoneType,
+        eSysMicrophoneConfigMic1Type = eParamSystemMicrophoneConfig_Mic1Type,
+        eSysMicrophoneConfigMic2Type = eParamSystemMicrophoneConfig_Mic2Type
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamType")]
     public enum _etParamType
     {
         eParamType_Bool = 1,
@@ -203,26 +262,30 @@ namespace VellaZa
         eParamType_Float = 0,
         eParamType_LongInt = 3,
         eParamType_Select = 4,
-        eParamType_VarSize = 5
+        eParamType_VarSize = 5,
+        // names the device-control code uses for the same ids
+        eFLOAT = eParamType_Float,
+        eDWORD = eParamType_Dword
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamUSBPowerOverdrive")]
     public enum _etParamUSBPowerOverdrive
     {
         eParamUSBPowerOverdrive_Enable = 0,
         eParamUSBPowerOverdrive_OffCurrent = 1,
-        eParamUSBPowerOverdrive_OnCurrent = 2
+        eParamUSBPowerOverdrive_OnCurrent = 2,
+        // names the device-control code uses for the same ids
+        eUSBPowerOverdriveEnable = eParamUSBPowerOverdrive_Enable
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamVIP_AEC")]
     public enum _etParamVIP_AEC
     {
         eParamVIP_AEC_Acoust_DelayMs = 1,
         eParamVIP_AEC_AutoDelay_Enable = 2,
-        eParamVIP_AEC_Enable = 0
+        eParamVIP_AEC_Enable = 0,
+        // names the device-control code uses for the same ids
+        eVIP_AECEnable = eParamVIP_AEC_Enable
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamVIP_DualMicEndFiring")]
     public enum _etParamVIP_DualMicEndFiring
     {
         /// <summary>
@@ -231,16 +294,17 @@ namespace VellaZa
         eParamVIP_DualMicEndFiring_Invalid = -1
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamVIP_MicArray")]
     public enum _etParamVIP_MicArray
     {
         eParamVIP_MicArray_Enable = 0,
         eParamVIP_MicArray_MicDistance = 1,
         eParamVIP_MicArray_SourceAngle = 3,
-        eParamVIP_MicArray_WedgeAngle = 2
+        eParamVIP_MicArray_WedgeAngle = 2,
+        // names the device-control code uses for the same ids
+        eVIP_MicArrayEnable = eParamVIP_MicArray_Enable,
+        eVIP_MicArrayValue = eParamVIP_MicArray_WedgeAngle
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamVIP_MicEQ")]
     public enum _etParamVIP_MicEQ
     {
         eParamVIP_MicEQ_ActivePreset = 0x102,
@@ -277,31 +341,48 @@ namespace VellaZa
         eParamVIP_MicEQ_EnumPreset = 0x100,
         eParamVIP_MicEQ_PreampGain = 1,
         eParamVIP_MicEQ_RemovePreset = 260,
-        eParamVIP_MicEQ_SavePreset = 0x103
+        eParamVIP_MicEQ_SavePreset = 0x103,
+        // names the device-control code uses for the same ids
+        eVIP_MicEQ_Enable = eParamVIP_MicEQ_Enable,
+        eVIP_MicEQ_PreampGain = eParamVIP_MicEQ_PreampGain,
+        eVIP_MicEQ_Band1 = eParamVIP_MicEQ_Band0_Level,
+        eVIP_MicEQ_Band2 = eParamVIP_MicEQ_Band1_Level,
+        eVIP_MicEQ_Band3 = eParamVIP_MicEQ_Band2_Level,
+        eVIP_MicEQ_Band4 = eParamVIP_MicEQ_Band3_Level,
+        eVIP_MicEQ_Band5 = eParamVIP_MicEQ_Band4_Level,
+        eVIP_MicEQ_Band6 = eParamVIP_MicEQ_Band5_Level,
+        eVIP_MicEQ_Band7 = eParamVIP_MicEQ_Band6_Level,
+        eVIP_MicEQ_Band8 = eParamVIP_MicEQ_Band7_Level,
+        eVIP_MicEQ_EnumPreset = eParamVIP_MicEQ_EnumPreset,
+        eVIP_MicEQ_ActivePreset = eParamVIP_MicEQ_ActivePreset,
+        eVIP_MicEQ_SavePreset = eParamVIP_MicEQ_SavePreset,
+        eVIP_MicEQ_RemovePreset = eParamVIP_MicEQ_RemovePreset
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamVIP_MicSmartVolume")]
     public enum _etParamVIP_MicSmartVolume
     {
         eParamVIP_MicSmartVolume_Enable = 0,
-        eParamVIP_MicSmartVolume_Strength = 1
+        eParamVIP_MicSmartVolume_Strength = 1,
+        // names the device-control code uses for the same ids
+        eVIP_MicSmartVolumeEnable = eParamVIP_MicSmartVolume_Enable,
+        eVIP_MicSmartVolumeValue = eParamVIP_MicSmartVolume_Strength
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamVIP_NoiseReduction")]
     public enum _etParamVIP_NoiseReduction
     {
         eParamVIP_NoiseReduction_Enable = 0,
         eParamVIP_NoiseReduction_Strength = 1,
-        eParamVIP_NoiseReduction_StrengthV2 = 2
+        eParamVIP_NoiseReduction_StrengthV2 = 2,
+        // names the device-control code uses for the same ids
+        eVIP_NoiseReductionEnable = eParamVIP_NoiseReduction_Enable,
+        eVIP_NoiseReductionLevel = eParamVIP_NoiseReduction_Strength
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamVIP_Silencer")]
     public enum _etParamVIP_Silencer
     {
         eParamVIP_Silencer_Enable = 0
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamVIP_VoiceFX")]
     public enum _etParamVIP_VoiceFX
     {
         eParamVIP_VoiceFX_ActivePreset = 0x102,
@@ -317,24 +398,39 @@ namespace VellaZa
         eParamVIP_VoiceFX_PitchVariability = 6,
         eParamVIP_VoiceFX_QuiverDepth = 7,
         eParamVIP_VoiceFX_RemovePreset = 260,
-        eParamVIP_VoiceFX_SavePreset = 0x103
+        eParamVIP_VoiceFX_SavePreset = 0x103,
+        // names the device-control code uses for the same ids
+        eVIP_VoiceFX_Enable = eParamVIP_VoiceFX_Enable,
+        eVIP_VoiceFX_F1 = eParamVIP_VoiceFX_FormantFreq1,
+        eVIP_VoiceFX_F2 = eParamVIP_VoiceFX_FormantFreq2,
+        eVIP_VoiceFX_F3 = eParamVIP_VoiceFX_FormantFreq3,
+        eVIP_VoiceFX_Pitch = eParamVIP_VoiceFX_PitchMod,
+        eVIP_VoiceFX_Modulation = eParamVIP_VoiceFX_EnvelopeMod,
+        eVIP_VoiceFX_Variability = eParamVIP_VoiceFX_PitchVariability,
+        eVIP_VoiceFX_Quiver = eParamVIP_VoiceFX_QuiverDepth,
+        eVIP_VoiceFX_Formats = eParamVIP_VoiceFX_ContourDepth,
+        eVIP_VoiceFX_EnumPreset = eParamVIP_VoiceFX_EnumPreset,
+        eVIP_VoiceFX_ActivePreset = eParamVIP_VoiceFX_ActivePreset,
+        eVIP_VoiceFX_SavePreset = eParamVIP_VoiceFX_SavePreset,
+        eVIP_VoiceFX_RemovePreset = eParamVIP_VoiceFX_RemovePreset
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamWaveTest")]
     public enum _etParamWaveTest
     {
         eParamWaveTest_SpeakerWhiteNoiseTest = 0
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamXBass")]
     public enum _etParamXBass
     {
         eParamXBass_Enable = 0,
         eParamXBass_Freq_Hz = 2,
-        eParamXBass_Strength = 1
+        eParamXBass_Strength = 1,
+        // names the device-control code uses for the same ids
+        eXBassControlEnable = eParamXBass_Enable,
+        eXBassControlValue = eParamXBass_Strength,
+        eXBassControlFreq = eParamXBass_Freq_Hz
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etParamXena2Control")]
     public enum _etParamXena2Control
     {
         eParamXena2Control_BatteryChargingStatus = 6,
@@ -348,10 +444,22 @@ namespace VellaZa
         eParamXena2Control_RxVersion = 11,
         eParamXena2Control_SlotcardStatus = 0,
         eParamXena2Control_TxVersion = 10,
-        eParamXena2Control_USBPowered = 8
+        eParamXena2Control_USBPowered = 8,
+        // names the device-control code uses for the same ids
+        eXena2SlotCardStatus = eParamXena2Control_SlotcardStatus,
+        eXena2HeadsetStatus = eParamXena2Control_HeadsetStatus,
+        eXena2LEDTransitionPulsation = eParamXena2Control_Pulsation,
+        eXena2LEDTransitionIntensity = eParamXena2Control_Intensity,
+        eXena2BattLevel = eParamXena2Control_BatteryLevel,
+        eXena2BattLevelStepSize = eParamXena2Control_BatteryLevelStepSize,
+        eXena2BattChargingStatus = eParamXena2Control_BatteryChargingStatus,
+        eXena2LowBattStatus = eParamXena2Control_LowBattStatus,
+        eXena2UsbPowered = eParamXena2Control_USBPowered,
+        eXena2PollingInterval = eParamXena2Control_PollingInterval,
+        eXena2TxVersion = eParamXena2Control_TxVersion,
+        eXena2RxVersion = eParamXena2Control_RxVersion
     }
 
-    [TypeIdentifier("6712A0A7-C487-4A22-BB44-8A57D03265D8", "VellaZa._etRestoreState")]
     public enum _etRestoreState
     {
         eRestoreState_AllDefault = 3,
@@ -361,6 +469,9 @@ namespace VellaZa
         /// LastState is 0, so a default-valued _etRestoreState field asks for the last saved state,
         /// not for any default.
         /// </summary>
-        eRestoreState_LastState = 0
+        eRestoreState_LastState = 0,
+        // names the device-control code uses for the same ids
+        erlConfig = eRestoreState_LastState,
+        erlFactoryDefault = eRestoreState_Default
     }
 }
