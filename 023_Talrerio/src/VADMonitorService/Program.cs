@@ -9,7 +9,7 @@ namespace Talrerio.VADMonitorService {
     /// or "/uninstall" it manages its own installation.
     /// </summary>
     internal static class Program {
-        private static string SERVICE_NAME = "Talrerio.VADMonitorService";
+        internal static string SERVICE_NAME = "Talrerio.VADMonitorService";
 
         static void Main(string[] args)
         {

@@ -86,7 +86,7 @@ namespace Talrerio.VADMonitor.MicDetect {
                     for (uint i = 0; i < deviceCount; i++) {
                         // A device whose Item call fails is skipped. Each fetched device is
                         // released once it has been processed.
-                        if ((uint)pDevices.Item(i, ref device) == HRes.S_OK) {
+                        if ((uint)pDevices.Item(i, out device) == HRes.S_OK) {
                             var endpoint = ProcessNewEndpoint(device);
                             if (endpoint != null)
                                 vadMicList.Add(endpoint);
@@ -123,7 +123,7 @@ namespace Talrerio.VADMonitor.MicDetect {
         {
             object value = null;
             PROPVARIANT propVariant = new PROPVARIANT();
-            propertyStore.GetValue(ref propertyKey, ref propVariant);
+            propertyStore.GetValue(ref propertyKey, out propVariant);
 
             VarEnum varEnum = (VarEnum)propVariant.vt;
             if (varEnum == VarEnum.VT_EMPTY)
@@ -211,7 +211,7 @@ namespace Talrerio.VADMonitor.MicDetect {
             IPropertyStore propertyStore;
 
             if (mmDevice.GetId(out endpointId) == HRes.S_OK) {
-                if (mmDevice.OpenPropertyStore(StorageAccessMode.Read, out propertyStore) == HRes.S_OK) {
+                if (mmDevice.OpenPropertyStore((uint)StorageAccessMode.Read, out propertyStore) == HRes.S_OK) {
                     string endpointName = (string)GetPropertyValue(propertyStore, PropertyKey.DeviceNamePropKey);
                     uint formFactor = (uint)GetPropertyValue(propertyStore, PropertyKey.EndpointFormFactorPropKey);
                     if (formFactor == (uint)EEndpointFormFactor.Microphone) {

@@ -13,7 +13,7 @@ namespace Talrerio.VADMonitor.Utils
     /// with it or WinVerifyTrust reads wrong fields.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal class WinTrustData
+    internal class WINTRUST_DATA
     {
         /// <summary>
         /// Must be set to the marshalled size of this structure before the call.
@@ -27,7 +27,7 @@ namespace Talrerio.VADMonitor.Utils
         /// Selects which union member is read; File means FileInfo is used.
         /// </summary>
         public UnionChoice UnionChoice;
-        public WINTRUST_FILE_INFO FileInfo;
+        public IntPtr FileInfo;   // WINTRUST_FILE_INFO*
         public StateAction StateAction;
         /// <summary>
         /// Filled when StateAction is Verify and must be released later with a Close action.
@@ -36,6 +36,48 @@ namespace Talrerio.VADMonitor.Utils
         public String URLReference;
         public TrustProviderFlags ProviderFlags; // WTD_*
         public UIContext UIContext;
+
+        /// <summary>
+        /// Verifies one file with no UI and no revocation check. FileInfo is a copy of fileInfo
+        /// in unmanaged memory, freed by the caller after the call.
+        /// </summary>
+        public WINTRUST_DATA(WINTRUST_FILE_INFO fileInfo)
+        {
+            StructSize = (uint)Marshal.SizeOf(typeof(WINTRUST_DATA));
+            UIChoice = UiChoice.NoUI;
+            RevocationChecks = RevocationCheckFlags.None;
+            UnionChoice = UnionChoice.File;
+            StateAction = StateAction.Ignore;
+            FileInfo = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WINTRUST_FILE_INFO)));
+            Marshal.StructureToPtr(fileInfo, FileInfo, false);
+        }
+    }
+
+    /// <summary>
+    /// Owns a block of unmanaged memory and frees it, with the matching method, on Dispose.
+    /// </summary>
+    internal sealed class UnmanagedPointer : IDisposable
+    {
+        private IntPtr pointer;
+        private readonly AllocMethod method;
+
+        public UnmanagedPointer(IntPtr pointer, AllocMethod method)
+        {
+            this.pointer = pointer;
+            this.method = method;
+        }
+
+        public static explicit operator IntPtr(UnmanagedPointer unmanagedPointer) => unmanagedPointer.pointer;
+
+        public void Dispose()
+        {
+            if (pointer == IntPtr.Zero) return;
+            if (method == AllocMethod.HGlobal)
+                Marshal.FreeHGlobal(pointer);
+            else
+                Marshal.FreeCoTaskMem(pointer);
+            pointer = IntPtr.Zero;
+        }
     }
 
     enum AllocMethod

@@ -103,9 +103,11 @@ namespace Talrerio.VADMonitor.Utils {
                 IntPtr pGuid = (IntPtr)guidPtr;
                 IntPtr pWVTData = (IntPtr)wvtDataPtr;
                 Marshal.StructureToPtr(wintrust_action_generic_verify_v2, pGuid, true);
-                Marshal.StructureToPtr(wd, pWVTData, true);
+                // The block is fresh, so there is no old content to free.
+                Marshal.StructureToPtr(wd, pWVTData, false);
 
                 result = WinVerifyTrust(IntPtr.Zero, pGuid, pWVTData);
+                Marshal.FreeHGlobal(wd.FileInfo);
             }
 
             return result;

@@ -1,0 +1,29 @@
+namespace Talrerio.Platform.CoreAudio.Enumerations
+{
+    /// <summary>
+    /// Value of PKEY_AudioEndpoint_FormFactor (mmdeviceapi.h EndpointFormFactor).
+    /// </summary>
+    public enum EndpointFormFactor : uint
+    {
+        RemoteNetworkDevice,
+        Speakers,
+        LineLevel,
+        Headphones,
+        Microphone,
+        Headset,
+        Handset,
+        UnknownDigitalPassthrough,
+        SPDIF,
+        DigitalAudioDisplayDevice,
+        UnknownFormFactor,
+
+        // Other names callers use for the same values.
+        Unknown = UnknownFormFactor,
+        Speaker = Speakers,
+        eSpeakers = Speakers,
+        Headphone = Headphones,
+        eMicrophone = Microphone,
+        eAttachedMicrophone = Microphone,
+        eSPDIF = SPDIF
+    }
+}
