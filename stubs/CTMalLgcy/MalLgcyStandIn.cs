@@ -1,9 +1,11 @@
 // Stand-in for the native legacy mixer library (Platform\MalLgcy.dll), the device side of
 // CTMalLgcyLibrary: keeps endpoint levels, mutes, mic boost levels, AGC states and monitoring
-// controls in memory and calls the registered callbacks when a value changes.
+// controls in memory and calls the registered callbacks when a value changes; the audio endpoints
+// it reports are the ones put in AudioEndpoints, the first render one being the default playback.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using Talrerio.Platform.Mixer;
 using Talrerio.Platform.Mixer.Library;
 using R = Talrerio.Platform.Mixer.Library.CTMalLgcyLibrary.CTAUDENDPOINTRESULT;
 using Sub = Talrerio.Platform.Mixer.Library.CTMalLgcyLibrary.CTPARTSUBTYPE;
@@ -42,6 +44,7 @@ namespace MalLgcy
         public float BoostMinimum = 0f, BoostMaximum = 30f, BoostStep = 10f;
         /// <summary>Connector names of the monitoring controls each endpoint opens.</summary>
         public List<string> MonitoringConnectors = new List<string>();
+        public List<MalcolmLegacy.CTAUDENDPOINT> AudioEndpoints = new List<MalcolmLegacy.CTAUDENDPOINT>();
 
         private Endpoint Get(string id)
         {
@@ -310,6 +313,26 @@ namespace MalLgcy
         {
             Guid context = eventContext;
             return WithNode(handle, n => { if (n.State != agc) { n.State = agc; NotifyControl(n, n.Subtype, context); } });
+        }
+
+        private R FindEndpoint(Predicate<MalcolmLegacy.CTAUDENDPOINT> match, ref MalcolmLegacy.CTAUDENDPOINT endpoint)
+        {
+            int i = AudioEndpoints.FindIndex(match);
+            if (i < 0) return R.CTAUDENDPOINTRESULT_NotFound;
+            uint size = endpoint.dwSize;
+            endpoint = AudioEndpoints[i];
+            endpoint.dwSize = size;
+            return R.CTAUDENDPOINTRESULT_Success;
+        }
+
+        public R GetAudioEndpointInfo(string endpointId, uint flags, ref MalcolmLegacy.CTAUDENDPOINT endpoint) { return FindEndpoint(e => e.lpwszID == endpointId, ref endpoint); }
+
+        public R GetDefaultAudioEndpoint(MalcolmLegacy.CTAUDENDPOINTDATAFLOW dataflow, MalcolmLegacy.CTAUDENDPOINTROLE role, uint stateMask, ref MalcolmLegacy.CTAUDENDPOINT endpoint) { return FindEndpoint(e => e.dataflowAudEndpoint == dataflow, ref endpoint); }
+
+        public R ReleaseAudioEndpoint(ref MalcolmLegacy.CTAUDENDPOINT endpoint)
+        {
+            endpoint = new MalcolmLegacy.CTAUDENDPOINT { dwSize = endpoint.dwSize };
+            return R.CTAUDENDPOINTRESULT_Success;
         }
     }
 }

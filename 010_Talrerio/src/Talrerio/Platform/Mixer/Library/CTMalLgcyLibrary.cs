@@ -62,43 +62,43 @@ namespace Talrerio.Platform.Mixer.Library
         public delegate CTAUDENDPOINTRESULT PFNCTREGISTERCONTROLCHANGEPROC(IntPtr pCTRegisterControlChangeProcData, IntPtr lparamUserData);
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        private static extern CTAUDENDPOINTRESULT CSCTGetMasterVolumeLevelOfAudioEndpoint([MarshalAs(UnmanagedType.LPWStr)] string endpointId, bool scalar, ref float level);
+        private static extern CTAUDENDPOINTRESULT CSCTGetMasterVolume([MarshalAs(UnmanagedType.LPWStr)] string endpointId, bool scalar, ref float level);
 
         public CTAUDENDPOINTRESULT GetMasterVolume(string endpointId, bool scalar, ref float level)
         {
-            return CSCTGetMasterVolumeLevelOfAudioEndpoint(endpointId, scalar, ref level);
+            return CSCTGetMasterVolume(endpointId, scalar, ref level);
         }
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        private static extern CTAUDENDPOINTRESULT CSCTSetMasterVolumeLevelOfAudioEndpoint([MarshalAs(UnmanagedType.LPWStr)] string endpointId, bool scalar, float level, ref Guid eventContext);
+        private static extern CTAUDENDPOINTRESULT CSCTSetMasterVolume([MarshalAs(UnmanagedType.LPWStr)] string endpointId, bool scalar, float level, ref Guid eventContext);
 
         public CTAUDENDPOINTRESULT SetMasterVolume(string endpointId, bool scalar, float level, ref Guid eventContext)
         {
-            return CSCTSetMasterVolumeLevelOfAudioEndpoint(endpointId, scalar, level, ref eventContext);
+            return CSCTSetMasterVolume(endpointId, scalar, level, ref eventContext);
         }
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        private static extern CTAUDENDPOINTRESULT CSCTGetMuteOfAudioEndpoint([MarshalAs(UnmanagedType.LPWStr)] string endpointId, ref bool mute);
+        private static extern CTAUDENDPOINTRESULT CSCTGetMute([MarshalAs(UnmanagedType.LPWStr)] string endpointId, ref bool mute);
 
         public CTAUDENDPOINTRESULT GetMute(string endpointId, ref bool mute)
         {
-            return CSCTGetMuteOfAudioEndpoint(endpointId, ref mute);
+            return CSCTGetMute(endpointId, ref mute);
         }
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        private static extern CTAUDENDPOINTRESULT CSCTSetMuteOfAudioEndpoint([MarshalAs(UnmanagedType.LPWStr)] string endpointId, bool mute, ref Guid eventContext);
+        private static extern CTAUDENDPOINTRESULT CSCTSetMute([MarshalAs(UnmanagedType.LPWStr)] string endpointId, bool mute, ref Guid eventContext);
 
         public CTAUDENDPOINTRESULT SetMute(string endpointId, bool mute, ref Guid eventContext)
         {
-            return CSCTSetMuteOfAudioEndpoint(endpointId, mute, ref eventContext);
+            return CSCTSetMute(endpointId, mute, ref eventContext);
         }
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        private static extern CTAUDENDPOINTRESULT CSCTGetChannelCountOfAudioEndpoint([MarshalAs(UnmanagedType.LPWStr)] string endpointId, ref int channelCount);
+        private static extern CTAUDENDPOINTRESULT CSCTGetChannelCount([MarshalAs(UnmanagedType.LPWStr)] string endpointId, ref int channelCount);
 
         public CTAUDENDPOINTRESULT GetChannelCount(string endpointId, ref int channelCount)
         {
-            return CSCTGetChannelCountOfAudioEndpoint(endpointId, ref channelCount);
+            return CSCTGetChannelCount(endpointId, ref channelCount);
         }
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
@@ -118,19 +118,19 @@ namespace Talrerio.Platform.Mixer.Library
         }
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        private static extern CTAUDENDPOINTRESULT CSCTRegisterVolumeCallbackOfAudioEndpoint([MarshalAs(UnmanagedType.LPWStr)] string endpointId, PFNCTREGISTERVOLUMEPROC proc, int userData, ref IntPtr handleCallback);
+        private static extern CTAUDENDPOINTRESULT CSCTRegisterVolumeCallback([MarshalAs(UnmanagedType.LPWStr)] string endpointId, PFNCTREGISTERVOLUMEPROC proc, int userData, ref IntPtr handleCallback);
 
         public CTAUDENDPOINTRESULT RegisterVolumeCallback(string endpointId, PFNCTREGISTERVOLUMEPROC proc, int userData, ref IntPtr handleCallback)
         {
-            return CSCTRegisterVolumeCallbackOfAudioEndpoint(endpointId, proc, userData, ref handleCallback);
+            return CSCTRegisterVolumeCallback(endpointId, proc, userData, ref handleCallback);
         }
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        private static extern CTAUDENDPOINTRESULT CSCTUnregisterVolumeCallbackOfAudioEndpoint(IntPtr handleCallback);
+        private static extern CTAUDENDPOINTRESULT CSCTUnregisterVolumeCallback(IntPtr handleCallback);
 
         public CTAUDENDPOINTRESULT UnregisterVolumeCallback(IntPtr handleCallback)
         {
-            return CSCTUnregisterVolumeCallbackOfAudioEndpoint(handleCallback);
+            return CSCTUnregisterVolumeCallback(handleCallback);
         }
 
         [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
@@ -315,6 +315,30 @@ namespace Talrerio.Platform.Mixer.Library
         public CTAUDENDPOINTRESULT SetStateOfKsNodeTypeAutoGainControlOfAudioEndpoint(IntPtr handle, bool agc, ref Guid eventContext)
         {
             return CSCTSetStateOfKsNodeTypeAutoGainControlOfAudioEndpoint(handle, agc, ref eventContext);
+        }
+
+        [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        private static extern CTAUDENDPOINTRESULT CSCTGetAudioEndpointInfoEx([MarshalAs(UnmanagedType.LPWStr)] string endpointId, uint flags, ref MalcolmLegacy.CTAUDENDPOINT endpoint);
+
+        public CTAUDENDPOINTRESULT GetAudioEndpointInfo(string endpointId, uint flags, ref MalcolmLegacy.CTAUDENDPOINT endpoint)
+        {
+            return CSCTGetAudioEndpointInfoEx(endpointId, flags, ref endpoint);
+        }
+
+        [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        private static extern CTAUDENDPOINTRESULT CSCTGetDefaultAudioEndpointEx(MalcolmLegacy.CTAUDENDPOINTDATAFLOW dataflow, MalcolmLegacy.CTAUDENDPOINTROLE role, uint stateMask, ref MalcolmLegacy.CTAUDENDPOINT endpoint);
+
+        public CTAUDENDPOINTRESULT GetDefaultAudioEndpoint(MalcolmLegacy.CTAUDENDPOINTDATAFLOW dataflow, MalcolmLegacy.CTAUDENDPOINTROLE role, uint stateMask, ref MalcolmLegacy.CTAUDENDPOINT endpoint)
+        {
+            return CSCTGetDefaultAudioEndpointEx(dataflow, role, stateMask, ref endpoint);
+        }
+
+        [DllImport(MalLgcyBinary, CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        private static extern CTAUDENDPOINTRESULT CSCTReleaseAudioEndpoint(ref MalcolmLegacy.CTAUDENDPOINT endpoint);
+
+        public CTAUDENDPOINTRESULT ReleaseAudioEndpoint(ref MalcolmLegacy.CTAUDENDPOINT endpoint)
+        {
+            return CSCTReleaseAudioEndpoint(ref endpoint);
         }
     }
 }

@@ -39,5 +39,8 @@ namespace Talrerio.Platform.Mixer.Library
         CTMalLgcyLibrary.CTAUDENDPOINTRESULT CloseKsNodeTypeAutoGainControlOfAudioEndpoint(IntPtr handle);
         CTMalLgcyLibrary.CTAUDENDPOINTRESULT GetStateOfKsNodeTypeAutoGainControlOfAudioEndpoint(IntPtr handle, ref bool agc);
         CTMalLgcyLibrary.CTAUDENDPOINTRESULT SetStateOfKsNodeTypeAutoGainControlOfAudioEndpoint(IntPtr handle, bool agc, ref Guid eventContext);
+        CTMalLgcyLibrary.CTAUDENDPOINTRESULT GetAudioEndpointInfo(string endpointId, uint flags, ref MalcolmLegacy.CTAUDENDPOINT endpoint);
+        CTMalLgcyLibrary.CTAUDENDPOINTRESULT GetDefaultAudioEndpoint(MalcolmLegacy.CTAUDENDPOINTDATAFLOW dataflow, MalcolmLegacy.CTAUDENDPOINTROLE role, uint stateMask, ref MalcolmLegacy.CTAUDENDPOINT endpoint);
+        CTMalLgcyLibrary.CTAUDENDPOINTRESULT ReleaseAudioEndpoint(ref MalcolmLegacy.CTAUDENDPOINT endpoint);
     }
 }
