@@ -46,6 +46,21 @@ public class CTCDCLibrary
     /// </summary>
     public const uint DEFINITION_DataSize_MultiModeRoomResponseModeChannel = 10;
     public const uint DEFINITION_MaxNum_MultiModeRoomResponseModeChannel = 255;
+    /// <summary>Sizes and masks under the names the command builders use.</summary>
+    public static class CTCDCMACRO
+    {
+        public const int MAX_SUPPORTED_MODES = (int)DEFINITION_MaxNum_MultiModeRoomResponseMode;
+        public const int MAX_CHARS_MULTIMODE_NAME_CHANNEL = (int)DEFINITION_DataSize_MultiModeRoomResponseModeChannel;
+        public const int MAX_CHARS_FIRMWARE_VERSION_STRING = 256;
+        public const uint BITWISE_BATTERY_CHARGING_STATUS_MASK = DEFINITION_BatteryStatus_BitwiseMask_ChargingBattery;
+        public const uint BITWISE_LOW_BATTERY_MASK = DEFINITION_BatteryStatus_BitwiseMask_LowBattery;
+    }
+
+    public enum CTCDCRAWDATA_ChannelType : uint
+    {
+        CTCDCRAWDATA_ChannelType_MultiMode = DEFINITION_SuperXFiCapabilities_SupportedChannelTypeForRoomResponse_BitwiseMask_MultiModeRoomResponse
+    }
+
     public enum CTCDCERROR : uint
     {
         CTCDCERROR_Success                          = 0,
@@ -170,6 +185,7 @@ public class CTCDCLibrary
     // It works for both SuperXFi Mic and SuperXFi Headphone.
     public enum CTCDCBUTTON_ID : uint
     {
+        CTCDCBUTTON_ID_UNDEFINED                                                = 0,
         CTCDCBUTTON_ID_MicMute                                                  = 5,
         CTCDCBUTTON_ID_PlayPause                                                = 10,
         CTCDCBUTTON_ID_PreviousTrack                                            = 11,

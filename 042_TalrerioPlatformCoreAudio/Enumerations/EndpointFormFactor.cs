@@ -3,7 +3,7 @@ namespace Talrerio.Platform.CoreAudio.Enumerations
     /// <summary>
     /// Value of PKEY_AudioEndpoint_FormFactor (mmdeviceapi.h EndpointFormFactor).
     /// </summary>
-    public enum EndpointFormFactor : uint
+    public enum EndpointFormFactor
     {
         RemoteNetworkDevice,
         Speakers,
@@ -16,6 +16,8 @@ namespace Talrerio.Platform.CoreAudio.Enumerations
         SPDIF,
         DigitalAudioDisplayDevice,
         UnknownFormFactor,
+        // Not a Windows value: the capture endpoint of a circular-buffer side data path.
+        CircularBufferSideDataPath,
 
         // Other names callers use for the same values.
         Unknown = UnknownFormFactor,

@@ -36,7 +36,7 @@ namespace Talrerio.Platform.Devices.Features
                                         IDeviceRepository deviceRepository,
                                         string featureId,
                                         IDeviceRepositoryKey enableKey,
-                                        bool isEnabledDefault)
+                                        bool isEnabledDefault = false)
                                         : base(deviceEndpoint, deviceRepository, featureId, enableKey, isEnabledDefault)
         {
             _masterOnOffState = false;

@@ -3,15 +3,13 @@ using log4net;
 
 namespace Talrerio.Platform.Devices.Features
 {
-    interface ISBXMasterFeature
+    partial interface ISBXMasterFeature
     {
         IFeatureToggleable Surround { get; set; }
         IFeatureToggleable Crystalizer { get; set; }
         IFeatureToggleable XBass { get; set; }
         IFeatureToggleable SVM { get; set; }
         IFeatureToggleable DialogPlus { get; set; }
-        void Disable(bool surround, bool crystalizer, bool xbass, bool svm, bool dialogplus);
-        void Enable(bool surround, bool crystalizer, bool xbass, bool svm, bool dialogplus);
     }
 
     /// <summary>
@@ -42,7 +40,7 @@ namespace Talrerio.Platform.Devices.Features
         public bool DialogPlusEnable { get; private set; } = false;
 
         public CDCApoSBXMasterFeature(Models.DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository, string featureId,
-            IDeviceRepositoryKey enableKey, bool isEnabledDefault) :
+            IDeviceRepositoryKey enableKey, bool isEnabledDefault = false) :
             base(deviceEndpoint, deviceRepository, featureId, enableKey, isEnabledDefault)
         {
         }

@@ -2,6 +2,7 @@ using Talrerio.Platform.Devices.Features.CDCDevices;
 using Talrerio.Platform.Devices.Features.Effects;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Models.CDCDevices;
+using Talrerio.Platform.Devices.Models.CDCDevices.CDCRawLibrary;
 
 namespace Talrerio.Platform.Devices.Features
 {
@@ -22,11 +23,11 @@ namespace Talrerio.Platform.Devices.Features
         /// <summary>
         /// Range of the <c>CDCGameVoice</c>.
         /// </summary>
-        public CDCRawLibrary.AudioLevelRange Range { get; private set; }
+        public AudioLevelRange Range { get; private set; }
         /// <summary>
         /// Every entry with the same game index is expected to share the same range.
         /// </summary>
-        public CDCGameVoice(byte gameIndex, byte voiceIndex, CDCRawLibrary.AudioLevelRange range)
+        public CDCGameVoice(byte gameIndex, byte voiceIndex, AudioLevelRange range)
         {
             GameIndex = gameIndex;
             VoiceIndex = voiceIndex;

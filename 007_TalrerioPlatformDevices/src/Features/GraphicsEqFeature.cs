@@ -12,7 +12,7 @@ namespace Talrerio.Platform.Devices.Features
         /// </summary>
         private static readonly Int32[] EqBandFrequecies = { 31, 62, 125, 250, 500, 1000, 2000, 4000, 8000, 16000 };
 
-        public GraphicsEqFeature(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository,string featureId, IDeviceRepositoryKey enableKey, bool isEnabledDefault) : base(deviceEndpoint, deviceRepository, featureId, enableKey, isEnabledDefault)
+        public GraphicsEqFeature(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository,string featureId, IDeviceRepositoryKey enableKey, bool isEnabledDefault = false) : base(deviceEndpoint, deviceRepository, featureId, enableKey, isEnabledDefault)
         {
         }
 

@@ -3,7 +3,7 @@ namespace Talrerio.Platform.Devices.Features
     /// <summary>
     /// Master switch for five effects; each bool chooses whether that effect is affected.
     /// </summary>
-    public interface ISBXMasterFeature : IDevicePropertySupported
+    public partial interface ISBXMasterFeature : IDevicePropertySupported
     {
         bool SurroundEnable { get; }
         bool CrystalizerEnable { get; }

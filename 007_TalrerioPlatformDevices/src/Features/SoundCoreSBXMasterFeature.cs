@@ -28,7 +28,7 @@ namespace Talrerio.Platform.Devices.Features
 
         public bool DialogPlusEnable { get; private set; } = false;
 
-        public SoundCoreSBXMasterFeature(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository, string featureId, IDeviceRepositoryKey enableKey, bool isEnabledDefault) : base(deviceEndpoint, deviceRepository, featureId, enableKey, isEnabledDefault)
+        public SoundCoreSBXMasterFeature(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository, string featureId, IDeviceRepositoryKey enableKey, bool isEnabledDefault = false) : base(deviceEndpoint, deviceRepository, featureId, enableKey, isEnabledDefault)
         {
         }
 

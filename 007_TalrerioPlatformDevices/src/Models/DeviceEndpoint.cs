@@ -2,7 +2,6 @@ using Talrerio.Platform.CoreAudio;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Externals;
 using Talrerio.Platform.CoreAudio.Interfaces;
-using Talrerio.Platform.CoreAudio.ProgrammableAPO;
 using Talrerio.Platform.CoreAudio.Structures;
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Features;
@@ -12,8 +11,6 @@ using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Models.Apo;
 using Talrerio.Platform.Devices.PropStore;
-using Talrerio.Platform.EfxNodeInfo;
-using Talrerio.Platform.PropStore;
 using VellaZa;
 using log4net;
 using System;
@@ -21,7 +18,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
-using static Talrerio.Platform.Devices.Constants;
 
 namespace Talrerio.Platform.Devices.Models
 {
@@ -109,6 +105,15 @@ namespace Talrerio.Platform.Devices.Models
         List<AudioFormat> SupportedAudioFormats;
 
         internal IMMDevice MMDevice { get; set; }
+
+        public DeviceEndpoint()
+        {
+        }
+
+        public DeviceEndpoint(IMMDevice mmDevice)
+        {
+            MMDevice = mmDevice;
+        }
         /// <summary>The default feature repository</summary>
         internal IDeviceRepository DefaultDeviceRepository { get; set; }
 
@@ -618,7 +623,7 @@ namespace Talrerio.Platform.Devices.Models
                         // DeviceEndpointName must be non-null here.
                         if (EndpointFormFactor.Equals(EndpointFormFactor.SPDIF) && DataFlow.Equals(EDataFlow.eRender))
                         {
-                            AudioFormat audioFormat = new AudioFormat(channel: (ushort)2, validBitRate: (ushort)16, bitRate: (ushort)16, samplingRate: (uint)48000, guid: SpeakerFormatConstants.DDLAC3SPDIF);
+                            AudioFormat audioFormat = new AudioFormat(channel: (ushort)2, validBitRate: (ushort)16, bitRate: (ushort)16, samplingRate: (uint)48000, subFormat: SpeakerFormatConstants.DDLAC3SPDIF);
                             WAVEFORMATEXTENSIBLE wavFormat = SpeakerFormatConstants.CreateWaveFormat(audioFormat);
                             // SubFormat is set on the wave format again after it is built, so the
                             // probe always carries the DDLAC3SPDIF subformat whatever

@@ -12,9 +12,9 @@ using Talrerio.Platform.CoreAudio.Interfaces;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Models.Demo;
 using Talrerio.Platform.Devices.PropStore;
-using Mixer.Base.Generics;
 using System.Windows.Threading;
 using CTHIDRpALibrary;
+using HIDModules;
 
 using log4net;
 

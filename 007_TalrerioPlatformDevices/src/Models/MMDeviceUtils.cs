@@ -4,8 +4,6 @@ using Microsoft.Win32.SafeHandles;
 
 using Talrerio.Platform.CoreAudio;
 using Talrerio.Platform.CoreAudio.Externals;
-using Talrerio.Platform.CoreAudio.Internals;
-using Talrerio.Platform.PropStore;
 
 namespace Talrerio.Platform.Devices.Models
 {

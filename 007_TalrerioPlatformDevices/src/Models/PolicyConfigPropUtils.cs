@@ -1,8 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
-using Talrerio.Platform.PropStore;
 using Talrerio.Platform.CoreAudio;
-using Talrerio.Platform.CoreAudio.Internals;
+using Talrerio.Platform.Devices.PropStore;
 using Talrerio.Platform.CoreAudio.Externals;
 using Microsoft.Win32.SafeHandles;
 using System.Runtime.InteropServices.ComTypes;

@@ -5,12 +5,6 @@ using System.Runtime.InteropServices;
 
 namespace Talrerio.Platform.Devices.Render
 {
-    public enum RenderSampleType
-    {
-        SampleTypeFloat,
-        SampleType16BitPCM
-    }
-
     /// <summary>
     /// Sizes are in bytes per frame and frames per period. The caller fills in FrameSize,
     /// SamplesPerDevicePeriod and ChannelBitArray; CalculateMixFormatType fills in the rest.

@@ -1,5 +1,4 @@
 using Talrerio.Platform.Devices.Features;
-using Talrerio.Platform.Devices.Helpers;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Externals;
@@ -8,7 +7,6 @@ using log4net;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Talrerio.Platform.Devices.Messages;
 
 namespace Talrerio.Platform.Devices.Selections
 {

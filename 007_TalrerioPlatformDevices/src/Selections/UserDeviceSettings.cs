@@ -1,4 +1,3 @@
-using Talrerio.Platform.Devices.Common;
 using System.Configuration;
 
 namespace Talrerio.Platform.Devices.Selections

@@ -1,7 +1,5 @@
-using Talrerio.Platform.CoreAudio.Endpoints;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.PropStore.Backend;
 using System.Collections.Concurrent;
 
 namespace Talrerio.Platform.Devices.Units

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Talrerio.Platform.Devices.Models;
 using System.Windows;
-using Talrerio.Platform.Devices.Views;
 using System.Windows.Threading;
 
 namespace Talrerio.Platform.Devices.Units

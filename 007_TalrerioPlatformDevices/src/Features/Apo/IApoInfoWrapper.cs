@@ -1,4 +1,3 @@
-using ENU = Talrerio.Platform.PropStore.APONodeInfo.APOGAIN_DeviceType_Enumerator;
 
 namespace Talrerio.Platform.Devices.Features.Apo
 {

@@ -1,7 +1,6 @@
 using Talrerio.Platform.CoreAudio.Externals;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.PropStore;
-using Talrerio.Platform.PropStore;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using log4net;
 using Talrerio.Platform.Devices.Models.CDCDevices;
-using static Talrerio.Platform.Devices.Models.CDCDevices.CDCRawLibrary;
+using Talrerio.Platform.Devices.Models.CDCDevices.CDCRawLibrary;
 
 namespace Talrerio.Platform.Devices.Features.CDCDevices
 {

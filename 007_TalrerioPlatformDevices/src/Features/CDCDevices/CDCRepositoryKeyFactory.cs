@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Media;
-using CTCDCLibrary;
+using static CTCDCLibrary;
 using Talrerio.Platform.CoreAudio;
 using Talrerio.Platform.Devices.Features.Apo;
 using Talrerio.Platform.Devices.Models.CDCDevices;
@@ -1205,7 +1205,7 @@ namespace Talrerio.Platform.Devices.Features.CDCDevices
                     new Dictionary<uint, string>
                     {
                         { (uint)CTCDCBUTTON_ID.CTCDCBUTTON_ID_SuperXFi, "SuperXFiFeatureId" },
-                        { (uint)CTCDCBUTTON_ID.CTCDCBUTTON_ID_Lighting, "LightingFeatureId" }
+                        { (uint)CTCDCBUTTON_ID.CTCDCBUTTON_ID_Led, "LightingFeatureId" }
                     }
                 },
                 {
@@ -1265,51 +1265,51 @@ namespace Talrerio.Platform.Devices.Features.CDCDevices
                         { (uint)CDCDataId.Stereo, "StereoDirectParameterId" },
                         { (uint)CDCDataId.DeviceEQ, "DeviceEQParameterId" },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQEnable ,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQEnable ,
                             "GraphicEqFeatureId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQPreampGain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQPreampGain,
                             "GraphicPreAmpEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand0Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand0Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand1Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand1Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand2Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand2Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand3Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand3Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand4Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand4Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand5Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand5Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand6Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand6Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand7Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand7Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand8Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand8Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         {
-                            (uint)CustomEffectParam.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand9Gain,
+                            (uint)CTCDCMALCOLMEFFECT_ParamType.CTCDCMALCOLMEFFECT_ParamType_GraphicEQBand9Gain,
                             "GraphicEqBandLevelEffectParameterId"
                         },
                         { (uint)CDCDataId.GameVolume, "GameLevelParameterId" },

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Talrerio.Platform.Devices.Models.CDCDevices;
-using MemCtl = CTCommLibCS.MemCtl;
 
 namespace Talrerio.Platform.Devices.Features.CDCDevices
 {

@@ -9,7 +9,7 @@ namespace Talrerio.Platform.Devices.Features.Effects
     public class BasicNonIndexedEffectParameter : BasicEffectParameter, INonIndexedEffectParameter
     {
         public BasicNonIndexedEffectParameter(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository,
-            Type scalableType, string effectParameterId, IDeviceRepositoryKey currentValuePropertykey, object effectParameterRangeConfig) : base(deviceEndpoint, deviceRepository, scalableType, effectParameterId)
+            Type scalableType, string effectParameterId, IDeviceRepositoryKey currentValuePropertykey, object effectParameterRangeConfig = null) : base(deviceEndpoint, deviceRepository, scalableType, effectParameterId)
         {
             this.CurrentValuePropertykey = currentValuePropertykey;
             this.InterestedKeys.Add(CurrentValuePropertykey);

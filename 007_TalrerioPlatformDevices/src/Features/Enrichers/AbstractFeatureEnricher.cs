@@ -8,6 +8,9 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
     /// </summary>
     public abstract class AbstractFeatureEnricher : IFeatureEnricher
     {
+        protected readonly string cmssSurroundEffectParameterId = EffectParameterIds.CmssSurroundEffectParameterId;
+        protected readonly string dialogAdvantageEffectParameterId = EffectParameterIds.DialogAdvantageEffectParameterId;
+
         public abstract IFeature EnrichUndetermined(FeatureEnrichTarget target, string featureId);
 
         public IFeature Enrich(FeatureEnrichTarget target, string featureId)

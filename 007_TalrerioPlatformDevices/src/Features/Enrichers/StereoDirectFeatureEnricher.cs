@@ -1,6 +1,4 @@
 using Talrerio.Platform.Devices.Features.Effects;
-using Talrerio.Platform.Devices.Features.Interfaces;
-using Talrerio.Platform.Devices.Features.Simple;
 
 namespace Talrerio.Platform.Devices.Features.Enrichers
 {

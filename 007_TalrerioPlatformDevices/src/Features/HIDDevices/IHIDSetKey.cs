@@ -1,6 +1,4 @@
 using Talrerio.Platform.Devices.Models.HIDDevices;
-using HIDLibNetWrapper;
-using HIDDataType = CTHIDRpALibrary.CTHostControl.etHIDDataType;
 
 namespace Talrerio.Platform.Devices.Features.HIDDevices
 {

@@ -7,6 +7,7 @@ using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Models.CDCDevices;
+using Talrerio.Platform.Devices.Models.CDCDevices.CDCRawLibrary;
 
 namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
 {
@@ -94,7 +95,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
             {
                 // The cast unboxes, so the event value must already be of that enum type. A boxed
                 // uint of another type throws InvalidCastException.
-                if ((CDCRawLibrary.SpeakerOutputTargetMask)outputMode == CDCRawLibrary.SpeakerOutputTargetMask.Headphone)
+                if ((SpeakerOutputTargetMask)outputMode == SpeakerOutputTargetMask.Headphone)
                 {
                     if (SpeakerConfig.GetSpeakerModeCategory(speakerConfig.SpeakerMode) != SpeakerModeCat.SpeakerModeCatHP)
                     {

@@ -6,9 +6,7 @@ using Talrerio.Platform.CoreAudio.Constants;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Structures;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest;
-using Talrerio.Platform.Devices.Interfaces;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Devices.Services;
 
 using log4net;
 
@@ -247,13 +245,13 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
             // SoundCore UI uses the value from the MS channel mask attribute
             // that's interleaved with the talrerio channel mask attribute
             return this.DeviceRepository.GetValue<uint>(this.GetKey("ChannelMaskAttributeId"),
-                Infrastructure.DeviceRepositoryLocation.Microsoft);
+                DeviceRepositoryLocation.Microsoft);
         }
 
         public void SetPhysicalSpeakerConfig(uint config)
         {
             this.DeviceRepository.SetValue<UInt64>(this.GetKey("ChannelMaskAttributeId"),
-                config, Infrastructure.DeviceRepositoryLocation.Microsoft);
+                config, DeviceRepositoryLocation.Microsoft);
         }
 
         /// <summary>
@@ -274,7 +272,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
         {
             var fullRangeSpeakerSetting =
                 this.DeviceRepository.GetValue<uint>(this.GetKey("FullRangeSpeakerAttributeId"),
-                    Infrastructure.DeviceRepositoryLocation.Microsoft);
+                    DeviceRepositoryLocation.Microsoft);
 
             // Values 0 and 8 both map to None, and 3 and 11 both map to FrontLR, so bit 8 does not
             // change the result. Any other value, including unexpected ones, reads as Surround.
@@ -314,7 +312,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
             }
 
             this.DeviceRepository.SetValue<UInt64>(this.GetKey("FullRangeSpeakerAttributeId"),
-                channelMask, Infrastructure.DeviceRepositoryLocation.Microsoft);
+                channelMask, DeviceRepositoryLocation.Microsoft);
         }
 
         #endregion

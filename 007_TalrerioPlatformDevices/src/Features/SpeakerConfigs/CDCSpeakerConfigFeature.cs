@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs;
-using Talrerio.Platform.PropStore;
 
 namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
 {

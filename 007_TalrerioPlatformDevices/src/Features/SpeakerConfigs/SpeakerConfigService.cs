@@ -63,7 +63,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
 		private bool HasSpeakerEqPresetFile(IDeviceRepositoryKey pk) {
 			if (pk != null)
 			{
-				var speakerEqPresetFile = DeviceEndpoint.DefaultDeviceRepository.GetValue<string>(pk, Infrastructure.DeviceRepositoryLocation.Talrerio);
+				var speakerEqPresetFile = DeviceEndpoint.DefaultDeviceRepository.GetValue<string>(pk, DeviceRepositoryLocation.Talrerio);
 				return (!String.IsNullOrEmpty(speakerEqPresetFile) && File.Exists(speakerEqPresetFile));
 			}
 			else

@@ -2,7 +2,7 @@ using Talrerio.Platform.CoreAudio.Externals;
 using Talrerio.Platform.Devices.Features.Apo;
 using Talrerio.Platform.Devices.PropStore;
 using System;
-using static EfxNodeInfo;
+using EfxNodeInfo;
 
 namespace Talrerio.Platform.Devices.Models.Apo
 {

@@ -7,8 +7,8 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Units;
-using CTCDCLibrary;
-using CDCRawLibrary;
+using static CTCDCLibrary;
+using Talrerio.Platform.Devices.Models.CDCDevices.CDCRawLibrary;
 using System.Reflection;
 
 namespace Talrerio.Platform.Devices.Models.CDCDevices
@@ -635,7 +635,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                 var setLedState = (CTCDCCMDPARAM_SetLedState)(object)cdcParam;
                 // An LED change is stored both as the LEDSTATE button state and as LED id 0, so
                 // echoes on either message are suppressed.
-                SetCallbackState(CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_ButtonState, (uint)CTCDCBUTTON_ID.CTCDCBUTTON_ID_LEDSTATE, (CTCDCBUTTON_STATE)setLedState.state);
+                SetCallbackState(CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_ButtonState, (uint)CTCDCBUTTON_ID.CTCDCBUTTON_ID_Led, (CTCDCBUTTON_STATE)setLedState.state);
                 SetCallbackState(CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_LedState, (uint)0, setLedState.state);
             }
 
@@ -1105,7 +1105,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
 
                 //Call to create a instance of CDC with new method: CTCreateInstanceEx
                 //We need to call CTIntrfu.dll's method to create a instance of CDC with CTIntrfu.dll's CTCreateInstanceEx method
-                if (CTIntrfuLibrary.CTCreateInstanceEx(ref CLSID_CTCDC, System.IntPtr.Zero, 0, ref IID_ICTCDC, null, null, AssemblyPath, null, ref Ptr_Interface) == HRes.S_OK)
+                if (CTIntrfuLibrary.CTCreateInstanceEx(ref CLSID_CTCDC, System.IntPtr.Zero, 0, ref IID_ICTCDC, null, null, AssemblyPath, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_Success)
                 {
                     CDCCtrl = (CTCDCLibrary.ICTCDC)Marshal.GetObjectForIUnknown(Ptr_Interface);
                     // A created instance that fails Initialize stays assigned, so Open continues

@@ -14,6 +14,9 @@ namespace Talrerio.Platform.Devices.Models.Demo
         /// </summary>
         private static Dictionary<Type, object> propStoreGetDict;
 
+        /// <summary>Values written through keys, returned by later reads of the same key.</summary>
+        private readonly Dictionary<IDeviceRepositoryKey, object> values = new Dictionary<IDeviceRepositoryKey, object>();
+
         static DemoApoDeviceRepository ()
         {
             propStoreGetDict = new Dictionary<Type, object>();
@@ -58,7 +61,13 @@ namespace Talrerio.Platform.Devices.Models.Demo
 
         public T GetValue<T>(IDeviceRepositoryKey key, DeviceRepositoryLocation location = DeviceRepositoryLocation.Talrerio)
         {
-            // EaxVector gets its default instance instead of default(T); every other type gets
+            object value;
+            if (key != null && values.TryGetValue(key, out value) && value is T)
+            {
+                return (T)value;
+            }
+
+            // A key never written: EaxVector gets its default instance instead of default(T); every other type gets
             // default(T), which is null for reference types such as string.
             if(typeof(T) == typeof(EaxVector))
             {
@@ -68,12 +77,12 @@ namespace Talrerio.Platform.Devices.Models.Demo
             return default(T);
         }
 
-        /// <summary>
-        /// Writes are discarded, so later reads never reflect them.
-        /// </summary>
         public void SetValue<T>(IDeviceRepositoryKey key, T val, DeviceRepositoryLocation location = DeviceRepositoryLocation.Talrerio)
         {
-           
+            if (key != null)
+            {
+                values[key] = val;
+            }
         }
 
         public void Dispose()

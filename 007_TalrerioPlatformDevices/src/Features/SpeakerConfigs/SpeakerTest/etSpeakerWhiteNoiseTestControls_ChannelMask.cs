@@ -9,6 +9,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
         /// Example: front left plus front right is 0x1 | 0x2 = 0x3, and adding the subwoofer gives
         /// 0xB.
         /// </summary>
+        SetWhiteNoise_ChannelMaskNone = 0x00000000,
         SetWhiteNoise_ChannelMaskFrontLeft = 0x00000001 /* please refer channelmask.h */,
         SetWhiteNoise_ChannelMaskFrontRight = 0x00000002 /* please refer channelmask.h */,
         SetWhiteNoise_ChannelMaskFrontCentre = 0x00000004 /* please refer channelmask.h */,

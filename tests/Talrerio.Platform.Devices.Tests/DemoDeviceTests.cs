@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using Talrerio.Platform.CoreAudio.Enumerations;
+using Talrerio.Platform.CoreAudio.Interfaces;
+using Talrerio.Platform.Devices.Features;
+using Talrerio.Platform.Devices.Features.Enrichers;
+using Talrerio.Platform.Devices.Models;
+using Xunit;
+
+namespace Talrerio.Platform.Devices.Tests
+{
+    /// <summary>
+    /// The demo device as DeviceManager builds it (demo factory, demo devices, feature pool). Only
+    /// features that need no WPF at run time are enriched here.
+    /// </summary>
+    public class DemoDeviceTests
+    {
+        private static readonly Assembly Devices = typeof(DeviceManager).Assembly;
+        private static readonly IDeviceEndpointFactory Factory = (IDeviceEndpointFactory)Activator.CreateInstance(
+            Devices.GetType("Talrerio.Platform.Devices.Models.Demo.DemoDeviceEndpointFactory"), true);
+
+        private static DeviceEndpoint DemoEndpoint(EDataFlow flow, params string[] featureIds)
+        {
+            var mmDevice = (IMMDevice)Devices.GetType("Talrerio.Platform.Devices.Models.Demo.DemoMmDevice")
+                .GetMethod("GetDemoMmDevice").Invoke(null, new object[] { flow });
+            var endpoint = Factory.CreateDeviceEndPoint(mmDevice);
+            foreach (var id in featureIds)
+            {
+                FeatureEnricherPool.Instance.Enrich(Factory.CreateFeatureEnrichTarget(endpoint), id);
+            }
+            return endpoint;
+        }
+
+        private static Device DemoDevice() =>
+            new Device(new List<DeviceEndpoint> { DemoEndpoint(EDataFlow.eCapture), DemoEndpoint(EDataFlow.eRender) }, new DefaultDeviceEndpointGrouper());
+
+        [Fact]
+        public void DemoDeviceHasActiveRenderAndCaptureEndpoints()
+        {
+            var device = DemoDevice();
+
+            Assert.Equal(2, device.DeviceEndpoints.Count);
+            Assert.Contains(device.DeviceEndpoints, ep => ep.DataFlow == EDataFlow.eRender);
+            Assert.Contains(device.DeviceEndpoints, ep => ep.DataFlow == EDataFlow.eCapture);
+            Assert.True(device.IsActive);
+        }
+
+        [Fact]
+        public void DefaultEndpointFallsBackToFirstEndpointOfTheFlow()
+        {
+            var render = DemoEndpoint(EDataFlow.eRender);
+            var capture = DemoEndpoint(EDataFlow.eCapture);
+            var manager = (DeviceManager)FormatterServices.GetUninitializedObject(typeof(DeviceManager));
+            typeof(DeviceManager).GetField("deviceEnumerator", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new NoDefaultEnumerator());
+            typeof(DeviceManager).GetProperty("DiscoveredDeviceEndpoints").SetValue(manager, new List<DeviceEndpoint> { capture, render });
+
+            Assert.Same(render, manager.GetDefaultRenderEndpoint());
+            Assert.Same(capture, manager.GetDefaultCaptureEndpoint());
+        }
+
+        [Fact]
+        public void FeatureWrittenThroughDemoEndpointReadsBack()
+        {
+            var svm = (IFeatureToggleable)DemoEndpoint(EDataFlow.eRender, "SVMFeatureId").GetFeature("SVMFeatureId");
+
+            svm.SetEnabled(true);
+            svm.SetValue(0.7f, "SmartVolumeEffectParameterId");
+
+            Assert.True(svm.IsEnabled());
+            Assert.Equal(0.7f, svm.GetValue<float>("SmartVolumeEffectParameterId"));
+        }
+
+        [Fact]
+        public void FeatureMarkedUnsupportedIsNotBuilt()
+        {
+            var render = DemoEndpoint(EDataFlow.eRender);
+            render.SetFeatureSupported("SVMFeatureId", FeatureSupportState.NotSupported);
+
+            Assert.Null(FeatureEnricherPool.Instance.Enrich(Factory.CreateFeatureEnrichTarget(render), "SVMFeatureId"));
+            Assert.Null(render.GetFeature("SVMFeatureId"));
+            Assert.Throws<EffectParameterNotSupportedException>(() =>
+                DemoEndpoint(EDataFlow.eRender, "SVMFeatureId").GetFeature("SVMFeatureId").GetValue<float>("NoSuchEffectParameterId"));
+        }
+
+        [Fact]
+        public void EndpointRemovedAndAddedUpdateTheDevice()
+        {
+            var capture = DemoEndpoint(EDataFlow.eCapture);
+            var device = new Device(new List<DeviceEndpoint> { capture }, new DefaultDeviceEndpointGrouper());
+            var events = new List<DeviceEventType>();
+            device.DeviceEventHandler += e => events.Add(e.EventType);
+
+            device.OnDeviceEndpointRemoved(capture);
+            Assert.Empty(device.DeviceEndpoints);
+
+            device.OnDeviceEndpointAdded(capture);
+            device.OnDeviceEndpointAdded(capture);
+            Assert.Same(capture, Assert.Single(device.DeviceEndpoints));
+            Assert.Equal(2, events.Count);
+            Assert.Equal(DeviceEventType.DeviceEndpointRemoved, events[0]);
+            Assert.Equal(DeviceEventType.DeviceEndpointAdded, events[1]);
+        }
+
+        /// <summary>Enumerator that has no default endpoint.</summary>
+        private class NoDefaultEnumerator : IMMDeviceEnumerator
+        {
+            private const int NotFound = unchecked((int)0x80070490);
+
+            public int EnumAudioEndpoints(EDataFlow dataFlow, uint stateMask, out IMMDeviceCollection devices) { devices = null; return NotFound; }
+            public int GetDefaultAudioEndpoint(EDataFlow dataFlow, ERole role, out IMMDevice endpoint) { endpoint = null; return NotFound; }
+            public int GetDevice(string id, out IMMDevice device) { device = null; return NotFound; }
+            public int RegisterEndpointNotificationCallback(IMMNotificationClient client) => 0;
+            public int UnregisterEndpointNotificationCallback(IMMNotificationClient client) => 0;
+        }
+    }
+}
