@@ -1,6 +1,6 @@
 using Talrerio.Platform.Lighting.Library;
 using static Talrerio.Platform.Lighting.Library.CTLEDCommon;
-using Talrerio.Platform.Lighting.Library.CTLEDMgr;
+using static Talrerio.Platform.Lighting.Library.CTLEDMgr;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -84,9 +84,9 @@ namespace Talrerio.Platform.Lighting
                 if (HResult.SUCCEEDED(ICTLedMgr.Open(vendorId, productId, null, null,
                                     hwConnectType, ledCount, false, ptrErrorCode, 0)))
                 {
-                    // One pointer-sized slot that the native Initialize, FillupAll and Cleanup
-                    // steps work through; it is freed in Close after CleanupLedInfo.
-                    pLedInfo = Marshal.AllocHGlobal(IntPtr.Size);
+                    // The slot the native Initialize, FillupAll and Cleanup steps work through; sized
+                    // for the colour layer FillupAll leaves there. Freed in Close after CleanupLedInfo.
+                    pLedInfo = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(CTColourLayerForMultipleLedGroups)));
                     return InitializeLedInfo(ledCount, maxGroupCount, maxLayerCount);
                 }
                 else
@@ -331,7 +331,7 @@ namespace Talrerio.Platform.Lighting
                 ledmgrPtr = IntPtr.Zero;
                 // A zero return is taken as success; on success ledmgrPtr holds the interface
                 // pointer that ReleaseLEDManager later releases.
-                if (CTIntrfuLibrary.CTCreateInstanceEx(ref IID_ICTLEDMGR, IntPtr.Zero, 0, ref CLSID_ICTLEDMGR_PARAM, default(IClassFactory), default(IntPtr), dllPath, default(IntPtr), out ledmgrPtr) == 0)
+                if (CTIntrfuLibrary.CTCreateInstanceEx(ref IID_ICTLEDMGR, IntPtr.Zero, 0, ref CLSID_ICTLEDMGR_PARAM, default(string), default(string), dllPath, default(string), ref ledmgrPtr) == 0)
                 {
                     ICTLedMgr = (ICTLEDMgr)Marshal.GetObjectForIUnknown(ledmgrPtr);
                     ICTLedMgr.Initialize(2, 0);

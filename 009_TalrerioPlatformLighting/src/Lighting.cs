@@ -105,7 +105,7 @@ namespace Talrerio.Platform.Lighting
                 case "SX2":
                 case "SX1":
                     // The IDs come from the device's first endpoint rather than from deviceId.
-                    LightingDevice lightingDevice = new LightingDevice(device.DeviceName, GetVendorId(device), GetProductId(device), CTLEDCommon.CTLED_ConnectionType.CTLED_ConnectionType_UsbHid);
+                    LightingDevice lightingDevice = new LightingDevice(device.DeviceName, GetVendorId(device), GetProductId(device), CTLEDCommon.CTLED_ConnectionType.CTLED_ConnectionType_BuiltIn);
                     // One USB HID channel with 1 LED, 1 group and 1 layer.
                     if (lightingDevice.Open(
                         CTLEDCommon.CTLED_HardwareType.CTLED_HardwareType_SeparateClockAndData,
@@ -117,7 +117,7 @@ namespace Talrerio.Platform.Lighting
                     }
                     break;
                 case "AE5":
-                    LightingDevice lightingDeviceA = new LightingDevice(device.DeviceName, GetVendorId(device), GetProductId(device), CTLEDCommon.CTLED_ConnectionType.CTLED_ConnectionType_UsbHid);
+                    LightingDevice lightingDeviceA = new LightingDevice(device.DeviceName, GetVendorId(device), GetProductId(device), CTLEDCommon.CTLED_ConnectionType.CTLED_ConnectionType_BuiltIn);
                     // First AE5 channel: USB HID with 5 LEDs, 5 groups and 1 layer.
                     if (lightingDeviceA.Open(
                         CTLEDCommon.CTLED_HardwareType.CTLED_HardwareType_SeparateClockAndData,
@@ -130,7 +130,7 @@ namespace Talrerio.Platform.Lighting
 
                     // Second AE5 channel on the Ci connection, opened even when the first one
                     // failed.
-                    LightingDevice lightingDeviceB = new LightingDevice(device.DeviceName, GetVendorId(device), GetProductId(device), CTLEDCommon.CTLED_ConnectionType.CTLED_ConnectionType_Ci);
+                    LightingDevice lightingDeviceB = new LightingDevice(device.DeviceName, GetVendorId(device), GetProductId(device), CTLEDCommon.CTLED_ConnectionType.CTLED_ConnectionType_External);
                     if (lightingDeviceB.Open(
                         CTLEDCommon.CTLED_HardwareType.CTLED_HardwareType_SeparateClockAndData,
                         10, //For Local Preview, we need matximum LEDs.
@@ -217,7 +217,7 @@ namespace Talrerio.Platform.Lighting
                         foreach (var lightingDevice in FindLightingDeviceWithDevicePath(devicePath))
                         {
                             Logger.Debug(String.Format("lightingDevice {0} Close", lightingDevice.DeviceId));
-                            // Close raises DISCONNECTED for each unit on the removed device.
+                            // Close raises DeviceUnitRemoved for each unit on the removed device.
                             lightingDevice.Close();
                         }
                         break;
@@ -447,7 +447,7 @@ namespace Talrerio.Platform.Lighting
                 // DevicePath is set only here, on a successful first open, and stays null
                 // otherwise. Hot-plug matching depends on it.
                 DevicePath = GetDevicePath();
-                DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.CONNECTED);
+                DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.DeviceUnitAdded);
             }
            
             return success;
@@ -462,7 +462,7 @@ namespace Talrerio.Platform.Lighting
             bool success = ledManager.Open(vendorId, productId, HwType, ConnType, ledCount, maxGroupCount, maxLayerCount);
             if (success)
             {
-                DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.CONNECTED);
+                DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.DeviceUnitAdded);
             }
 
             return success;
@@ -478,9 +478,9 @@ namespace Talrerio.Platform.Lighting
 
         public void Close()
         {
-            // DISCONNECTED is raised before the manager is closed, and it is raised even if the
+            // DeviceUnitRemoved is raised before the manager is closed, and it is raised even if the
             // channel never opened.
-            DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.DISCONNECTED);
+            DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.DeviceUnitRemoved);
             ledManager.Close();
         }
 
