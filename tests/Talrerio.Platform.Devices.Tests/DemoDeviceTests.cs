@@ -3,11 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading.Tasks;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Interfaces;
 using Talrerio.Platform.Devices.Features;
+using Talrerio.Platform.Devices.Features.Apo;
 using Talrerio.Platform.Devices.Features.Enrichers;
 using Talrerio.Platform.Devices.Models;
+using Talrerio.Platform.Devices.Selections;
 using Xunit;
 
 namespace Talrerio.Platform.Devices.Tests
@@ -102,6 +105,50 @@ namespace Talrerio.Platform.Devices.Tests
             Assert.Equal(2, events.Count);
             Assert.Equal(DeviceEventType.DeviceEndpointRemoved, events[0]);
             Assert.Equal(DeviceEventType.DeviceEndpointAdded, events[1]);
+        }
+
+        [Fact]
+        public async Task FeatureViewModelInterfacesReachTheAggregatedFeature()
+        {
+            var render = DemoEndpoint(EDataFlow.eRender, "SVMFeatureId");
+            IDevice device = new Device(new List<DeviceEndpoint> { render }, new DefaultDeviceEndpointGrouper());
+            var service = (DeviceEndpointSelectionService)FormatterServices.GetUninitializedObject(typeof(DeviceEndpointSelectionService));
+            var svm = (IValueToggleFeature)service.GetFeature(device, "SVMFeatureId");
+
+            await svm.SetEnabledAsync(true);
+            await svm.SetValueAsync(0.7f, "SmartVolumeEffectParameterId");
+
+            Assert.True(await svm.IsEnabledAsync());
+            Assert.Equal(0.7f, await svm.GetValueAsync<float>("SmartVolumeEffectParameterId"));
+            Assert.Same(render, device.DeviceEndpoints.Single().DeviceInformation);
+        }
+
+        [Fact]
+        public void ToggleEventNamesItsFeatureUntilDisposed()
+        {
+            var render = DemoEndpoint(EDataFlow.eRender, "SVMFeatureId");
+            var enableKey = (PropStoreDeviceRepositoryKey)((BasicToggleableFeature)render.GetFeature("SVMFeatureId")).EnableKey;
+            IToggleFeature svm = new AggregatedFeature(new List<DeviceEndpoint> { render }, "SVMFeatureId");
+            var featureIds = new List<string>();
+            svm.FeatureToggledHandler += e => featureIds.Add(((IPropertyChangedEvent)e).GetFeatureId());
+
+            render.OnPropertyValueChanged(render.DeviceEndpointId, enableKey.PropertyKey);
+            svm.Dispose();
+            render.OnPropertyValueChanged(render.DeviceEndpointId, enableKey.PropertyKey);
+
+            Assert.Equal(new[] { "SVMFeatureId" }, featureIds);
+        }
+
+        [Fact]
+        public void DefaultDeviceChangeReachesDeviceListeners()
+        {
+            var device = DemoDevice();
+            var events = new List<DeviceEventType>();
+            device.DeviceEventHandler += e => events.Add(e.EventType);
+
+            device.OnDefaultDeviceChanged(EDataFlow.eCapture, ERole.eConsole, "another endpoint");
+
+            Assert.Equal(DeviceEventType.DefaultDeviceChanged, Assert.Single(events));
         }
 
         /// <summary>Enumerator that has no default endpoint.</summary>

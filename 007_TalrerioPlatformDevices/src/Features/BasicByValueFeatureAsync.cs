@@ -8,7 +8,7 @@ namespace Talrerio.Platform.Devices.Features
     /// Adds async access on top of BasicByValueFeature; indexed calls go to a separate
     /// BasicFeatureAsync built over the same endpoint and repository.
     /// </summary>
-    public class BasicByValueFeatureAsync : BasicByValueFeature, IFeatureAsync
+    public class BasicByValueFeatureAsync : BasicByValueFeature, IFeatureAsync, IValueFeature
     {
         private BasicFeatureAsync basicFeatureAsync;
 
@@ -75,6 +75,21 @@ namespace Talrerio.Platform.Devices.Features
         public async Task SetValue<T>(T newValue, string effectId, int index)
         {
             await basicFeatureAsync.SetValue(newValue, effectId, index);
+        }
+
+        /// <summary>
+        /// IValueFeature forms of the async GetValue and SetValue above.
+        /// </summary>
+        public virtual Task<T> GetValueAsync<T>(string effectId, bool isDryRun = false) => GetValue<T>(effectId);
+
+        public virtual Task SetValueAsync<T>(T value, string effectId, bool isDryRun = false) => SetValue(value, effectId);
+
+        /// <summary>
+        /// The endpoint owns this feature and releases it with itself; a viewer's Dispose leaves
+        /// it in place.
+        /// </summary>
+        public virtual void Dispose()
+        {
         }
     }
 }

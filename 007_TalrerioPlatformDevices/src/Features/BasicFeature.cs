@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Talrerio.Platform.Devices.Features.CDCDevices;
 using Talrerio.Platform.Devices.Models;
+using Talrerio.Platform.Devices.Selections;
 
 namespace Talrerio.Platform.Devices.Features
 {
@@ -126,6 +127,12 @@ namespace Talrerio.Platform.Devices.Features
             return GetParamValue(EVENT_PARAM_CALLBACKVALUE);
         }
 
+        public string GetFeatureId()
+        {
+            // Null when the originator is not a feature (an effect parameter's event).
+            return (this.Originator as IFeature)?.FeatureId;
+        }
+
     }
 
 
@@ -133,7 +140,7 @@ namespace Talrerio.Platform.Devices.Features
     /// Common abstract Feature implementation, all "common behaviours" for Features should be implemented in this class.
     /// Right now all Features should extends this class, not commonBase.
     /// </summary>
-    public class BasicFeature : DevicePropertySupportedCommonBase, IFeature
+    public class BasicFeature : DevicePropertySupportedCommonBase, IFeature, IEffectParamFeature
     {
         public BasicFeature(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository, string featureId) : base(deviceEndpoint, deviceRepository)
         {
@@ -210,9 +217,18 @@ namespace Talrerio.Platform.Devices.Features
             }
         }
 
+        /// <summary>
+        /// Raised when one of the parameters added through AddEffectParameter reports a change.
+        /// </summary>
+        public event EffectParameterValueChangedDelegate EffectParameterValueChangedHandler;
+
         public virtual void AddEffectParameter(IEffectParameter effectParameter)
         {
             EffectParameters.Add(effectParameter);
+            if (effectParameter != null)
+            {
+                effectParameter.DevicePropertyChangedEventHandler += e => EffectParameterValueChangedHandler?.Invoke(e);
+            }
         }
 
         /// <summary>

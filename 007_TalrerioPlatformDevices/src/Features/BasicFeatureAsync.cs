@@ -8,7 +8,7 @@ namespace Talrerio.Platform.Devices.Features
     /// Same lookup as BasicFeature, but a parameter must implement the Async interface. A parameter
     /// with only the synchronous interface counts as unsupported.
     /// </summary>
-    public class BasicFeatureAsync : BasicFeature, IFeatureAsync
+    public class BasicFeatureAsync : BasicFeature, IFeatureAsync, IValueFeature
     {
         public BasicFeatureAsync(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository, string featureId) : base(deviceEndpoint, deviceRepository, featureId)
         {
@@ -69,6 +69,21 @@ namespace Talrerio.Platform.Devices.Features
             {
                 await IndexedEffectParameterAsync.SetValueAsync(index, newValue);
             }
+        }
+
+        /// <summary>
+        /// IValueFeature forms of the async GetValue and SetValue above.
+        /// </summary>
+        public virtual Task<T> GetValueAsync<T>(string effectId, bool isDryRun = false) => GetValue<T>(effectId);
+
+        public virtual Task SetValueAsync<T>(T value, string effectId, bool isDryRun = false) => SetValue(value, effectId);
+
+        /// <summary>
+        /// The endpoint owns this feature and releases it with itself; a viewer's Dispose leaves
+        /// it in place.
+        /// </summary>
+        public virtual void Dispose()
+        {
         }
     }
 }

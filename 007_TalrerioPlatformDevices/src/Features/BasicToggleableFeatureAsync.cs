@@ -1,6 +1,7 @@
 using Talrerio.Platform.Devices.Features.Effects;
 using System;
 using System.Threading.Tasks;
+using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Devices.Models;
 
 namespace Talrerio.Platform.Devices.Features
@@ -9,7 +10,7 @@ namespace Talrerio.Platform.Devices.Features
     /// Async toggle feature. Effect-parameter access is delegated to a separate BasicFeatureAsync
     /// instance.
     /// </summary>
-    public class BasicToggleableFeatureAsync : BasicToggleableFeature, IFeatureToggleableAsync
+    public class BasicToggleableFeatureAsync : BasicToggleableFeature, IFeatureToggleableAsync, IValueToggleFeature
     {
         private BasicFeatureAsync basicFeatureAsync;
 
@@ -31,6 +32,32 @@ namespace Talrerio.Platform.Devices.Features
             {
                 DeviceRepository = (IDeviceRepositoryAsync)base.DeviceRepository;
             }
+            // A change of the enable key arrives as this feature's property change.
+            DevicePropertyChangedEventHandler += e => FeatureToggledHandler?.Invoke(e);
+        }
+
+        public event FeatureToggledDelegate FeatureToggledHandler;
+
+        /// <summary>
+        /// IToggleFeature forms of the async IsEnabled and SetEnabled below.
+        /// </summary>
+        public virtual Task<bool> IsEnabledAsync(bool isDryRun = false) => IsEnabled();
+
+        public virtual Task SetEnabledAsync(bool enabled, bool isDryRun = false) => SetEnabled(enabled);
+
+        /// <summary>
+        /// IValueFeature forms of the async GetValue and SetValue below.
+        /// </summary>
+        public virtual Task<T> GetValueAsync<T>(string effectId, bool isDryRun = false) => GetValue<T>(effectId);
+
+        public virtual Task SetValueAsync<T>(T value, string effectId, bool isDryRun = false) => SetValue(value, effectId);
+
+        /// <summary>
+        /// The endpoint owns this feature and releases it with itself; a viewer's Dispose leaves
+        /// it in place.
+        /// </summary>
+        public virtual void Dispose()
+        {
         }
 
         #region IFeatureToggleableAsync Members   

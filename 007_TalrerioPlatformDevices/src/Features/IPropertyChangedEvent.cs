@@ -8,5 +8,6 @@ namespace Talrerio.Platform.Devices.Features
         IDeviceRepositoryKey GetRepositoryKey();
         string GetEffectParameterId();
         object GetValue();
+        string GetFeatureId();
     }
 }

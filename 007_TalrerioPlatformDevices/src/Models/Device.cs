@@ -9,12 +9,13 @@ namespace Talrerio.Platform.Devices.Models
     /// A group of endpoints seen as one device, kept sorted by form factor, raising add, remove and
     /// active-state events.
     /// </summary>
-    public class Device : IMMNotificationClient
+    public class Device : IMMNotificationClient, IDevice
     {
         public string DeviceName { get; set; }
         public List<DeviceEndpoint> DeviceEndpoints { get; }
         public bool IsActive { get; private set; }
         public event DeviceEventDelegate DeviceEventHandler;
+        IEnumerable<IDeviceEndpoint> IDevice.DeviceEndpoints => DeviceEndpoints;
 
         public IDeviceEndpointGrouper DeviceEndpointGrouper { get; set; }
         protected bool CheckIsActive()
@@ -108,8 +109,13 @@ namespace Talrerio.Platform.Devices.Models
             IsActive = isActive;
         }
 
+        /// <summary>
+        /// Raised for every device, since one of its endpoints may have become or stopped being
+        /// the default.
+        /// </summary>
         public void OnDefaultDeviceChanged(EDataFlow dataFlow, ERole deviceRole, string defaultDeviceId)
         {
+            DeviceEventHandler?.Invoke(new DeviceEvent(this, DeviceEventType.DefaultDeviceChanged));
         }
 
         public void OnPropertyValueChanged(string deviceId, PROPERTYKEY propertyKey)

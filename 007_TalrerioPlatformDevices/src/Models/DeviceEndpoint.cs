@@ -24,7 +24,7 @@ namespace Talrerio.Platform.Devices.Models
     /// <summary>
     /// Device endpoint.
     /// </summary>
-    public class DeviceEndpoint : IMMNotificationClient, VellaZa.ICallback, IDisposable, IAudioEndpoint
+    public class DeviceEndpoint : IMMNotificationClient, VellaZa.ICallback, IDisposable, IDeviceEndpoint, IDeviceInformation
     {
         private static readonly ILog Logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -530,6 +530,11 @@ namespace Talrerio.Platform.Devices.Models
         {
             return this.DeviceEndpointId == DeviceManager.Instance.GetActualDefaultEndpoint(DataFlow, role)?.DeviceEndpointId;
         }
+
+        public bool IsDefaultEndpoint(ERole role = ERole.eConsole) => IsDefault(role);
+
+        /// <summary>The endpoint identifies itself.</summary>
+        public IDeviceInformation DeviceInformation => this;
 
         /// <summary>
         /// Clear the cached supported audio formats and examine the endpoint again

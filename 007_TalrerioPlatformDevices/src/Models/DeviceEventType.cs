@@ -15,6 +15,7 @@ namespace Talrerio.Platform.Devices.Models
         DeviceMixerEndpointRemoved = 6,
         DeviceDiscovered = 7,
         InvalidDriverDeviceAdded = 8,
-        InvalidDriverDeviceRemoved = 9
+        InvalidDriverDeviceRemoved = 9,
+        DefaultDeviceChanged = 10
     }
 }

@@ -1035,14 +1035,15 @@ namespace Talrerio.Platform.Devices.Models
 		{
 			Logger.Debug(string.Format("OnDefaultDeviceChanged: {0}, {1}, {2}", dataFlow, deviceRole, defaultDeviceId));
 
-            // Forwarding is queued on the dispatcher, so mixer endpoints see the change after this
-            // method returns.
+            // Forwarding is queued on the dispatcher, so mixer endpoints and devices see the change
+            // after this method returns.
             DeviceContext.Instance.Dispatcher.BeginInvoke(new Action(() =>
             {
                 foreach (KeyValuePair<string, DeviceEndpoint> mixerDeviceEndpoint in MixerDiscoveredDeviceEndpoints)
                 {
                     mixerDeviceEndpoint.Value.OnDefaultDeviceChanged(dataFlow, deviceRole, defaultDeviceId);
                 }
+                DiscoveredDevices.ForEach(device => device.OnDefaultDeviceChanged(dataFlow, deviceRole, defaultDeviceId));
             }), DispatcherPriority.Normal);
 
 			Logger.Debug("OnDefaultDeviceChanged done.");

@@ -3,6 +3,8 @@ using Talrerio.Platform.Devices.Features.CDCDevices;
 using Talrerio.Platform.Devices.Features.Effects;
 using Talrerio.Platform.Devices.Models;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace Talrerio.Platform.Devices.Selections
 {
@@ -15,7 +17,7 @@ namespace Talrerio.Platform.Devices.Selections
     /// writes go to each endpoint. Methods ending in _FCFE rethrow FeatureCallFailedException, the
     /// others log it and return a default.
     /// </summary>
-    public class AggregatedFeature : IAggregatedFeature
+    public class AggregatedFeature : IAggregatedFeature, IValueToggleFeature
     {
         protected static readonly log4net.ILog Logger = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -28,6 +30,11 @@ namespace Talrerio.Platform.Devices.Selections
 
         public virtual event EffectParameterValueChangedDelegate EffectParameterValueChangedHanlder;
 
+        event EffectParameterValueChangedDelegate IEffectParamFeature.EffectParameterValueChangedHandler
+        {
+            add { EffectParameterValueChangedHanlder += value; }
+            remove { EffectParameterValueChangedHanlder -= value; }
+        }
 
         public AggregatedFeature()
         {
@@ -69,6 +76,38 @@ namespace Talrerio.Platform.Devices.Selections
         void OnFeatureChange(DevicePropertyChangedEvent devicePropertyChangedEvent)
         {
             FeatureToggledHandler?.Invoke(devicePropertyChangedEvent);
+        }
+
+        /// <summary>
+        /// Detaches from the first endpoint's feature, whose events the constructor joined.
+        /// </summary>
+        public virtual void Dispose()
+        {
+            var feature = SelecteDeviceEndpoints?.FirstOrDefault()?.GetFeature(FeatureId) as BasicFeature;
+            if (feature != null)
+            {
+                feature.DevicePropertyChangedEventHandler -= OnFeatureChange;
+                feature.EffectParameters.ForEach(effectParameter => effectParameter.DevicePropertyChangedEventHandler -= OnEffectParameterChange);
+            }
+        }
+
+        /// <summary>
+        /// Task forms of IsEnabled, SetEnabled, GetValue and SetValue, run on the caller's thread.
+        /// </summary>
+        public virtual Task<bool> IsEnabledAsync(bool isDryRun = false) => Task.FromResult(IsEnabled());
+
+        public virtual Task SetEnabledAsync(bool enabled, bool isDryRun = false)
+        {
+            SetEnabled(enabled);
+            return Task.CompletedTask;
+        }
+
+        public virtual Task<T> GetValueAsync<T>(string effectId, bool isDryRun = false) => Task.FromResult(GetValue<T>(effectId));
+
+        public virtual Task SetValueAsync<T>(T value, string effectId, bool isDryRun = false)
+        {
+            SetValue(value, effectId);
+            return Task.CompletedTask;
         }
 
 

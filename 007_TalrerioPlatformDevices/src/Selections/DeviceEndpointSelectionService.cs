@@ -106,6 +106,14 @@ namespace Talrerio.Platform.Devices.Selections
             return new AggregatedFeature(selecteDeviceEndpoints, featureId);
         }
 
+        /// <summary>
+        /// The aggregated feature for a device given through IDevice; null unless it is a Device.
+        /// </summary>
+        public virtual AggregatedFeature GetFeature(IDevice device, string featureId, EDataFlow dataFlow = EDataFlow.eRender)
+        {
+            return GetAggregatedFeature(device as Device, featureId, dataFlow);
+        }
+
         public virtual IAggregatedFeatureAsync GetAggregatedFeatureAsync(Device device, string featureId, EDataFlow dataFlow = EDataFlow.eRender)
         {
             if (device == null)
