@@ -158,11 +158,10 @@ namespace Talrerio.Platform.HIDMgr
         }
     }
 
-    public class HIDControl
+    public partial class HIDControl
     {
         // Init the log
         private static readonly ILog Logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-        public CTHIDRpALibrary.ICTHIDRpA HIDCtrl;
         public enum FeatureAvailability
         {
             Supported,
@@ -178,7 +177,8 @@ namespace Talrerio.Platform.HIDMgr
         {
             Audio = 0x00000000,
             Keyboard = 0x00000001,
-            Mouse = 0x00000002
+            Mouse = 0x00000002,
+            Not_Supported = 0xFFFFFFFF
         }
 
         public enum FeatureValueType

@@ -7,10 +7,8 @@ using log4net.Layout;
 using log4net.Appender;
 using log4net.Config;
 
-using CTKbMsLibrary;
 using Talrerio.Platform.Devices;
 using System.Windows.Media;
-using CommPrefs;
 
 namespace Talrerio.Platform.HIDMgr
 {

@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Interop;
 using System.Windows.Controls;
 using CTHIDRpALibrary;
-using CTHIDRpALibrary.Hardware;
 using log4net;
 
 
@@ -302,7 +301,7 @@ namespace Talrerio.Platform.HIDMgr
                 List<UInt32> nListSpeed = new List<UInt32>();
                 List<Color> nListColor = new List<Color>();
 
-                int nNumKBKeys = this.nNumTotalKeyboardKeys;
+                int nNumKBKeys = nNumTotalKeyboardKeys;
                 int nNumKeys = AnLEDPreset.individualKeyInfo.Length;
 
                 // Marks which keyboard keys have their own setting; every unmarked key is sent as
@@ -526,7 +525,7 @@ namespace Talrerio.Platform.HIDMgr
                 List<UInt32> nListSpeed = new List<UInt32>();
                 List<Color> nListColor = new List<Color>();
 
-                int nNumKBKeys = this.nNumTotalMouseLEDs;
+                int nNumKBKeys = nNumTotalMouseLEDs;
                 int nNumKeys = AnLEDPreset.individualKeyInfo.Length;
 
                 bool[] fIndividualOverwrite = new bool[nNumKBKeys];

@@ -5,9 +5,7 @@ using System.Linq;
 using CTHIDRpALibrary;
 
 using Talrerio.Platform.HIDMgr;
-using Talrerio.Platform.DeviceLib;
 using System.Windows;
-using Talrerio.Platform.ComponentLib;
 using log4net.Config;
 
 namespace Talrerio.Platform.HIDMgr

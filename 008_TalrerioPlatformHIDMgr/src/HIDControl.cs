@@ -295,7 +295,7 @@ namespace Talrerio.Platform.HIDMgr
                 // directory, not from the registry.
                 string strInterFaceDllPath = System.AppDomain.CurrentDomain.BaseDirectory + CTHIDRpA_DLL_Path + Path.DirectorySeparatorChar + CTHIDRpA_DLL;
 
-                if (CTIntrfuLibrary.CTCreateInstanceEx(ref CCLSGUID, IntPtr.Zero, 0, ref IGUID, null, null, strInterFaceDllPath, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_SOK)
+                if (CTIntrfuLibrary.CTCreateInstanceEx(ref CCLSGUID, IntPtr.Zero, 0, ref IGUID, null, null, strInterFaceDllPath, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_Success)
                 {
                     HIDCtrl = (CTHIDRpALibrary.ICTHIDRpA)(Marshal.GetObjectForIUnknown(Ptr_Interface));
 
@@ -394,7 +394,7 @@ namespace Talrerio.Platform.HIDMgr
                     ushort wNotificationCookie = 0;
                     if (HIDCtrl.RegisterNotificationCallback(CTHIDRpANotifyProc, lparamUserData, dwFlag, IntPtr.Zero, ref wNotificationCookie) == HRes.S_OK)
                     {
-                        uint hr = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, wProductRevision, wExtraInfo, null, ref dwDetailErrorCode, dwFlag);
+                        uint hr = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, wProductRevision, wExtraInfo, null, out dwDetailErrorCode, dwFlag);
                         Util.PrintDebug("WPF AAAAA HIDControl HIDCtrl.Open(" + AProductID + "), hr = " + hr);
                         // S_FALSE also counts as a successful open, so a device that opens with a
                         // warning code is still used. The detail error code is checked separately

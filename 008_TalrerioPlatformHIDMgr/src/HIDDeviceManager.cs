@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Talrerio.Platform.HIDRpALibrary;
 
 namespace Talrerio.Platform.HIDMgr
 {

@@ -112,7 +112,7 @@ namespace Talrerio.Platform.HIDMgr
                 // base directory, for example <base>\Platform\CTMacroMgr.dll. It is not found
                 // through COM registration.
                 string PluginsPath = AppDomain.CurrentDomain.BaseDirectory + CTMacroMgr_DLL_Path + Path.DirectorySeparatorChar + CTMacroMgr_DLL;
-                if (CTIntrfuLibrary.CTCreateInstanceEx(ref CLSGUID, IntPtr.Zero, 0, ref IIDGUID, null, null, PluginsPath, null, ref Ptr_InterfaceForCTMacroMgr) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_SUCCESS)
+                if (CTIntrfuLibrary.CTCreateInstanceEx(ref CLSGUID, IntPtr.Zero, 0, ref IIDGUID, null, null, PluginsPath, null, ref Ptr_InterfaceForCTMacroMgr) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_Success)
                 {
                     // If creation fails or throws, MacroMgrCtrl stays null and the constructor
                     // does not throw. Every later call that uses MacroMgrCtrl without a check will

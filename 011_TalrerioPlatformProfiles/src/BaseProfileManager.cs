@@ -93,7 +93,7 @@ namespace Talrerio.Platform.Profiles
         }
 
         //list is grouped by custom/factory/device profile and sorted by name
-        public void SortProfileList()
+        public virtual void SortProfileList()
         {
             // The final order is custom by name, then device by Id, then factory by Order with Id
             // as the tie-break. A null Name or Id throws in the comparer.
@@ -216,7 +216,7 @@ namespace Talrerio.Platform.Profiles
             fileIO.FileDelete(profile.FilePath);
         }
 
-        public virtual void RevertProfile(string Id, bool isOnlyRevert)
+        public virtual void RevertProfile(string Id, bool isOnlyRevert = false)
         {
             var profile = ProfileList.FirstOrDefault(p => p.Id == Id);
             if (profile == null)
@@ -305,7 +305,7 @@ namespace Talrerio.Platform.Profiles
         /// An unknown Id is silently ignored. onlySetCurrentProfile switches without commit and
         /// without raising the event.
         /// </summary>
-        public virtual void SetActiveProfileId(string Id, bool onlySetCurrentProfile)
+        public virtual void SetActiveProfileId(string Id, bool onlySetCurrentProfile = false)
         {
             var profile = ProfileList.FirstOrDefault(p => p.Id == Id);
             if (profile != null)

@@ -7,7 +7,6 @@ using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Storage;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using Talrerio.Platform.Profiles.Features;
-using Talrerio.Platform.CoreAudio.Devices;
 using Talrerio.Platform.Storage.Preset;
 using System.Reflection;
 using Talrerio.Platform.CoreAudio.Enumerations;
@@ -279,17 +278,17 @@ namespace Talrerio.Platform.Profiles
                         case SVMPlusMode.None:
                             setting.SVM.Enable = false;
                             setting.SVM.Level = 0.74f;
-                            setting.SVM.Mode = SVMMode.Wide;
+                            setting.SVM.Mode = Devices.Features.SVMMode.Wide;
                             break;
                         case SVMPlusMode.Wide:
                             setting.SVM.Enable = true;
                             setting.SVM.Level = setting.SVMMode.Level;
-                            setting.SVM.Mode = SVMMode.Wide;
+                            setting.SVM.Mode = Devices.Features.SVMMode.Wide;
                             break;
                         case SVMPlusMode.Narrow:
                             setting.SVM.Enable = true;
                             setting.SVM.Level = 0.74f;
-                            setting.SVM.Mode = SVMMode.Narrow;
+                            setting.SVM.Mode = Devices.Features.SVMMode.Narrow;
                             break;
                     }
                     
@@ -618,7 +617,7 @@ namespace Talrerio.Platform.Profiles
         /// With valuesOnly set, no feature lists are built, so the result only carries values and
         /// is not bound to the device.
         /// </summary>
-        public static Profile FromJson(Device device, string filePath,bool valuesOnly)
+        public static Profile FromJson(Device device, string filePath,bool valuesOnly = false)
         {
             Profile profile = new ConfigIO(filePath).Load<Profile>();
             if (profile != null)

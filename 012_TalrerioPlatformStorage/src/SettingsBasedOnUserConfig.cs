@@ -742,7 +742,7 @@ namespace Talrerio.Platform.Storage
 
         public Dictionary<string, string> GetEQSlot1SelectedPresetIds(string productId)
         {
-            return Talrerio.Platform.Storage.UserSettings.UserSettings.Default.GetEQSlot0SelectedPresetIds(productId);
+            return Talrerio.Platform.Storage.UserSettings.UserSettings.Default.GetEQSlot1SelectedPresetIds(productId);
         }
 
         public string GetEQSlot2SelectedPresetId(string productId, string configType)
@@ -758,7 +758,7 @@ namespace Talrerio.Platform.Storage
 
         public Dictionary<string, string> GetEQSlot2SelectedPresetIds(string productId)
         {
-            return Talrerio.Platform.Storage.UserSettings.UserSettings.Default.GetEQSlot0SelectedPresetIds(productId);
+            return Talrerio.Platform.Storage.UserSettings.UserSettings.Default.GetEQSlot2SelectedPresetIds(productId);
         }
 
         public string GetEQSlot3SelectedPresetId(string productId, string configType)
@@ -774,7 +774,7 @@ namespace Talrerio.Platform.Storage
 
         public Dictionary<string, string> GetEQSlot3SelectedPresetIds(string productId)
         {
-            return Talrerio.Platform.Storage.UserSettings.UserSettings.Default.GetEQSlot0SelectedPresetIds(productId);
+            return Talrerio.Platform.Storage.UserSettings.UserSettings.Default.GetEQSlot3SelectedPresetIds(productId);
         }
 
         public string GetEQSlot0SelectedPresetId(string productId, string configType)

@@ -14,6 +14,12 @@ namespace CTHIDRpALibrary
         public byte bBlue;
     }
 
+    public enum TARGET : uint
+    {
+        TARGET_DEFAULT = 0,
+        TARGET_HARDWARE
+    }
+
     public enum CTDeviceCategory : uint
     {
         CTDEVICECATEGORY_XLOGO = 0,
@@ -424,6 +430,10 @@ namespace CTHIDRpALibrary
     {
         public PROFILETYPEID paramProfileTypeID;
         public byte bIndex;
+        // Packed bytes: bit 7 is a flag (factory default / customization / autosave), bits 0-6 the value.
+        public uint bDefaultCustom1Category7;
+        public uint bCustomization1Subcategory7;
+        public uint bAutosave1Reserved7;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
@@ -894,10 +904,73 @@ namespace CTHIDRpALibrary
 
     public enum VT1728MALCOLMSCPQUERY_ParamType : uint
     {
+        // Band and voice settings run consecutively: callers send band i as Band1 + i (98 + i).
+        SCP_SETTING_SURROUND_ENABLE_LV0 = 64,
+        SCP_SETTING_SURROUND_LEVEL_LV0 = 65,
+        SCP_SETTING_SURROUND_MODE = 66,
+        SCP_SETTING_CRYSTALIZER_ENABLE_LV0 = 67,
+        SCP_SETTING_CRYSTALIZER_LEVEL_LV0 = 68,
+        SCP_SETTING_BASS_ENABLE_LV0 = 69,
+        SCP_SETTING_BASS_LEVEL_LV0 = 70,
+        SCP_SETTING_BASS_CUTOFFFREQ = 71,
+        SCP_SETTING_SVM_ENABLE_LV0 = 72,
+        SCP_SETTING_SVM_LEVEL_LV0 = 73,
+        SCP_SETTING_SVM_PLUS_MODE = 74,
+        SCP_SETTING_DIALOGPLUS_ENABLE_LV0 = 75,
+        SCP_SETTING_DIALOGPLUS_LEVEL_LV0 = 76,
+        SCP_SETTING_DIALOGPLUS_MODE = 77,
+        SCP_SETTING_DOLBYDIGITAL_MODE = 78,
+        SCP_SETTING_AEC_Enable = 79,
+        SCP_SETTING_AEC_Level = 80,
+        SCP_SETTING_ENABLE_ACOUSTICECHOCANCEL = 81,
+        SCP_SETTING_GraphicEQ_Enable = 82,
+        SCP_SETTING_GraphicEQ_PreAmp = 83,
+        SCP_SETTING_GraphicEQ_Band1 = 98,
+        SCP_SETTING_GraphicEQ_Band2 = 99,
+        SCP_SETTING_GraphicEQ_Band3 = 100,
+        SCP_SETTING_GraphicEQ_Band4 = 101,
+        SCP_SETTING_GraphicEQ_Band5 = 102,
+        SCP_SETTING_GraphicEQ_Band6 = 103,
+        SCP_SETTING_GraphicEQ_Band7 = 104,
+        SCP_SETTING_GraphicEQ_Band8 = 105,
+        SCP_SETTING_GraphicEQ_Band9 = 106,
+        SCP_SETTING_GraphicEQ_Band10 = 107,
+        SCP_SETTING_VoiceFX_1_1 = 108,
+        SCP_SETTING_VoiceFX_2_1 = 109,
+        SCP_SETTING_VoiceFX_3_1 = 110,
+        SCP_SETTING_VoiceFX_4_1 = 111,
+        SCP_SETTING_VoiceFX_5_1 = 112,
+        SCP_SETTING_VoiceFX_6_1 = 113,
+        SCP_SETTING_VoiceFX_7_1 = 114,
+        SCP_SETTING_VoiceFX_8_1 = 115,
+        SCP_SETTING_VoiceFX_Enable = 116,
     }
 
     public enum VT1728MALCOLMSCPQUERY_SourceID : uint
     {
+        SCP_SOURCE_SETTING_SURROUND_ENABLE_LV0 = 64,
+        SCP_SOURCE_SETTING_SURROUND_LEVEL_LV0 = 65,
+        SCP_SOURCE_SETTING_SURROUND_MODE_IS_NORMAL = 66,
+        SCP_SOURCE_SETTING_CRYSTALIZER_ENABLE_LV0 = 67,
+        SCP_SOURCE_SETTING_CRYSTALIZER_LEVEL_LV0 = 68,
+        SCP_SOURCE_SETTING_BASS_ENABLE_LV0 = 69,
+        SCP_SOURCE_SETTING_BASS_LEVEL_LV0 = 70,
+        SCP_SOURCE_SETTING_BASS_CUTOFFFREQ = 71,
+        SCP_SOURCE_SETTING_SVM_ENABLE_LV0 = 72,
+        SCP_SOURCE_SETTING_SVM_LEVEL_LV0 = 73,
+        SCP_SOURCE_SETTING_SVM_PLUS_MODE = 74,
+        SCP_SOURCE_SETTING_DIALOGPLUS_ENABLE_LV0 = 75,
+        SCP_SOURCE_SETTING_DIALOGPLUS_LEVEL_LV0 = 76,
+        SCP_SOURCE_SETTING_DIALOGPLUS_MODE = 77,
+        SCP_SOURCE_SETTING_DOLBYDIGITAL_IS_ON = 78,
+        SCP_SOURCE_SETTING_AEC_Enable = 79,
+        SCP_SOURCE_SETTING_GraphicEQ_Enable = 80,
+        SCP_SOURCE_SETTING_GraphicEQ_PreAmp = 81,
+        SCP_SOURCE_SETTING_GraphicEQ_Band1 = 82,
+        SCP_SOURCE_SETTING_VoiceFX_1_1 = 83,
+        SCP_SOURCE_SETTING_VoiceFX_Enable = 84,
+        // Another name callers use for the source of every EQ band.
+        SPEAKEREQ_BAND2_GAIN = SCP_SOURCE_SETTING_GraphicEQ_Band1,
     }
 
 }

@@ -42,7 +42,12 @@ namespace Talrerio.Platform.Devices.Features
         Invalid = -1,
         Normal = 0,
         Wide = 1,
-        UltraWide = 2
+        UltraWide = 2,
+
+        // Other names callers use for the same values: Dsp is the default processing mode, Off
+        // a mode in which no surround is applied.
+        Dsp = Normal,
+        Off = Invalid
     }
 
     /// <summary>
@@ -54,7 +59,10 @@ namespace Talrerio.Platform.Devices.Features
         Off = 0,
         Normal = 1,
         Balanced = 2,
-        DialogFocus = 3
+        DialogFocus = 3,
+
+        // Another name callers use for the same value.
+        Unknown = Invalid
     }
 
     /// <summary>

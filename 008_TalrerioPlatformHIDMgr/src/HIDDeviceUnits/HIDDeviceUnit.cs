@@ -2,7 +2,6 @@ using log4net;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
-using CTIntrfu;
 using System.IO;
 using System.Reflection;
 using Talrerio.Platform.Devices.Units;
@@ -269,7 +268,7 @@ namespace Talrerio.Platform.HIDMgr.HIDDeviceUnits
 
                 // On success Ptr_Interface holds a reference that ReleaseComObject gives back with
                 // Marshal.Release.
-                if (CTIntrfuLibrary.CTCreateInstanceEx(ref tempGuidCls, IntPtr.Zero, 0, ref tempGuidInterface, null, null, path, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_SUCCESS)
+                if (CTIntrfuLibrary.CTCreateInstanceEx(ref tempGuidCls, IntPtr.Zero, 0, ref tempGuidInterface, null, null, path, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_Success)
                 {
                     HIDCtrl = (CTHIDRpALibrary.ICTHIDRpA)Marshal.GetObjectForIUnknown(Ptr_Interface);
                     try
@@ -351,7 +350,7 @@ namespace Talrerio.Platform.HIDMgr.HIDDeviceUnits
                     ushort pwCookie = 0;
                     if (HIDCtrl.RegisterNotificationCallback(CTHIDRpANotifyProc, lparamUserData, dwFlags, IntPtr.Zero, ref pwCookie) == HRes.S_OK)
                     {
-                        uint nResult = HIDCtrl.Open((ushort)vendorID, (ushort)productID, ADeviceSerialNumber, wNumTransferFinish, wTransferTotal, null, ref dwDetailErrorCode, dwFlags);
+                        uint nResult = HIDCtrl.Open((ushort)vendorID, (ushort)productID, ADeviceSerialNumber, wNumTransferFinish, wTransferTotal, null, out dwDetailErrorCode, dwFlags);
 
                         Logger.Info("WPF AAAAA HIDControl HIDCtrl.Open(" + productID.ToString()+"), hr = "+ nResult.ToString());
                         // S_FALSE is treated as a successful open as well.
@@ -360,7 +359,7 @@ namespace Talrerio.Platform.HIDMgr.HIDDeviceUnits
                             nVendorID = (ushort)vendorID;
                             nProductID = (ushort)productID;
 
-                            DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.NORMAL);
+                            DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.DeviceUnitAdded);
 
                             Logger.Info("dwDetailErrorCode = " + dwDetailErrorCode);
                         }

@@ -52,7 +52,7 @@ namespace Talrerio.Platform.HIDMgr.HIDDeviceUnits
         /// </summary>
         private void OnDeviceEvent(DeviceEvent deviceEvent)
         {
-            if (DeviceEventType.DeviceConnected.Equals(deviceEvent.EventType) && deviceEvent.DeviceId != null)
+            if (DeviceEventType.DeviceAdded.Equals(deviceEvent.EventType) && deviceEvent.DeviceId != null)
             {
                 // Events without a device id are ignored.
                 ReleaseDeviceUnits(deviceEvent.DeviceId);

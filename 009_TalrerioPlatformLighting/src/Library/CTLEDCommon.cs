@@ -64,7 +64,9 @@ namespace Talrerio.Platform.Lighting.Library
         {
             CTLED_ConnectionType_BuiltIn = 0,
             CTLED_ConnectionType_External = 1,
-            CTLED_ConnectionType_Unknown = 0xFF
+            CTLED_ConnectionType_Unknown = 0xFF,
+            // Another name callers use for the same value.
+            CTLED_LIB_BOTH = CTLED_ConnectionType_External
         }
 
         public enum CTLED_HardwareType : byte
@@ -118,7 +120,9 @@ namespace Talrerio.Platform.Lighting.Library
             /// and cannot list both as case labels.
             /// </summary>
             CTLED_PatternDirection_Unknown = 0xFFFFFFFF,
-            CTLED_PatternDirection_NotApplicable = 0xFFFFFFFF
+            CTLED_PatternDirection_NotApplicable = 0xFFFFFFFF,
+            // Another name callers use for the same value: "no direction given".
+            CTLED_EnablePatternSentinel = CTLED_PatternDirection_NotApplicable
         }
 
         public enum CTLED_PatternDirectionFlag : uint
@@ -130,7 +134,9 @@ namespace Talrerio.Platform.Lighting.Library
             /// zero-initialised struct means Looping, not "unset".
             /// </summary>
             CTLED_PatternDirectionFlag_Unknown = 0xFFFFFFFF,
-            CTLED_PatternDirectionFlag_NotApplicable = 0xFFFFFFFF
+            CTLED_PatternDirectionFlag_NotApplicable = 0xFFFFFFFF,
+            // Another name callers use for the same value: "no flag given".
+            CTLED_PatternFlags_Sentinel = CTLED_PatternDirectionFlag_NotApplicable
         }
 
         public enum CTMOUSE_LEDIndex : uint

@@ -1,9 +1,7 @@
 using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Talrerio.Platform.Common.Data;
 using Talrerio.Platform.Storage;
-using Talrerio.Platform.Storage.Util;
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Models;
 using System;

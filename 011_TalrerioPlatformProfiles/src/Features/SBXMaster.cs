@@ -3,9 +3,7 @@ namespace Talrerio.Platform.Profiles.Features
     using System;
     using Talrerio.Platform.CoreAudio.Enumerations;
     using Talrerio.Platform.Devices;
-    using Talrerio.Platform.Devices.Interfaces;
     using Talrerio.Platform.Devices.Models;
-    using Talrerio.Platform.Devices.Properties;
     using Talrerio.Platform.Devices.Selections;
     using Newtonsoft.Json;
 

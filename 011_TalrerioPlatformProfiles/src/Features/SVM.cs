@@ -15,7 +15,7 @@ namespace Talrerio.Platform.Profiles.Features
     {
         public bool Enable { get; set; }
         public float Level { get; set; }
-        public SVMMode Mode { get; set; }
+        public Devices.Features.SVMMode Mode { get; set; }
         public SVMPlusMode PlusMode { get; set; }
         private AggregatedSvmFeature aggregatedSvmFeature;
 

@@ -14,8 +14,9 @@ namespace Talrerio.Platform.Profiles.Features
         public List<SpeakerCalibratorChannel> Channels;
 
         public SpeakerCalibrator(Device device)
-            : base(device, "CalibrationFeatureId", EDataFlow.eRender)
+            : base("CalibrationFeatureId", EDataFlow.eRender)
         {
+            this.device = device;
             // Always eight channels, so index i maps directly to the device parameter index i.
             Channels = new List<SpeakerCalibratorChannel>(NUM_CHANNELS);
 

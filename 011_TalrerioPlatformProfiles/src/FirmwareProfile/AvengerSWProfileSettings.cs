@@ -7,13 +7,8 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
     using Talrerio.Platform.Devices.Selections;
     using Talrerio.Platform.HIDMgr;
     using Talrerio.Platform.Profiles;
-    using Talrerio.Platform.Devices.Interfaces;
     using Talrerio.Platform.Devices.Models;
-    using Talrerio.Platform.Devices.Loader;
     using Talrerio.Platform.Profiles.Features;
-    using Talrerio.Platform.Storage.Dao;
-    using Talrerio.Platform.Storage.Entity;
-    using Talrerio.Platform.Storage.Json;
     using CTHIDRpALibrary;
 
     /// <summary>
@@ -554,7 +549,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
             }
         }
 
-        private float SVMModeValue(SVMMode nMode)
+        private float SVMModeValue(Talrerio.Platform.Devices.Features.SVMMode nMode)
         {
             return (float)Convert.ToDouble(nMode);
         }

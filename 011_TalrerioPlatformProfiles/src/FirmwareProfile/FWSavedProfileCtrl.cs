@@ -51,7 +51,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         /// ProfileSelectedChanged through the property setter. If hidCtrl is null or the profile
         /// count cannot be read, the list stays empty and no ProfileInfoChanged is raised.
         /// </summary>
-        public void InitializeProfileList(bool bSendCallback)
+        public void InitializeProfileList(bool bSendCallback = true)
         {
             ClearCurrentValueList();
 

@@ -16,6 +16,10 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         PROFILETYPEID_Playback = 0x00000000,
         PROFILETYPEID_Record = 0x00000001,
         PROFILETYPEID_Device = 0x00000004,
+        /// <summary>
+        /// Category byte (low 7 bits) of a user saved profile; 126 is save-in-play.
+        /// </summary>
+        ProfileTypeID_Custom = 0x0000007F,
 
         /// <summary>
         /// All bits set, 0xFFFFFFFF, marks a type the device did not report.

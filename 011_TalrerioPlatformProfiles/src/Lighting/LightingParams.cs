@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 
-using Talrerio.Platform.Lighting.Library.CTLEDCommon;
+using static Talrerio.Platform.Lighting.Library.CTLEDCommon;
 
 using Newtonsoft.Json;
 
@@ -17,11 +17,11 @@ namespace Talrerio.Platform.Profiles.Lighting
         /// When the JSON omits Direction or DirectionFlag, loading fills in the sentinel defaults
         /// instead of enum zero. Saving always writes both.
         /// </summary>
-        [JsonProperty(DefaultValueHandling = DefaultValueHandling.IncludeAndPopulate)]
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Populate)]
         [DefaultValue(CTLED_PatternDirection.CTLED_EnablePatternSentinel)]
         public CTLED_PatternDirection Direction { get; set; }
 
-        [JsonProperty(DefaultValueHandling = DefaultValueHandling.IncludeAndPopulate)]
+        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Populate)]
         [DefaultValue(CTLED_PatternDirectionFlag.CTLED_PatternFlags_Sentinel)]
         public CTLED_PatternDirectionFlag DirectionFlag { get; set; }
 

@@ -5,7 +5,7 @@ using Talrerio.Platform.Lighting;
 using Talrerio.Platform.Storage;
 using log4net;
 using Newtonsoft.Json;
-using Talrerio.Platform.Lighting.Library.CTLEDCommon;
+using static Talrerio.Platform.Lighting.Library.CTLEDCommon;
 
 namespace Talrerio.Platform.Profiles.Lighting
 {

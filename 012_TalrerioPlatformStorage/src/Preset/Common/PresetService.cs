@@ -1,5 +1,3 @@
-using Talrerio.Platform.Devices.Common;
-using Talrerio.Platform.Devices.Effects;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using System;

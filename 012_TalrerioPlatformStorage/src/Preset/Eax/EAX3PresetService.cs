@@ -167,7 +167,7 @@ namespace Talrerio.Platform.Storage.Preset.Eax
             // The name must be unique among all custom presets, whatever their config type.
             if (presetConfig.Any(c => c.Type == PresetType.Custom && c.Name == name))
             {
-                throw new Exceptions.PresetExistsException("There is a existing preset with the same name.");
+                throw new PresetExistsException("There is a existing preset with the same name.");
             }
 
             // A new custom preset copies the settings of the default custom preset for this config

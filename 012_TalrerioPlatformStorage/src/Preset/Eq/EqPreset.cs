@@ -1,5 +1,3 @@
-using Talrerio.Platform.Storage.Models;
-using Talrerio.Platform.Storage.Models.Preset.Eq;
 using System;
 using System.Collections.Generic;
 

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Devices.Products;
 using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.HIDMgr;
 using CTHIDRpALibrary;
-using Talrerio.Platform.Storage.Services.Preset;
 
 namespace Talrerio.Platform.Storage.Preset.Eq
 {
