@@ -53,14 +53,26 @@ namespace CTHIDRpALibrary
     }
 
     /// <summary>
-    /// One attached device (vendor, product, names). A Set*ControlParam stores the parameter block
-    /// under its message; the matching Get copies it back (set and get messages pair by value).
+    /// One attached device (vendor, product, names). A Set*ControlParam keeps the parameter block
+    /// of its message; the paired Get fills its own block with the same-named fields, per slot
+    /// (dwIndexSlotProfile) where the block has one. LED colour blocks are kept per slot.
     /// </summary>
     public class CTHIDRpA : ICTHIDRpA
     {
         private const uint S_OK = 0, E_FAIL = 0x80004005;
-        private readonly Dictionary<uint, byte[]> deviceParams = new Dictionary<uint, byte[]>();
-        private readonly Dictionary<uint, byte[]> generalParams = new Dictionary<uint, byte[]>();
+
+        // Set message and block, and the Get message and block that read it back.
+        private static readonly (Enum set, Type setBlock, Enum get, Type getBlock)[] pairs =
+        {
+            (SETDEVICECONTROL_Msg.CT_HIDControl_SetTalrerioLedActiveSlot, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot), GETDEVICECONTROL_Msg.CT_HIDControl_GetTalrerioLedActiveSlot, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot)),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_TalrerioLedPattern, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedPattern), GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetTalrerioLedPattern, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedPattern)),
+            (SETDEVICECONTROL_Msg.CT_HIDControl_SetTalrerioLedState, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedState), GETDEVICECONTROL_Msg.CT_HIDControl_GetTalrerioLedState, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedState)),
+            (SETDEVICECONTROL_Msg.CT_HIDControl_SetAutoSleepMode, typeof(SETDEVICECONTROLPARAM_SetAutoSleepMode), GETDEVICECONTROL_Msg.CT_HIDControl_GetAutoSleepMode, typeof(GETDEVICECONTROLPARAM_GetAutoSleepMode)),
+            (SETDEVICECONTROL_Msg.CT_HIDControl_SetAudioPromptControl, typeof(SETDEVICECONTROLPARAM_SetAudioPromptControl), GETDEVICECONTROL_Msg.CT_HIDControl_GetAudioPromptControl, typeof(GETDEVICECONTROLPARAM_GetAudioPromptControl)),
+            (SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_SetLedV2Settings, typeof(SETGENERALCONTROLPARAM_SetLedV2Settings), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings)),
+        };
+        private readonly Dictionary<string, object> stored = new Dictionary<string, object>();
+        private readonly Dictionary<uint, List<LedGroup>> slotColours = new Dictionary<uint, List<LedGroup>>();
         private bool initialized, open;
         private PFNCTHIDRPANOTIFYPROC notifyProc;
 
@@ -68,8 +80,6 @@ namespace CTHIDRpALibrary
         public ushort ProductID { get; set; }
         public string ProductString { get; set; } = "";
         public string SerialNumberString { get; set; } = "";
-        /// <summary>Size of each parameter block a Set stores.</summary>
-        public int ParamSize { get; set; } = 1024;
 
         public uint Initialize(uint dwInterfaceVersion, uint dwFlag) { initialized = true; return S_OK; }
 
@@ -120,27 +130,63 @@ namespace CTHIDRpALibrary
             return S_OK;
         }
 
-        public uint GetDeviceControlParam(GETDEVICECONTROL_Msg msg, IntPtr lparam, uint dwFlag) => Get(deviceParams, (uint)msg, lparam);
-        public uint SetDeviceControlParam(SETDEVICECONTROL_Msg msg, IntPtr lparam, uint dwFlag) => Set(deviceParams, (uint)msg, lparam);
-        public uint GetGeneralControlParam(GETGENERALCONTROL_Msg msg, IntPtr lparam, uint dwFlag) => Get(generalParams, (uint)msg, lparam);
-        public uint SetGeneralControlParam(SETGENERALCONTROL_Msg msg, IntPtr lparam, uint dwFlag) => Set(generalParams, (uint)msg, lparam);
-
-        private uint Get(Dictionary<uint, byte[]> store, uint msg, IntPtr lparam)
-        {
-            byte[] data;
-            if (!open || !store.TryGetValue(msg, out data)) return E_FAIL;
-            Marshal.Copy(data, 0, lparam, data.Length);
-            return S_OK;
-        }
-
-        private uint Set(Dictionary<uint, byte[]> store, uint msg, IntPtr lparam)
+        public uint GetDeviceControlParam(GETDEVICECONTROL_Msg msg, IntPtr lparam, uint dwFlag)
         {
             if (!open) return E_FAIL;
-            var data = new byte[ParamSize];
-            Marshal.Copy(lparam, data, 0, data.Length);
-            store[msg] = data;
+            if (msg == GETDEVICECONTROL_Msg.GET_TALRERIO_LED_COLOUR || msg == GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTCOLOUR)
+            {
+                ColourBlock block;
+                List<LedGroup> groups;
+                if (!colourStructures.TryGetValue(lparam, out block) || !slotColours.TryGetValue(block.Slot, out groups)) return E_FAIL;
+                block.Groups = new List<LedGroup>(groups);
+                return S_OK;
+            }
+            return ReadBack(msg, lparam);
+        }
+
+        public uint SetDeviceControlParam(SETDEVICECONTROL_Msg msg, IntPtr lparam, uint dwFlag)
+        {
+            if (!open) return E_FAIL;
+            ColourBlock block;
+            if (msg == SETDEVICECONTROL_Msg.SET_TALRERIO_LED_COLOUR && colourStructures.TryGetValue(lparam, out block))
+                slotColours[block.Slot] = block.Groups;
+            return Keep(msg, lparam);
+        }
+
+        public uint GetGeneralControlParam(GETGENERALCONTROL_Msg msg, IntPtr lparam, uint dwFlag) => open ? ReadBack(msg, lparam) : E_FAIL;
+        public uint SetGeneralControlParam(SETGENERALCONTROL_Msg msg, IntPtr lparam, uint dwFlag) => open ? Keep(msg, lparam) : E_FAIL;
+
+        private uint Keep(Enum msg, IntPtr lparam)
+        {
+            foreach (var pair in pairs)
+            {
+                if (!pair.set.Equals(msg)) continue;
+                object param = Marshal.PtrToStructure(lparam, pair.setBlock);
+                stored[Key(pair.get, param)] = param;
+            }
             return S_OK;
         }
+
+        private uint ReadBack(Enum msg, IntPtr lparam)
+        {
+            foreach (var pair in pairs)
+            {
+                if (!pair.get.Equals(msg)) continue;
+                object param = Marshal.PtrToStructure(lparam, pair.getBlock), from;
+                if (!stored.TryGetValue(Key(msg, param), out from)) return E_FAIL;
+                foreach (var field in pair.getBlock.GetFields())
+                {
+                    var source = pair.setBlock.GetField(field.Name);
+                    if (source != null && source.FieldType == field.FieldType) field.SetValue(param, source.GetValue(from));
+                }
+                Marshal.StructureToPtr(param, lparam, false);
+                return S_OK;
+            }
+            return E_FAIL;
+        }
+
+        private static string Key(Enum msg, object param) => msg.GetType().Name + "." + msg + "/" + param.GetType().GetField("dwIndexSlotProfile")?.GetValue(param);
+
         /// <summary>Values the device reports for SCP queries and passthrough commands.</summary>
         public VT1728MALCOLMSCPQUERYRANGE ScpQueryRange { get; set; }
         public VT1728MALCOLMSCPQUERYPARAM ScpQueryParam { get; set; }
@@ -157,20 +203,26 @@ namespace CTHIDRpALibrary
             public CTColour[] Layers = new CTColour[0];
         }
 
-        private readonly Dictionary<IntPtr, List<LedGroup>> colourStructures = new Dictionary<IntPtr, List<LedGroup>>();
-
-        private uint Allocate(IntPtr p, uint numGroups, CTLED_Pattern pattern)
+        // The LED groups of a colour block and the slot it was opened for.
+        private class ColourBlock
         {
-            var groups = new List<LedGroup>();
-            for (int i = 0; i < numGroups; i++) groups.Add(new LedGroup { Pattern = pattern });
-            colourStructures[p] = groups;
+            public uint Slot;
+            public List<LedGroup> Groups = new List<LedGroup>();
+        }
+
+        private readonly Dictionary<IntPtr, ColourBlock> colourStructures = new Dictionary<IntPtr, ColourBlock>();
+
+        private uint Allocate(IntPtr p, uint slot, uint numGroups, CTLED_Pattern pattern)
+        {
+            var block = colourStructures[p] = new ColourBlock { Slot = slot };
+            for (int i = 0; i < numGroups; i++) block.Groups.Add(new LedGroup { Pattern = pattern });
             return S_OK;
         }
 
         private LedGroup Group(IntPtr p, uint group)
         {
-            List<LedGroup> groups;
-            return colourStructures.TryGetValue(p, out groups) && group < groups.Count ? groups[(int)group] : null;
+            ColourBlock block;
+            return colourStructures.TryGetValue(p, out block) && group < block.Groups.Count ? block.Groups[(int)group] : null;
         }
 
         private uint Fillup(IntPtr p, uint group, uint numLeds, IntPtr leds, CTLED_Pattern pattern, uint numLayers, IntPtr layers)
@@ -197,24 +249,24 @@ namespace CTHIDRpALibrary
 
         private uint Count(IntPtr p, ref uint count)
         {
-            List<LedGroup> groups;
-            if (!colourStructures.TryGetValue(p, out groups)) return E_FAIL;
-            count = (uint)groups.Count;
+            ColourBlock block;
+            if (!colourStructures.TryGetValue(p, out block)) return E_FAIL;
+            count = (uint)block.Groups.Count;
             return S_OK;
         }
 
         private uint Release(IntPtr p) => colourStructures.Remove(p) ? S_OK : E_FAIL;
 
-        /// <summary>Reads the block's LED groups from the device's last stored colour parameter.</summary>
-        public uint InitialiseLedColourStructure(IntPtr p, uint dwGetLedGroupIndex, uint dwSetLedGroupIndex, CTLED_Pattern pattern, uint dwFlag) => colourStructures.ContainsKey(p) ? S_OK : Allocate(p, 0, pattern);
-        public uint AllocateLedGroupingPatternAndColour(IntPtr p, uint dwGetLedGroupIndex, uint dwSetLedGroupIndex, CTLED_Pattern pattern, uint dwNumLedGroups, uint dwFlag) => Allocate(p, dwNumLedGroups, pattern);
+        /// <summary>Opens an empty block for slot dwSetLedGroupIndex; a colour Get fills it with what that slot keeps.</summary>
+        public uint InitialiseLedColourStructure(IntPtr p, uint dwGetLedGroupIndex, uint dwSetLedGroupIndex, CTLED_Pattern pattern, uint dwFlag) => Allocate(p, dwSetLedGroupIndex, 0, pattern);
+        public uint AllocateLedGroupingPatternAndColour(IntPtr p, uint dwGetLedGroupIndex, uint dwSetLedGroupIndex, CTLED_Pattern pattern, uint dwNumLedGroups, uint dwFlag) => Allocate(p, dwSetLedGroupIndex, dwNumLedGroups, pattern);
         public uint FillupLedGroupingPatternAndColour(IntPtr p, uint dwGroup, uint dwNumLeds, IntPtr pLedIds, CTLED_Pattern pattern, uint dwNumLayers, IntPtr pColourLayers, uint dwFlag) => Fillup(p, dwGroup, dwNumLeds, pLedIds, pattern, dwNumLayers, pColourLayers);
         public uint RetrieveNumLedGroupsFromColourStructure(IntPtr p, ref uint pdwNumLedGroups, uint dwFlag) => Count(p, ref pdwNumLedGroups);
         public uint RetrieveLedColourFromColourStructure(IntPtr p, uint dwGroup, uint dwLayer, IntPtr pColour, uint dwFlag) => Colour(p, dwGroup, dwLayer, pColour);
         public uint DeallocateLedGroupingPatternAndColour(IntPtr p, uint dwFlag) => Release(p);
         public uint ReleaseLedColourStructure(IntPtr p, uint dwFlag) => Release(p);
-        public uint InitialiseLedV2ColourStructure(IntPtr p, uint dwFlag) => colourStructures.ContainsKey(p) ? S_OK : Allocate(p, 0, default(CTLED_Pattern));
-        public uint AllocateLedV2GroupingPatternAndColour(IntPtr p, uint dwNumLedGroups, uint dwFlag) => Allocate(p, dwNumLedGroups, default(CTLED_Pattern));
+        public uint InitialiseLedV2ColourStructure(IntPtr p, uint dwFlag) => colourStructures.ContainsKey(p) ? S_OK : Allocate(p, 0, 0, default(CTLED_Pattern));
+        public uint AllocateLedV2GroupingPatternAndColour(IntPtr p, uint dwNumLedGroups, uint dwFlag) => Allocate(p, 0, dwNumLedGroups, default(CTLED_Pattern));
         public uint FillupLedV2GroupingPatternAndColour(IntPtr p, uint dwGroup, uint dwNumLeds, IntPtr pLedIds, CTLED_Pattern pattern, uint dwNumLayers, IntPtr pColourLayers, uint dwFlag) => Fillup(p, dwGroup, dwNumLeds, pLedIds, pattern, dwNumLayers, pColourLayers);
         public uint RetrieveNumLedV2GroupsFromColourStructure(IntPtr p, ref uint pdwNumLedGroups, uint dwFlag) => Count(p, ref pdwNumLedGroups);
 
