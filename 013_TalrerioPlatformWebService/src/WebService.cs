@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -542,10 +543,12 @@ namespace Talrerio.Platform.WebService
 
         /// <summary>
         /// Paths are formed by plain concatenation onto these roots, so neither root may end with
-        /// '/', or the result would contain "//".
+        /// '/', or the result would contain "//". Both come from the host's appSettings keys
+        /// "TalrerioStagingServerUrl" and "TalrerioServerUrl", or are set by the host before a
+        /// request.
         /// </summary>
-        static string StagingServer = "https://api.stage.talrerio.example/v1";
-        static string ProductionServer = "https://api.talrerio.example/v1";
+        public static string StagingServer = ConfigurationManager.AppSettings["TalrerioStagingServerUrl"];
+        public static string ProductionServer = ConfigurationManager.AppSettings["TalrerioServerUrl"];
         public static bool debug = false;
 
 

@@ -6,9 +6,10 @@ namespace Talrerio.Platform.Cloud.Utils
     public static class NetWorkConnectivity
     {
         /// <summary>
-        /// Connectivity means only that an HTTP response came back from this address.
+        /// Connectivity means only that an HTTP response came back from this address, the API
+        /// server's address from the web service settings.
         /// </summary>
-        private const string SERVER = "https://api.service.example/";
+        private static string SERVER => Talrerio.Platform.WebService.Utility.Server;
 
         /// <summary>
         /// 测试是否能连通API服务器
