@@ -18,6 +18,9 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.Win32;
+using Talrerio.Platform.CoreAudio.Enumerations;
+using EAudioDeviceRole = Talrerio.Platform.CoreAudio.Enumerations.ERole;
+using EEndpointFormFactor = Talrerio.Platform.CoreAudio.Enumerations.EndpointFormFactor;
 
 namespace Talrerio.App.Features.Encoder.ViewModels
 {
@@ -345,7 +348,7 @@ namespace Talrerio.App.Features.Encoder.ViewModels
             // it false does nothing.
             if (IsFentetiaChecked)
             {
-                encoderFeature.SetCurrentEncoder(Platform.Devices.Selections.Encoder.DDL);
+                encoderFeature.SetCurrentEncoder(Platform.Devices.Selections.Encoder.Encoder_FentetiaDigitalLive);
                 playbackEndpoint?.SetAudioFormat(DDLAudioFormat);
             }
         }
@@ -355,19 +358,19 @@ namespace Talrerio.App.Features.Encoder.ViewModels
         /// compares incoming formats against this value to decide the Fentetia state.
         /// </summary>
         private AudioFormat DDLAudioFormat = new Platform.Devices.Features.AudioFormat(
-                numChannels: 2,
-                validBitsPerSample: 16,
-                bitsPerSample: 16,
-                sampleRate: 48000,
-                subFormat: SpeakerConfigs.SpeakerFormatConstants.DDLAC3SPDIF);
+                channel: 2,
+                validBitRate: 16,
+                bitRate: 16,
+                samplingRate: 48000,
+                subFormat: Platform.Devices.Features.SpeakerConfigs.SpeakerFormatConstants.DDLAC3SPDIF);
         /// <summary>
         /// Same layout as the DDL format but with an all-zero subformat GUID.
         /// </summary>
         private AudioFormat DefaultAudioFormat = new Platform.Devices.Features.AudioFormat(
-                numChannels: 2,
-                validBitsPerSample: 16,
-                bitsPerSample: 16,
-                sampleRate: 48000,
+                channel: 2,
+                validBitRate: 16,
+                bitRate: 16,
+                samplingRate: 48000,
                 subFormat: new System.Guid());
 
         private async void EnableAudioEnhancement()
@@ -448,7 +451,7 @@ namespace Talrerio.App.Features.Encoder.ViewModels
             DDLPackageInfo ddlPackage = new DDLPackageInfo();
             packageConfig.GetAdditionalPackageInformationAs("DDLPackage", ref ddlPackage);
 
-            var filePath = Path.Combine(StorageFolderLocatorFactory.GetFolderLocator().GetReadonlySpecialFolder(), "DDLInstaller.exe");
+            var filePath = Path.Combine(ProductFolderLocatorFactory.GetFolderLocator().GetProductsFolder(), "DDLInstaller.exe");
             var installer = new DDLEncoderUpdateModule(device, new Version("0.0.0.0"), new Version(ddlPackage.Version), new Uri(ddlPackage.PackageUrl), new AppUpdateHelper(), filePath, ddlPackage.PackageHash);
 
             bool shouldNotify = await installer.IsUpdateAvailableAsync();
@@ -487,7 +490,7 @@ namespace Talrerio.App.Features.Encoder.ViewModels
         {
             if (IsNoEncoderChecked)
             {
-                encoderFeature.SetCurrentEncoder(Platform.Devices.Selections.Encoder.NONE);
+                encoderFeature.SetCurrentEncoder(Platform.Devices.Selections.Encoder.Encoder_None);
                 SetDefaultAudioFormat();
             }
 

@@ -95,7 +95,7 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
         /// <summary>
         /// A pairing with no monitor reports not running with Unknown status rather than null.
         /// </summary>
-        public VADStatus GetVADStatus(string captureEndptId, string renderEndptId)
+        public VADStatus GetVADStatus(string captureEndptId, string renderEndptId = null)
         {
             var ntemp = CTVADMonSetList.FirstOrDefault(p => p.CaptureEndpointId == captureEndptId && p.RenderEndpointId == renderEndptId);
 
@@ -116,7 +116,7 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
 
         }
 
-        public void OpenSlave(string captureEndptId, string renderEndptId)
+        public void OpenSlave(string captureEndptId, string renderEndptId = null)
         {
             Logger.Info("OpenSlave "+captureEndptId+" "+renderEndptId);
 

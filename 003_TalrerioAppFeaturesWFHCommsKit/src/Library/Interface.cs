@@ -22,8 +22,8 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
         event VADStatusChangedDelegate VADStatusChanged;
         void CloseAllSlaves();
         void CloseSlave(string captureEndptId, string renderEndptId);
-        VADStatus GetVADStatus(string captureEndptId, string renderEndptId);
-        void OpenSlave(string captureEndptId, string renderEndptId);
+        VADStatus GetVADStatus(string captureEndptId, string renderEndptId = null);
+        void OpenSlave(string captureEndptId, string renderEndptId = null);
     }
 
     public class VADMonInfo

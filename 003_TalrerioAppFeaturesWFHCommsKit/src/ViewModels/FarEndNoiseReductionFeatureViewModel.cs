@@ -4,9 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Talrerio.App.Features.WFHCommsKit.Properties;
 using Talrerio.App.UI.Framework.Dialogs;
-using Talrerio.App.UI.Framework.Mvvm;
 using Talrerio.App.UI.Framework.Services;
-using Talrerio.App.UI.Framework.Services.Library;
+using Talrerio.App.Features.WFHCommsKit.Library;
 using Talrerio.App.UI.Framework.Utils;
 using Talrerio.App.UI.Framework.ViewModels;
 using Talrerio.Platform.Analytics.AnalyticsLibrary;
@@ -17,6 +16,8 @@ using Talrerio.Platform.Storage;
 using Talrerio.Platform.Storage.UserSettings;
 using GalaSoft.MvvmLight;
 using Microsoft.Win32;
+using Talrerio.Platform.CoreAudio.Enumerations;
+using UpdateService = Talrerio.App.UI.Framework.Services.UpdateService;
 
 namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 {
@@ -214,7 +215,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
                 // reads below depend on it.
                 packageConfig.GetAdditionalPackageInformationAs("AIPackage", ref aiPackageInfo);
 
-                var filePath = Path.Combine(StorageFolderLocatorFactory.GetFolderLocator().GetReadonlySpecialFolder(), "NCIEUpdate.exe");
+                var filePath = Path.Combine(ProductFolderLocatorFactory.GetFolderLocator().GetProductsFolder(), "NCIEUpdate.exe");
                 var updateModule = new UpdateService.SCKAIUpdateModule(device,
                                                                        new System.Version("0.0.0.0"),
                                                                        new System.Version(aiPackageInfo.Version),
@@ -252,10 +253,10 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
             // Capture endpoints count only when they are a microphone or headset form factor;
             // every render endpoint is taken.
             var inputDeviceId = Device.DeviceEndpoints.Where(x => 
-                                                             x.DeviceInformation.DataFlow == Platform.Devices.EDataFlow.eCapture && 
-                                                             (x.DeviceInformation.EndpointFormFactor == Platform.Devices.EEndpointFormFactor.eMicrophone || 
-                                                             x.DeviceInformation.EndpointFormFactor == Platform.Devices.EEndpointFormFactor.eHeadset)).Select(r => r.DeviceInformation.DeviceEndpointId).ToList();
-            var outPutDeviceId = Device.DeviceEndpoints.Where(x => x.DeviceInformation.DataFlow == Platform.Devices.EDataFlow.eRender).Select(r => r.DeviceInformation.DeviceEndpointId).ToList();
+                                                             x.DeviceInformation.DataFlow == EDataFlow.eCapture && 
+                                                             (x.DeviceInformation.EndpointFormFactor == EndpointFormFactor.eMicrophone || 
+                                                             x.DeviceInformation.EndpointFormFactor == EndpointFormFactor.Headset)).Select(r => r.DeviceInformation.DeviceEndpointId).ToList();
+            var outPutDeviceId = Device.DeviceEndpoints.Where(x => x.DeviceInformation.DataFlow == EDataFlow.eRender).Select(r => r.DeviceInformation.DeviceEndpointId).ToList();
             if (start)
                 CTNC.Instance.Start(inputDeviceId, outPutDeviceId);
             else

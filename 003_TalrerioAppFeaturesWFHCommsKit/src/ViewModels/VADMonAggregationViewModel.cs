@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Management;
 using Talrerio.App.UI.Framework.Services;
 using Talrerio.App.UI.Framework.Enums;
-using Talrerio.App.UI.Framework.Services.Library;
+using Talrerio.App.Features.WFHCommsKit.Library;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Models;
 using GalaSoft.MvvmLight;
@@ -85,7 +85,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
             Logger.Info($"StartVADMonitoringAsync");
             // Only endpoints that report VoiceActivityDetectionV2 as Unsupported are monitored
             // here. Endpoints with built-in voice detection are left out.
-            var applicableEndpoints = devices.SelectMany(d => d.DeviceEndpoints.Where(ep => ep.IsFeatureSupported("VoiceActivityDetectionV2FeatureId") == Platform.Devices.Features.EFeatureSupportState.Unsupported)).ToList();
+            var applicableEndpoints = devices.SelectMany(d => d.DeviceEndpoints.Where(ep => ep.IsFeatureSupported("VoiceActivityDetectionV2FeatureId") == FeatureSupportState.NotSupported)).ToList();
 
             foreach (var endpoint in applicableEndpoints)
             {
@@ -143,7 +143,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
             
             this.devices = devices;
 
-            var endpoints = devices.SelectMany(d => d.DeviceEndpoints.Where(ep => ep.IsFeatureSupported("VoiceActivityDetectionV2FeatureId") == Platform.Devices.Features.EFeatureSupportState.Unsupported)).ToList();
+            var endpoints = devices.SelectMany(d => d.DeviceEndpoints.Where(ep => ep.IsFeatureSupported("VoiceActivityDetectionV2FeatureId") == FeatureSupportState.NotSupported)).ToList();
 
             // Endpoints are matched by DeviceEndpointId. Ids in the dictionary but no longer
             // offered are dropped. New endpoints are added only while the registry setting is on,
@@ -323,13 +323,13 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
                 return;
             }
 
-            if (VADMonInfoList.Any(p => p.Value.VADStatus.IsRunning == true && p.Value.VADStatus.Status == CTVADMonLibrary.CTVADMonStatus.CTVADMon_STATUS_SILENCE))
+            if (VADMonInfoList.Any(p => p.Value.VADStatus.IsRunning == true && p.Value.VADStatus.Status == CTVADMonLibrary.CTVADMonStatus.Mute))
             {
                 VADMonState = EVADMicMode.Speaking;
                 return;
             }
 
-            if (VADMonInfoList.Any(p => p.Value.VADStatus.IsRunning == true && p.Value.VADStatus.Status == CTVADMonLibrary.CTVADMonStatus.CTVADMon_STATUS_VOICE))
+            if (VADMonInfoList.Any(p => p.Value.VADStatus.IsRunning == true && p.Value.VADStatus.Status == CTVADMonLibrary.CTVADMonStatus.Unmute))
             {
                 VADMonState = EVADMicMode.Speaking;
                 return;

@@ -8,13 +8,11 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Talrerio.App.UI.Framework.Dialogs;
 using Talrerio.App.UI.Framework.Enums;
-using Talrerio.App.UI.Framework.Extensions;
 using Talrerio.App.UI.Framework.Services;
-using Talrerio.App.UI.Framework.Services.Library;
-using Talrerio.App.UI.Framework.Services.StaticData;
-using Talrerio.App.UI.Framework.UserControls;
+using Talrerio.App.Features.WFHCommsKit.Library;
 using Talrerio.App.UI.Framework.ViewModels;
 using Talrerio.Platform.CoreAudio.Classes;
+using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Interfaces;
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Features;
@@ -22,6 +20,7 @@ using Talrerio.Platform.Devices.Models;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using log4net;
+using EEndpointFormFactor = Talrerio.Platform.CoreAudio.Enumerations.EndpointFormFactor;
 
 namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 {
@@ -343,7 +342,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
                 {
                     // With no endpoint, or with monitoring off, IsRunning is false.
                     // UpdateVADMonState then shows Off unless the endpoint is muted.
-                    vadStatus = new VADStatus() { Status = CTVADMonLibrary.CTVADMonStatus.CTVADMonStatus_Unknown, IsRunning = false };
+                    vadStatus = new VADStatus() { Status = CTVADMonLibrary.CTVADMonStatus.Unknown, IsRunning = false };
                 }
 
                 UpdateVADMonState();
@@ -497,17 +496,17 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
             }
             else if (vadStatus.IsRunning)
             {
-                if (vadStatus.Status == CTVADMonLibrary.CTVADMonStatus.CTVADMonStatus_Active)
+                if (vadStatus.Status == CTVADMonLibrary.CTVADMonStatus.Unmute)
                 {
                     MicText = EVADMicMode.VoiceDetected;
                 }
-                else if (vadStatus.Status == CTVADMonLibrary.CTVADMonStatus.CTVADMonStatus_Inactive)
+                else if (vadStatus.Status == CTVADMonLibrary.CTVADMonStatus.Mute)
                 {
                     MicText = EVADMicMode.On;
                 }
-                else if (vadStatus.Status == CTVADMonLibrary.CTVADMonStatus.CTVADMonStatus_Device_Logic_Disabled)
+                else if (vadStatus.Status == CTVADMonLibrary.CTVADMonStatus.Incoming)
                 {
-                    // Device_Logic_Disabled is shown as VoiceDetected, the same as Active.
+                    // Incoming is shown as VoiceDetected, the same as Unmute.
                     MicText = EVADMicMode.VoiceDetected;
                 }
             }

@@ -32,7 +32,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
             // device must not be null. For a DeviceName of N the path is <product
             // folder>/Images/ImageVoiceDetectIndicatorN.png, inside the read-only product folder
             // for that name.
-            this.ProductImage = Path.Combine(StorageFolderLocatorFactory.GetFolderLocator().GetReadonlyProductFolder(device.DeviceName), "Images", "ImageVoiceDetectIndicator" + device.DeviceName + ".png");
+            this.ProductImage = Path.Combine(ProductFolderLocatorFactory.GetFolderLocator().GetProductFolder(device.DeviceName), "Images", "ImageVoiceDetectIndicator" + device.DeviceName + ".png");
         }
     }
 }

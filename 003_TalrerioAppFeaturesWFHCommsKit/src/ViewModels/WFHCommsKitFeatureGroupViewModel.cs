@@ -12,13 +12,14 @@ using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Profiles;
+using Talrerio.Platform.Storage;
 using Talrerio.Platform.Storage.UserSettings;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
+using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.App.UI.Framework.Services;
 using Talrerio.App.UI.Framework.Utils;
-using Talrerio.App.UI.Framework.UserControls;
 
 namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 {
@@ -302,7 +303,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 			// A profile other than the default being selected while in advanced mode means the
 			// user left advanced mode from elsewhere; the view model drops to basic, disabled mode
 			// and persists both flags before running the switch.
-			if (profileManager.GetSelectedProfileId() != profileManager.GetProfileList().Where(e => e.Type == ProfileType.Default).FirstOrDefault()?.Id && IsAdvancedMode)
+			if (profileManager.GetSelectedProfileId() != profileManager.GetProfileList().Where(e => e.Type == ProfileType.Factory).FirstOrDefault()?.Id && IsAdvancedMode)
 			{
 				IsAdvancedMode = false;
 				UserManager.Instance.UserSettingsIO.SetLastCommsKitIsAdvanced(device.DeviceName, IsAdvancedMode);

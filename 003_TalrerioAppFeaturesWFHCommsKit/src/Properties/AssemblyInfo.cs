@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests replace the registry access (VADMonAggregationViewModel.registryUtil).
+[assembly: InternalsVisibleTo("Talrerio.App.Features.WFHCommsKit.Tests")]

@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Talrerio.App.Features.WFHCommsKit.Library;
+using Talrerio.App.Features.WFHCommsKit.ViewModels;
+using Talrerio.App.UI.Framework.Enums;
+using Talrerio.App.UI.Framework.Services;
+using Talrerio.Platform.CoreAudio.Enumerations;
+using Talrerio.Platform.Devices.Features;
+using Talrerio.Platform.Devices.Features.Effects;
+using Talrerio.Platform.Devices.Models;
+using Talrerio.Platform.Devices.Selections;
+using Xunit;
+using MonStatus = Talrerio.App.Features.WFHCommsKit.Library.CTVADMonLibrary.CTVADMonStatus;
+
+// CTVADMon is one instance per process, so these tests do not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Talrerio.App.Features.WFHCommsKit.Tests
+{
+    public class LibraryTests
+    {
+        // Passes each call to the real wrapper (so to the native stand-in) and notes it.
+        class RecordingNC : ICTNCLibrary
+        {
+            private readonly CTNCLibrary inner = new CTNCLibrary();
+            public readonly List<string> Opened = new List<string>();
+            public readonly List<uint> Closed = new List<uint>();
+            public IntPtr Open(string c, string r) { Opened.Add(c + "|" + r); return inner.Open(c, r); }
+            public uint Close(IntPtr h) { var e = inner.Close(h); Closed.Add(e); return e; }
+        }
+
+        // The wrapper's own P/Invoke declarations, used behind its library check (a file without
+        // the maker's signature never passes it).
+        class NativeVADMon : ICTVADMonLibrary
+        {
+            public IntPtr Open(string c, string r, bool m) { var h = IntPtr.Zero; return CTVADMonLibrary.fnCTVADMonOpen(c, r, m, ref h, 0) == 0 ? h : IntPtr.Zero; }
+            public uint Close(IntPtr h) => CTVADMonLibrary.fnCTVADMonClose(h, 0);
+            public uint RegisterNotification(IntPtr h, CTVADMonLibrary.PFNCTVADMONNOTIFYPROC p, int id) => CTVADMonLibrary.fnCTVADMonRegisterNotificationCallback(h, p, id, 0);
+            public uint UnregisterNotification(IntPtr h) => CTVADMonLibrary.fnCTVADMonUnregisterNotificationCallback(h, 0);
+            public VADStatus GetStatus(IntPtr h)
+            {
+                CTVADMonLibrary.fnCTVADMonGetStatus(h, out bool running, out uint status, out float _, 0);
+                return new VADStatus { IsRunning = running, Status = (MonStatus)status };
+            }
+        }
+
+        [Fact]
+        public void NoiseCleanPairsEveryCaptureWithEveryRenderAndStopClosesEachSessionOnce()
+        {
+            var library = new RecordingNC();
+            var nc = new CTNC { CTNCLibrary = library };
+
+            nc.Start(new List<string> { "c1", "c2", "c1" }, new List<string> { "r1" });
+            nc.Start(new List<string> { "c3" }, new List<string>());
+            Assert.Equal(new[] { "c1|r1", "c2|r1", "c3|r1" }, library.Opened);
+
+            nc.Stop(new List<string> { "c1" }, new List<string>());
+            nc.Stop(new List<string>(), new List<string> { "r1" });
+            // The stand-in refuses a handle closed before, so all-zero means each closed once.
+            Assert.Equal(new uint[] { 0, 0, 0 }, library.Closed);
+        }
+
+        [Fact]
+        public void VADMonKeepsOneMonitorPerEndpointAndReadsItsStatus()
+        {
+            var mon = (CTVADMon)CTVADMon.Instance;
+            var saved = mon.CTVADMonLibrary;
+            mon.CTVADMonLibrary = new NativeVADMon();
+            try
+            {
+                Assert.Equal(MonStatus.Unknown, mon.GetVADStatus("mic").Status);
+                mon.OpenSlave("mic");
+                mon.OpenSlave("mic");
+                var status = mon.GetVADStatus("mic");
+                Assert.False(status.IsRunning);
+                Assert.Equal(MonStatus.Mute, status.Status);
+                mon.CloseSlave("mic", null);
+                Assert.Equal(MonStatus.Unknown, mon.GetVADStatus("mic").Status);
+            }
+            finally
+            {
+                mon.CloseAllSlaves();
+                mon.CTVADMonLibrary = saved;
+            }
+        }
+
+        [Fact]
+        public void VADMonWrapperRefusesALibraryThatFailsItsCheck()
+        {
+            var library = new CTVADMonLibrary();
+            Assert.Equal(IntPtr.Zero, library.Open("mic", null, false));
+            Assert.Equal(CTError.ERROR_INVALID_PARAMETER, library.Close(new IntPtr(1)));
+            Assert.Equal(MonStatus.Unknown, library.GetStatus(new IntPtr(1)).Status);
+        }
+    }
+
+    public class VADMonAggregationTests
+    {
+        class FakeVADMon : ICTVADMonLibrary
+        {
+            public VADStatus Status = new VADStatus { IsRunning = false, Status = MonStatus.Unknown };
+            public readonly Dictionary<string, int> Ids = new Dictionary<string, int>();
+            public CTVADMonLibrary.PFNCTVADMONNOTIFYPROC Notify;
+            private readonly List<string> handles = new List<string>();
+            public IntPtr Open(string c, string r, bool m) { handles.Add(c); return new IntPtr(handles.Count); }
+            public uint Close(IntPtr h) => 0;
+            public uint RegisterNotification(IntPtr h, CTVADMonLibrary.PFNCTVADMONNOTIFYPROC p, int id) { Notify = p; Ids[handles[(int)h - 1]] = id; return 0; }
+            public uint UnregisterNotification(IntPtr h) => 0;
+            public VADStatus GetStatus(IntPtr h) => Status;
+        }
+
+        class Switch : IRegistryUtil
+        {
+            public bool On;
+            public bool GetVADV2RegistryKey(string path, string key, string appId) => On;
+            public void SetVADV2RegistryKey(string path, string key, bool value) => On = value;
+        }
+
+        class Mixer : IToggleFeature, IFeature
+        {
+            public bool Enabled;
+            public string FeatureId { get; set; } = "MixerFeatureId";
+            public event FeatureToggledDelegate FeatureToggledHandler;
+            public event DevicePropertyChangedEventDelegate DevicePropertyChangedEventHandler;
+            public Task<bool> IsEnabledAsync(bool isDryRun = false) => Task.FromResult(Enabled);
+            public Task SetEnabledAsync(bool enabled, bool isDryRun = false) { Enabled = enabled; return Task.CompletedTask; }
+            public void Dispose() { }
+            public DeviceEndpoint DeviceEndpoint { get; set; }
+            public IDeviceRepository DeviceRepository { get; set; }
+            public void Restore() => throw new NotSupportedException();
+            public void OnPropertyValueChanged(IDeviceRepositoryKey key) => throw new NotSupportedException();
+            public bool IsInterested(IDeviceRepositoryKey key) => false;
+            public bool IsListening() => false;
+            public void AddEffectParameter(IEffectParameter effectParameter) => throw new NotSupportedException();
+            public IEffectParameter GetEffectParameter(string effectParameterId) => null;
+            public T GetValue<T>(string effectId) => throw new NotSupportedException();
+            public T GetValue<T>(string effectId, int index) => throw new NotSupportedException();
+            public void SetValue<T>(T newValue, string effectId) => throw new NotSupportedException();
+            public void SetValue<T>(T newValue, string effectId, int index) => throw new NotSupportedException();
+        }
+
+        class Endpoint : IDeviceEndpoint, IDeviceInformation
+        {
+            public Mixer Mixer;
+            public bool HasVADV2;
+            public string DeviceEndpointId { get; set; }
+            public IDeviceInformation DeviceInformation => this;
+            public IFeature GetFeature(string featureId) => featureId == "MixerFeatureId" ? Mixer : null;
+            public FeatureSupportState IsFeatureSupported(string featureId) =>
+                featureId == "VoiceActivityDetectionV2FeatureId" && HasVADV2 ? FeatureSupportState.Supported : FeatureSupportState.NotSupported;
+            public string DeviceEndpointName => DeviceEndpointId;
+            public string DeviceEndpointFriendlyNameShort => DeviceEndpointId;
+            public EDataFlow DataFlow => EDataFlow.eCapture;
+            public EndpointFormFactor EndpointFormFactor => EndpointFormFactor.Microphone;
+            public bool IsDefaultEndpoint(ERole role = ERole.eConsole) => false;
+            public void SetAsDefault() { }
+            public void SetAsDefault(ERole role) { }
+            public bool IsDefault() => false;
+            public bool IsDefault(ERole role) => false;
+            public List<AudioFormat> GetSupportedAudioFormats() => new List<AudioFormat>();
+            public int SetAudioFormat(AudioFormat audioFormat) => 0;
+            public AudioFormat GetAudioFormat() => null;
+        }
+
+        class Device : IDevice
+        {
+            public string DeviceName => "Headset";
+            public List<Endpoint> Endpoints = new List<Endpoint>();
+            public IEnumerable<IDeviceEndpoint> DeviceEndpoints => Endpoints;
+            public event DeviceEventDelegate DeviceEventHandler { add { } remove { } }
+        }
+
+        private static async Task WithVADMon(Func<FakeVADMon, Task> test)
+        {
+            var mon = (CTVADMon)CTVADMon.Instance;
+            var saved = mon.CTVADMonLibrary;
+            var library = new FakeVADMon();
+            mon.CTVADMonLibrary = library;
+            try { await test(library); }
+            finally { mon.CloseAllSlaves(); mon.CTVADMonLibrary = saved; }
+        }
+
+        [Fact]
+        public Task StateFollowsMuteAndVoiceOfTheMonitoredMicrophones() => WithVADMon(async library =>
+        {
+            var live = new Endpoint { DeviceEndpointId = "live", Mixer = new Mixer { Enabled = true } };
+            var muted = new Endpoint { DeviceEndpointId = "muted", Mixer = new Mixer { Enabled = false } };
+            var builtIn = new Endpoint { DeviceEndpointId = "builtIn", HasVADV2 = true };
+            var device = new Device { Endpoints = { live, muted, builtIn } };
+            var vm = new VADMonAggregationViewModel { registryUtil = new Switch { On = true } };
+
+            await vm.StartVADMonitoringAsync(new List<IDevice> { device });
+            // Endpoints with their own voice detection are left out.
+            Assert.Equal(new[] { "live", "muted" }, library.Ids.Keys.OrderBy(k => k));
+            Assert.Equal(EVADMicMode.NotSupport, vm.VADMonState);
+
+            library.Notify(true, (uint)MonStatus.Unmute, 0.5f, library.Ids["live"]);
+            Assert.Equal(EVADMicMode.Speaking, vm.VADMonState);
+
+            device.Endpoints.Remove(live);
+            await vm.UpdateVADMonitoringAsync(new List<IDevice> { device });
+            Assert.Equal(EVADMicMode.Mute, vm.VADMonState);
+            await vm.StopVADMonitoring();
+        });
+
+        [Fact]
+        public Task NothingIsMonitoredWhileTheSwitchIsOff() => WithVADMon(async library =>
+        {
+            var device = new Device { Endpoints = { new Endpoint { DeviceEndpointId = "mic", Mixer = new Mixer { Enabled = true } } } };
+            var vm = new VADMonAggregationViewModel { registryUtil = new Switch { On = false } };
+
+            await vm.StartVADMonitoringAsync(new List<IDevice> { device });
+            await vm.UpdateVADMonitoringAsync(new List<IDevice> { device });
+            Assert.Empty(library.Ids);
+        });
+    }
+}
