@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Text;
 
 /// <summary>
 /// Debug trace used by the device wrappers.
@@ -45,5 +48,90 @@ public static class Util
             }
         }
         return defaultValue;
+    }
+
+    /// <summary>Writes key=value into [section] as WritePrivateProfileString does (UTF-16 file).</summary>
+    public static void WriteIniFileString(string path, string section, string key, string value)
+    {
+        var lines = new List<string>(File.Exists(path) ? File.ReadAllLines(path) : new string[0]);
+        int at = -1;
+        bool inSection = false;
+        for (int i = 0; i < lines.Count; i++)
+        {
+            string line = lines[i].Trim();
+            if (line.StartsWith("[") && line.EndsWith("]"))
+            {
+                if (inSection) break;
+                inSection = string.Equals(line.Substring(1, line.Length - 2).Trim(), section, StringComparison.OrdinalIgnoreCase);
+                if (inSection) at = i + 1;
+            }
+            else if (inSection && line.Contains("=") && string.Equals(line.Substring(0, line.IndexOf('=')).Trim(), key, StringComparison.OrdinalIgnoreCase))
+            {
+                lines.RemoveAt(i);
+                at = i;
+                break;
+            }
+            else if (inSection && line.Length > 0)
+                at = i + 1;
+        }
+        if (at < 0) { lines.Add("[" + section + "]"); at = lines.Count; }
+        lines.Insert(at, key + "=" + value);
+        File.WriteAllLines(path, lines, Encoding.Unicode);
+    }
+
+    /// <summary>Reads key from [section] of the program's own "&lt;exe name&gt;.ini"; false when absent.</summary>
+    public static bool GetProjectIniFlag(string section, string key, string defaultValue, ref string value)
+    {
+        string found = GetIniFileString(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, GetAppExeNameWithoutExt() + ".ini"), section, key, null);
+        value = found ?? defaultValue;
+        return found != null;
+    }
+
+    public static string GetAppExeNameWithoutExt()
+    {
+        return Path.GetFileNameWithoutExtension((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location);
+    }
+
+    /// <summary>Shell folder ids; the values are those of Environment.SpecialFolder.</summary>
+    public enum SpecialFolderCSIDL
+    {
+        CSIDL_LOCAL_APPDATA = 0x1c
+    }
+
+    public static string GetSpecialFolder(SpecialFolderCSIDL folder)
+    {
+        return Environment.GetFolderPath((Environment.SpecialFolder)folder);
+    }
+
+    public static void LaunchProcess(string fileName, string arguments)
+    {
+        Process.Start(fileName, arguments);
+    }
+
+    /// <summary>Text of a fixed-size ANSI buffer from the driver, up to the first zero.</summary>
+    public static string ConvertToString(sbyte[] buffer)
+    {
+        if (buffer == null) return string.Empty;
+        int n = Array.IndexOf(buffer, (sbyte)0);
+        return Encoding.Default.GetString((byte[])(Array)buffer, 0, n < 0 ? buffer.Length : n);
+    }
+
+    public static string ConvertToString(ushort[] buffer)
+    {
+        return Talrerio.Platform.Devices.Utils.StringUtils.ConvertToString(buffer);
+    }
+
+    /// <summary>Text of a fixed-size UTF-16 byte buffer, up to the first zero character.</summary>
+    public static string ConvertToUnicodeString(byte[] buffer)
+    {
+        string text = buffer == null ? string.Empty : Encoding.Unicode.GetString(buffer);
+        int n = text.IndexOf('\0');
+        return n < 0 ? text : text.Substring(0, n);
+    }
+
+    /// <summary>Bytes as hex text, e.g. 0A1B.</summary>
+    public static string ConvertToStringX(byte[] buffer)
+    {
+        return buffer == null ? string.Empty : BitConverter.ToString(buffer).Replace("-", "");
     }
 }

@@ -245,6 +245,9 @@ namespace Talrerio.Platform.Lighting
             Mood = 4,
             Cycle = 5,
             PeakMeter = 6,
+
+            // Another name callers use for the same value.
+            SOLID = Solo,
         }
 
         public bool IgnoreGlobalPatternMode { get; private set; }

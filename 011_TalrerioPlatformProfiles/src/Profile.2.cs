@@ -11,6 +11,19 @@ namespace Talrerio.Platform.Profiles
         NewNameInvalid,
         SameNameValid,
         SameNameInvalid,
+
+        // Names the UI import pages switch on: a new name is saved as a new preset, a same name
+        // is replaced on confirmation, the rest fail.
+        SUCCEEDED = NewNameValid,
+        ID_CONFLICT = NewNameValid,
+        CONFIRM_OVERRIDE = SameNameValid,
+        EXIST = SameNameValid,
+        OTHER_DEVICE_FOUND = ProductNotMatch,
+        F_MIXER_SERVER = ProductNotMatch,
+        FAIL = NewNameInvalid,
+        ERROR = NewNameInvalid,
+        F_FILE_CONFLICT = SameNameInvalid,
+        BEYOND_VERSION = SameNameInvalid,
     }
 
     public delegate void ActiveProfileChangedDelegate(string Id);

@@ -18,6 +18,8 @@ namespace Talrerio.Platform.CoreAudio.Enumerations
         UnknownFormFactor,
         // Not a Windows value: the capture endpoint of a circular-buffer side data path.
         CircularBufferSideDataPath,
+        // Not a Windows value: the capture endpoint of a wireless headset's receiver.
+        Wireless,
 
         // Other names callers use for the same values.
         Unknown = UnknownFormFactor,

@@ -7,5 +7,9 @@ namespace Talrerio.Platform.Devices.Features
     {
         HPOutput_Default = 0,
         HPOutput_Lineout = 1,
+
+        // Other names callers use for the same values.
+        Default = HPOutput_Default,
+        Lineout = HPOutput_Lineout,
     }
 }

@@ -75,7 +75,13 @@ namespace Talrerio.Platform.Devices.Features
         Night = 3,
         Normal = 2,
         Maximum = 3,
-        Full = 1
+        Full = 1,
+
+        // Other names callers use: the RF-mod, line-out and headphone dynamic ranges are the
+        // Normal, Full and Night modes.
+        eFentetiaDigitalModeRfMod = Normal,
+        eFentetiaDigitalModeLineOut = Full,
+        eFentetiaDigitalModeHeadphone = Night
     }
 
     /// <summary>

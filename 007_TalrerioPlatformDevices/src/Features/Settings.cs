@@ -350,5 +350,8 @@ namespace Talrerio.Platform.Devices.Features
         SoundCore = 1,
         HID = 2,
         CDC = 3,
+
+        // Another name callers use: the package repository's product list narrows the CDC list.
+        PackageRepo = CDC,
     }
 }

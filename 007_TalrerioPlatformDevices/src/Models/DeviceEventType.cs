@@ -16,6 +16,17 @@ namespace Talrerio.Platform.Devices.Models
         DeviceDiscovered = 7,
         InvalidDriverDeviceAdded = 8,
         InvalidDriverDeviceRemoved = 9,
-        DefaultDeviceChanged = 10
+        DefaultDeviceChanged = 10,
+        SpeakerConfigurationChanged = 11,
+        OptionConfigurationChanged = 12,
+        OutputDeviceChanged = 13,
+        PlaybackDeviceIconChanged = 14,
+        CalibrationFeatureAdded = 15,
+        CalibrationFeatureRemoved = 16,
+        DevicePatternChangedEvent = 17,
+        AudioProcessingModeChangedEvent = 18,
+        OutEndpointChangedEvent = 19,
+        InEndpointChangedEvent = 20,
+        SelectedEndpointsChanged = 21
     }
 }

@@ -10,7 +10,12 @@ namespace Talrerio.Platform.Devices.Units
     public enum DeviceUnitState
     {
         DeviceUnitAdded,
-        DeviceUnitRemoved
+        DeviceUnitRemoved,
+        Busy,
+
+        // Other names callers use for the same values.
+        Ready = DeviceUnitAdded,
+        Unavailable = DeviceUnitRemoved
     }
 
     public delegate void DeviceUnitStateChangedDelegate(DeviceUnitState deviceUnitState);

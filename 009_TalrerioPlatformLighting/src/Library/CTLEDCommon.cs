@@ -66,7 +66,9 @@ namespace Talrerio.Platform.Lighting.Library
             CTLED_ConnectionType_External = 1,
             CTLED_ConnectionType_Unknown = 0xFF,
             // Another name callers use for the same value.
-            CTLED_LIB_BOTH = CTLED_ConnectionType_External
+            CTLED_LIB_BOTH = CTLED_ConnectionType_External,
+            // The device's own LEDs, reached over its USB connection.
+            USB = CTLED_ConnectionType_BuiltIn
         }
 
         public enum CTLED_HardwareType : byte

@@ -14,6 +14,8 @@ namespace Talrerio.Platform.Profiles.Audio
         {
             Headphones,
             Speakers,
+            HEADPHONE = Headphones,
+            SPEAKER = Speakers,
         }
 
         public OutputType Type { get; set; }

@@ -25,7 +25,9 @@ namespace Talrerio.Platform.Profiles.Lighting
         public enum ProfileType
         {
             Factory,
-            User
+            User,
+            DEFAULT = Factory,
+            CUSTOM = User
         }
 
         public ProfileType Type { get; set; }

@@ -1,10 +1,6 @@
 using Talrerio.Platform.CoreAudio.Enumerations;
-using Talrerio.Platform.Devices.Features.Calibration;
-using Talrerio.Platform.Devices.Features.ModelHandlers;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Mixer.Cards;
 using ZalnoBex.UI.Framework.ViewModels.Calibration;
-using ZalnoBex.UI.Framework.CMDViewModels.Calibration;
 using System.Windows;
 using System.Windows.Controls;
 

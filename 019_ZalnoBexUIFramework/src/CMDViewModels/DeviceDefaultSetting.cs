@@ -1,7 +1,6 @@
 using ZalnoBex.UI.Framework.Utils;
 using log4net;
 using Newtonsoft.Json.Linq;
-using Talrerio.Platform.Devices.Utilities;
 using System.IO;
 using System.Windows;
 

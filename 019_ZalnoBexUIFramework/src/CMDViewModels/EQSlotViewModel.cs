@@ -5,8 +5,6 @@ using System.Linq.Expressions;
 
 namespace ZalnoBex.UI.Framework.CMDViewModels
 {
-    public delegate void UpdateEQSlotCheckedChangedDelegate(IdNamePair tmpSelectedPresert, EQMode Mode);
-    public delegate void UpdateEQSlotSelectedPresetChangedDelegate(IdNamePair tmpSelectedPresert, EQMode Mode);
     /// <summary>
     /// Backs one equalizer slot, tying a checked state and a selected preset to a mode.
     /// </summary>

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 
 namespace ZalnoBex.UI.Framework.CMDViewModels
 {
-    public delegate void UpdateItemCheckedChangedDelegate(int index);
     /// <summary>
     /// Backs one input choice; checking it reports its Index to the owner.
     /// </summary>

@@ -1,8 +1,5 @@
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Device.Services;
-using Talrerio.Platform.EventLogger;
-using Talrerio.Platform.EventLogger.MessageBase;
 using ZalnoBex.UI.Framework.ViewModels;
 using log4net;
 using Newtonsoft.Json;

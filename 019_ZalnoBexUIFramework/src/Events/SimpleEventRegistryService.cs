@@ -21,5 +21,12 @@ namespace ZalnoBex.UI.Framework.Events
         HideBlueBar,
         RevertProfile,
         SwitchAppModeEvent,
+        SetHotkey,
+        AutoRun,
+        MainWindowActivated,
+        ON_PAGE_SWITCH,
+        RefreshOptionPageEvent,
+        RunAtSystemStartUpSetToDefaultEvent,
+        DATA_FLOW_PRODUCT_ON,
     }
 }

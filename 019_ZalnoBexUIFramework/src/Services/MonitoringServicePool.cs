@@ -4,6 +4,7 @@ using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices.Features.Encoders;
 using static Talrerio.Platform.Devices.Features.Encoders.EncoderLibrary;
 using Talrerio.Platform.Devices.Models;
+using Talrerio.Platform.Mixer;
 using Talrerio.Platform.Storage;
 using ZalnoBex.UI.Framework.Events;
 using System;
@@ -182,7 +183,7 @@ namespace ZalnoBex.UI.Framework.Services
             // Remembered for StopMonitoring, which always stops against the most recently started
             // output endpoint.
             outEndpointId = outEndpoint.DeviceEndpointId;
-            this.encoderLibrary.StartGlobalMonitorAudioInputEndpointEx2(inEndpointId, outEndpointId, 0xFFFFFFFF, 0xFFFFFFFF, CTAUDOUTPUTMONITORINGFLAG.Default, encoding, collection, IntPtr.Zero, volume);
+            this.encoderLibrary.StartGlobalMonitorAudioInputEndpointEx2(inEndpointId, outEndpointId, 0xFFFFFFFF, 0xFFFFFFFF, CTAUDOUTPUTMONITORINGFLAG.CTAUDOUTPUTMONITORINGFLAG_Default, encoding, collection, IntPtr.Zero, volume);
 
         }
 

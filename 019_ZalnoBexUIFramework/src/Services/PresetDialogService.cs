@@ -1,4 +1,3 @@
-using ZalnoBex.UI.Framework.Presenters;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.Views;
 using log4net;

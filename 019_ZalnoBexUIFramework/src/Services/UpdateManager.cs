@@ -9,7 +9,6 @@ using Talrerio.Platform.Storage.Utils;
 using ZalnoBex.UI.Framework.Utils;
 using CTSwUpd;
 using log4net;
-using ZalnoBex.UI.Framework.Presenters;
 
 namespace ZalnoBex.UI.Framework.Services
 {

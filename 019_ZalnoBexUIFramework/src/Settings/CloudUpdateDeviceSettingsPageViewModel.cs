@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using ZalnoBex.UI.Framework.Services.Navigation;
 using ZalnoBex.UI.Framework.Services.Products;
 using ZalnoBex.UI.Framework.Services.Update;
 using ZalnoBex.UI.Framework.Utils;
@@ -36,7 +35,7 @@ namespace ZalnoBex.UI.Framework.Settings
         protected DateTime lastCheckDriverUpdateTime = DateTime.Now;
         protected string driverversion = "";
 
-        public CloudUpdateDeviceSettingsPageViewModel(Platform.Devices.Models.Device device, string productLongName) : base(device, productLongName)
+        public CloudUpdateDeviceSettingsPageViewModel(Talrerio.Platform.Devices.Models.Device device, string productLongName) : base(device, productLongName)
         {
             Logger.Debug("Init CloudUpdateDeviceSettingsPageViewModel...");
 
@@ -431,7 +430,7 @@ namespace ZalnoBex.UI.Framework.Settings
 
             // The driver download and install are handed to ComponentUpdate, not to UpdateDriver
             // below.
-            await driverUpdate.StartUpdateComponent(softwareId, EComponent.Driver);
+            await driverUpdate.StartUpdateComponent(softwareId, EComponent.Driver, (await ProductConfigService.Instance.GetProductConfigAsync(softwareId))?.Driver?.Version);
         }
 
         /// <summary>

@@ -15,7 +15,6 @@ using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using ZalnoBex.UI.Framework.Events;
 using ZalnoBex.UI.Framework.Localization;
-using ZalnoBex.UI.Framework.Services.Users;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

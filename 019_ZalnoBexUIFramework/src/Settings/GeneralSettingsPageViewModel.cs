@@ -22,6 +22,7 @@ using ZalnoBex.UI.Framework.Views.AppUpdate;
 using log4net;
 using System.Collections.Generic;
 using log4net.Util;
+using CTSwUpd;
 
 namespace ZalnoBex.UI.Framework.Settings
 {
@@ -333,7 +334,7 @@ namespace ZalnoBex.UI.Framework.Settings
             {
                 Utility.ShowMessageBox(Utility.GetLocalizedValue<string>("resStrMsgFailToCheckUpdate"), softwareUpdate.SoftwareName, MessageBoxButton.OK);
             }
-            else if (UpdateCheckStatus.NoUpdate == updateCheck)
+            else if (UpdateCheckStatus.NoUpdateIsAvailable == updateCheck)
             {
                 Utility.ShowMessageBox(string.Format(Utility.GetLocalizedValue<string>("resStrMsgAppIsUpToDate")), softwareUpdate.SoftwareName, MessageBoxButton.OK);
             }

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using System.Windows.Media;
 using ZalnoBex.UI.Framework.ViewModels;
-using ZalnoBex.UI.Framework.Models;
 using System.Collections.ObjectModel;
 
 namespace ZalnoBex.UI.Framework.UserControls

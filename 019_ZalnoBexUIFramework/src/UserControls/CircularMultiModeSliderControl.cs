@@ -797,7 +797,7 @@ namespace ZalnoBex.UI.Framework.UserControls
             }
         }
 
-        private void HandleValueChangeCompleted()
+        protected virtual void HandleValueChangeCompleted()
         {
           if (Command != null)
           {

@@ -1,10 +1,8 @@
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Settings;
 using Talrerio.Platform.Storage;
 using ZalnoBex.UI.Framework.Services;
 using ZalnoBex.UI.Framework.Settings;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Newtonsoft.Json;
 using System.IO.Compression;
 using System.Management;

@@ -1,17 +1,12 @@
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Cloud.Services;
 using Talrerio.Platform.Cloud;
-using Talrerio.Platform.Settings;
 using Talrerio.Platform.Storage;
-using ZalnoBex.UI.Framework.AppConfig;
 using ZalnoBex.UI.Framework.Services;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using log4net;
 using Newtonsoft.Json;
 using System.ServiceProcess;
 using System.Windows;
-using Talrerio.Platform.Devices.Extensions;
 using Talrerio.Platform.Lighting;
 
 namespace ZalnoBex.UI.Framework.Utils

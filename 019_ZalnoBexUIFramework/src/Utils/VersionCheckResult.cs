@@ -1,15 +1,3 @@
-using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Cloud.Services;
-using Talrerio.UI.Framework.Resources;
-using System.Windows;
-using Talrerio.Platform.EventLogger;
-using Talrerio.Platform.EventLogger.MessageBase;
-using ZalnoBex.UI.Framework.Services.Products;
-using ZalnoBex.UI.Framework.Services.Update;
-using ZalnoBex.UI.Framework.Utils.Lighting;
-using Talrerio.Platform.Cloud;
-using Talrerio.Platform.Lighting;
-
 namespace ZalnoBex.UI.Framework.Utils
 {
     /// <summary>
@@ -20,6 +8,9 @@ namespace ZalnoBex.UI.Framework.Utils
     {
         CurrentMatchExpected,
         CurrentHigher,
-        ExpectedHigher
+        ExpectedHigher,
+
+        // Another name callers use for the same value.
+        Equal = CurrentMatchExpected
     }
 }

@@ -38,7 +38,7 @@ namespace ZalnoBex.UI.Framework.ViewModels
 
         public RelayCommand AddNewRowCommand { get; set; }
 
-        public AppDetectPageViewModel(Platform.Devices.Models.Device device)
+        public AppDetectPageViewModel(Talrerio.Platform.Devices.Models.Device device)
             : base(device)
         {
             this.device = device;

@@ -1,20 +1,13 @@
 using CTSwUpd;
-using Talrerio.Framework.Configurations;
 using Talrerio.Platform.Analytics;
-using Talrerio.Platform.Analytics.Models;
-using Talrerio.Platform.Configurations;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Network;
 using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Storage;
 using Talrerio.Platform.Storage.Preset;
-using Talrerio.Platform.Utils;
-using ZalnoBex.UI.Framework.Configurations;
-using ZalnoBex.UI.Framework.Customization;
 using ZalnoBex.UI.Framework.Events;
 using ZalnoBex.UI.Framework.Localization;
-using ZalnoBex.UI.Framework.Products;
 using ZalnoBex.UI.Framework.Services;
 using ZalnoBex.UI.Framework.Services.Products;
 using ZalnoBex.UI.Framework.Utils;
@@ -675,7 +668,7 @@ namespace ZalnoBex.UI.Framework.ViewModels
                         {
                             Utility.ShowMessageBox(Utility.GetLocalizedValue<string>("resStrMsgFailToCheckUpdate"), null, MessageBoxButton.OK);
                         }
-                        else if (result == UpdateCheckStatus.NoUpdateAvailable)
+                        else if (result == UpdateCheckStatus.NoUpdateIsAvailable)
                         {
                             Utility.ShowMessageBox(Utility.GetLocalizedValue<string>("resStrMsgAppIsUpToDate"), null, MessageBoxButton.OK);
                         }

@@ -278,6 +278,13 @@ namespace ZalnoBex.UI.Framework.ViewModels
 
         public virtual bool IsSBXTitleShow => false;
 
+        /// <summary>
+        /// Rebuilds the login menu item after a sign-in change; products without one do nothing.
+        /// </summary>
+        public virtual void RefreshLoginItem()
+        {
+        }
+
         public virtual void OnDestroy()
         {
             foreach (var item in menuItemToPageDict.Values)
@@ -411,7 +418,7 @@ namespace ZalnoBex.UI.Framework.ViewModels
         protected virtual Version GetFirmwareVersion()
         {
             AggregatedFeature aggregatedFeature =
-                FeatureGetter.GetAggregatedFeature(device, "FirmwareFeatureId");
+                FeatureGetter.GetAggregatedFeature(device, "FirmwareFeatureId", Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.eRender);
             Version actualFirmwareVersion = null;
 
             if (aggregatedFeature != null)

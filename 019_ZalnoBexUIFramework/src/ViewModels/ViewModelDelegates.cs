@@ -16,6 +16,13 @@ namespace ZalnoBex.UI.Framework.ViewModels
         /// </summary>
         FEATURE_AVAILABLE = 0,
         FEATURE_UNAVAILABLE,
+        // Names the page view models use for the same two events: the page (or its feature)
+        // became available, or unavailable.
+        Visible = FEATURE_AVAILABLE, Invisible = FEATURE_UNAVAILABLE,
+        PageAvailable = FEATURE_AVAILABLE, PageUnavailable = FEATURE_UNAVAILABLE,
+        PageEnabled = FEATURE_AVAILABLE, PageDisabled = FEATURE_UNAVAILABLE,
+        Added = FEATURE_AVAILABLE, Removed = FEATURE_UNAVAILABLE,
+        ProductPageEventFeatureAvailable = FEATURE_AVAILABLE, ProductPageEventFeatureUnavailable = FEATURE_UNAVAILABLE,
     }
 
     public delegate void ProductViewModelDelegate(ProductViewModelEvent viewModelEvent, object sender, EventArgs eventArgs);

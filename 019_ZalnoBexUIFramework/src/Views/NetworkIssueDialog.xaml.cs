@@ -28,6 +28,9 @@ namespace ZalnoBex.UI.Framework.Views
         /// <summary>
         /// Indicates unknown issues.
         /// </summary>
-        Unknown
+        Unknown,
+
+        // Another name callers use for the same value.
+        FireWall = Firewall
     }
 }

@@ -8,5 +8,11 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
         None  = 0,
         FrontLR = 1,
         Surround = 2,
+
+        // Other names callers use for the same values: surround implies front L/R, and satellites
+        // are speakers none of which runs full range.
+        FrontLRCenterRearLR = Surround,
+        LeftRight = FrontLR,
+        Satellite = None,
     }
 }

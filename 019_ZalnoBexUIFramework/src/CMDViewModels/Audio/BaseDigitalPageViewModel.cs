@@ -194,7 +194,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
             {
                 try
                 {
-                    Platform.Devices.Features.AudioFormat audioFormat = DigitalVM.audioFormats[DigitalVM.audioFormats.Count - 1];
+                    Talrerio.Platform.Devices.Features.AudioFormat audioFormat = DigitalVM.audioFormats[DigitalVM.audioFormats.Count - 1];
 
                     return String.Format("{0} {2}, {1} {3}",
                                             audioFormat.ValidBitRate,

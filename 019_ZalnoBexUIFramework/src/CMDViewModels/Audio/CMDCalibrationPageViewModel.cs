@@ -406,7 +406,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
         /// is because the speaker branch also checks the wave table before it indexes the speaker
         /// table.
         /// </summary>
-        public override void Init(FullRangeSpeakerMask fullRangeSpeakerMask = FullRangeSpeakerMask.none)
+        public override void Init(FullRangeSpeakerMask fullRangeSpeakerMask = FullRangeSpeakerMask.None)
         {
             if (ImageType == SpeakerChannelImageType.Wave)
             {

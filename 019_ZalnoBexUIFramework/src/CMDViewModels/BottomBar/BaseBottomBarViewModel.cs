@@ -14,7 +14,6 @@ using ZalnoBex.UI.Framework.Localization;
 using GalaSoft.MvvmLight.Command;
 using System.Collections.Generic;
 using System.Windows.Media;
-using System.Ext;
 using System.Linq;
 using CHDevices = Talrerio.Platform.Devices;
 using System;
@@ -29,7 +28,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.BottomBar
         float micVolume = 0;
         const string RES_HEADPHONE = "BottomBar_HeadphoneImage";
         const string RES_SPEAKER = "BottomBar_SpeakerImage";
-        Platform.Mixer.MixerLine micLine;
+        Talrerio.Platform.Mixer.MixerLine micLine;
         AggregatedFeature masterOnOffFeature;
         private bool isMasterOnOffEnabled = false;
         AggregatedFeature scoutFeature;
@@ -464,7 +463,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.BottomBar
             }
 
             // Only the render endpoint carries this toggle.
-            masterOnOffFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "MasterOnOffFeatureId", Platform.CoreAudio.Enumerations.EDataFlow.RENDER);
+            masterOnOffFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "MasterOnOffFeatureId", Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.RENDER);
             if (masterOnOffFeature != null)
             {
                 isMasterOnOffEnabled = masterOnOffFeature.IsEnabled();
@@ -486,7 +485,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.BottomBar
                 scoutFeature.FeatureToggledHandler -= OnScoutModeChanged;
             }
 
-            scoutFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "ScoutFeatureId", Platform.CoreAudio.Enumerations.EDataFlow.RENDER);
+            scoutFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "ScoutFeatureId", Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.RENDER);
             if (scoutFeature != null)
             {
                 isScoutOnOffEnabled = scoutFeature.IsEnabled();
@@ -554,19 +553,19 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.BottomBar
             {
                 deviceManager = CHDevices.Models.DeviceManager.Instance;
                 List<DeviceEndpoint> mixerEndpoints = deviceManager.GetMixerDeviceEndpoints(device);
-                DeviceEndpoint mixerEndpoint = mixerEndpoints.FirstOrDefault(e => e.EndpointFormFactor == Platform.CoreAudio.Enumerations.EndpointFormFactor.Microphone);
+                DeviceEndpoint mixerEndpoint = mixerEndpoints.FirstOrDefault(e => e.EndpointFormFactor == Talrerio.Platform.CoreAudio.Enumerations.EndpointFormFactor.Microphone);
 
                 if (mixerEndpoint != null)
                 {
                     // Mixer lines are shared per endpoint id through the pool. The change handler
                     // is attached only when this view model creates the line, so a pooled line
                     // created elsewhere does not update MicMute or MicVolume here.
-                    micLine = (Platform.Mixer.MixerLine)Platform.Mixer.MixerLinePool.Instance.GetMixerLine(mixerEndpoint.DeviceEndpointId);
+                    micLine = (Talrerio.Platform.Mixer.MixerLine)Talrerio.Platform.Mixer.MixerLinePool.Instance.GetMixerLine(mixerEndpoint.DeviceEndpointId);
                     if (micLine == null)
                     {
                         Logger.Debug("BottomBar Initialize InitMic new MixerLine Start");
-                        micLine = new Platform.Mixer.MixerLine(mixerEndpoint.DeviceEndpointId);
-                        Platform.Mixer.MixerLinePool.Instance.AddMixerLine(mixerEndpoint.DeviceEndpointId, micLine);
+                        micLine = new Talrerio.Platform.Mixer.MixerLine(mixerEndpoint.DeviceEndpointId);
+                        Talrerio.Platform.Mixer.MixerLinePool.Instance.AddMixerLine(mixerEndpoint.DeviceEndpointId, micLine);
                         Logger.Debug("BottomBar Initialize InitMic new MixerLine done");
 
                         micLine.MixerChangedHandler += MicMixerChangedHandler;
@@ -602,14 +601,14 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.BottomBar
             {
                 // The first render endpoint drives master volume. When DeviceEndpoints is null,
                 // MasterVolume keeps its previous value.
-                DeviceEndpoint rendorEndoint = device.DeviceEndpoints.FirstOrDefault(p => p.DataFlow == Platform.CoreAudio.Enumerations.EDataFlow.RENDER);
+                DeviceEndpoint rendorEndoint = device.DeviceEndpoints.FirstOrDefault(p => p.DataFlow == Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.RENDER);
                 if (rendorEndoint != null)
                 {
-                    MasterVolume = (Platform.Mixer.MixerLine)Platform.Mixer.MixerLinePool.Instance.GetMixerLine(rendorEndoint.DeviceEndpointId);
+                    MasterVolume = (Talrerio.Platform.Mixer.MixerLine)Talrerio.Platform.Mixer.MixerLinePool.Instance.GetMixerLine(rendorEndoint.DeviceEndpointId);
                     if (MasterVolume == null)
                     {
-                        MasterVolume = new Platform.Mixer.MixerLine(rendorEndoint.DeviceEndpointId);
-                        Platform.Mixer.MixerLinePool.Instance.AddMixerLine(rendorEndoint.DeviceEndpointId, MasterVolume);
+                        MasterVolume = new Talrerio.Platform.Mixer.MixerLine(rendorEndoint.DeviceEndpointId);
+                        Talrerio.Platform.Mixer.MixerLinePool.Instance.AddMixerLine(rendorEndoint.DeviceEndpointId, MasterVolume);
                     }
                     IsMasterVolumeAvailable = true;
                 }

@@ -12,6 +12,7 @@ using ZalnoBex.UI.Framework.Views;
 using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Interop;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 
 namespace ZalnoBex.UI.Framework.CMDViewModels.Decoder
 {
@@ -112,7 +113,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Decoder
                 {
                     IsPageAvailable = isPageAvailable;
                     var type = isPageAvailable ? ProductPageViewModelEventType.Added : ProductPageViewModelEventType.Removed;
-                    this.ProductPageViewModelEventOccurred.Invoke(this, new ProductPageViewModelEvent(type, @"resStrFentetia"));
+                    this.ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(type, @"resStrFentetia"));
                 }
 
             }), DispatcherPriority.DataBind);

@@ -95,7 +95,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
                     // The manager then raises ActiveProfileChangedHandler. OnPresetChanged writes
                     // only the field, so this setter does not run again.
                     eqProfileManager?.SetActiveProfileId(selectedPreset.Id);
-                    Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("EQ", "Preset Selection", selectedPreset.Type == ProfileType.Default ? Utility.GetEnglishString(selectedPreset.Id) : "Personal", 0L);
+                    Talrerio.Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("EQ", "Preset Selection", selectedPreset.Type == ProfileType.Default ? Utility.GetEnglishString(selectedPreset.Id) : "Personal", 0L);
                     RaisePropertyChanged(() => SelectedPreset);
                     // Runs after the notification, so the per-output choices follow the new
                     // selection.

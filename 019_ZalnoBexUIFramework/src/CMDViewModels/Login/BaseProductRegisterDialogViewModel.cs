@@ -4,8 +4,7 @@ using System.Linq;
 using Talrerio.Platform.Analytics;
 using Talrerio.Platform.Cloud;
 using Talrerio.Platform.Cloud.Utils;
-using ZalnoBex.UI.Framework.CMDDialogs.Login;
-using ZalnoBex.UI.Framework.CMDViews.Login;
+using ZalnoBex.UI.Framework.Views.Login;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels.Login;
 using GalaSoft.MvvmLight.Command;
@@ -58,7 +57,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Login
             // at today instead of its stored value.
             tempDOP = registerProduct.ModelNumber == null ? DateTime.Today : registerProduct.DateOfPurchase;
 
-            ChangeVisibility(true);
+            ChangeVisibility(true, false, false);
             GetProductNames();
             InitializeCountryList();
         }

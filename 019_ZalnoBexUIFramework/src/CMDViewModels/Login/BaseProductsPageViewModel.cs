@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GalaSoft.MvvmLight.Command;
 using ZalnoBex.UI.Framework.ViewModels.Login;
 using System.Windows;
-using ZalnoBex.UI.Framework.CMDDialogs.Login;
+using ZalnoBex.UI.Framework.Views.Login;
 using Talrerio.Platform.Cloud;
 using Talrerio.Platform.Cloud.Utils;
 using ZalnoBex.UI.Framework.Utils;
@@ -24,7 +24,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Login
 
         public RelayCommand RegisterNewDeviceCommand { get; set; }
 
-        public BaseProductsPageViewModel(Platform.Devices.Models.Device device) : base(device)
+        public BaseProductsPageViewModel(Talrerio.Platform.Devices.Models.Device device) : base(device)
         {
             RegisterCommand = new RelayCommand(Register);
             RegisterNewDeviceCommand = new RelayCommand(RegisterNewDevice);
@@ -80,7 +80,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Login
             };
             bool? ret = dlg.ShowDialog();
 
-            if (ret.HasValue && (dlg.ProductRegistrationState == ProductRegistrationResult.OK))
+            if (ret.HasValue && (dlg.ProductRegistrationState == ProductRegistrationResult.Success))
             {
                 // Removing and reinserting the same product at its index makes the bound list see
                 // a change, because the property notification alone would pass the same instance.
@@ -116,7 +116,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Login
             };
             bool? ret = dlg.ShowDialog();
 
-            if (ret.HasValue && (dlg.ProductRegistrationState == ProductRegistrationResult.OK))
+            if (ret.HasValue && (dlg.ProductRegistrationState == ProductRegistrationResult.Success))
             {
                 // Only a product that got a model number from the dialog is added to the
                 // registered list and the rebuilt product list.

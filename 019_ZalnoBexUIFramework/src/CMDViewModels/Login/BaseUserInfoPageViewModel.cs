@@ -48,7 +48,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Login
             get;
             set;
         }
-        public BaseUserInfoPageViewModel(Platform.Devices.Models.Device device) : base(device)
+        public BaseUserInfoPageViewModel(Talrerio.Platform.Devices.Models.Device device) : base(device)
         {
             EditProfileCommand = new RelayCommand(EditProfile);
             ChangePasswordCommand = new RelayCommand(ChangePassword);

@@ -15,7 +15,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Threading;
 using System.Linq;
-using Talrerio.Platform.Mixer.Models;
 
 namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
 {

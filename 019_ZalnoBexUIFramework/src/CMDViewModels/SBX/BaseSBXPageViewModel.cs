@@ -7,7 +7,6 @@ using Talrerio.Platform.Profiles.Audio;
 using Talrerio.Platform.Storage;
 using ZalnoBex.UI.Framework.Events;
 using ZalnoBex.UI.Framework.Utils;
-using ZalnoBex.UI.Framework.Views.Base;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Win32;
@@ -660,7 +659,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
                 // default images, and the chosen file name as its name.
                 File.Copy(selectedProfile.FilePath, fileDialog.FileName, true);
                 // reset preset base info
-                AudioProfile exportedProfile = AudioProfile.FromJson(device, fileDialog.FileName);
+                AudioProfile exportedProfile = AudioProfile.FromJson(device, fileDialog.FileName, false);
                 exportedProfile.Type = ProfileType.CUSTOM;
                 exportedProfile.ImageLarge = LIMGNEWPROFILE;
                 exportedProfile.ImageSmall = SIMGNEWPROFILE;
@@ -692,7 +691,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
 
                 try
                 {
-                    profile = AudioProfile.FromJson(device, importPath);
+                    profile = AudioProfile.FromJson(device, importPath, false);
 
                     var status = profileManager.CheckImportProfile(profile);
                     // Version-too-new, other-device and error results only show the failure box.

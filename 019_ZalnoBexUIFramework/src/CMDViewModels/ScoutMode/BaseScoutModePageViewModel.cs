@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Selections;
-using Talrerio.Platform.Devices.Attributes;
 using Talrerio.Platform.Devices.Models;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.Utils;
@@ -19,6 +18,7 @@ using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Threading;
 using log4net;
 using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
+using Keys = System.Windows.Forms.Keys;
 
 namespace ZalnoBex.UI.Framework.CMDViewModels.ScoutMode
 {

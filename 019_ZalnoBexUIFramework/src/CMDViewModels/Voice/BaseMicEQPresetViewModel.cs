@@ -2,7 +2,6 @@ using Talrerio.Platform.Storage.Preset;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels.Equalizer;
 using GalaSoft.MvvmLight.Command;
-using System.Ext;
 using Talrerio.Platform.Devices.Selections;
 using Device = Talrerio.Platform.Devices.Models.Device;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Talrerio.Platform.Profiles;
 using ZalnoBex.UI.Framework.Services.Products;
 
 namespace ZalnoBex.UI.Framework.Services.Products

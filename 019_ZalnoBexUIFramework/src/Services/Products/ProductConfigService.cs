@@ -38,7 +38,10 @@ namespace ZalnoBex.UI.Framework.Services.Products
         {
             Public,
             ExternalBeta,
-            InternalBeta
+            InternalBeta,
+
+            // Another name callers use: the public, non-beta mode.
+            Normal = Public
         }
         public const int DAYS_UPDATE_CYCLE = 7;
 

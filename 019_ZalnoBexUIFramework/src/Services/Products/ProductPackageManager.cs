@@ -198,7 +198,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                     Logger.Info("Update available, attempt to download and install package update");
                     // The config is fetched online again so that the download URL and hash belong
                     // to the same latest entry before anything on disk is touched.
-                    config = await ConfigService.GetProductConfigAsync(deviceName, forceOnline: true);
+                    config = await ConfigService.GetProductConfigAsync(deviceName, forceDownload: true);
                     // The current module is moved aside first so the rollback below can restore it
                     // if download or extraction fails.
                     if (FileUtil.FileExists(assemblyPath)) {
@@ -215,7 +215,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                         Logger.Info("Download valid, extract package");
                         try {
                             ZipExtractor.ExtractProductPackage(extractFoler, zipFileName);
-                            GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Install", strDeviceName);
+                            GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Install", strDeviceName, 0L);
                             extractSuccess = true;
                         }
                         catch (UpdateExistingLibraryFailedException ex) {
@@ -290,7 +290,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
             }
             catch (UpdateExistingLibraryFailedException ex) {
                 Talrerio.Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Device Package", 
-                    "Error", ex.HResult.ToString() ?? "");
+                    "Error", ex.HResult.ToString() ?? "", 0L);
                 throw ex;
             }
             catch (WebException ex) {
@@ -758,7 +758,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                 try {
                     Logger.Info("Pending product install file " + pkgUpdateFile + " found, try to install");
                     ZipExtractor.ExtractProductPackage(packageFolder, pkgUpdateFile);
-                    GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Install", new FileInfo(pkgUpdateFile).Name.Replace(".upd", ""));
+                    GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Install", new FileInfo(pkgUpdateFile).Name.Replace(".upd", ""), 0L);
                     Logger.Info("Successfully installed " + pkgUpdateFile);
                     // The .upd file is deleted only after extraction succeeds, so a failed file is
                     // tried again on the next start.
@@ -769,7 +769,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                 catch (Exception ex) {
                     Logger.Error(string.Format("Cannot update pending update file {0}, Exception is {1}",
                         pkgUpdateFile, ex));
-                    Talrerio.Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Error", ex.HResult.ToString() ?? "");
+                    Talrerio.Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Error", ex.HResult.ToString() ?? "", 0L);
                 }
             }
             // This keeps the method awaitable even though all the work above runs synchronously.

@@ -9,7 +9,6 @@ using ZalnoBex.UI.Framework.Events;
 using ZalnoBex.UI.Framework.Services.Products;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.Views;
-using ZalnoBex.UI.Framework.Views.ProductModules;
 using GalaSoft.MvvmLight;
 using log4net;
 using System;
@@ -66,7 +65,7 @@ namespace ZalnoBex.UI.Framework.Services.Update
         {
             this.Updater = ProductPackageManager.Instance;
             this.VersionChecker = new VersionChecker();
-            this.AppVersionHistoryService = AppVersionHistoryService.Instance;
+            this.AppVersionHistoryService = Products.AppVersionHistoryService.Instance;
         }
 
         #region Public Method

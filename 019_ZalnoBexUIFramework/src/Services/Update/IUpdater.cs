@@ -4,15 +4,11 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Talrerio.Platform.EventLogger;
-using Talrerio.Platform.EventLogger.MessageBase;
 using Talrerio.UI.Framework.AppDetect;
 using ZalnoBex.UI.Framework.Services.Products;
-using ExtFileInfo = ZalnoBex.UI.Framework.Utils.FileInfo;
 using ZalnoBex.UI.Framework.Utils;
 using Newtonsoft.Json;
 using Update = ZalnoBex.UI.Framework.Services.Update;
-using ExtVersion = ZalnoBex.UI.Framework.Utils.Version;
 
 namespace ZalnoBex.UI.Framework.Services.Update
 {

@@ -1,4 +1,3 @@
-using SBCrCtrl.Lighting;
 using System;
 using System.Windows.Media;
 

@@ -1,9 +1,5 @@
-using Talrerio.Platform.Device.Services;
 using Talrerio.Platform.Devices;
-using Talrerio.Platform.Devices.Extensions;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.EventLogger;
-using Talrerio.Platform.EventLogger.MessageBase;
 using Talrerio.Platform.Storage;
 using System.Windows;
 using System.Xml.Serialization;

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Input;
 using log4net;
-using GalaSoft.MvvmLight.Command;
 using ZalnoBex.UI.Framework.Converters;
 using ZalnoBex.UI.Framework.Utils;
 using Talrerio.Platform.Devices.Selections;
@@ -24,6 +23,7 @@ using Talrerio.Platform.Analytics;
 
 namespace ZalnoBex.UI.Framework.ViewModels.Calibration
 {
+    using GalaSoft.MvvmLight.Command;
     /// <summary>
     /// Drives the calibration page: builds per-channel rows and speaker images, plays the test
     /// tone, and animates the wave images in step with the tone.
@@ -175,7 +175,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Calibration
             RenderBufferConfigContainer renderBufferConfigContainer;
             try
             {
-                GoogleAnalyticsTracker.Instance.SendEvent("Calibration", "Start");
+                GoogleAnalyticsTracker.Instance.SendEvent("Calibration", "Start", "", 0L);
 
                 DeviceEndpoint deviceEndpoint = device.DeviceEndpoints.FirstOrDefault(ep => ep.DataFlow == EDataFlow.RENDER);
                 if (deviceEndpoint == null)

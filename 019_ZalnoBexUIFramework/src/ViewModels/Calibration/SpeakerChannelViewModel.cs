@@ -1,7 +1,7 @@
 namespace ZalnoBex.UI.Framework.ViewModels.Calibration
 {
     using log4net;
-    using Platform.Devices.Selections;
+    using Talrerio.Platform.Devices.Selections;
     using System.Collections.Generic;
     using System.Linq.Expressions;
     using System.Reflection;

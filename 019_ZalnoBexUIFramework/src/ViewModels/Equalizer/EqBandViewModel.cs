@@ -1,6 +1,5 @@
 using System;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
 using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Features.Effects;
@@ -10,7 +9,7 @@ using log4net;
 
 namespace ZalnoBex.UI.Framework.ViewModels.Equalizer
 {
-    public enum EqBandType { PEAK, LOW, HIGH, BASS, TREBLE };
+    using GalaSoft.MvvmLight.Command;
 
     public class EqBandViewModel : ViewModelBase
     {

@@ -6,12 +6,12 @@ using Talrerio.Platform.Storage.Preset;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalaSoft.MvvmLight.Command;
 using System.IO;
 using ZalnoBex.UI.Framework.Utils;
 
 namespace ZalnoBex.UI.Framework.ViewModels.Equalizer
 {
+    using GalaSoft.MvvmLight.Command;
     /// <summary>
     /// Lists microphone EQ presets by localized name and keeps a stack of selections that Revert
     /// walks back through.
@@ -54,7 +54,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Equalizer
 
                     GoogleAnalyticsTracker.Instance.SendEvent("MicEQ",
                        "Preset Selection",
-                       selectedEqPreset);
+                       selectedEqPreset, 0L);
 
                     // Add to previous selectcted preset queue for rversion
                     previousSelectedPresets.Push(selectedEqPreset);
@@ -124,7 +124,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Equalizer
 
         private void InitializePresetList()
         {
-            presetIdNamePair = presetService?.GetPresets();
+            presetIdNamePair = presetService?.GetPresets(PresetType.Factory);
             presetIds = presetIdNamePair?.Select((c) => c.Id).ToList();
             GetPresetNames();
         }

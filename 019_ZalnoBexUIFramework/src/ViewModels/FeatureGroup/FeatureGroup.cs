@@ -359,7 +359,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.FeatureGroup
         private void FireEvent(object evt)
         {
             //Should not use FeatureToggledHanlder here
-            EffectParameterValueChangedHanlder(evt);
+            EffectParameterValueChangedHanlder((Talrerio.Platform.Devices.Features.DevicePropertyChangedEvent)evt);
         }
 
         public void Toggle()

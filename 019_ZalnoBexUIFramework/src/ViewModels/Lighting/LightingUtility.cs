@@ -1,7 +1,6 @@
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Lighting;
-using Talrerio.Platform.Lighting.Library.CTLEDCommon;
-using Talrerio.SuperXFi.Utils.ConfigIO;
+using static Talrerio.Platform.Lighting.Library.CTLEDCommon;
 using GalaSoft.MvvmLight.Threading;
 using System.Linq;
 

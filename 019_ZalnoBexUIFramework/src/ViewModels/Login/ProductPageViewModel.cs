@@ -1,15 +1,6 @@
 using Talrerio.Platform.Cloud;
-using Talrerio.Platform.Cloud.Enumerations;
-using Talrerio.Platform.Cloud.Errors;
-using Talrerio.Platform.Cloud.JsonConverters;
-using Talrerio.Platform.Cloud.Model.Responses;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
-using Talrerio.Platform.Input;
-using Talrerio.Platform.Network;
-using Talrerio.Platform.Network.Errors;
-using Talrerio.Platform.Product;
-using ZalnoBex.UI.Framework.Services.Presets;
 using ZalnoBex.UI.Framework.Utils;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -25,7 +16,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using ZalnoBex.UI.Framework.Services.Products;
-using ZalnoBex.UI.Framework.SupportModels;
 using log4net;
 
 namespace ZalnoBex.UI.Framework.ViewModels.Login

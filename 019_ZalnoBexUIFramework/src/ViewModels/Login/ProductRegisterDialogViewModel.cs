@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 
 using Talrerio.Platform.Cloud;
@@ -15,6 +14,7 @@ using System.Globalization;
 
 namespace ZalnoBex.UI.Framework.ViewModels.Login
 {
+    using GalaSoft.MvvmLight.Command;
     public class ProductRegisterDialogViewModel : ViewModelBase
     {
         private bool isNormalView = true;

@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
 using Talrerio.Platform.Cloud;
 using Talrerio.Platform.Cloud.Utils;
 using System;
@@ -7,6 +6,7 @@ using System.Windows.Input;
 
 namespace ZalnoBex.UI.Framework.ViewModels.Login
 {
+    using GalaSoft.MvvmLight.Command;
     public class SignInEventArgs : EventArgs
     {
         public Boolean IsSignedIn { get; set; }

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using GalaSoft.MvvmLight.Command;
 using Newtonsoft.Json;
 using System.Windows.Controls;
 using System.Windows;
@@ -22,6 +21,7 @@ using static ZalnoBex.UI.Framework.Utils.Utility;
 
 namespace ZalnoBex.UI.Framework.ViewModels.Login
 {
+    using GalaSoft.MvvmLight.Command;
     /// <summary>
     /// View model for sign in page
     /// </summary>

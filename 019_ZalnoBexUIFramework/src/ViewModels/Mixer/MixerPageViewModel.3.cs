@@ -109,7 +109,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Mixer
 				if (aggregatedSPDIFSourceSelectFeature != null)
 				{
 					IsSPDIFSourceSelected = aggregatedSPDIFSourceSelectFeature.IsEnabled();
-					aggregatedSPDIFSourceSelectFeature.FeatureToggledHandler += delegate (object e)
+					aggregatedSPDIFSourceSelectFeature.FeatureToggledHandler += delegate (Talrerio.Platform.Devices.Features.DevicePropertyChangedEvent e)
 					{
 						// Re-reads the device after external toggles. The setter raises a change
 						// only when the value differs.

@@ -2,13 +2,13 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
 using Talrerio.Platform.Cloud.Utils;
 using Talrerio.SuperXFi.CloudSDK.Client;
 using static ZalnoBex.UI.Framework.Utils.Utility;
 
 namespace ZalnoBex.UI.Framework.ViewModels.SXFI
 {
+    using GalaSoft.MvvmLight.Command;
     /// <summary>
     /// Drives the reset-password dialog, which switches from the email entry view to a confirmation
     /// view once the reset email has been sent.

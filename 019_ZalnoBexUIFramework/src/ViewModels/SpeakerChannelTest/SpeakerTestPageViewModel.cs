@@ -15,12 +15,9 @@ using Talrerio.Platform.Devices.Render;
 using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Devices.Utils;
 using Talrerio.Platform.Profiles;
-using Talrerio.Platform.Resource;
-using ZalnoBex.Framework;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Utils;
 using GalaSoft.MvvmLight.Command;
-using ZalnoBex.UI.Framework.ViewModels.SpeakerConfig.Helpers;
 using log4net;
 
 namespace ZalnoBex.UI.Framework.ViewModels.SpeakerChannelTest
@@ -342,7 +339,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.SpeakerChannelTest
         protected virtual void UpdateChannels()
         {
             IsPageAvailable = speakerConfigFeature != null;
-            ProductPageViewModelEventType productPageEvent = IsPageAvailable ? ProductPageViewModelEventType.Available : ProductPageViewModelEventType.NotAvailable;
+            ProductPageViewModelEventType productPageEvent = IsPageAvailable ? ProductPageViewModelEventType.FEATURE_AVAILABLE : ProductPageViewModelEventType.FEATURE_UNAVAILABLE;
             if (!IsPageAvailable) return;
             speakerConfig = speakerConfigFeature.GetSpeakerConfig();
             // Set channels
@@ -400,7 +397,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.SpeakerChannelTest
                 if (IsPageAvailable != isCurrentPageAvailable)
                 {
                     IsPageAvailable = isCurrentPageAvailable;
-                    ProductPageViewModelEventType productPageEvent = IsPageAvailable ? ProductPageViewModelEventType.Available : ProductPageViewModelEventType.NotAvailable;
+                    ProductPageViewModelEventType productPageEvent = IsPageAvailable ? ProductPageViewModelEventType.FEATURE_AVAILABLE : ProductPageViewModelEventType.FEATURE_UNAVAILABLE;
                 }
                 Logger.Debug($"SpeakerTestPageViewModel OnSelectedEndpointsChanged start");
             }), DispatcherPriority.DataBind);

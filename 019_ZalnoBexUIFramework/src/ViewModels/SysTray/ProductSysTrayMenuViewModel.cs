@@ -7,10 +7,10 @@ namespace ZalnoBex.UI.Framework.ViewModels.SysTray
     using System;
     using System.Reflection;
     using UI.Framework.CMDViewModels.SBX;
-    using Platform.Profiles;
-    using Platform.Profiles.Audio;
+    using Talrerio.Platform.Profiles;
+    using Talrerio.Platform.Profiles.Audio;
     using GalaSoft.MvvmLight;
-    using Platform.Devices.Models;
+    using Talrerio.Platform.Devices.Models;
     using Localization;
 
     /// <summary>

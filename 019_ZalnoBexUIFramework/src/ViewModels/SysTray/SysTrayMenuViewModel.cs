@@ -2,10 +2,10 @@ namespace ZalnoBex.UI.Framework.ViewModels.SysTray
 {
     using System.Collections.Generic;
     using GalaSoft.MvvmLight;
-    using Platform.Devices.Models;
+    using Talrerio.Platform.Devices.Models;
     using Localization;
     using System.Windows;
-    using Platform.Storage;
+    using Talrerio.Platform.Storage;
     using System.ComponentModel;
 
     /// <summary>

@@ -5,7 +5,6 @@ using ZalnoBex.UI.Framework.Services;
 using ZalnoBex.UI.Framework.Services.Update;
 using ZalnoBex.UI.Framework.Settings;
 using ZalnoBex.UI.Framework.Utils;
-using ZalnoBex.UI.Framework.ViewModels.Profiles;
 using log4net;
 using System;
 using System.IO;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using Talrerio.Platform.Cloud;
-using ZalnoBex.UI.Framework.Services;
+using ZalnoBex.UI.Framework.CMDViewModels.Login;
 using ZalnoBex.UI.Framework.ViewModels.Login;
 
 namespace ZalnoBex.UI.Framework.Views.Login
@@ -12,6 +12,19 @@ namespace ZalnoBex.UI.Framework.Views.Login
     /// </summary>
     public partial class ProductRegisterDialog : Window
     {
+        /// <summary>
+        /// How the registration ended; the dialog's view model sets it before closing.
+        /// </summary>
+        public ProductRegistrationResult ProductRegistrationState { get; set; } = ProductRegistrationResult.Cancel;
+
+        /// <summary>
+        /// The caller sets DataContext itself.
+        /// </summary>
+        public ProductRegisterDialog(IProduct product)
+        {
+            InitializeComponent();
+        }
+
         public ProductRegisterDialog(IProduct product, List<IProduct> productList)
         {
             InitializeComponent();

@@ -9,6 +9,10 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
         SpeakerTestDisable = 1,
         SpeakerTestReady = 2,
         SpeakerTestStarted = 3,
-        SpeakerTestEnded = 4
+        SpeakerTestEnded = 4,
+
+        // Other names callers use for the same values.
+        SPEAKERTEST_STATUS_BEGIN = SpeakerTestStarted,
+        SPEAKERTEST_STATUS_END = SpeakerTestEnded
     }
 }

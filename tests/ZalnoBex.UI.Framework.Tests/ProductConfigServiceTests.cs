@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Talrerio.Platform.Network;
+using Xunit;
+using ZalnoBex.UI.Framework.Services.Products;
+using ZalnoBex.UI.Framework.Utils;
+
+namespace ZalnoBex.UI.Framework.Tests
+{
+    /// <summary>Serves a fixed text as the downloaded file, or fails like the network.</summary>
+    public class TextFileRetriever : IFileRetriever
+    {
+        private readonly string text;
+        public TextFileRetriever(string text) { this.text = text; }
+
+        public Task<bool> RetrieveFile(string uri, string fileDest)
+        {
+            if (text == null) throw new WebException("offline");
+            File.WriteAllText(fileDest, text);
+            return Task.FromResult(true);
+        }
+    }
+
+    /// <summary>
+    /// The service keeps its list under the products folder (DeploymentUtils), as in the program;
+    /// each test uses its own file name there and deletes it afterwards.
+    /// </summary>
+    public class ProductConfigServiceTests : IDisposable
+    {
+        private readonly string name = Guid.NewGuid() + "_Products.json";
+        private string SavedFile => Path.Combine(DeploymentUtils.GetProductsFolder(), name);
+
+        public void Dispose()
+        {
+            File.Delete(SavedFile);
+        }
+
+        private void Save(string json)
+        {
+            Directory.CreateDirectory(DeploymentUtils.GetProductsFolder());
+            File.WriteAllText(SavedFile, json);
+        }
+
+        private static string Entry(string name, string dac) =>
+            "{\"DeviceName\":\"" + name + "\",\"DeviceAssemblyName\":\"" + name + ".dll\",\"DeviceAssemblyVersion\":\"" + dac +
+            "\",\"DeviceViewModelClassPath\":\"" + name + ".VM\",\"UpdateURL\":\"http://127.0.0.1/" + name + ".zip\",\"Hash\":\"ab cd\"}";
+
+        private static string List(DateTime updated, params string[] entries) =>
+            "{\"LastUpdated\":\"" + updated.ToString("yyyy-MM-ddTH:mm:ss.fffK") + "\",\"Configs\":[" + string.Join(",", entries) + "]}";
+
+        private ProductConfigService Configure()
+        {
+            var service = ProductConfigService.Instance;
+            service.Configure(new AppProductInfo("Test App", name, "http://127.0.0.1/Products.json"));
+            return service;
+        }
+
+        [Fact]
+        public async Task GetProductConfigAsync_ReadsTheDeviceFromTheSavedList()
+        {
+            Save(List(DateTime.Now, Entry("Other", "1.0"), Entry("Dev1", "2.1")));
+            var service = Configure();
+            service.FileRetriever = new TextFileRetriever(null);
+
+            var config = await service.GetProductConfigAsync("Dev1");
+
+            Assert.Equal("Dev1.VM", config.DeviceViewModelClassPath);
+            Assert.Equal("2.1", config.DeviceAssemblyVersion);
+            Assert.Equal("ABCD", config.Hash);
+            Assert.Contains("Dev1", await service.GetSupportedProducts());
+        }
+
+        [Fact]
+        public async Task RetrieveConfigList_KeepsLocalListWhenItsOwnEntryIsNewer_AndSavesIt()
+        {
+            var service = Configure();
+            var local = JsonConvert.DeserializeObject<ProductConfigCollection>(List(DateTime.Now.AddDays(-30), Entry("Test App", "1.10"), Entry("Local", "1.0")));
+            service.FileRetriever = new TextFileRetriever(List(DateTime.Now, Entry("Test App", "1.9")));
+
+            var result = await service.RetrieveConfigListAsync(local);
+
+            Assert.Same(local, result);
+            var saved = await service.LoadConfigListFromFile();
+            Assert.Equal(new[] { "Test App", "Local" }, saved.Configs.Select(c => c.DeviceName));
+            Assert.True(saved.LastUpdated > DateTime.Now.AddMinutes(-1));
+        }
+
+        [Fact]
+        public async Task RetrieveConfigList_TakesTheDownloadWhenItIsNewer()
+        {
+            var service = Configure();
+            var local = JsonConvert.DeserializeObject<ProductConfigCollection>(List(DateTime.Now, Entry("Test App", "1.9")));
+            service.FileRetriever = new TextFileRetriever(List(DateTime.Now, Entry("Test App", "1.10"), Entry("New", "1.0")));
+
+            var result = await service.RetrieveConfigListAsync(local);
+
+            Assert.Equal(new[] { "Test App", "New" }, result.Configs.Select(c => c.DeviceName));
+        }
+
+        [Fact]
+        public async Task RetrieveConfigList_BrokenDownloadLeavesSavedListAlone()
+        {
+            string saved = List(DateTime.Now, Entry("Dev1", "1.0"));
+            Save(saved);
+            var service = Configure();
+            service.FileRetriever = new TextFileRetriever("{ not json");
+
+            Assert.Null(await service.RetrieveConfigListAsync(null));
+            Assert.Equal(saved, File.ReadAllText(SavedFile));
+            Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), name)));
+        }
+
+        [Fact]
+        public async Task LoadConfigList_MissingOrBrokenFileGivesNull()
+        {
+            var service = Configure();
+            Assert.Null(await service.LoadConfigListFromFile());
+            Save("[");
+            Assert.Null(await service.LoadConfigListFromFile());
+        }
+
+        [Fact]
+        public void Configure_IsRequiredBeforeUse()
+        {
+            ProductConfigService.Instance.Configure(null);
+            Assert.Throws<NotConfiguredException>(() => ProductConfigService.Instance.AppProductInfo);
+        }
+    }
+}
