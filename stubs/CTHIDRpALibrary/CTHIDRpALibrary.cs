@@ -133,7 +133,7 @@ namespace CTHIDRpALibrary
         public uint GetDeviceControlParam(GETDEVICECONTROL_Msg msg, IntPtr lparam, uint dwFlag)
         {
             if (!open) return E_FAIL;
-            if (msg == GETDEVICECONTROL_Msg.GET_TALRERIO_LED_COLOUR || msg == GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTCOLOUR)
+            if (msg == GETDEVICECONTROL_Msg.GET_TALRERIO_LED_COLOUR || msg == GETDEVICECONTROL_Msg.CT_GET_TALRERIO_LED_COLOUR || msg == GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTCOLOUR)
             {
                 ColourBlock block;
                 List<LedGroup> groups;
@@ -148,7 +148,7 @@ namespace CTHIDRpALibrary
         {
             if (!open) return E_FAIL;
             ColourBlock block;
-            if (msg == SETDEVICECONTROL_Msg.SET_TALRERIO_LED_COLOUR && colourStructures.TryGetValue(lparam, out block))
+            if ((msg == SETDEVICECONTROL_Msg.SET_TALRERIO_LED_COLOUR || msg == SETDEVICECONTROL_Msg.CT_SET_TALRERIO_LED_COLOUR) && colourStructures.TryGetValue(lparam, out block))
                 slotColours[block.Slot] = block.Groups;
             return Keep(msg, lparam);
         }
