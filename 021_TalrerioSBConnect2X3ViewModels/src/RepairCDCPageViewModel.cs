@@ -3,13 +3,8 @@ using System.Threading;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
 using Talrerio.Platform.Devices.Models;
-using GalaSoft.MvvmLight.Command;
-using Talrerio.Platform.Analytics.DTO;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 using ZalnoBex.UI.Framework.Services;
-using ZalnoBex.UI.Framework.Services.DisplayServices;
-using ZalnoBex.UI.Framework.Services.ResourceLocators;
-using ZalnoBex.UI.Framework.Services.UIElementServices;
-using ZalnoBex.UI.Framework.ViewModels.Elements.Slider;
 using Talrerio.Platform.Analytics;
 
 namespace Talrerio.SBConnect2.X3.ViewModels

@@ -1,10 +1,9 @@
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices.Features;
-using Talrerio.Platform.Devices.Features.Audio;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
-using Talrerio.Platform.Profiles.Enumerations;
+using ZalnoBex.UI.Framework.CMDViewModels;
 using ZalnoBex.UI.Framework.CMDViewModels.BottomBar;
 using ZalnoBex.UI.Framework.Utils;
 using GalaSoft.MvvmLight;
@@ -13,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DeviceState = ZalnoBex.UI.Framework.Utils.DeviceState;
 
 namespace Talrerio.SBConnect2.X3.ViewModels
 {
@@ -40,7 +40,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             {
                 // The LED appears only when a preset is active and the device offers at least two
                 // presets.
-                if (State != DeviceState.Off && State != DeviceState.Direct && supportedDeviceEQCount >= 2)
+                if (State != DeviceState.SXFIEQOFF && State != DeviceState.Direct && supportedDeviceEQCount >= 2)
                 {
                     return true;
                 }
@@ -140,7 +140,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                     isHPLineOut = true;
                     SelectedHeadphoneOutputChanged();
                 }
-                outputTargetFeature?.SetValue<uint>((uint)AudioOutputTarget.Headphone,
+                outputTargetFeature?.SetValue<uint>((uint)SoundCoreMultiplexOutput.Headphone,
                     "MultiplexOutputParameterId");
                 speakerConfig = SetHeadphone();
             }
@@ -152,7 +152,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                     SelectedHeadphoneOutputChanged();
                 }
 
-                outputTargetFeature?.SetValue<uint>((uint)AudioOutputTarget.Speaker, "MultiplexOutputParameterId");
+                outputTargetFeature?.SetValue<uint>((uint)SoundCoreMultiplexOutput.Lineout, "MultiplexOutputParameterId");
                 // With a multiplexer and line-out active, the speaker target still gets a
                 // headphone layout.
                 if (isHPLineOut && outputTargetFeature != null)
@@ -179,7 +179,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // becomes stereo.
             if (spkChannelMask == 4294967295 || spkChannelMask == 0)
             {
-                spkChannelMask = SpeakerConfig.STEREO;
+                spkChannelMask = SpeakerConfigConstants.SpeakerConfig2ChannelMask;
             }
             // This is a saved layout missing from the speaker list only because direct mode keeps
             // additional layouts out of it. It is mapped to 5.1 DTS so that the lookup below still
@@ -188,7 +188,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                                additionalConfigs.FindIndex(c => c.SpeakerChannelMask == spkChannelMask) > -1;
             if (isCustomMode)
             {
-                spkChannelMask = SpeakerConfig.SURROUND_5_1_DTS;
+                spkChannelMask = SpeakerConfigConstants.SpeakerConfig51ChannelMask;
             }
 
             var config = supportedSpeakerConfigs.FirstOrDefault(c => c.SpeakerChannelMask == spkChannelMask);
@@ -197,11 +197,11 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // logical 5.1 DTS config plus the real physical mask. The full-range mask is then
             // computed for 5.1 DTS, not for the physical mask.
             if (additionalConfigs.Exists(s => s.SpeakerChannelMask == config.SpeakerChannelMask) ||
-                (config.SpeakerChannelMask == (uint)SpeakerConfig.SURROUND_5_1_DTS && !isDirect))
+                (config.SpeakerChannelMask == (uint)SpeakerConfigConstants.SpeakerConfig51ChannelMask && !isDirect))
             {
-                aggregatedSpeakerConfigFeature.SetSpeakerConfig(new SpeakerConfig(SpeakerMode.Speaker, SpeakerConfig.SURROUND_5_1_DTS));
+                aggregatedSpeakerConfigFeature.SetSpeakerConfig(new SpeakerConfig(SpeakerMode.Speaker, SpeakerConfigConstants.SpeakerConfig51ChannelMask));
                 aggregatedSpeakerConfigFeature.SetPhysicalSpeakerConfig(config.SpeakerChannelMask);
-                fullRangeSpkMask = SpeakerConfig.SURROUND_5_1_DTS;
+                fullRangeSpkMask = SpeakerConfigConstants.SpeakerConfig51ChannelMask;
             }
             else if(isDirect)
             {
@@ -229,7 +229,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // layout.
             if (isDirect)
             {
-                channelMask = SpeakerConfig.STEREO;
+                channelMask = SpeakerConfigConstants.SpeakerConfig2ChannelMask;
             }
             else
             {
@@ -237,7 +237,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 // Zero or all bits set counts as no saved choice, the same as for speakers.
                 if (channelMask == 4294967295 || channelMask == 0)
                 {
-                    channelMask = SpeakerConfig.STEREO;
+                    channelMask = SpeakerConfigConstants.SpeakerConfig2ChannelMask;
                 }
             }
 
@@ -247,11 +247,11 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // This checks the mask the user chose rather than config's mask, so a choice missing
             // from the headphone list still reaches this branch.
             if (additionalConfigs.Exists(s => s.SpeakerChannelMask == channelMask) ||
-                (channelMask == (uint)SpeakerConfig.SURROUND_5_1_DTS && !isDirect))
+                (channelMask == (uint)SpeakerConfigConstants.SpeakerConfig51ChannelMask && !isDirect))
             {
-                aggregatedSpeakerConfigFeature.SetSpeakerConfig(new SpeakerConfig(SpeakerMode.Headphone, SpeakerConfig.SURROUND_5_1_DTS));
+                aggregatedSpeakerConfigFeature.SetSpeakerConfig(new SpeakerConfig(SpeakerMode.Headphone, SpeakerConfigConstants.SpeakerConfig51ChannelMask));
                 aggregatedSpeakerConfigFeature.SetPhysicalSpeakerConfig(channelMask);
-                fullRangeSpkMask = SpeakerConfig.SURROUND_5_1_DTS;
+                fullRangeSpkMask = SpeakerConfigConstants.SpeakerConfig51ChannelMask;
             }
             else if (isDirect)
             {
@@ -444,7 +444,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 isEqOn = (bool)data;
                 if (!isEqOn)
                 {
-                    State = DeviceState.Off;
+                    State = DeviceState.SXFIEQOFF;
                 }
                 else
                 {
@@ -471,7 +471,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
 
             // Priority is direct first, then EQ off, then preset. An unknown index or a missing
             // feature leaves State Off.
-            State = DeviceState.Off;
+            State = DeviceState.SXFIEQOFF;
 
             if (IsDirect)
             {
@@ -479,34 +479,34 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             }
             else if (!isEqOn)
             {
-                State = DeviceState.Off;
+                State = DeviceState.SXFIEQOFF;
             }
 
             else if (deviceEQFeature != null)
             {
                 switch (index)
                 {
-                    case (int)DeviceEQ.Neutral:
-                        State = DeviceState.Normal;
+                    case (int)EQMode.EQ1:
+                        State = DeviceState.EQ1;
                         break;
 
-                    case (int)DeviceEQ.Rock:
-                        State = DeviceState.Rock;
+                    case (int)EQMode.EQ2:
+                        State = DeviceState.EQ2;
                         break;
 
-                    case (int)DeviceEQ.Pop:
-                        State = DeviceState.Pop;
+                    case (int)EQMode.EQ3:
+                        State = DeviceState.EQ3;
                         break;
-                    case (int)DeviceEQ.Classical:
-                        State = DeviceState.Classical;
+                    case (int)EQMode.SXFiEQ:
+                        State = DeviceState.SXFIEQON;
                         break;
                 }
 
-                // When there are at least two presets, the last slot always shows as Classical.
-                // For example, with a count of 3, index 2 maps to Classical.
+                // When there are at least two presets, the last slot always shows as the SXFi EQ.
+                // For example, with a count of 3, index 2 maps to SXFIEQON.
                 if (supportedDeviceEQCount > 1 && index == supportedDeviceEQCount - 1)
                 {
-                    State = DeviceState.Classical;
+                    State = DeviceState.SXFIEQON;
                 }
             }
 
@@ -590,7 +590,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
 
                 uint mode = outputTargetFeature.GetValue<uint>("MultiplexOutputParameterId");
 
-                isOutputHP = mode == (uint)AudioOutputTarget.Headphone;
+                isOutputHP = mode == (uint)SoundCoreMultiplexOutput.Headphone;
 
                 // The notification is raised only when the multiplexer differs from the current
                 // state.
@@ -616,7 +616,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             var data = changeEvent?.GetValue();
             // Any value other than Headphone, including a missing one, is treated as speaker
             // output.
-            if (data != null && (uint)data == (uint)AudioOutputTarget.Headphone)
+            if (data != null && (uint)data == (uint)SoundCoreMultiplexOutput.Headphone)
             {
                 isHeadphone = true;
                 isOutputHP = true;
@@ -656,11 +656,11 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             {
                 // A uint payload is compared directly; otherwise the current output is read from
                 // the device.
-                isHPLineOut = (uint)data == (uint)HeadphoneOutput.LineOut;
+                isHPLineOut = (uint)data == (uint)HeadphoneOutput.Lineout;
             }
             else
             {
-                isHPLineOut = aggregatedHeadphoneOutputFeature.GetHeadphoneOutput() == (uint)HeadphoneOutput.LineOut;
+                isHPLineOut = aggregatedHeadphoneOutputFeature.GetHeadphoneOutput() == (uint)HeadphoneOutput.Lineout;
             }
         }
 

@@ -1,37 +1,27 @@
 using Talrerio.Platform.CoreAudio.Enumerations;
-using Talrerio.Platform.CoreAudio.Models;
-using Talrerio.Platform.Devices.BlueTooth;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using ZalnoBex.UI.Framework.CMDViewModels;
 using ZalnoBex.UI.Framework.CMDViewModels.Cinematic;
 using ZalnoBex.UI.Framework.CMDViewModels.Voice;
-using ZalnoBex.UI.Framework.egEngine;
 using ZalnoBex.UI.Framework.Events;
-using ZalnoBex.UI.Framework.Features.SbCustomAction;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.ViewModels.CDC;
 using ZalnoBex.UI.Framework.ViewModels.FeatureGroup;
-using ZalnoBex.UI.Framework.ViewModels.Home;
 using ZalnoBex.UI.Framework.ViewModels.Mixer;
 using ZalnoBex.UI.Framework.ViewModels.SXFI;
-using ZalnoBex.UI.Framework.ViewModels.SXFI.Surround;
 using ZalnoBex.UI.Framework.Settings;
 using ZalnoBex.UI.Framework.Utils;
 using Talrerio.SBConnect2.X3.ViewModels.Audio;
 using Talrerio.SBConnect2.X3.ViewModels.GameVoice;
 using Talrerio.SBConnect2.X3.ViewModels.Login;
-using Talrerio.SBConnect2.X3.ViewModels.Mixer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using ZalnoBex.UI.Framework.Common;
-using ZalnoBex.UI.Framework.ViewModels.Settings;
 using Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings;
-using ZalnoBex.UI.Framework.ViewModels.Speaker;
 using GalaSoft.MvvmLight.Messaging;
 using Talrerio.SBConnect2.X3.ViewModels.ScoutMode;
 using Talrerio.SBConnect2.X3.ViewModels.Voice;
@@ -39,6 +29,7 @@ using Talrerio.SBConnect2.X3.ViewModels.SBX;
 using Talrerio.SBConnect2.X3.ViewModels.SXFI;
 using Talrerio.SBConnect2.X3.ViewModels.EQ;
 using Talrerio.SBConnect2.X3.ViewModels.Cinematic;
+using ProductPageNavigatingDelegate = ZalnoBex.UI.Framework.CMDViewModels.Voice.ProductPageNavigatingDelegate;
 
 namespace Talrerio.SBConnect2.X3.ViewModels
 {
@@ -286,24 +277,24 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // object changes every rule that uses it.
             var VoiceSettingsOnReactions = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.NoChange,
+                State = FeatureReaction.StateAction.None,
                 Available = false,
             };
 
             var VoiceSettingsOffReactions = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.NoChange,
+                State = FeatureReaction.StateAction.None,
             };
 
             var SBXOnReaction = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.SetDefault,
+                State = FeatureReaction.StateAction.Off,
                 Available = false,
             };
 
             var SBXOffReaction = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.SetOff,
+                State = FeatureReaction.StateAction.Off,
             };
 
             // Rules when Stereo Direct toggles. On, Super X-Fi and EQ keep their state but become
@@ -324,13 +315,13 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // does not share instances with the Direct rules.
             var SBXOnReaction2 = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.SetDefault,
+                State = FeatureReaction.StateAction.Off,
                 Available = false,
             };
 
             var SBXOffReaction2 = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.SetOff,
+                State = FeatureReaction.StateAction.Off,
             };
 
             // Rules when Scout toggles. Super X-Fi, SBX and EQ are set to default and made
@@ -345,12 +336,12 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // turns on and leaves it alone when it turns off.
             var SBXOnReaction3 = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.SetDefault,
+                State = FeatureReaction.StateAction.Off,
             };
 
             var SBXOffReaction3 = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.NoChange,
+                State = FeatureReaction.StateAction.None,
             };
 
             var SBXReactionSets = new List<FeatureReactionSet>();
@@ -361,12 +352,12 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // Super X-Fi resets SBX and Scout to default when it turns on.
             var SXFiOnReaction = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.SetDefault,
+                State = FeatureReaction.StateAction.Off,
             };
 
             var SXFiOffReaction = new FeatureReaction
             {
-                State = FeatureReaction.StateAction.NoChange,
+                State = FeatureReaction.StateAction.None,
             };
 
             var SXFiReactionSets = new List<FeatureReactionSet>();
@@ -513,15 +504,15 @@ namespace Talrerio.SBConnect2.X3.ViewModels
         /// </summary>
         protected void OnDeviceEvent(DeviceEvent deviceEvent)
         {
-            if (DeviceEventType.eDefaultDeviceChanged == deviceEvent.EventType ||
-                DeviceEventType.eDefaultVoiceDeviceChanged == deviceEvent.EventType ||
-                DeviceEventType.eDeviceRemoval == deviceEvent.EventType ||
-                DeviceEventType.eDeviceAdded == deviceEvent.EventType
+            if (DeviceEventType.DefaultDeviceChanged == deviceEvent.EventType ||
+                DeviceEventType.DefaultDeviceChanged == deviceEvent.EventType ||
+                DeviceEventType.DeviceRemoved == deviceEvent.EventType ||
+                DeviceEventType.DeviceAdded == deviceEvent.EventType
                 )
             {
                 var bottomBar = this.BottomBar as X3BottomBarViewModel;
                 // If BottomBar is not an X3BottomBarViewModel, the handler returns here, and
-                // eDeviceEventFinished is not fired for this event.
+                // the closing WaitForDeviceEvent is not fired for this event.
                 if (bottomBar == null)
                 {
                     Logger.Info("BottomBar cast error");
@@ -533,13 +524,13 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 UpdateEncoderPage();
             }
 
-            if (DeviceEventType.eDeviceRemoval == deviceEvent.EventType ||
-                DeviceEventType.eDeviceAdded == deviceEvent.EventType)
+            if (DeviceEventType.DeviceRemoved == deviceEvent.EventType ||
+                DeviceEventType.DeviceAdded == deviceEvent.EventType)
             {
                 audioPage.UpdateDigitalPage();
             }
 
-            if (DeviceEventType.eDefaultDeviceChanged == deviceEvent.EventType)
+            if (DeviceEventType.DefaultDeviceChanged == deviceEvent.EventType)
             {
                 // The features are rebuilt first, and UpdateFeaturesinPages then passes the new
                 // instances to the pages.
@@ -548,7 +539,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             }
 
             // Fired for every event that gets this far, including types not handled above.
-            SimpleEventDispatcher.Fire(SimpleEventType.eDeviceEventFinished);
+            SimpleEventDispatcher.Fire(SimpleEventType.WaitForDeviceEvent, string.Empty);
         }
 
         /// <summary>
@@ -672,7 +663,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 // time it runs.
                 if (null == this.MenuItemViewModels) return;
 
-                if (viewModelEvent.EventType == ProductPageViewModelEventType.eAvailableChange)
+                if (viewModelEvent.EventType == ProductPageViewModelEventType.PageAvailable)
                 {
                     if (!this.MenuItemViewModels.Contains(audioMenuItem))
                     {
@@ -713,7 +704,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             {
                 if (null == this.SBXMenuItemViewModels) return;
 
-                if (viewModelEvent.EventType == ProductPageViewModelEventType.eAvailableChange)
+                if (viewModelEvent.EventType == ProductPageViewModelEventType.PageAvailable)
                 {
                     if (!this.SBXMenuItemViewModels.Contains(eqMenuItem))
                     {
@@ -756,7 +747,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             {
                 if (null == this.MenuItemViewModels) return;
 
-                if (viewModelEvent.EventType == ProductPageViewModelEventType.eAvailableChange)
+                if (viewModelEvent.EventType == ProductPageViewModelEventType.PageAvailable)
                 {
                     if (!this.MenuItemViewModels.Contains(scoutMenuItem))
                     {
@@ -796,7 +787,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             {
                 if (null == this.SBXMenuItemViewModels) return;
 
-                if (viewModelEvent.EventType == ProductPageViewModelEventType.eAvailableChange)
+                if (viewModelEvent.EventType == ProductPageViewModelEventType.PageAvailable)
                 {
                     if (!this.SBXMenuItemViewModels.Contains(SBXMenuItem))
                     {
@@ -838,7 +829,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             {
                 if (null == this.SBXMenuItemViewModels) return;
 
-                if (viewModelEvent.EventType == ProductPageViewModelEventType.eAvailableChange)
+                if (viewModelEvent.EventType == ProductPageViewModelEventType.PageAvailable)
                 {
                     if (!this.SBXMenuItemViewModels.Contains(sxfiMenuItem))
                     {

@@ -2,22 +2,14 @@ using log4net;
 using System;
 using System.Diagnostics;
 using System.Linq;
-using Talrerio.Platform.Devices;
-using Talrerio.Platform.Devices.Events;
 using Talrerio.Platform.Devices.Models;
-using ZalnoBex.BusinessLogic.Device;
-using ZalnoBex.DeviceSources;
-using ZalnoBex.Messages;
 using ZalnoBex.UI.Framework.ViewModels;
-using ZalnoBex.Utilities;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ZalnoBex.DeviceLibrary;
 using System.IO;
 using System.Reflection;
-using ZalnoBex.UI.Framework.PubSubManager;
 using System.IO.Compression;
-using ZalnoBex.UI.Framework.Settings;
 
 namespace ZalnoBex.Services
 {

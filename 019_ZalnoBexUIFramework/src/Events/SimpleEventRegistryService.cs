@@ -28,5 +28,15 @@ namespace ZalnoBex.UI.Framework.Events
         RefreshOptionPageEvent,
         RunAtSystemStartUpSetToDefaultEvent,
         DATA_FLOW_PRODUCT_ON,
+        UDATE_DISPATCH_INITIALIZATION_DONE,
+        // A product page asks the home page to flag that it needs a device online.
+        ShowOfflineNotice,
+
+        // The names the SBConnect2 home page handles for the events fired above.
+        USB_PnP_WM_DEVICECHANGE_START_SCAN = PopUpDialogEvent,
+        UDATE_DISPATCH_CLOSE_SWITCH_MODE_DIALOG = CloseDialogEvent,
+        UDATE_DISPATCH_START_WAIT_FOR_DEVICE = WaitForDeviceEvent,
+        UDATE_DISPATCH_RELOAD_DEVICES = SwitchAppModeEvent,
+        SimpleEvent_Quit_Application = AppCloseEvent,
     }
 }

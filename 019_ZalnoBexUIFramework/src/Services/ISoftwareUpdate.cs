@@ -15,6 +15,10 @@ namespace ZalnoBex.UI.Framework.Services
         NoUpdateIsAvailable,
         UpdateIsAvailable,
         FailToCheck,
+
+        // The names the SXFi home page reads.
+        CheckFailed = FailToCheck,
+        SystemIsUpToDate = NoUpdateIsAvailable,
     }
 
     /// <summary>

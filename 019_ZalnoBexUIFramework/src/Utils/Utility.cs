@@ -54,6 +54,11 @@ namespace ZalnoBex.UI.Framework.Utils
             return Application.Current?.TryFindResource(key) is T value ? value : defaultValue;
         }
 
+        public static string GetAppExecutionPath()
+        {
+            return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
+        }
+
         public static string GetResourceString(string resourceKey, string defaultIfNotFound = "")
         {
             var strRes = Application.Current?.TryFindResource(resourceKey)?.ToString();

@@ -11,6 +11,16 @@ namespace ZalnoBex.UI.Framework.Utils
         ExpectedHigher,
 
         // Another name callers use for the same value.
-        Equal = CurrentMatchExpected
+        Equal = CurrentMatchExpected,
+
+        // The names the SBConnect2 package manager uses (installed/current against expected).
+        Ok = CurrentMatchExpected,
+        Old = CurrentHigher,
+        InstalledVersionLess = ExpectedHigher,
+
+        // The names the SXFi package manager uses (current against expected).
+        EQUAL = CurrentMatchExpected,
+        NEWER = CurrentHigher,
+        NEW = ExpectedHigher
     }
 }

@@ -31,6 +31,13 @@ namespace ZalnoBex.UI.Framework.Views
         Unknown,
 
         // Another name callers use for the same value.
-        FireWall = Firewall
+        FireWall = Firewall,
+
+        // The names the SXFi home page uses.
+        FirewallIssue = Firewall,
+        ProxyIssue = Proxy,
+        NoNetwork = Network,
+        NoInternet = Internet,
+        UnknowError = Unknown
     }
 }

@@ -3,15 +3,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Threading;
-using Talrerio.Platform.Cloud.Context;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Metadata;
 using ZalnoBex.UI.Framework.CMDViewModels.Settings;
-using ZalnoBex.UI.Framework.GUI;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Settings;
 using ZalnoBex.UI.Framework.ViewModels;
-using Talrerio.SBConnect2.X3.Models;
 using GalaSoft.MvvmLight;
 using log4net;
 using ZalnoBex.UI.Framework.Utils;
@@ -136,7 +132,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
                 if (IsPageAvailable != newPageAvailable)
                 {
                     IsPageAvailable = newPageAvailable;
-                    ProductPageViewModelEventType eventType = newPageAvailable ? ProductPageViewModelEventType.SelectPageAvailable_True : ProductPageViewModelEventType.SelectPageAvailable_False;
+                    ProductPageViewModelEventType eventType = newPageAvailable ? ProductPageViewModelEventType.PageAvailable : ProductPageViewModelEventType.PageUnavailable;
                     this.ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(eventType, "resSetup"));
                 }
                 RaisePropertyChanged(() => Tabs);

@@ -28,11 +28,11 @@ using log4net;
 
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Features;
-using Talrerio.Platform.Devices.Features.Processing;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using ZalnoBex.UI.Framework.Services.Products;
+using Constants = ZalnoBex.UI.Framework.Utils.Constants;
 
 namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
 {
@@ -223,7 +223,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
 
                 var speakerConfigFeature = DeviceEndpointSelectionService.Instance.GetAggregatedSpeakerConfigFeature(device);
                 var stereoSpkCfg = speakerConfigFeature.GetSupportedSpeakerConfigs()
-                    .FirstOrDefault(p => p.SpeakerMode == Constants.SpeakerMode_Stereo && p.SpeakerChannelMask == 1599u);
+                    .FirstOrDefault(p => p.SpeakerMode == SpeakerMode.Speaker_Stereo && p.SpeakerChannelMask == 1599u);
                 // If no stereo config with that mask is supported, the current speaker config is
                 // left unchanged.
                 if (stereoSpkCfg != null)
@@ -233,13 +233,13 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
                 // Run at startup is switched on and announced, so other views can update their
                 // toggle.
                 Utility.RunAtSystemStartUp(true);
-                SimpleEventDispatcher.Fire(SimpleEventType.RUN_AT_SYSTEM_STARTED, "RunAtSystemStartUpSetToDefault");
+                SimpleEventDispatcher.Fire(SimpleEventType.RunAtSystemStartUpSetToDefaultEvent, "RunAtSystemStartUpSetToDefault");
 
                 // The device-side reset runs last. When it fails, the local settings above have
                 // already been reset.
                 if (await DeviceFactoryReset())
                 {
-                    SimpleEventDispatcher.Fire(SimpleEventType.VOICE_PAGE_NAVIGATING, "resResettingFactoryDefault");
+                    SimpleEventDispatcher.Fire(SimpleEventType.WaitForDeviceEvent, "resResettingFactoryDefault");
                 }
                 else
                 {
@@ -250,7 +250,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
             catch (Exception exc)
             {
                 // An empty page name is fired on failure.
-                SimpleEventDispatcher.Fire(SimpleEventType.VOICE_PAGE_NAVIGATING, string.Empty);
+                SimpleEventDispatcher.Fire(SimpleEventType.WaitForDeviceEvent, string.Empty);
                 Logger.Error($"Error occurred when restoring to default, exception is {exc}");
             }
         }

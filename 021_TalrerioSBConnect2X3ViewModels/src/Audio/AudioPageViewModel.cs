@@ -130,8 +130,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
                 if (IsPageAvailable != pageAvailable)
                 {
                     IsPageAvailable = pageAvailable;
-                    ProductPageViewModelEventType type = pageAvailable ? ProductPageViewModelEventType.NavigationPageAdded :
-                                                                      ProductPageViewModelEventType.NavigationPageRemoved;
+                    ProductPageViewModelEventType type = pageAvailable ? ProductPageViewModelEventType.Added :
+                                                                      ProductPageViewModelEventType.Removed;
                     ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(type, "resPlaybackTitle"));
                 }
 

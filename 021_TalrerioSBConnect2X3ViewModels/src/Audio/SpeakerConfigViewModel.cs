@@ -1,6 +1,5 @@
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Features.Effects;
-using Talrerio.Platform.Devices.Features.Quality;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
@@ -9,8 +8,6 @@ using ZalnoBex.UI.Framework;
 using ZalnoBex.UI.Framework.CMDViewModels;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.CMDViewModels.Audio;
-using ZalnoBex.UI.Framework.Models;
-using Talrerio.SBConnect2.X3.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -445,7 +442,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
                 }
                 SetFullRangeSpeakerMask(fullrangeMask);
 
-                GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", AudioConstants.speakerConfigToNameDict[spConfig]);
+                GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", AudioConstants.speakerConfigToNameDict[spConfig], 0);
 
             }
 
@@ -525,7 +522,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
             {
                 // This reads the list by SelectedHeadphoneConfig, not by the mapped hpConfig; in
                 // direct mode both give the same mask.
-                GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", AudioConstants.speakerConfigToNameDict[supportedHeadphoneConfigs[SelectedHeadphoneConfig]]);
+                GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", AudioConstants.speakerConfigToNameDict[supportedHeadphoneConfigs[SelectedHeadphoneConfig]], 0);
                 this.UpdateSpeakerTestPageViewModel();
                 RaisePropertyChanged(() => this.SpkTestPageViewModel);
                 this.RefreshSelectedHpConfigName();

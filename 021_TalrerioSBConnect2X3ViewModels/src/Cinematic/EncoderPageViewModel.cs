@@ -16,7 +16,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Cinematic
         /// Selecting Fentetia writes this exact format, and OnAudioFormatChanged treats only a format
         /// equal to it as "Fentetia on", so the two must stay identical.
         /// </summary>
-        private AudioFormat DDLAudioFormat = new AudioFormat(2,16,16,48000,SpeakerConfigs.SpeakerFormatConstants.DDLAC3SPDIF);   
+        private AudioFormat DDLAudioFormat = new AudioFormat(2,16,16,48000,Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerFormatConstants.DDLAC3SPDIF);   
         /// <summary>
         /// Empty subformat GUID gives the plain 2-channel 16-bit 48 kHz format that
         /// SetDefaultAudioFormat writes back.
@@ -42,7 +42,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Cinematic
                     {
                         // Encoder is chosen before the SPDIF format changes, so the format-change
                         // callback sees Fentetia already active.
-                        encoderFeature.SetCurrentEncoder(Encoder.FentetiaDigitalLive);
+                        encoderFeature.SetCurrentEncoder(Encoder.Encoder_FentetiaDigitalLive);
                         playbackEndpoint.SetAudioFormat(DDLAudioFormat);
                     }
                     RaisePropertyChanged(() => IsFentetiaChecked);
@@ -123,7 +123,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Cinematic
         protected override EncoderErrorCode VerifyErrors()
         {
           
-            EncoderErrorCode errCode = EncoderErrorCode.Result_Success;
+            EncoderErrorCode errCode = EncoderErrorCode.None;
 
             if (isFentetiaChecked)
             {
@@ -136,7 +136,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Cinematic
 
                     if (encoderEndpoint == null)
                     {
-                        errCode = EncoderErrorCode.Result_EncoderEndpointNotFound;
+                        errCode = EncoderErrorCode.SPDIFOutDisabled;
                     }
                 }
             }
@@ -144,12 +144,12 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Cinematic
             // Fentetia also needs the SPDIF endpoint to be the default console playback device.
             if (isFentetiaChecked && playbackEndpoint != null && !playbackEndpoint.IsDefault(ERole.eConsole))
             {
-                errCode = errCode == EncoderErrorCode.Result_Success ? EncoderErrorCode.Result_PlaybackEndpointInvalid : errCode;
+                errCode = errCode == EncoderErrorCode.None ? EncoderErrorCode.SPDIFOutNotDefault : errCode;
             }
 
             if (audioEnhancementFeature != null && audioEnhancementFeature.IsEnabled())
             {
-                errCode = errCode == EncoderErrorCode.Result_Success ? EncoderErrorCode.Result_EEEnabled : errCode;
+                errCode = errCode == EncoderErrorCode.None ? EncoderErrorCode.AudioEnhancementDisabled : errCode;
             }
 
             return errCode;

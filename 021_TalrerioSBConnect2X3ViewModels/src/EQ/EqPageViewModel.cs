@@ -25,7 +25,6 @@ using Talrerio.Platform.Storage;
 using ZalnoBex.UI.Framework.Events;
 using Talrerio.Platform.Analytics;
 using ZalnoBex.UI.Framework.Utils.Lighting;
-using Talrerio.Platform.Analytics.Crashes;
 
 namespace Talrerio.SBConnect2.X3.ViewModels.EQ
 {
@@ -100,7 +99,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                         SetNonActivePresetValue(selectedPreset.Id);
                     }
 
-                    GoogleAnalyticsTracker.Instance.SendEvent("EQ", "Preset Selection", selectedPreset.Type == ProfileType.System ? Utility.GetEnglishString(selectedPreset.Id) : "Personal");
+                    GoogleAnalyticsTracker.Instance.SendEvent("EQ", "Preset Selection", selectedPreset.Type == ProfileType.Factory ? Utility.GetEnglishString(selectedPreset.Id) : "Personal", 0);
                     RaisePropertyChanged(() => ControlViewModel);
                     RaisePropertyChanged(() => DefaultEQPresetInfo);
                     RaisePropertyChanged(() => SelectedPreset);
@@ -134,7 +133,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
         {
             get
             {
-                if (selectedPreset.Type == ProfileType.X3System)
+                if (selectedPreset.Type == ProfileType.Device)
                 {
                     var info = string.Empty;
                     switch (selectedPreset.Id)
@@ -302,7 +301,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
 
                 // The last slot of a multi-slot device is the SXFi slot and takes the SXFI mode
                 // instead of its raw index.
-                var i = IsSXFiMode(index) ? (int)EQMode.SXFI : index;
+                var i = IsSXFiMode(index) ? (int)EQMode.SXFiEQ : index;
                 vm.Init(index == checkedIndex, selectedPreset, i, defaultPresetId[index], isEnabled);
                 vm.UpdateEQSlotCheckedChangedHandler += OnEQSlotCheckedChanged;
                 vm.UpdateEQSlotSelectedPresetChangedHandler += OnEQSlotSelectedPresetChanged;
@@ -311,7 +310,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
 
             // The SXFi slot is moved to the front so it is listed first, whatever its device index
             // is.
-            var _sfxiSlot = eqSlots.FirstOrDefault(v => v.Mode == EQMode.SXFI);
+            var _sfxiSlot = eqSlots.FirstOrDefault(v => v.Mode == EQMode.SXFiEQ);
             if (_sfxiSlot != null)
             {
                 eqSlots.Remove(_sfxiSlot);
@@ -413,7 +412,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             {
                 // Assumes an SXFi slot exists; vm is dereferenced below without a null check, and
                 // any exception ends in the catch.
-                var vm = EqSlotViewModels.FirstOrDefault(v => v.Mode == EQMode.SXFI);
+                var vm = EqSlotViewModels.FirstOrDefault(v => v.Mode == EQMode.SXFiEQ);
 
                 var value = ((IPropertyChangedEvent)parameters)?.GetValue();
                 switch (value)
@@ -433,7 +432,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                     vm.IsEnabled = true;
                     // Turning SXFi on makes its slot the active one; turning it off keeps the
                     // earlier LastSelectedIndex.
-                    LastSelectedIndex = (int)EQMode.SXFI;
+                    LastSelectedIndex = (int)EQMode.SXFiEQ;
                 }
                 else
                 {
@@ -608,16 +607,16 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
 
             switch (index)
             {
-                case (int)EQMode.SXFI:
+                case (int)EQMode.SXFiEQ:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot0SelectedPresetId(configType);
                     break;
-                case (int)EQMode.Slot1:
+                case (int)EQMode.EQ1:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot1SelectedPresetId(configType);
                     break;
-                case (int)EQMode.Slot2:
+                case (int)EQMode.EQ2:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot2SelectedPresetId(configType);
                     break;
-                case (int)EQMode.Slot3:
+                case (int)EQMode.EQ3:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot3SelectedPresetId(configType);
                     break;
             }
@@ -713,16 +712,16 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
 
             switch (index)
             {
-                case (int)EQMode.SXFI:
+                case (int)EQMode.SXFiEQ:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot0SelectedPresetId(speakerConfigType);
                     break;
-                case (int)EQMode.Slot1:
+                case (int)EQMode.EQ1:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot1SelectedPresetId(speakerConfigType);
                     break;
-                case (int)EQMode.Slot2:
+                case (int)EQMode.EQ2:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot2SelectedPresetId(speakerConfigType);
                     break;
-                case (int)EQMode.Slot3:
+                case (int)EQMode.EQ3:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot3SelectedPresetId(speakerConfigType);
                     break;
             }
@@ -808,7 +807,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             {
                 return;
             }
-            int index = (int)deviceEQFeature.GetValue<uint>(GlobalConstants.DeviceEQParameterId);
+            int index = (int)deviceEQFeature.GetValue<uint>(EffectParameterIds.DeviceEQParameterId);
             // Only slot indices 0 to 3 are handled; any other value reported by the device leaves
             // the current preset unchanged.
             if (index < 0 || index > 3)
@@ -816,8 +815,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                 return;
             }
             IdNamePair idNamePair = null;
-            DeviceProfileDataFormat spDataFormat = deviceEQFeature.GetValue<DeviceProfileDataFormat>(GlobalConstants.DeviceEQInfoSpeakerParameterId, index);
-            DeviceProfileDataFormat hpDataFormat = deviceEQFeature.GetValue<DeviceProfileDataFormat>(GlobalConstants.DeviceEQInfoHeadphoneParameterId, index);
+            DeviceProfileDataFormat spDataFormat = deviceEQFeature.GetValue<DeviceProfileDataFormat>(EffectParameterIds.DeviceEQInfoSpeakerParameterId, index);
+            DeviceProfileDataFormat hpDataFormat = deviceEQFeature.GetValue<DeviceProfileDataFormat>(EffectParameterIds.DeviceEQInfoHeadphoneParameterId, index);
 
             string id = string.Empty;
             if (IsSyncSPHP)
@@ -917,16 +916,16 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             string id = string.Empty;
             switch (index)
             {
-                case (int)EQMode.Slot1:
+                case (int)EQMode.EQ1:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot1SelectedPresetId(speakerConfigType);
                     break;
-                case (int)EQMode.Slot2:
+                case (int)EQMode.EQ2:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot2SelectedPresetId(speakerConfigType);
                     break;
-                case (int)EQMode.Slot3:
+                case (int)EQMode.EQ3:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot3SelectedPresetId(speakerConfigType);
                     break;
-                case (int)EQMode.SXFI:
+                case (int)EQMode.SXFiEQ:
                     id = UserManager.Instance.GetProductSettings(device.DeviceName).GetEQSlot0SelectedPresetId(speakerConfigType);
                     break;
             }
@@ -945,7 +944,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
         {
             switch (index)
             {
-                case (int)EQMode.Slot1:
+                case (int)EQMode.EQ1:
                     // In synced mode the same id is stored for both speaker and headphone so both
                     // sides stay identical.
                     if (IsSyncSPHP)
@@ -958,7 +957,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                         UserManager.Instance.GetProductSettings(device.DeviceName).SetEQSlot1SelectedPresetId(speakerConfigType, id);
                     }
                     break;
-                case (int)EQMode.Slot2:
+                case (int)EQMode.EQ2:
                     if (IsSyncSPHP)
                     {
                         UserManager.Instance.GetProductSettings(device.DeviceName).SetEQSlot2SelectedPresetId(SpeakerType, id);
@@ -969,7 +968,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                         UserManager.Instance.GetProductSettings(device.DeviceName).SetEQSlot2SelectedPresetId(speakerConfigType, id);
                     }
                     break;
-                case (int)EQMode.Slot3:
+                case (int)EQMode.EQ3:
                     if (IsSyncSPHP)
                     {
                         UserManager.Instance.GetProductSettings(device.DeviceName).SetEQSlot3SelectedPresetId(SpeakerType, id);
@@ -980,7 +979,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                         UserManager.Instance.GetProductSettings(device.DeviceName).SetEQSlot3SelectedPresetId(speakerConfigType, id);
                     }
                     break;
-                case (int)EQMode.SXFI:
+                case (int)EQMode.SXFiEQ:
                     if (IsSyncSPHP)
                     {
                         UserManager.Instance.GetProductSettings(device.DeviceName).SetEQSlot0SelectedPresetId(SpeakerType, id);
@@ -1013,7 +1012,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             var vm = EqSlotViewModels.FirstOrDefault(v => v.IsChecked);
             var index = (int)vm.Mode;
             // On a 2-slot device the SXFi slot is written at device index 1, the last slot.
-            if (supportedDeviceEQCount == 2 && vm.Mode == EQMode.SXFI)
+            if (supportedDeviceEQCount == 2 && vm.Mode == EQMode.SXFiEQ)
             {
                 index = 1;
             }
@@ -1048,7 +1047,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                 {
                     vm.IsChecked = true;
                 }
-                else if (IsSXFiMode(index) && vm.Mode == EQMode.SXFI)
+                else if (IsSXFiMode(index) && vm.Mode == EQMode.SXFiEQ)
                 {
                     vm.IsChecked = true;
                 }
@@ -1071,7 +1070,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             if (deviceEQFeature != null)
             {
                 // The slot index is written as uint; callers pass a Mode value, which for SXFi is
-                // the EQMode.SXFI value.
+                // the EQMode.SXFiEQ value.
                 deviceEQFeature.SetValue((uint)index, "DeviceEQParameterId");
             }
         }
@@ -1094,7 +1093,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                 // A raw device index at the SXFi position maps to the SXFi slot view model.
                 if (vm == null && IsSXFiMode(index))
                 {
-                    vm = EqSlotViewModels.FirstOrDefault(v => v.Mode == EQMode.SXFI);
+                    vm = EqSlotViewModels.FirstOrDefault(v => v.Mode == EQMode.SXFiEQ);
                 }
                 if (vm != null)
                 {
@@ -1116,7 +1115,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
         {
             foreach (EQSlotViewModel vm in EqSlotViewModels)
             {
-                if (vm.Mode != EQMode.SXFI)
+                if (vm.Mode != EQMode.SXFiEQ)
                 {
                     vm.IsEnabled = !isEnabled;
                 }
@@ -1153,8 +1152,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
 
             // System and product system presets can't be deleted; after confirmation nothing
             // happens for them.
-            if (selectedPreset.Type != ProfileType.System
-                && selectedPreset.Type != ProfileType.X3System)
+            if (selectedPreset.Type != ProfileType.Factory
+                && selectedPreset.Type != ProfileType.Device)
             {
                 string deletePresetId = selectedPreset.Id;
                 var vm = EqSlotViewModels.FirstOrDefault(v => v.IsChecked);
@@ -1187,7 +1186,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                     {
                         vm2.SelectedPreset = presetIdNamePair.Find(p => p.Id == vm2.DefaultPresetId);
                         var index = (int)vm2.Mode;
-                        if (index > supportedDeviceEQCount && vm2.Mode == EQMode.SXFI)
+                        if (index > supportedDeviceEQCount && vm2.Mode == EQMode.SXFiEQ)
                         {
                             index = supportedDeviceEQCount - 1;
                         }
@@ -1274,7 +1273,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             }
 
             string strPresetName = selectedPreset.Name;
-            if (!Utility.CreateRenameProfilePreset(false, GlobalConstants.Res_StrRename, GlobalConstants.Res_RenamePreset, ref strPresetName, null, presetIdNamePair, null, null))
+            if (!Utility.CreateRenameProfilePreset(false, ResourceIds.RenameTitle, "resRenamePreset", ref strPresetName, null, presetIdNamePair, null, null))
             {
                 return;
             }
@@ -1284,7 +1283,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             if (!string.IsNullOrEmpty(strPresetName) && !strPresetName.Equals(selectedPreset.Name))
             {
                 selectedPreset.Name = strPresetName;
-                eqProfileManager.UpdateProfileInfo(selectedPreset.Id, string.Empty, string.Empty, strPresetName);
+                eqProfileManager.UpdateProfileInfo(selectedPreset.Id, string.Empty, string.Empty, strPresetName, string.Empty, string.Empty);
                 InitializeCurrentPresetAndIcon();
             }
 
@@ -1356,8 +1355,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                 {
                     IsPageAvailable = newAvail;
                     ProductPageViewModelEventType eventType = newAvail ?
-                        ProductPageViewModelEventType.ProductPageAvailabilityChanged :
-                        ProductPageViewModelEventType.ProductPageUnAvailabilityChanged;
+                        ProductPageViewModelEventType.PageAvailable :
+                        ProductPageViewModelEventType.PageUnavailable;
                     ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(eventType, "resEQUpperCase"));
                 }
 
@@ -1390,7 +1389,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
 
         private void OnSimpleEvent(SimpleEventType simpleEventType, object parameters)
         {
-            if (simpleEventType == SimpleEventType.FactoryResetAppCompleted)
+            if (simpleEventType == SimpleEventType.ResetToDefaultEvent)
             {
                 if (eqProfileManager != null)
                 {

@@ -86,7 +86,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SBX
                 return;
             }
 
-            var settings = profileManager.GetActiveProfile().Settings[source];
+            var settings = (profileManager.GetActiveProfile() as Talrerio.Platform.Profiles.Audio.AudioProfile).Settings[source];
             // The saved states are applied unless master is on with every effect off, so an
             // all-off save does not wipe the last states.
             if (settings.SBXMaster.Enable == false ||
@@ -157,7 +157,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SBX
                     return;
                 }
 
-                var settings = profileManager.GetActiveProfile().Settings[source];
+                var settings = (profileManager.GetActiveProfile() as Talrerio.Platform.Profiles.Audio.AudioProfile).Settings[source];
 
                 for (int i = 0; i < EffectViewModels.Count; i++)
                 {

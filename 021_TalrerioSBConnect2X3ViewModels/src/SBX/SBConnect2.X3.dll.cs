@@ -8,7 +8,6 @@ using ZalnoBex.UI.Framework.CMDViewModels.GameVoice;
 using ZalnoBex.UI.Framework.CMDViewModels.Login;
 using ZalnoBex.UI.Framework.CMDViewModels.SBX;
 using ZalnoBex.UI.Framework.Localization;
-using ZalnoBex.UI.Framework.UICommands;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.ViewModels.FeatureGroup;
@@ -166,7 +165,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SBX
 				if (base.IsPageAvailable != isPageAvailable)
 				{
 					base.IsPageAvailable = isPageAvailable;
-					ProductPageViewModelEventType pageEventType = (isPageAvailable ? ProductPageViewModelEventType.ProductPageEnabled : ProductPageViewModelEventType.ProductPageDisabled);
+					ProductPageViewModelEventType pageEventType = (isPageAvailable ? ProductPageViewModelEventType.PageEnabled : ProductPageViewModelEventType.PageDisabled);
 					ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(pageEventType, "resSetup"));
 				}
 			}), DispatcherPriority.DataBind);

@@ -2,7 +2,6 @@ using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
-using ZalnoBex.UI.Framework.CMDViewModels.SXFI;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels.SXFI;

@@ -40,8 +40,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Voice
                 if (MixerEndpointViewModels != null)
                 {
                     // On G3/G4 the "What U Hear" entry is the endpoint whose form factor is
-                    // HeadsetMicrophone.
-                    var whatUHearMixerEndpointVM = MixerEndpointViewModels.FirstOrDefault(e => e.DeviceEndpoint.EndpointFormFactor == EndpointFormFactor.HeadsetMicrophone);
+                    // Headset (the headset microphone form factor).
+                    var whatUHearMixerEndpointVM = MixerEndpointViewModels.FirstOrDefault(e => e.DeviceEndpoint.EndpointFormFactor == EndpointFormFactor.Headset);
 
                     if (whatUHearMixerEndpointVM != null)
                     {

@@ -130,7 +130,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Voice
                     IsPageAvailable = isAvailable;
                     // Navigation is raised only when availability flips. It goes home when tabs
                     // appear and to the default page when none remain.
-                    ProductPageViewModelEventType eventType = isAvailable ? ProductPageViewModelEventType.NavigateHome : ProductPageViewModelEventType.NavigateToDefaultPage;
+                    ProductPageViewModelEventType eventType = isAvailable ? ProductPageViewModelEventType.Visible : ProductPageViewModelEventType.Invisible;
                     ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(eventType, "resSetup"));
                 }
 

@@ -118,9 +118,8 @@ namespace Talrerio.SXFiConnect.Services
                 CachedConfigList.LastUpdated < DateTime.Now - TimeSpan.FromDays(DAYS_UPDATE_CYCLE) ||
                 !CachedConfigList.Configs.Any(config => config.DeviceName.Equals(deviceName)))
             {
-                // "SBXOffline" is answered from the built-in list, which holds only an
-                // "SXFiOffline" entry, so this lookup returns null.
-                if ("SBXOffline".Equals(deviceName))
+                // The offline device is answered from the built-in list.
+                if ("SXFiOffline".Equals(deviceName))
                     return GetOfflineConfigList().Configs.FirstOrDefault(config => config.DeviceName.Equals(deviceName));
 
                 if (!configHasBeenDownloaded)

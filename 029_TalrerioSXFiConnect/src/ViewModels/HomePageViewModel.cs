@@ -672,11 +672,11 @@ namespace Talrerio.SXFiConnect.ViewModels
                     ProfileManagerPool.Instance.ResetAll();
                     PresetServicePool.Instance.ResetPresetService(deviceEvent.Device);
 				}
-				else if (DeviceEventType.Connected.Equals(deviceEvent.EventType))
+				else if (DeviceEventType.DeviceAdded.Equals(deviceEvent.EventType))
 				{
 					await AddDevice(deviceEvent.Device);
 				}
-				else if (DeviceEventType.Disconnected.Equals(deviceEvent.EventType))
+				else if (DeviceEventType.DeviceRemoved.Equals(deviceEvent.EventType))
 				{
 					RemoveDevice(deviceEvent.Device);
 				}

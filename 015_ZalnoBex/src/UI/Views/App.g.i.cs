@@ -1,7 +1,7 @@
 using Talrerio.Platform.Analytics;
 using Talrerio.Platform.Cloud;
 using Talrerio.Platform.Storage;
-using ZalnoBex.Utilities;
+using Talrerio.Platform.Storage.Utils;
 using GoogleAnalytics.Core;
 using log4net;
 using Microsoft.Win32;
@@ -41,11 +41,11 @@ namespace ZalnoBex.UI.Views {
         }
 
         private void GetUserID() {
-            User.Instance.Token = UserManager.Instance.RegistrationInfo.GetAccessToken();
+            TalrerioAccount.Instance.Token = UserManager.Instance.RegistrationInfo.GetAccessToken();
             try {
-                bool gotUser = User.Instance.GetUser();
+                bool gotUser = System.Threading.Tasks.Task.Run(() => TalrerioAccount.Instance.FetchUser()).Result;
                 if (gotUser) {
-                    userID = User.Instance.Email;
+                    userID = TalrerioAccount.Instance.User.Email;
                 } else {
                     userID = null;
                 }
@@ -77,7 +77,7 @@ namespace ZalnoBex.UI.Views {
         }
 
         public void SendDailyAppUsageEvent() {
-            long lastUsed = RegistryUtils.GetCurrentUserRegistryKey(appId, "", "LastUsed", 0L);
+            long lastUsed = RegistryKeyUtility.GetCurrentUserRegistryKey("", "LastUsed", appId, 0L);
             long daysSinceLastUse = 0L;
             try {
                 if (lastUsed != 0L) {
@@ -162,7 +162,7 @@ namespace ZalnoBex.UI.Views {
 
         private void Application_Exit(object sender, ExitEventArgs e) {
             Console.WriteLine("Application exit!");
-            RegistryUtils.SetCurrentUserRegistryKey(appId, "", "LastUsed", DateTime.Now.ToBinary(), RegistryValueKind.QWord);
+            RegistryKeyUtility.SetCurrentUserRegistryKey("", "LastUsed", appId, DateTime.Now.ToBinary());
             GoogleAnalyticsTracker.Instance.StopTracking();
             GoogleAnalyticsTracker.Instance.ReleaseTracker();
         }

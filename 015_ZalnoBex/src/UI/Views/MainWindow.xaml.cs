@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
+using Talrerio.SBConnect2.ViewModels;
+using ZalnoBex.UI.Framework.ViewModels;
 
 namespace ZalnoBex.UI.Views
 {
@@ -13,6 +15,15 @@ namespace ZalnoBex.UI.Views
             InitializeComponent();
             Tag = false;
             this.SourceInitialized += new EventHandler(win_SourceInitialized);
+
+            // The window shows the home page, which lists the devices and holds their product pages.
+            HomePageViewModel homePage = new HomePageViewModel(new NavigationService());
+            DataContext = homePage;
+            Loaded += (s, e) => homePage.AppLoadedCommand.Execute(null);
+            Closing += (s, e) => homePage.AppCloseCommand.Execute(e);
+            gridTitleBar.MouseLeftButtonDown += (s, e) => homePage.AppMoveCommand.Execute(e);
+            // The tray icon is needed also when the window starts hidden (/background).
+            NotifyIcon.ForceCreate(false);
         }
 
         public void BringToForeground()

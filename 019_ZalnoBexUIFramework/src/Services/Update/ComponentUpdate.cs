@@ -501,7 +501,7 @@ namespace ZalnoBex.UI.Framework.Services.Update
 
 
 
-        public string GetVersion(Device device, EComponent component, ProductViewModelConfig config, bool isNew)
+        public string GetVersion(Device device, EComponent component, ProductViewModelConfig config, bool isNew = false)
         {
             String version = string.Empty;
 
@@ -564,7 +564,7 @@ namespace ZalnoBex.UI.Framework.Services.Update
             return version;
         }
 
-        public async Task<bool> AppHasCriticalUpdateAsync(bool checkOnline)
+        public async Task<bool> AppHasCriticalUpdateAsync(bool checkOnline = false)
         {
             return (await AppVersionHistoryService.GetAppVersionHistoryAsync(null, checkOnline))?.Critical == true;
         }

@@ -20,7 +20,13 @@ namespace ZalnoBex.UI.Framework.Services.Update
         UpdateApp = 0,
         UpdateFirmware,
         UpdateDriver,
-        None
+        None,
+
+        // The names the SBConnect2 home page uses.
+        ApplicationUpdate = UpdateApp,
+        FirmwareUpdate = UpdateFirmware,
+        DriverUpdate = UpdateDriver,
+        NoUpdate = None
     }
 
     /// <summary>
@@ -31,7 +37,11 @@ namespace ZalnoBex.UI.Framework.Services.Update
         Application = 0,
         ProductModule,
         Firmware,
-        Driver
+        Driver,
+
+        // The names the SBConnect2 home page uses: the app itself, and the app's package size.
+        SBCMD = Application,
+        Hardware = ProductModule
     }
 
     public interface IUpdater

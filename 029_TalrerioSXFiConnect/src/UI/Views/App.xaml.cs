@@ -52,8 +52,8 @@ namespace Talrerio.SXFiConnect.UI.Views
 
         private async void GetUserID()
         {
-            Platform.Cloud.User.Instance.Token = Platform.Storage.UserManager.Instance.RegistrationInfo.GetAccessToken();
-            if (String.IsNullOrEmpty(Platform.Cloud.User.Instance.Token))
+            Platform.Cloud.TalrerioAccount.Instance.Token = Platform.Storage.UserManager.Instance.RegistrationInfo.GetAccessToken();
+            if (String.IsNullOrEmpty(Platform.Cloud.TalrerioAccount.Instance.Token))
             {
                 userID = null;
             }
@@ -61,9 +61,9 @@ namespace Talrerio.SXFiConnect.UI.Views
             {
                 try
                 {
-                    if (await Platform.Cloud.User.Instance.GetUser())
+                    if (await Platform.Cloud.TalrerioAccount.Instance.FetchUser())
                     {
-                        userID = Platform.Cloud.User.Instance.Email;
+                        userID = Platform.Cloud.TalrerioAccount.Instance.User.Email;
                     }
                     else
                     {

@@ -5,6 +5,7 @@ using ZalnoBex.UI.Framework.Services.Products;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
 using Talrerio.SBConnect2.DeviceLibrary;
+using ProductViewModelConfig = Talrerio.SBConnect2.DeviceLibrary.ProductViewModelConfig;
 using log4net;
 using System;
 using System.Diagnostics;

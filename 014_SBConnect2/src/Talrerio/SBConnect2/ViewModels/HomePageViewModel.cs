@@ -1,6 +1,5 @@
 using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Storage;
-using Talrerio.Platform.Storage.Area;
 using Talrerio.Platform.Storage.Preset;
 using Talrerio.Platform.Analytics;
 using Talrerio.Platform.Devices.Features;
@@ -14,7 +13,9 @@ using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.ViewModels.SysTray;
 using ZalnoBex.UI.Framework.Views;
 using Talrerio.SBConnect2.Services;
+using ProductConfigService = ZalnoBex.UI.Framework.Services.Products.ProductConfigService;
 using GalaSoft.MvvmLight.Command;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -144,7 +145,7 @@ namespace Talrerio.SBConnect2.ViewModels
             {
                 // reload product list
                 supportedProducts = await ProductConfigService.Instance.GetSupportedProducts();
-                SupportedModels.UpdateSupportedDevices(supportedProducts, DeviceRepositoryType.Product);
+                SupportedModels.UpdateSupportedDevices(supportedProducts, DeviceRepositoryType.PackageRepo);
 
                 Logger.Info($"Reload devices, discoveredDevices.Count is {discoveredDevices.Count}");
 
@@ -243,17 +244,17 @@ namespace Talrerio.SBConnect2.ViewModels
         protected override async void OnDeviceEvent(DeviceEvent deviceEvent)
         {
             Logger.Info($"Device event occurred {deviceEvent.EventType}");
-            if (deviceEvent.EventType == DeviceEventType.DiscoveryStarted)
+            if (deviceEvent.EventType == DeviceEventType.DeviceDiscovered)
             {
                 IsInitializing = true;
                 LoadingMessage = Utility.GetLocalizedValue<string>("resSearchDevice");
                 RaisePropertyChanged(() => LoadingMessage);
             }
-            else if (deviceEvent.EventType == DeviceEventType.DevicesWithoutDriver)
+            else if (deviceEvent.EventType == DeviceEventType.InvalidDriverDeviceAdded)
             {
                 CheckDeviceDriver();
             }
-            else if (deviceEvent.EventType == DeviceEventType.DevicesDriverUpdated)
+            else if (deviceEvent.EventType == DeviceEventType.InvalidDriverDeviceRemoved)
             {
                 isInvalidDriver = false;
                 // With no devices and no driverless devices, the app falls back to the offline
@@ -270,7 +271,7 @@ namespace Talrerio.SBConnect2.ViewModels
             {
                 // Only arrival and removal are handled on the UI thread. The events above have
                 // already been dealt with.
-                if (deviceEvent.EventType != DeviceEventType.DeviceArrival && deviceEvent.EventType != DeviceEventType.DeviceRemove)
+                if (deviceEvent.EventType != DeviceEventType.DeviceAdded && deviceEvent.EventType != DeviceEventType.DeviceRemoved)
                     return;
 
                 try
@@ -294,7 +295,7 @@ namespace Talrerio.SBConnect2.ViewModels
                         RaisePropertyChanged(() => IsInvalidDriver);
                         RaisePropertyChanged(() => IsCoverApp);
                     }
-                    else if (DeviceEventType.DeviceArrival.Equals(deviceEvent.EventType))
+                    else if (DeviceEventType.DeviceAdded.Equals(deviceEvent.EventType))
                     {
                         // FOR MULTIPLE DEVICES, add discoveredDevices in right order
                         await AddDevice(deviceEvent.Device);
@@ -306,7 +307,7 @@ namespace Talrerio.SBConnect2.ViewModels
                         DeleteZifFile();
 
                     }
-                    else if (DeviceEventType.DeviceRemove.Equals(deviceEvent.EventType))
+                    else if (DeviceEventType.DeviceRemoved.Equals(deviceEvent.EventType))
                     {
                         await RemoveDevice(deviceEvent.Device);
                         isInvalidDriver = false;
@@ -320,7 +321,7 @@ namespace Talrerio.SBConnect2.ViewModels
                     Logger.Info("OnDeviceEvent Exit");
                     // This runs in finally, so an arrival starts an update check even when
                     // AddDevice throws.
-                    if (DeviceEventType.DeviceArrival.Equals(deviceEvent.EventType))
+                    if (DeviceEventType.DeviceAdded.Equals(deviceEvent.EventType))
                         await CheckNewDeviceUpdate();
                 }
             }), System.Windows.Threading.DispatcherPriority.DataBind);
@@ -704,7 +705,7 @@ namespace Talrerio.SBConnect2.ViewModels
 
                     long fileSize = await updater?.GetUpdateFileSizeAsync(softwareId, EComponent.Hardware);
 
-                    var result = Utility.ShowMessageBoxWithoutCloseBtn(
+                    var result = Utility.ShowMessageBoxWithSpecificBtn(
                         Utility.GetLocalizedValue<string>("resCriticalAppUpdateInfo"),
                         Utility.GetLocalizedValue<string>("resUpdate"), // YesText
                         Utility.GetLocalizedValue<string>("resAppUpdateRequired"), // Title
