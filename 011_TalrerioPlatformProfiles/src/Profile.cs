@@ -23,7 +23,7 @@ namespace Talrerio.Platform.Profiles
         public const string VERSION = "1.0.0.0";
         public const string CUSTOM_PROFILE = "Personal";
 
-        public enum ProfileType { Factory, User };
+        public enum ProfileType { Factory, User, ProfileTypeNormal = Factory };
         public enum SpeakerAcquireMethod { Default, MultiplexOutput };
 
         public string FilePath { get; set; }

@@ -14,7 +14,10 @@ namespace Talrerio.Platform.Storage.Preset
         Factory,
         Custom,
         CustomOverwriteFactory,
-        Device
+        Device,
+        // Names the MB pages use: a factory preset saved again as the user's copy, and a factory preset.
+        Duplicated = CustomOverwriteFactory,
+        SystemPreset = Factory
     }
 
     public interface IPresetService

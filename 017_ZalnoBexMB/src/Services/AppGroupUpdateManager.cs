@@ -1,6 +1,6 @@
 using CTSwUpd;
 using ZalnoBex.MB.Utilities;
-using ZalnoBex.MB.Views.AppUpdate;
+using ZalnoBex.UI.Framework.Views.AppUpdate;
 using log4net;
 using System;
 using System.Collections.Generic;

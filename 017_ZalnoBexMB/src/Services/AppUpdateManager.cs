@@ -9,10 +9,6 @@ namespace ZalnoBex.MB.Services
     using System.Diagnostics;
     using System.IO;
 
-    public delegate void AppUpdateManagerDownloadDelegate(string id, CTSwUpd.CCTSoftwareUpdate.DownloadStatus status, int progressPercent);
-
-    public delegate void AppUpdateManagerInstallCompletedDelegate(string id);
-
     public class AppUpdateManager
     {
         private CTSwUpd.CCTSoftwareUpdate softwareUpdateCtrl;

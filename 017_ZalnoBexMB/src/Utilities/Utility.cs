@@ -1,4 +1,3 @@
-using Talrerio.ConnectionService.Common.ControlInterface;
 using Talrerio.Platform.Communication;
 using Talrerio.Platform.Devices.Models;
 using ZalnoBex.MB.Views.AppUpdate;
@@ -158,7 +157,7 @@ namespace ZalnoBex.MB.Utilities
         {
             try
             {
-                var speechRecognizer = new Platform.Input.SpeechRecognition.WinRTSpeechRecognizer();
+                var speechRecognizer = new Talrerio.Platform.Input.SpeechRecognition.WinRTSpeechRecognizer();
                 speechRecognizer.InitializeDictationRecognizer(language);
                 speechRecognizer.Dispose();
                 return true;

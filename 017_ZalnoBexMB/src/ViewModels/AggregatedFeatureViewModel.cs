@@ -288,11 +288,11 @@ namespace ZalnoBex.MB.ViewModels
 
                 if (isEnabled && isTrackingEvent)
                 {
-                    GoogleAnalyticsTracker.Instance.SendEvent(this.eventCategory, this.eventAction, "On");
+                    GoogleAnalyticsTracker.Instance.SendEvent(this.eventCategory, this.eventAction, "On", 0);
                 }
                 else if(isTrackingEvent)
                 {
-                    GoogleAnalyticsTracker.Instance.SendEvent(this.eventCategory, this.eventAction, "Off");
+                    GoogleAnalyticsTracker.Instance.SendEvent(this.eventCategory, this.eventAction, "Off", 0);
                 }
             }   
         }

@@ -1,5 +1,6 @@
 namespace ZalnoBex.MB.ViewModels
 {
+    using ShowConfirmDialogArgs = ZalnoBex.UI.Framework.Utils.ShowConfirmDialogArgs;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -17,16 +18,12 @@ namespace ZalnoBex.MB.ViewModels
     using ZalnoBex.MB.ViewModels.Sound;
     using ZalnoBex.MB.ViewModels.Voice;
     using ZalnoBex.MB.Utilities;
-    using ZalnoBex.MB.Views.Sound;
-    using ZalnoBex.MB.Views.Voice;
 
     using ZalnoBex.UI.Framework.ViewModels;
     using ZalnoBex.UI.Framework.ViewModels.Login;
     using log4net;
-    using ZalnoBex.UI.Framework.ViewModels.Setup;
     using Talrerio.Platform.Devices.Selections;
     using Talrerio.Platform.CoreAudio.Enumerations;
-    using ZalnoBex.MB.ViewModels.Personal;
 
     /// <summary>
     /// Main view model for the device: top menu holds dashboard, sound and voice; bottom menu holds

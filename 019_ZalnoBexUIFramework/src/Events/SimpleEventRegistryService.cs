@@ -31,6 +31,8 @@ namespace ZalnoBex.UI.Framework.Events
         UDATE_DISPATCH_INITIALIZATION_DONE,
         // A product page asks the home page to flag that it needs a device online.
         ShowOfflineNotice,
+        // A product page switched the active profile.
+        ProfileSwitched,
 
         // The names the SBConnect2 home page handles for the events fired above.
         USB_PnP_WM_DEVICECHANGE_START_SCAN = PopUpDialogEvent,
@@ -38,5 +40,7 @@ namespace ZalnoBex.UI.Framework.Events
         UDATE_DISPATCH_START_WAIT_FOR_DEVICE = WaitForDeviceEvent,
         UDATE_DISPATCH_RELOAD_DEVICES = SwitchAppModeEvent,
         SimpleEvent_Quit_Application = AppCloseEvent,
+        APP_PROFILE_CHANGED = ProfileSwitched,
+        LaunchViewModel = RunAtSystemStartUpSetToDefaultEvent,
     }
 }

@@ -19,6 +19,7 @@ namespace ZalnoBex.UI.Framework.Services
         // The names the SXFi home page reads.
         CheckFailed = FailToCheck,
         SystemIsUpToDate = NoUpdateIsAvailable,
+        FirmwareIsTheLatest = NoUpdateIsAvailable,
     }
 
     /// <summary>

@@ -256,17 +256,17 @@ namespace ZalnoBex.UI.Framework.Utils
                 && value.Contains(Process.GetCurrentProcess().MainModule.FileName);
         }
 
-        public static void RunAtSystemStartUp(bool isRunAtStartUpEnabled)
+        /// <summary>
+        /// Returns whether the auto-run entry was written or removed.
+        /// </summary>
+        public static bool RunAtSystemStartUp(bool isRunAtStartUpEnabled)
         {
             var registry = new ModifyRegistry { BaseRegistryKey = Registry.CurrentUser, SubKey = Constants.AutoRunKeyPath };
             if (isRunAtStartUpEnabled)
             {
-                registry.Write(AutoRunName, "\"" + Process.GetCurrentProcess().MainModule.FileName + "\" " + Constants.RunBackgroundArg);
+                return registry.Write(AutoRunName, "\"" + Process.GetCurrentProcess().MainModule.FileName + "\" " + Constants.RunBackgroundArg);
             }
-            else if (registry.Read(AutoRunName) != null)
-            {
-                registry.DeleteKey(AutoRunName);
-            }
+            return registry.Read(AutoRunName) != null && registry.DeleteKey(AutoRunName);
         }
     }
 }

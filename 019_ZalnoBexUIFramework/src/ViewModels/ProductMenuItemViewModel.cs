@@ -49,6 +49,14 @@ namespace ZalnoBex.UI.Framework.ViewModels
         }
 
         /// <summary>
+        /// A menu item with a bubble and Index 0.
+        /// </summary>
+        public ProductMenuItemViewModel(string iconPath, string titleKey, string bubbleText, string bubbleImagePath)
+            : this(iconPath, titleKey, 0, bubbleText, bubbleImagePath)
+        {
+        }
+
+        /// <summary>
         /// This overload leaves Index at 0 and shows no bubble.
         /// </summary>
         public ProductMenuItemViewModel(string iconPath, string titleKey)

@@ -23,6 +23,11 @@ namespace ZalnoBex.UI.Framework.ViewModels
         PageEnabled = FEATURE_AVAILABLE, PageDisabled = FEATURE_UNAVAILABLE,
         Added = FEATURE_AVAILABLE, Removed = FEATURE_UNAVAILABLE,
         ProductPageEventFeatureAvailable = FEATURE_AVAILABLE, ProductPageEventFeatureUnavailable = FEATURE_UNAVAILABLE,
+        AVAILABLE = FEATURE_AVAILABLE, PAGE_AVAILABLE = FEATURE_AVAILABLE, PAGE_UNAVAILABLE = FEATURE_UNAVAILABLE,
+        TalrerioProduct = FEATURE_AVAILABLE, ThirdpartyProduct = FEATURE_UNAVAILABLE,
+        PageAdded = FEATURE_AVAILABLE, Available = FEATURE_AVAILABLE, ProductPageViewModelEnableEvent = FEATURE_AVAILABLE, NewBoundarySet = FEATURE_AVAILABLE,
+        PageRemoved = FEATURE_UNAVAILABLE, UnAvailable = FEATURE_UNAVAILABLE, PAGE_NOT_AVAILABLE = FEATURE_UNAVAILABLE, PageNotAvailable = FEATURE_UNAVAILABLE,
+        ProductPageViewModelDisableEvent = FEATURE_UNAVAILABLE, ServiceNotSupported = FEATURE_UNAVAILABLE,
     }
 
     public delegate void ProductViewModelDelegate(ProductViewModelEvent viewModelEvent, object sender, EventArgs eventArgs);

@@ -19,13 +19,13 @@ namespace Talrerio.SXFiConnect.SX.Converters
 
             switch (state)
             {
-                case VoiceButtonState.LISTENING:
+                case VoiceButtonState.Listening:
                     text = Utility.GetLocalizedValue<string>("resVoiceListening");
                     break;
-                case VoiceButtonState.RECOGNIZING:
+                case VoiceButtonState.Recognizing:
                     text = Utility.GetLocalizedValue<string>("resVoiceRecognizing");
                     break;
-                case VoiceButtonState.HEARD_NOTHING:
+                case VoiceButtonState.NothingHeard:
                     text = Utility.GetLocalizedValue<string>("resNothingHeard");
                     break;
                 // States without a listed label show an empty string.

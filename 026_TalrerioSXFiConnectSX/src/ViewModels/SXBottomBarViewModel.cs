@@ -1,10 +1,8 @@
 using System.Linq;
 
-using Talrerio.CloudSDK;
 using Talrerio.Platform.Cloud;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices;
-using Talrerio.Platform.Devices.Commands;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Mixer;

@@ -5,16 +5,13 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-using Talrerio.CloudSDK;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using ZalnoBex.UI.Framework.Utils;
-using ZalnoBex.UI.Framework.Events.RecoverEvents;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.Settings;
 using ZalnoBex.UI.Framework.Services;
-using ZalnoBex.UI.Framework.ViewModels.Speakers;
 using ZalnoBex.UI.Framework.ViewModels.Calibration;
 
 using Talrerio.SXFiConnect.SX.ViewModels.Equalizer;
@@ -27,7 +24,6 @@ using ZalnoBex.UI.Framework.ViewModels.Mixer;
 using Talrerio.SXFiConnect.SX.ViewModels.Lighting;
 using ZalnoBex.UI.Framework.Localization;
 using GalaSoft.MvvmLight.Messaging;
-using ZalnoBex.UI.Framework.Skinning;
 
 namespace Talrerio.SXFiConnect.SX.ViewModels
 {
@@ -304,8 +300,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels
 
         protected virtual void OnDeviceEvent(DeviceEvent deviceEvent)
         {
-            if (DeviceEventType.DevicePropertyChanged == deviceEvent.EventType ||
-                DeviceEventType.DeviceEndpointPropertyChanged == deviceEvent.EventType)
+            if (DeviceEventType.DeviceEndpointAdded == deviceEvent.EventType ||
+                DeviceEventType.DeviceEndpointRemoved == deviceEvent.EventType)
             {
                 UpdateSetupPage();
             }

@@ -1,5 +1,6 @@
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.Views;
+using ZalnoBex.UI.Framework.UserControls;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -1,13 +1,14 @@
 using log4net;
 using GalaSoft.MvvmLight.Messaging;
 using ZalnoBex.AE5.ViewModels;
-using ZalnoBex.AE5.ViewModels.Dashboard;
+using ZalnoBex.MB.ViewModels.Dashboard;
 using ZalnoBex.AE5.ViewModels.Setup;
 using ZalnoBex.MB.Utilities;
 using ZalnoBex.MB.ViewModels.Settings;
 using ZalnoBex.MB.ViewModels.Sound;
 using ZalnoBex.MB.ViewModels.Voice;
 using ZalnoBex.SBXProStudio.ViewModels.Setup;
+using ShowConfirmDialogArgs = ZalnoBex.UI.Framework.Utils.ShowConfirmDialogArgs;
 using ZalnoBex.UI.Framework.ViewModels;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices.Models;
@@ -134,8 +135,8 @@ namespace ZalnoBex.SBXProStudio.ViewModels
         protected void OnDeviceEvent(DeviceEvent deviceEvent)
         {
             // Only these two events re-evaluate the setup entry. Other events leave it as it is.
-            if (DeviceEventType.ActiveChanged == deviceEvent.EventType ||
-                DeviceEventType.ExternalDevicesChanged == deviceEvent.EventType)
+            if (DeviceEventType.DeviceActiveStateChanged == deviceEvent.EventType ||
+                DeviceEventType.SelectedEndpointsChanged == deviceEvent.EventType)
             {
                 UpdateSetupPage();
             }

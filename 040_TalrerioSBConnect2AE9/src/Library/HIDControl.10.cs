@@ -5,10 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media;
 
-using ZalnoBex.UI.Framework;
-using ZalnoBex.UI.Framework.Utils.Settings;
 using ZalnoBex.UI.Framework.Utils.Lighting;
-using ZalnoBex.UI.Framework.ViewModel;
 
 using BOOL = System.Boolean;
 
@@ -58,8 +55,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 {
                     CTHIDRpALibrary.CTLED_Pattern PatternTypePulsate = CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_PULSATE;
                     CTHIDRpALibrary.CTLED_PatternDirection PulsateDirection = CTHIDRpALibrary.CTLED_PatternDirection.CTLED_PATTERN_DIRECTION_BACKFORTH;
-                    BOOL Pulsate_stretch = HRes.TRUE;
-                    BOOL Pulsate_SpeedUp = HRes.TRUE;
+                    BOOL Pulsate_stretch = true;
+                    BOOL Pulsate_SpeedUp = true;
                     // Uses the same stretched back-and-forth direction and speed-up for every key,
                     // with the preset's pulsate speed.
                     SetKeyboadPatternAllKey(false, PatternTypePulsate, Pulsate_stretch, PulsateDirection, false, AnLEDPreset.SpeedPulsate, Pulsate_SpeedUp);
@@ -68,8 +65,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 {
                     CTHIDRpALibrary.CTLED_Pattern PatternTypeBlink = CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_BLINK;
                     CTHIDRpALibrary.CTLED_PatternDirection BlinkDirection = CTHIDRpALibrary.CTLED_PatternDirection.CTLED_PATTERN_DIRECTION_BACKFORTH;
-                    BOOL Blink_stretch = HRes.TRUE;
-                    BOOL Blink_SpeedUp = HRes.TRUE;
+                    BOOL Blink_stretch = true;
+                    BOOL Blink_SpeedUp = true;
                     SetKeyboadPatternAllKey(false, PatternTypeBlink, Blink_stretch, BlinkDirection, false, AnLEDPreset.SpeedBlink, Blink_SpeedUp);
                 }
             }
@@ -138,10 +135,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                 }
                 // Multi-colour patterns cycle through their colours. A Solo pattern that reaches
                 // here runs once through its colours without cycling.
-                BOOL bCyclic = HRes.TRUE;
+                BOOL bCyclic = true;
                 if (PatternType == CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_SOLO)
                 {
-                    bCyclic = HRes.FALSE;
+                    bCyclic = false;
                 }
                 LEDGrouping_PatternForKeyboard(bCyclic, PatternType, (CTHIDRpALibrary.CTLED_PatternDirection)AnLEDPreset.Direction, (CTHIDRpALibrary.CTLED_PatternDirectionFlag)AnLEDPreset.DirectionFlag, AnLEDPreset.Speed);
             }
@@ -269,16 +266,16 @@ namespace Talrerio.SBConnect2.AE9.Library
                 {
                     CTHIDRpALibrary.CTLED_Pattern PatternTypePulsate = CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_PULSATE;
                     CTHIDRpALibrary.CTLED_PatternDirection PulsateDirection = CTHIDRpALibrary.CTLED_PatternDirection.CTLED_PATTERN_DIRECTION_BACKFORTH;
-                    BOOL Pulsate_stretch = HRes.TRUE;
-                    BOOL Pulsate_SpeedUp = HRes.TRUE;
+                    BOOL Pulsate_stretch = true;
+                    BOOL Pulsate_SpeedUp = true;
                     SetKeyboadPatternAllKey(false, PatternTypePulsate, Pulsate_stretch, PulsateDirection, false, AnLEDPreset.SpeedPulsate, Pulsate_SpeedUp);
                 }
                 if (AnLEDPreset.SpeedBlink > 0)
                 {
                     CTHIDRpALibrary.CTLED_Pattern PatternTypeBlink = CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_BLINK;
                     CTHIDRpALibrary.CTLED_PatternDirection BlinkDirection = CTHIDRpALibrary.CTLED_PatternDirection.CTLED_PATTERN_DIRECTION_BACKFORTH;
-                    BOOL Blink_stretch = HRes.TRUE;
-                    BOOL Blink_SpeedUp = HRes.TRUE;
+                    BOOL Blink_stretch = true;
+                    BOOL Blink_SpeedUp = true;
                     SetKeyboadPatternAllKey(false, PatternTypeBlink, Blink_stretch, BlinkDirection, false, AnLEDPreset.SpeedBlink, Blink_SpeedUp);
                 }
             }
@@ -324,10 +321,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                     KBGroup0Green4 = AnLEDPreset.LEDColors[0,4].G;
                     KBGroup0Blue4 = AnLEDPreset.LEDColors[0,4].B;
                 }
-                BOOL bCyclic = HRes.TRUE;
+                BOOL bCyclic = true;
                 if (PatternType == CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_SOLO)
                 {
-                    bCyclic = HRes.FALSE;
+                    bCyclic = false;
                 }
                 LEDGrouping_PatternForInternalDraven(bCyclic, PatternType, (CTHIDRpALibrary.CTLED_PatternDirection)AnLEDPreset.Direction, (CTHIDRpALibrary.CTLED_PatternDirectionFlag)AnLEDPreset.DirectionFlag, AnLEDPreset.Speed);
             }
@@ -425,7 +422,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             Boolean fResultOK = false;
             CTHIDRpALibrary.CTHIDGENERALCONTROL_GetData HIDGeneralControlGetData = new CTHIDRpALibrary.CTHIDGENERALCONTROL_GetData();
             // Allows the library to answer from its cache instead of querying the device.
-            HIDGeneralControlGetData.fGetFromCacheIfAvailableInsteadOfFromDevice = HRes.TRUE;
+            HIDGeneralControlGetData.fGetFromCacheIfAvailableInsteadOfFromDevice = true;
             IntPtr unmanagedPointer = Marshal.AllocHGlobal(Marshal.SizeOf(HIDGeneralControlGetData));
             Marshal.StructureToPtr(HIDGeneralControlGetData, unmanagedPointer, false);
             // A size of zero is passed with the pointer. The structure size is not passed.
@@ -462,8 +459,8 @@ namespace Talrerio.SBConnect2.AE9.Library
             HIDGeneralControlSetData.dwFlagForApplySettings = CTHIDRpALibrary.CTAPPLYSETTINGS_NLWFlags.CTAPPLYSETTINGS_APPLYAPPENDING;
             // The value is stored persistently. It is not sent again when it equals the current
             // value.
-            HIDGeneralControlSetData.fPersistent = HRes.TRUE;
-            HIDGeneralControlSetData.fSkipIfSameValue = HRes.TRUE;
+            HIDGeneralControlSetData.fPersistent = true;
+            HIDGeneralControlSetData.fSkipIfSameValue = true;
             HIDGeneralControlSetData.dwData1 = dwData1;
             IntPtr unmanagedPointer = Marshal.AllocHGlobal(Marshal.SizeOf(HIDGeneralControlSetData));
             Marshal.StructureToPtr(HIDGeneralControlSetData, unmanagedPointer, false);
@@ -500,16 +497,16 @@ namespace Talrerio.SBConnect2.AE9.Library
                 {
                     CTHIDRpALibrary.CTLED_Pattern PatternTypePulsate = CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_PULSATE;
                     CTHIDRpALibrary.CTLED_PatternDirection PulsateDirection = CTHIDRpALibrary.CTLED_PatternDirection.CTLED_PATTERN_DIRECTION_BACKFORTH;
-                    BOOL Pulsate_stretch = HRes.TRUE;
-                    BOOL Pulsate_SpeedUp = HRes.TRUE;
+                    BOOL Pulsate_stretch = true;
+                    BOOL Pulsate_SpeedUp = true;
                     SetKeyboadPatternAllKey(false, PatternTypePulsate, Pulsate_stretch, PulsateDirection, false, AnLEDPreset.SpeedPulsate, Pulsate_SpeedUp);
                 }
                 if (AnLEDPreset.SpeedBlink > 0)
                 {
                     CTHIDRpALibrary.CTLED_Pattern PatternTypeBlink = CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_BLINK;
                     CTHIDRpALibrary.CTLED_PatternDirection BlinkDirection = CTHIDRpALibrary.CTLED_PatternDirection.CTLED_PATTERN_DIRECTION_BACKFORTH;
-                    BOOL Blink_stretch = HRes.TRUE;
-                    BOOL Blink_SpeedUp = HRes.TRUE;
+                    BOOL Blink_stretch = true;
+                    BOOL Blink_SpeedUp = true;
                     SetKeyboadPatternAllKey(false, PatternTypeBlink, Blink_stretch, BlinkDirection, false, AnLEDPreset.SpeedBlink, Blink_SpeedUp);
                 }
             }
@@ -566,10 +563,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                     KBGroup0Blue6 = AnLEDPreset.LEDColors[0,6].B;
 
                 }
-                BOOL bCyclic = HRes.TRUE;
+                BOOL bCyclic = true;
                 if (PatternType == CTHIDRpALibrary.CTLED_Pattern.CTLED_PATTERN_TYPE_SOLO)
                 {
-                    bCyclic = HRes.FALSE;
+                    bCyclic = false;
                 }
                 // NumberOfLeds is passed only to the pattern path. The solo path above does not
                 // use it.

@@ -1,5 +1,4 @@
 using CTHIDRpALibrary;
-using Talrerio.SBConnect2.AE9.Global;
 using System;
 
 namespace Talrerio.SBConnect2.AE9.Library

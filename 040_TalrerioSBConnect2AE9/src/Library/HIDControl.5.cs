@@ -1,11 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
-using RaPIErrors;
-using Talrerio.SBConnect2.AE9.Model.Shared;
 using System.Windows;
 using System.Windows.Media;
 using System.Collections.Generic;
-using Xceed.Wpf.Toolkit;
 
 
 namespace Talrerio.SBConnect2.AE9.Library

@@ -347,7 +347,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                                                         null,
                                                         ref Ptr_Interface);
 
-                if (nHR == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_SUCCEEDED)
+                if (nHR == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_Success)
                 {
                     //
                     // Get Interface
@@ -452,7 +452,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                     // ReleaseComObject.
                     if (HIDCtrl.RegisterNotificationCallback(CTHIDRpANotifyProc, lparamUserData, dwTimeoutMilliseconds, (IntPtr)0, ref wCallbackId) == HRes.S_OK)
                     {
-                        uint hresult = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, UniqueFlag, UniqueLeds, null, ref dwDetailErrorCode, dwTimeoutMilliseconds);
+                        uint hresult = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, UniqueFlag, UniqueLeds, null, out dwDetailErrorCode, dwTimeoutMilliseconds);
 
                         Util.PrintDebug("WPF AAAAA HIDControl HIDCtrl.Open(" + AProductID.ToString() + "), hr = " + hresult.ToString());
 
@@ -526,7 +526,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                 {
                     if (HIDCtrl.RegisterNotificationCallback(CTHIDRpANotifyProc, lparamUserData, dwTimeoutMilliseconds, (IntPtr)0, ref wCallbackId) == HRes.S_OK)
                     {
-                        uint hresult = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, UniqueFlag, UniqueLeds, null, ref dwDetailErrorCode, dwTimeoutMilliseconds);
+                        uint hresult = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, UniqueFlag, UniqueLeds, null, out dwDetailErrorCode, dwTimeoutMilliseconds);
 
                         Util.PrintDebug("WPF AAAAA HIDControl HIDCtrl.Open(" + AProductID.ToString() + "), hr = " + hresult.ToString());
 

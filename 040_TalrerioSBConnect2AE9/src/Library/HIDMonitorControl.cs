@@ -1,5 +1,4 @@
 using CTHIDRpALibrary;
-using Talrerio.SBConnect2.AE9.Global;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -81,7 +80,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 				// Loads the DLL from the application's base directory, not from the normal search
 				// path.
 				string text = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CTHIDRpA.dll");
-				if (CTIntrfuLibrary.CTCreateInstanceEx(ref ACLSID, IntPtr.Zero, 0u, ref AIID, null, null, text, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRF_CI_OK)
+				if (CTIntrfuLibrary.CTCreateInstanceEx(ref ACLSID, IntPtr.Zero, 0u, ref AIID, null, null, text, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_Success)
 				{
 					HIDCtrl = (ICTHIDRpA)Marshal.GetObjectForIUnknown(Ptr_Interface);
 					if (InitializeHIDCtrl())

@@ -6,8 +6,6 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
-using Talrerio.Utility;
-using Talrerio.SBConnect2.AE9.Light.Library.Storage;
 using System.Diagnostics;
 
 namespace Talrerio.SBConnect2.AE9.Library

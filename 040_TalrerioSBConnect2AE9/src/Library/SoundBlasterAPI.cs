@@ -418,7 +418,8 @@ namespace Talrerio.SBConnect2.AE9.Library
         Apollo8         = 26,
         Apollo18        = 27,
         Apollo28        = 28,
-        Malcolm         = 29
+        Malcolm         = 29,
+        None            = -1
     }
 
     public enum Mode_FentetiaDigital_FentetiaPrologic
@@ -711,7 +712,8 @@ namespace Talrerio.SBConnect2.AE9.Library
     public enum ThemeColor : uint 
     {
         Red,
-        Green        
+        Green,
+        Black
     };
 
     /// <summary>

@@ -8,8 +8,6 @@ using System.Text;
 using System.Threading;
 using Microsoft.Win32;
 using VellaZa;
-using ZalnoBex.UI.Framework.Library;
-using Talrerio.MacamConnect;
 
 namespace Talrerio.SBConnect2.AE9.Library
 {

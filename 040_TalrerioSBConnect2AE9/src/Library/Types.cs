@@ -159,6 +159,12 @@ namespace Talrerio.SBConnect2.AE9.Library
 		public byte[] presetName;
 	};
 
+	public static class MalcolmControl
+	{
+		/// <summary>UTF-16 characters that fit the 64-byte presetName buffers.</summary>
+		public const int MaxPresetChars = 32;
+	}
+
 	public struct stSavePresetData
 	{
 		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
@@ -166,4 +172,83 @@ namespace Talrerio.SBConnect2.AE9.Library
 	};
 
 	#endregion Preset
+
+	#region Enumerations and device info
+
+	/// <summary>Sound core event mask bits a panel registers for.</summary>
+	[Flags]
+	public enum EventType : uint
+	{
+		eWeb_Profile = 0x1,
+		eWeb_FXState = 0x2,
+		eWeb_FwUpdate = 0x4,
+		eWeb_Language = 0x8
+	}
+
+	public enum etVIPInputSource { }
+
+	public enum etPresetType { }
+
+	public enum etMultiplexOutputs : uint { }
+
+	public struct stEnumPresetData
+	{
+		public int index;
+		public stPresetInfo presetInfo;
+	}
+
+	public struct stEnumDeviceConfigurationData
+	{
+		public int index;
+		public UInt32 jackUsageConfig;
+	}
+
+	public struct stBatteryInfo
+	{
+		public UInt32 MaxLevel;
+		public UInt32 MinLevel;
+		public UInt32 StepSize;
+	}
+
+	public struct stActiveProfile
+	{
+		public UInt32 ProfileIndex;
+		public bool IsDirty;
+	}
+
+	public struct stCopyProfile
+	{
+	}
+
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	public struct stProfileName
+	{
+		public UInt32 dwIndex;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
+		public string szName;
+	}
+
+	public struct stEffectsParamDetail
+	{
+		public UInt32 ProfileEffectID;
+		public UInt32 ProfileEffectParamID;
+		public UInt32 ParamType;
+		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+		public byte[] ParamValue;
+	}
+
+	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+	public struct stBluetoothDeviceInfo
+	{
+		public UInt32 VendorID;
+		public UInt32 ProductID;
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
+		public string BluetoothBroadcastName;
+	}
+
+	public struct stFirmwareVersionStringEx
+	{
+	}
+
+	#endregion
 }

@@ -37,12 +37,12 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                         {
                             if (isDirect)
                             {
-                                UserManager.Instance.GetProductSettings(device.DeviceName)?.SetZLastSpDirectOn(bValue: true);
+                                UserManager.Instance.GetProductSettings(device.DeviceName)?.SetZLastSpDirectOn(true);
                                 isDirect = false;
                             }
                             else
                             {
-                                UserManager.Instance.GetProductSettings(device.DeviceName)?.SetZLastSpDirectOn(bValue: false);
+                                UserManager.Instance.GetProductSettings(device.DeviceName)?.SetZLastSpDirectOn(false);
                             }
                         }
                         else

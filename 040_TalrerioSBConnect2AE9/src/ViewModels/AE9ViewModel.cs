@@ -7,24 +7,14 @@ using System.Windows.Threading;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
-using Talrerio.Platform.Profiles.Models.Config;
-using Talrerio.Platform.Profiles.Models.Policy;
-using Talrerio.Platform.Profiles.Models.View;
-using Talrerio.Platform.Profiles.Services;
 using ZalnoBex.UI.Framework;
-using ZalnoBex.UI.Framework.Analytics;
 using ZalnoBex.UI.Framework.CMDViewModels.Cinematic;
-using ZalnoBex.UI.Framework.CMDViewModels.Scout;
 using ZalnoBex.UI.Framework.Events;
 using ZalnoBex.UI.Framework.Settings;
-using ZalnoBex.UI.Framework.Settings.Model;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.ViewModels;
-using ZalnoBex.UI.Framework.ViewModels.Audio;
-using ZalnoBex.UI.Framework.ViewModels.Login;
 using ZalnoBex.UI.Framework.ViewModels.Mixer;
-using ZalnoBex.UI.Framework.ViewModels.PolicyConfig;
 using ZalnoBex.UI.Framework.Services;
 using Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings;
 using Talrerio.SBConnect2.AE9.ViewModels.Audio;
@@ -33,7 +23,6 @@ using Talrerio.SBConnect2.AE9.ViewModels.Login;
 using Talrerio.SBConnect2.AE9.ViewModels.SBX;
 using Talrerio.SBConnect2.AE9.ViewModels.Voice;
 using Talrerio.SBConnect2.AE9.ViewModels.ScoutMode;
-using Interop.CtSndCr;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
@@ -509,7 +498,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
             if (DeviceEventType.DevicePatternChangedEvent == deviceEvent.EventType && 
                 FindPopUpDialog())
             {
-                SimpleEventDispatcher.Fire(SimpleEventType.ShowDialogCanceled, null);
+                SimpleEventDispatcher.Fire(SimpleEventType.CloseDialogEvent, null);
             }
         }
 

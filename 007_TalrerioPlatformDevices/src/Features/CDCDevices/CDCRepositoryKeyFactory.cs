@@ -1337,12 +1337,10 @@ namespace Talrerio.Platform.Devices.Features.CDCDevices
             uint? id = (uint)buttonState.id;
             uint? state = (uint)buttonState.state;
 
-            return new CallbackArgs
-            {
-                Msg = CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_ButtonState,
-                Id = id,
-                State = state
-            };
+            CallbackArgs callbackArgs = new ButtonCallbackArgs { Msg = CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_ButtonState };
+            callbackArgs.Id = id;
+            callbackArgs.State = state;
+            return callbackArgs;
         }
 
         private static CallbackArgs OnBatteryLevel(IntPtr args)

@@ -331,7 +331,9 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                                         // Example: a mask of 0b101 with three supported buttons
                                         // reports the first and third as pressed and the second as
                                         // released.
-                                        var _callbackArgs = new CallbackArgs { Msg = CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_ButtonState, Id = SupportedHardwareButtons[i], State = (buttonBitmask & (1 << i)) != 0 };
+                                        CallbackArgs _callbackArgs = new ButtonCallbackArgs { Msg = CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_ButtonState };
+                                        _callbackArgs.Id = SupportedHardwareButtons[i];
+                                        _callbackArgs.State = (buttonBitmask & (1 << i)) != 0;
                                         var Id_index = _callbackArgs.Id.GetValueOrDefault();
                                         var State_index = _callbackArgs.State;
                                         // States here are recorded under the PassthroughData

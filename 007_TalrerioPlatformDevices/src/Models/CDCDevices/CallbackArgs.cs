@@ -12,4 +12,15 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
         /// </summary>
         internal object State { get; set; }
     }
+
+    /// <summary>
+    /// A button-state notification: which button, and its state.
+    /// </summary>
+    public class ButtonCallbackArgs : CallbackArgs
+    {
+        public new CTCDCLibrary.CTCDCBUTTON_ID Id => (CTCDCLibrary.CTCDCBUTTON_ID)base.Id.GetValueOrDefault();
+        public new CTCDCLibrary.CTCDCBUTTON_STATE State => base.State is bool on
+            ? (on ? CTCDCLibrary.CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_On : CTCDCLibrary.CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_Off)
+            : (CTCDCLibrary.CTCDCBUTTON_STATE)System.Convert.ToUInt32(base.State);
+    }
 }

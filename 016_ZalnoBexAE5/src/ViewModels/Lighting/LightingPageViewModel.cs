@@ -94,7 +94,7 @@ namespace ZalnoBex.AE5.ViewModels.Lighting
 
         protected override void OnSelectedEndpointsChanged(DeviceEvent deviceEvent)
         {
-            if (deviceEvent.EventType == DeviceEventType.DeviceDisconnected)
+            if (deviceEvent.EventType == DeviceEventType.SelectedEndpointsChanged)
             {
                 // Close only once the device has no endpoints left; losing one endpoint while
                 // others remain keeps the lighting open.

@@ -89,18 +89,18 @@ namespace ZalnoBex.AE5.ViewModels.Setup
         public ObservableCollection<string> MultiplexInputDisplay { get; set; } = new ObservableCollection<string>();
         private const string MultiplexInputDisplayPrefix = "resMultiplexInput";
         /// <summary>
-        /// Maps each input to its resource suffix. For example, eRearMicIn gives
+        /// Maps each input to its resource suffix. For example, emiRearMic gives
         /// "resMultiplexInputRearMic". Every input the device enumerates needs an entry here, or
         /// the lookup throws during construction.
         /// </summary>
         private readonly Dictionary<etMultiplexInputs, string> multiplexInputToResDict = new Dictionary<etMultiplexInputs, string>
         {
-            {etMultiplexInputs.eRearLineIn, "RearLineIn"},
-            {etMultiplexInputs.eRearMicIn, "RearMic"},
-            {etMultiplexInputs.eFrontZone2In, "FrontAux"},
-            {etMultiplexInputs.eMicIn1, "FrontMic"},
-            {etMultiplexInputs.eLineIn, "LineIn"},
-            {etMultiplexInputs.eMicIn2, "Mic"}
+            {etMultiplexInputs.emiRearLineIn, "RearLineIn"},
+            {etMultiplexInputs.emiRearMic, "RearMic"},
+            {etMultiplexInputs.emiFrontAux, "FrontAux"},
+            {etMultiplexInputs.emiFrontMic, "FrontMic"},
+            {etMultiplexInputs.emiLineIn, "LineIn"},
+            {etMultiplexInputs.emiMic, "Mic"}
         };
 
         public MixerPageViewModel(Device device) : base(device)

@@ -25,6 +25,7 @@ using ZalnoBex.UI.Framework.Converters;
 using ZalnoBex.UI.Framework.Views;
 using Talrerio.Platform.Analytics;
 using ZalnoBex.UI.Framework.ViewModels;
+using UserSettingsConstants = ZalnoBex.UI.Framework.Utils.UserSettingsConstants;
 
 namespace ZalnoBex.AE5.ViewModels.Setup
 {
@@ -414,9 +415,9 @@ namespace ZalnoBex.AE5.ViewModels.Setup
                     // 330 and 600 ohm are never offered. The list position is later sent as the
                     // load value, so this stays aligned with the enum only while the skipped
                     // entries follow the shown ones.
-                    if (headphoneLoad.Equals(HeadphoneLoad.Ohm330))
+                    if (headphoneLoad.Equals(HeadphoneLoad.O330))
                         continue;
-                    if (headphoneLoad.Equals(HeadphoneLoad.Ohm600))
+                    if (headphoneLoad.Equals(HeadphoneLoad.O600))
                         continue;
 
                     HeadphoneLoadDisplay.Add(Utility.GetResourceString(
@@ -762,7 +763,7 @@ namespace ZalnoBex.AE5.ViewModels.Setup
             try
             {
                 GeneralPopupDialog spkTest =
-                    new GeneralPopupDialog(device, GeneralPopupDialog.GeneralPopupDialogType.SpeakerTestControl);
+                    new GeneralPopupDialog(device, GeneralPopupDialog.GeneralPopupDialogType.GeneralPopupDialogType_SpeakerChannelTest);
                 // Owned by the main window and shown modally, so this call blocks until the test
                 // dialog closes. Errors are logged at debug level only.
                 spkTest.Owner = Application.Current.MainWindow;
@@ -1003,18 +1004,18 @@ namespace ZalnoBex.AE5.ViewModels.Setup
         // Headphone load mapping to string resources
         private readonly Dictionary<HeadphoneLoad, string> headphoneLoadToResDict = new Dictionary<HeadphoneLoad, string>
         {
-            {HeadphoneLoad.Ohm16, "o16"},
-            {HeadphoneLoad.Ohm32, "o32"},
-            {HeadphoneLoad.Ohm150, "o150"},
-            {HeadphoneLoad.Ohm330, "o330"},
-            {HeadphoneLoad.Ohm600, "o600"},
+            {HeadphoneLoad.O16, "o16"},
+            {HeadphoneLoad.O32, "o32"},
+            {HeadphoneLoad.O150, "o150"},
+            {HeadphoneLoad.O330, "o330"},
+            {HeadphoneLoad.O600, "o600"},
         };
 
         // Headphone output mapping to string resources
         private readonly Dictionary<HeadphoneOutput, string> headphoneOutputToResDict = new Dictionary<HeadphoneOutput, string>
         {
-            {HeadphoneOutput.DEFAULT, "HPODef"},
-            {HeadphoneOutput.LINEOUT, "HPOLineout"}
+            {HeadphoneOutput.Default, "HPODef"},
+            {HeadphoneOutput.Lineout, "HPOLineout"}
         };
 
         const string SpeakerTypeBuiltin = "Builtin";

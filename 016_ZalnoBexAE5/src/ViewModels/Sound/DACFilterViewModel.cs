@@ -49,15 +49,15 @@ namespace ZalnoBex.AE5.ViewModels.Sound
 
         /// <summary>
         /// Keys are DACFilter values cast to uint. The id is appended to the image and name
-        /// resource prefixes and also used as the analytics label. For example, eSlowRoll gives
+        /// resource prefixes and also used as the analytics label. For example, DACFilter_SlowRolloff gives
         /// "DACFilterImageSlowRolloff" and "resDACFilterSlowRolloff". A filter with no entry here
         /// is skipped.
         /// </summary>
         private readonly Dictionary<uint, string> DACFilterToIDDict = new Dictionary<uint, string>
         {
-            {(uint)DACFilter.eFastRoll, "FastRolloff"},
-            {(uint)DACFilter.eSlowRoll, "SlowRolloff"},
-            {(uint)DACFilter.eMinPhase, "MinimumPhase"}
+            {(uint)DACFilter.DACFilter_FastRolloff, "FastRolloff"},
+            {(uint)DACFilter.DACFilter_SlowRolloff, "SlowRolloff"},
+            {(uint)DACFilter.DACFilter_MinimumPhase, "MinimumPhase"}
             
         };
 

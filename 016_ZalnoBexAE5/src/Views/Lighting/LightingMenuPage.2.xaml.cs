@@ -1,15 +1,11 @@
 using System.Windows;
-using ZalnoBex.AE5.Views.Audio;
-using ZalnoBex.AE5.Library;
 using System.Windows.Controls;
 using System;
 using System.Security;
 using System.Timers;
 using CTHIDRpALibrary;
-using ZalnoBex.UILib;
 using System.Windows.Input;
 using log4net;
-using ZalnoBex.AE5.Communiation;
 
 
 namespace ZalnoBex.AE5.Views.Lighting

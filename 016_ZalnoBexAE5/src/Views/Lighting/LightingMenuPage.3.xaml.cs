@@ -1,11 +1,5 @@
 using Talrerio.Platform.Devices.Models;
-using Talrerio.MB.Forms;
-using ZalnoBex.AE5.Library;
-using ZalnoBex.AE5.Library.Push;
-using ZalnoBex.Helpers;
-using ZalnoBex.Helpers.PersonalizationSettings;
 using ZalnoBex.UI.Framework;
-using ZalnoBex.UI.Framework.Controls;
 using ZalnoBex.UI.Framework.Converters;
 using log4net;
 using Microsoft.Win32;
@@ -17,7 +11,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
-using Talrerio.MB.Forms.ViewModels;
 using ZalnoBex.MB;
 using GalaSoft.MvvmLight.Helpers;
 

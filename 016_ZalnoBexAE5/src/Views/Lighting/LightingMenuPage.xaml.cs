@@ -1,5 +1,3 @@
-using ZalnoBex.AE5.Device;
-using ZalnoBex.AE5.Library;
 using GalaSoft.MvvmLight;
 using log4net;
 using System;
@@ -16,6 +14,8 @@ namespace ZalnoBex.AE5.Views.Lighting
 {
     public partial class LightingMenuPage : System.Windows.Controls.UserControl, INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+
         #region UI   Control  Functions
         private void UpdateOnOFFMode()
         {

@@ -1,3 +1,6 @@
+using ZalnoBex.UI.Framework.ViewModels.Calibration;
+using ZalnoBex.UI.Framework.Converters;
+using DistanceUnit = ZalnoBex.UI.Framework.Utils.DistanceUnit;
 using ZalnoBex.MB.Converters;
 using System.Windows;
 
@@ -23,7 +26,7 @@ namespace ZalnoBex.MB.ViewModels.Calibration
                 return;
             }
 
-            if (DistUnit == DistanceUnit.m)
+            if (DistUnit == DistanceUnit.Meter)
             {
                 FormattedValue = string.Format("{0:0.0}",newValue);
             }

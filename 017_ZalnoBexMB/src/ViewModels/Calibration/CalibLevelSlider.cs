@@ -1,3 +1,4 @@
+using ZalnoBex.UI.Framework.ViewModels.Calibration;
 using System.Windows;
 
 namespace ZalnoBex.MB.ViewModels.Calibration

@@ -1,9 +1,10 @@
+using ZalnoBex.UI.Framework.Converters;
+using DistanceUnit = ZalnoBex.UI.Framework.Utils.DistanceUnit;
 using System;
 using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using ZalnoBex.UI.Framework.Extensions;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.MB.Converters;
 using ZalnoBex.MB.Utilities;
@@ -19,6 +20,7 @@ using System.Linq;
 using System.Threading;
 using Talrerio.Platform.Analytics;
 using GalaSoft.MvvmLight.Command;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 using Talrerio.Platform.CoreAudio.Enumerations;
 
 namespace ZalnoBex.MB.ViewModels.Calibration
@@ -157,7 +159,7 @@ namespace ZalnoBex.MB.ViewModels.Calibration
         }
         #endregion
 
-        private Platform.Devices.Selections.AggregatedFeature calibrationFeature;
+        private Talrerio.Platform.Devices.Selections.AggregatedFeature calibrationFeature;
         private AggregatedSpeakerConfigFeature speakerConfigFeature;
         private SpeakerConfig speakerConfig;
         private string _playbackCommandText;
@@ -205,7 +207,7 @@ namespace ZalnoBex.MB.ViewModels.Calibration
 
         private void initializeFeature()
         {
-            calibrationFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "CalibrationFeatureId", Platform.CoreAudio.Enumerations.EDataFlow.eRender);
+            calibrationFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "CalibrationFeatureId", Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.eRender);
 
 
             // Unsubscribing from the previous feature first keeps a repeat call from
@@ -277,13 +279,13 @@ namespace ZalnoBex.MB.ViewModels.Calibration
 
                 // Without a render endpoint nothing starts, and the profile and playback state
                 // stay unchanged.
-                var deviceEndpoint = device.DeviceEndpoints.FirstOrDefault(ep => ep.DataFlow == Platform.CoreAudio.Enumerations.EDataFlow.eRender);
+                var deviceEndpoint = device.DeviceEndpoints.FirstOrDefault(ep => ep.DataFlow == Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.eRender);
                 if (deviceEndpoint == null)
                 {
                     return;
                 }
 
-                var profileManager = Platform.Profiles.ProfileManagerPool.Instance.GetProfileManager(device);
+                var profileManager = Talrerio.Platform.Profiles.ProfileManagerPool.Instance.GetProfileManager(device);
                 if (profileManager != null)
                 {
                     // The active profile is saved before switching to Neutral so it can be
@@ -354,7 +356,7 @@ namespace ZalnoBex.MB.ViewModels.Calibration
         {
             if (activeProfileId != null)
             {
-                var profileManager = Platform.Profiles.ProfileManagerPool.Instance.GetProfileManager(device);
+                var profileManager = Talrerio.Platform.Profiles.ProfileManagerPool.Instance.GetProfileManager(device);
                 profileManager?.SetActiveProfileId(activeProfileId);
             }
         }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Talrerio.Platform.CoreAudio.Enumerations;
-using Talrerio.Platform.CoreAudio.Helpers;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Render;
 using Talrerio.Platform.Devices.Selections;

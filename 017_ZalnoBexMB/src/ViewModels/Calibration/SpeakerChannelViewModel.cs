@@ -1,3 +1,5 @@
+using ZalnoBex.UI.Framework.Converters;
+using DistanceUnit = ZalnoBex.UI.Framework.Utils.DistanceUnit;
 using GalaSoft.MvvmLight;
 using System.Reflection;
 using Talrerio.Platform.Devices.Selections;

@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using GalaSoft.MvvmLight.Command;
-using Talrerio.Platform.Profiles.Parameters;
 using Talrerio.Platform.Analytics;
 using ZalnoBex.UI.Framework;
 using Talrerio.Platform.Devices.Selections;
@@ -78,7 +77,7 @@ namespace ZalnoBex.MB.ViewModels.Dashboard
                 if (value != null && value != selectedProfile)
                 {
                     selectedProfile = value;
-                    GoogleAnalyticsTracker.Instance.SendEvent("BlasterX Experience", "Preset Selection", selectedProfile.Id);
+                    GoogleAnalyticsTracker.Instance.SendEvent("BlasterX Experience", "Preset Selection", selectedProfile.Id, 0);
                     SimpleEventDispatcher.Fire(SimpleEventType.ON_PAGE_SWITCH);
                     // Activating the profile makes the manager raise ActiveProfileChangedHandler,
                     // which re-reads the selection from ProfileList and refreshes the video a

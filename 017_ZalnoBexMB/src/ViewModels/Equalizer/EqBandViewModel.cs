@@ -1,3 +1,4 @@
+using ZalnoBex.UI.Framework.ViewModels.Equalizer;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using log4net;

@@ -1,3 +1,5 @@
+using SpeakerConfigType = ZalnoBex.UI.Framework.CMDViewModels.Equalizer.SpeakerConfigType;
+using ZalnoBex.UI.Framework.ViewModels.Equalizer;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -575,7 +577,7 @@ namespace ZalnoBex.MB.ViewModels.Equalizer
             bool confirmOverride = false;
 
             String ANewName = "";
-            if (ZalnoBex.UI.Framework.Utils.Utility.GetPresetSaveName(0, 0, ZalnoBex.UI.Framework.Utils.Utility.MaxGeneralProfileChars, ZalnoBex.UI.Framework.Utils.Utility.InvalidProfileNameChars, ref ANewName))
+            if (ZalnoBex.UI.Framework.Services.PresetDialogService.GetPresetSaveName(0, 0, ZalnoBex.UI.Framework.Utils.Utility.MaxGeneralProfileChars, ZalnoBex.UI.Framework.Utils.Utility.InvalidProfileNameChars, ref ANewName))
             {
                 // Only an existing Custom preset with the same name, compared case-insensitively,
                 // asks before it is overwritten. If the dialog is cancelled or the user answers

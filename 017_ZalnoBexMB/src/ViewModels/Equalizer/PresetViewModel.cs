@@ -5,6 +5,7 @@ using Talrerio.Platform.Storage.Preset;
 using ZalnoBex.MB.Utilities;
 using ZalnoBex.UI.Framework.ViewModels;
 using GalaSoft.MvvmLight.Command;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using ZalnoBex.UI.Framework.Settings;
 using Talrerio.Platform.Storage;
 using ZalnoBex.MB.Utilities;
 using log4net;

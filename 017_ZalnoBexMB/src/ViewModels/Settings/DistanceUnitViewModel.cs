@@ -1,3 +1,4 @@
+using DistanceUnit = ZalnoBex.UI.Framework.Utils.DistanceUnit;
 using ZalnoBex.MB.Utilities;
 using ZalnoBex.MB.ViewModels.Calibration;
 using System.Collections.Generic;

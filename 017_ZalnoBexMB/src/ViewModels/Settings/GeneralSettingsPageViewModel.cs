@@ -1,3 +1,6 @@
+using UserSettingsConstants = ZalnoBex.UI.Framework.Utils.UserSettingsConstants;
+using DistanceUnit = ZalnoBex.UI.Framework.Utils.DistanceUnit;
+using ZalnoBex.UI.Framework.Settings;
 using Talrerio.Platform.Analytics;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
@@ -364,7 +367,7 @@ namespace ZalnoBex.MB.ViewModels.Settings
             else
             {
                 //there should be only one endpoint selection
-                var selections = DeviceEndpointSelectionService.Instance.GetUserSelections(device, Platform.CoreAudio.Enumerations.EDataFlow.Render);
+                var selections = DeviceEndpointSelectionService.Instance.GetUserSelections(device, Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.Render);
                 // Only the first render selection is shown; with none, it falls back to "all".
                 selectedEndpoint = selections.Count == 0 ? productEndpointTags[0] : selections[0].DeviceEndpointFriendlyName;
             }
@@ -439,7 +442,7 @@ namespace ZalnoBex.MB.ViewModels.Settings
                     TalrerioLang.Instance.ChangeLanguage(debugLanguage);
                     UserManager.Instance.UserSettingsIO.UpdateSelectedLanguage(debugLanguage);
                     GoogleAnalyticsTracker.Instance.SetUserLangugue(debugLanguage);
-                    GoogleAnalyticsTracker.Instance.SendEvent(device.DeviceName, "Change Languauge", debugLanguage);
+                    GoogleAnalyticsTracker.Instance.SendEvent(device.DeviceName, "Change Languauge", debugLanguage, 0);
                 }
             }
             catch (Exception ex)

@@ -1,5 +1,4 @@
 using Talrerio.Platform.Devices.Models;
-using ZalnoBex.MB.Properties;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.Localization;
 

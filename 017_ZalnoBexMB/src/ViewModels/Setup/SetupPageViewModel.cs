@@ -1,7 +1,6 @@
 using Talrerio.Platform.CoreAudio.Enumerations;
 
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Devices.Models.Parameters;
 using Talrerio.Platform.Devices.Selections;
 using ZalnoBex.MB.Utilities;
 using ZalnoBex.UI.Framework.Localization;

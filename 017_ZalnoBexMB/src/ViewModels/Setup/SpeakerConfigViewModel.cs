@@ -280,7 +280,7 @@ namespace ZalnoBex.MB.ViewModels.Setup
 
         protected override void OnUserSettingsChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (Utilities.UserSettingsConstants.SelectedSpeakerType == e.PropertyName)
+            if (ZalnoBex.UI.Framework.Utils.UserSettingsConstants.SelectedSpeakerType == e.PropertyName)
             {
                 RefreshSelectedSpeakerType();
             }
@@ -351,7 +351,7 @@ namespace ZalnoBex.MB.ViewModels.Setup
             var channelMask = sortedSupportedChannelMasks[selectedSpeakerConfig];
             SpeakerConfig speakerConfig = new SpeakerConfig(isHeadphoneMode ? SpeakerMode.Headphone : SpeakerMode.Normal, channelMask);
             aggregatedSpeakerConfigFeature.SetSpeakerConfig(speakerConfig);
-            Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", channelMaskToNameDict[channelMask], 0);
+            Talrerio.Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", channelMaskToNameDict[channelMask], 0);
             // Make just switching speaker config breaks current selected speaker type if it's builtin
             if ((selectedSpeakerType.ConfigId == SpeakerTypeBuiltin))
             {
@@ -390,7 +390,7 @@ namespace ZalnoBex.MB.ViewModels.Setup
                     SelectedHeadphoneEqConfigChanged();
                     // The index also picks the preset name for analytics, from the same order as
                     // the tiles.
-                    Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Headphones", "Preset Selection", sortedDiscoveredSupportedHeadphoneEq[selectedHeadphoneEqConfig]);
+                    Talrerio.Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Headphones", "Preset Selection", sortedDiscoveredSupportedHeadphoneEq[selectedHeadphoneEqConfig], 0);
                 }
             }
         }
@@ -426,7 +426,7 @@ namespace ZalnoBex.MB.ViewModels.Setup
                     // returns.
                     UserManager.Instance.UserSettingsIO.UpdateSelectedSpeakerType(device.DeviceName, selectedSpeakerType.ConfigId);
                     SelectedSpeakerTypeChanged();
-                    Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("BassMgt", "Preset Selection", selectedSpeakerType.ConfigId);
+                    Talrerio.Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("BassMgt", "Preset Selection", selectedSpeakerType.ConfigId, 0);
                 }
             }
         }

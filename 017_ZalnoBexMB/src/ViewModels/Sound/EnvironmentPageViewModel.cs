@@ -58,7 +58,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
                     // service's change event may also set it through OnPresetChanged.
                     selectedPreset = value;
                     RaisePropertyChanged(() => SelectedPreset);
-                    GoogleAnalyticsTracker.Instance.SendEvent("EAX", "Preset Selection", selectedPreset.Id);
+                    GoogleAnalyticsTracker.Instance.SendEvent("EAX", "Preset Selection", selectedPreset.Id, 0);
                 }
             }
         }
@@ -155,7 +155,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
         private void InitializePresetList()
         {
             List<IdNamePair> list =
-                presetService?.GetPresets();
+                presetService?.GetAllPresets();
             // GetPresetNames iterates the list, so a null from the preset service would throw
             // here.
             PresetIdNamesForDisplay = GetPresetNames(list);

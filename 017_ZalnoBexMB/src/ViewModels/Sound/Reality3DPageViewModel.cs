@@ -1,14 +1,11 @@
 using System;
-using Talrerio.Platform.Devices.Failures;
 using Talrerio.Platform.Devices.Features;
 using ZalnoBex.MB.Utilities;
-using Talrerio.Platform.CoreAudio.Effects.Endpoint;
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Devices.Models;
 using ZalnoBex.UI.Framework.ViewModels;
 using Talrerio.Platform.Storage;
-using Talrerio.Platform.Storage.Entities;
 using Talrerio.Platform.Analytics;
 
 namespace ZalnoBex.MB.ViewModels.Sound
@@ -73,7 +70,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
             // Stays unavailable when the feature lookup returns null, and the properties then stay
             // at their defaults.
             this.IsPageAvailable = false;
-            this.reality3DFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "Reality3DFeatureId", Platform.CoreAudio.Enumerations.EDataFlow.Render) as AggregatedReality3DFeature;
+            this.reality3DFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "Reality3DFeatureId", Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.Render) as AggregatedReality3DFeature;
             if (this.reality3DFeature != null)
             {
                 this.isEnabled = this.reality3DFeature.IsEnabled();
@@ -97,7 +94,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
             // change run on the dispatcher.
             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                var r3d = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "Reality3DFeatureId", Platform.CoreAudio.Enumerations.EDataFlow.Render);
+                var r3d = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "Reality3DFeatureId", Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.Render);
                 Boolean isPageAvailable = r3d != null;
                 // A page event is raised only when availability actually changes, so repeated
                 // endpoint events with no change raise none.

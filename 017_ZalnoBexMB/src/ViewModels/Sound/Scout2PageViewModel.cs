@@ -1,10 +1,8 @@
-using Talrerio.ConnectionService.Common.Services;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Network;
 using Talrerio.Platform.Storage;
 using ZalnoBex.MB.Utilities;
-using ZalnoBex.UI.Framework.Resources.Localization;
 using ZalnoBex.UI.Framework.ViewModels;
 using System;
 using System.Net;

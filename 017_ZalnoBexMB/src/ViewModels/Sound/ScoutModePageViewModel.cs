@@ -1,4 +1,5 @@
-using Talrerio.Platform.Devices.Devices;
+using Keys = System.Windows.Forms.Keys;
+using ShowConfirmDialogArgs = ZalnoBex.UI.Framework.Utils.ShowConfirmDialogArgs;
 using ZalnoBex.UI.Framework.ViewModels;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -16,11 +17,7 @@ using Talrerio.Platform.Input;
 using Talrerio.Platform.Input.Service;
 using System.Windows.Threading;
 using ZalnoBex.MB.Services;
-using ZalnoBex.MB.Resource;
 using ZalnoBex.UI.Framework.Events;
-using ZalnoBex.MB.View.Product;
-using ZalnoBex.MB.Controls;
-using ZalnoBex.MB.View.Dialogs;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices.Selections;
 using ZalnoBex.MB.ViewModels.Settings;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Threading;
 using ZalnoBex.MB.Services;
 using ZalnoBex.UI.Framework.ViewModels;
-using ZalnoBex.MB.Resource;
 using System.Threading.Tasks;
 using System.Threading;
 using ZalnoBex.MB.Utilities;

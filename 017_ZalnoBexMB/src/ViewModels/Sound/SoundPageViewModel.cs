@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
-using Talrerio.Platform.Information;
 using Talrerio.Platform.Profiles;
 using ZalnoBex.MB.Utilities;
 using ZalnoBex.MB.ViewModels.Calibration;

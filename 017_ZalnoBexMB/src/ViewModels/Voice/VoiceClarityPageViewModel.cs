@@ -1,5 +1,3 @@
-using Talrerio.Lang;
-using Talrerio.Log;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Features;

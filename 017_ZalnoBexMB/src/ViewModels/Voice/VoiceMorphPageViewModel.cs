@@ -13,7 +13,6 @@ using Talrerio.Platform.CoreAudio.Classes;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Externals;
 using Talrerio.Platform.CoreAudio.Interfaces;
-using Talrerio.Platform.CoreAudio.Remoting;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.PropStore;
 using EDataFlow = Talrerio.Platform.CoreAudio.Enumerations.EDataFlow;
@@ -75,7 +74,7 @@ namespace ZalnoBex.MB.ViewModels.Voice
                     RaisePropertyChanged(() => SelectedVoiceFxPreset);
 
                     // Sent only after a real change, because equal values are filtered out above.
-                    Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Voice Morph", "Preset Selection", SelectedVoiceFxPreset.Id, 0);
+                    Talrerio.Platform.Analytics.GoogleAnalyticsTracker.Instance.SendEvent("Voice Morph", "Preset Selection", SelectedVoiceFxPreset.Id, 0);
                 }
             }
         }
@@ -222,7 +221,7 @@ namespace ZalnoBex.MB.ViewModels.Voice
 
         private void InitializePresetList()
         {
-            var SupportedPresets = presetService?.GetPresets(PresetType.All);
+            var SupportedPresets = presetService?.GetAllPresets();
             PresetIdNamesForDisplay = GetPresetNames(SupportedPresets);
         }
 
@@ -404,7 +403,7 @@ namespace ZalnoBex.MB.ViewModels.Voice
                     IMMDeviceEnumerator permanentEnumerator = new MMDeviceEnumerator();
 
                     IMMDeviceCollection deviceCollection;
-                    int hr = permanentEnumerator.EnumAudioEndpoints(EDataFlow.eCapture, DeviceState.Active, out deviceCollection);
+                    int hr = permanentEnumerator.EnumAudioEndpoints(EDataFlow.eCapture, (uint)DeviceState.Active, out deviceCollection);
                     uint numberOfMMDeviceOutputs;
                     if (MMDeviceUtils.IsSuccess(hr = deviceCollection.GetCount(out numberOfMMDeviceOutputs)))
                     {

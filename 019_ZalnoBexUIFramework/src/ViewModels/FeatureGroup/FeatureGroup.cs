@@ -209,7 +209,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.FeatureGroup
 
     public class FeatureReaction
     {
-        public enum StateAction { None, On, Off, LastState };  //react to On, Off, last state or do nothing.
+        public enum StateAction { None, On, Off, LastState, Default = None, Switch = LastState };  //react to On, Off, last state or do nothing.
         public StateAction State { get; set; }
         public bool Available { get; set; } = true;   // react available or not
     }

@@ -1,7 +1,6 @@
 using Talrerio.Platform.Devices.Features;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
-using ZalnoBex.UI.Framework.ViewModels.Dashboard;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 

@@ -80,12 +80,12 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Dashboard
                 {
                     this.selectedProfile = value;
                     // Send tag to Ga
-                    string label = (this.SelectedProfile.Type == Profile.ProfileType.System) ? Utility.GetEnglishString(selectedProfile.Id) : "Personal";
-                    GoogleAnalyticsTracker.Instance.SendEvent("BlasterX Experience", "Preset Selection", label);
+                    string label = (this.SelectedProfile.Type == Profile.ProfileType.Factory) ? Utility.GetEnglishString(selectedProfile.Id) : "Personal";
+                    GoogleAnalyticsTracker.Instance.SendEvent("BlasterX Experience", "Preset Selection", label, 0L);
 
                     // The reset event fires before the manager switches profiles, so listeners
                     // reset against the old state.
-                    SimpleEventDispatcher.Fire(SimpleEventType.Reset, null);
+                    SimpleEventDispatcher.Fire(SimpleEventType.ResetToDefaultEvent, null);
                     this.profileManager?.SetActiveProfileId(value.Id);
                     this.RaisePropertyChanged<Profile>(() => this.SelectedProfile);
                 }
@@ -171,13 +171,13 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Dashboard
 
             foreach (Profile profile in this.ProfileList)
             {
-                if (profile.Type == ProfileType.System)
+                if (profile.Type == Profile.ProfileType.Factory)
                 {
-                    string localized = profile.Id.GetLocalizedValue<string>();
+                    string localized = Utility.GetLocalizedValue<string>(profile.Id);
                     // If there is no translation, the id is used as the display name.
                     profile.Name = string.IsNullOrEmpty(localized) ? profile.Id : localized;
 
-                    string localizedDesc = (profile.Id + "ShortDiscription").GetLocalizedValue<string>();
+                    string localizedDesc = Utility.GetLocalizedValue<string>(profile.Id + "ShortDiscription");
                     profile.DescriptionShort = string.IsNullOrEmpty(localizedDesc) ? profile.DescriptionShort : localizedDesc;
 
                     this.FactoryProfileList.Add(profile);
@@ -358,9 +358,9 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Dashboard
            revertmenu.Header = Utility.GetLocalizedValue<string>("resRevert");
 
            // Delete appears only for user profiles, and Revert only for system profiles.
-           delmenu.Visibility = (profile.Type != ProfileType.System) ? Visibility.Visible : Visibility.Collapsed;
+           delmenu.Visibility = (profile.Type != Profile.ProfileType.Factory) ? Visibility.Visible : Visibility.Collapsed;
 
-           revertmenu.Visibility = (profile.Type == ProfileType.System) ? Visibility.Visible : Visibility.Collapsed;
+           revertmenu.Visibility = (profile.Type == Profile.ProfileType.Factory) ? Visibility.Visible : Visibility.Collapsed;
 
            ctx.Items.Add(delmenu);
            ctx.Items.Add(revertmenu);
@@ -390,7 +390,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Dashboard
                 alreadyExists = false;
                 foreach (Profile element in this.ProfileList)
                 {
-                    if (element.Name.ToLower() == attemptName.ToLower() && element.Type != ProfileType.System)
+                    if (element.Name.ToLower() == attemptName.ToLower() && element.Type != Profile.ProfileType.Factory)
                     {
                         alreadyExists = true;
                         cnt++;

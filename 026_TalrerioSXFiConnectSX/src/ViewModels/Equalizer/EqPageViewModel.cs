@@ -107,7 +107,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
                     // The backing field is written without notification here; PresetInfo is raised
                     // together with Icon and SelectedEqPreset once the selection is fully updated.
                     presetInfo = presetIdNamePair.Find(e => e.Id.Equals(pid));
-                    PresetType presetType = presetInfo?.Type ?? PresetType.FACTORY;
+                    PresetType presetType = presetInfo?.Type ?? PresetType.Factory;
                     selectedEqPreset = value;
                     // Each accepted selection is pushed, and Revert pops the newest entry. The
                     // first pop therefore returns the preset that is already current, and earlier
@@ -122,7 +122,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
                     RevertCommand.RaiseCanExecuteChanged();
                     // Only factory presets are reported by their English name; any other type is
                     // reported as "Personal", so user-chosen preset names never reach analytics.
-                    GoogleAnalyticsTracker.Instance.SendEvent("EQ", "Preset Selection", presetType == PresetType.FACTORY ? Utility.GetEnglishString(pid) : "Personal");
+                    GoogleAnalyticsTracker.Instance.SendEvent("EQ", "Preset Selection", presetType == PresetType.Factory ? Utility.GetEnglishString(pid) : "Personal", 0L);
                 }
             }
         }
@@ -329,8 +329,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
                 {
                     IsPageAvailable = isPageAvailable;
                     var eventType = isPageAvailable
-                        ? ProductPageViewModelEventType.PageIsAvailable
-                        : ProductPageViewModelEventType.PageIsNotAvailable;
+                        ? ProductPageViewModelEventType.PageAvailable
+                        : ProductPageViewModelEventType.PageUnavailable;
                     ProductPageViewModelEventOccurred(this,
                         new ProductPageViewModelEvent(eventType, "resEQUpperCase"));
                 }
@@ -387,8 +387,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
                 // Factory entries and the default custom entry get localized display names,
                 // falling back to the id when no resource exists. User-named presets keep their
                 // stored names.
-                if (i.Type==PresetType.FACTORY
-                    || i.Type==PresetType.DELETABLE_FACTORY
+                if (i.Type==PresetType.Factory
+                    || i.Type==PresetType.CustomOverwriteFactory
                     || i.Id == StorageConstants.DefaultCustomId)
                 {
                     var getName = Utility.GetLocalizedValue<string>(i.Id);
@@ -518,7 +518,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
 
                 if (presetInfo != null)
                 {
-                    isDeleteEnabled = presetInfo.Type != PresetType.FACTORY;
+                    isDeleteEnabled = presetInfo.Type != PresetType.Factory;
                 }
             }
 
@@ -554,7 +554,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
                 nameExist = false;
                 foreach (var id in presetIdNamePair)
                 {
-                    if (id.Name.ToLower() == tryName.ToLower() && id.Type != PresetType.FACTORY)
+                    if (id.Name.ToLower() == tryName.ToLower() && id.Type != PresetType.Factory)
                     {
                         nameExist = true;
                         i++;
@@ -597,7 +597,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
             {
                 // Deletion looks for a non-factory entry with the selected name, so factory
                 // presets are never removed, even after the user confirms.
-                IdNamePair p = presetIdNamePair.FirstOrDefault(i => string.Equals(i.Name, selectedEqPreset, StringComparison.OrdinalIgnoreCase) && i.Type != PresetType.FACTORY);
+                IdNamePair p = presetIdNamePair.FirstOrDefault(i => string.Equals(i.Name, selectedEqPreset, StringComparison.OrdinalIgnoreCase) && i.Type != PresetType.Factory);
                 if (p != null)
                 {
                     presetService.RemoveCustomPreset(p.Id);
@@ -617,8 +617,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
 
                     // Factory and deletable factory presets get a restore entry, and custom
                     // presets get a delete entry. For any other type no menu is opened.
-                    if (PresetInfo.Type.Equals(PresetType.FACTORY)
-                        || PresetInfo.Type.Equals(PresetType.DELETABLE_FACTORY))
+                    if (PresetInfo.Type.Equals(PresetType.Factory)
+                        || PresetInfo.Type.Equals(PresetType.CustomOverwriteFactory))
                     {
                         MenuItem menuItemRestoreFactoryPreset = new MenuItem();
                         menuItemRestoreFactoryPreset.Style = Utility.GetResource<Style>("SXStyle_MenuItem");
@@ -631,7 +631,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
                         MenuEqPreset.Items.Add(menuItemRestoreFactoryPreset);
                         MenuEqPreset.IsOpen = true;
                     }
-                    else if (PresetInfo.Type.Equals(PresetType.CUSTOM))
+                    else if (PresetInfo.Type.Equals(PresetType.Custom))
                     {
                         MenuItem menuItemDeletePreset = new MenuItem();
                         menuItemDeletePreset.Style = Utility.GetResource<Style>("SXStyle_MenuItem");
@@ -640,7 +640,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
                             menuItemDeletePreset_Click(sender, e);
                         };
                         menuItemDeletePreset.Header = Utility.GetLocalizedValue<string>("resDelete");
-                        menuItemDeletePreset.IsEnabled = PresetInfo.Type != PresetType.FACTORY;
+                        menuItemDeletePreset.IsEnabled = PresetInfo.Type != PresetType.Factory;
                         MenuEqPreset.Items.Add(menuItemDeletePreset);
                         MenuEqPreset.IsOpen = true;
                     }
@@ -662,7 +662,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
             {
                 // Restore acts only when the selected name matches a FACTORY entry. For a
                 // DELETABLE_FACTORY selection the menu entry does nothing.
-                IdNamePair p = presetIdNamePair.FirstOrDefault(i => string.Equals(i.Name, selectedEqPreset, StringComparison.OrdinalIgnoreCase) && i.Type == PresetType.FACTORY);
+                IdNamePair p = presetIdNamePair.FirstOrDefault(i => string.Equals(i.Name, selectedEqPreset, StringComparison.OrdinalIgnoreCase) && i.Type == PresetType.Factory);
                 if (p != null)
                 {
                     (presetService as EqPresetService2).RevertFactoryPreset(p.Id);
@@ -678,7 +678,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
             for (int index = presetIdNamePair.Count - 1; index >= 0; index--)
             {
                 if (string.Equals(presetIdNamePair[index].Name, name, StringComparison.OrdinalIgnoreCase)
-                    && presetIdNamePair[index].Type == PresetType.FACTORY)
+                    && presetIdNamePair[index].Type == PresetType.Factory)
                 {
                     id = presetIdNamePair[index].Id;
                     break;

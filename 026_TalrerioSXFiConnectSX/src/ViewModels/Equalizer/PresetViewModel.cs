@@ -6,6 +6,7 @@ using ZalnoBex.UI.Framework.Events;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
 using GalaSoft.MvvmLight.Command;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
@@ -120,7 +121,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
 
         private void InitializePresetList()
         {
-            this.presetIdNamePair = this.presetService?.GetPresets(PresetType.All);
+            this.presetIdNamePair = this.presetService?.GetAllPresets();
             // If GetPresets returns null, presetIds becomes null and GetPresetNames throws when it
             // enumerates it.
             this.presetIds = this.presetIdNamePair?.Select(c => c.Id).ToList();
@@ -152,7 +153,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
             this.presetNames = new List<string>();
             foreach (String presetId in presetIds)
             {
-                presetNames.Add(presetId.GetLocalizedValue<string>());
+                presetNames.Add(Utility.GetLocalizedValue<string>(presetId));
             }
         }
 

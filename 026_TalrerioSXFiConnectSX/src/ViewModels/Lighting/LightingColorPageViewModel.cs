@@ -6,14 +6,12 @@ using System.Windows.Threading;
 using Talrerio.Platform.Devices;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Models.CDCDevices;
-using Talrerio.Platform.Devices.Units.TypePair;
 using Talrerio.Platform.Storage;
-using CTCDCLibrary;
+using static CTCDCLibrary;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.ViewModels.Lighting;
 using ZalnoBex.UI.Framework.UserControls;
-using Talrerio.Platform.Devices.Selections.ByTypePair;
 using Talrerio.Platform.Devices.Units;
 using System.Threading.Tasks;
 
@@ -142,7 +140,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Lighting
                 {
                     // Runs GetFeatures on a worker thread and blocks for the result; on failure
                     // the button is treated as absent and on/off falls back to painting black.
-                    isLightingButtonAvailable = Task.Run(() => lightingDevice.GetFeatures()).GetAwaiter().GetResult().Contains(CTCDCBUTTON_ID.CTCDCBUTTON_ID_HaloEnabled);
+                    isLightingButtonAvailable = Task.Run(() => lightingDevice.GetFeatures()).GetAwaiter().GetResult().Contains(CTCDCBUTTON_ID.CTCDCBUTTON_ID_Led);
                 }
                 catch(Exception e)
                 {
@@ -162,13 +160,13 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Lighting
                     if (args is ButtonCallbackArgs)
                     {
                         ButtonCallbackArgs arg = (ButtonCallbackArgs)args;
-                        if(arg.Msg == CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_BUTTONCHANGE &&
-                            arg.Id == CTCDCBUTTON_ID.CTCDCBUTTON_ID_HaloEnabled)
+                        if(arg.Msg == CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_ButtonState &&
+                            arg.Id == CTCDCBUTTON_ID.CTCDCBUTTON_ID_Led)
                         {
                             // A press of the physical halo button is mirrored into settings and
                             // the page, but SetLightingEnabled also sends the same state back to
                             // the device.
-                            var isLightingEnabled = arg.State == CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_ON;
+                            var isLightingEnabled = arg.State == CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_On;
                             SetLightingEnabled(isLightingEnabled);
                         }
                     }
@@ -212,13 +210,13 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Lighting
 
             switch (deviceUnitState)
             {
-                case DeviceUnitState.Connected:
+                case DeviceUnitState.DeviceUnitAdded:
                     {
                         IsPageAvailable = true;
                         break;
                     }
 
-                case DeviceUnitState.Disconnected:
+                case DeviceUnitState.DeviceUnitRemoved:
                     IsPageAvailable = false;
                     break;
             }
@@ -307,14 +305,14 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Lighting
             lightingDevice.SetValue<CTCDCBUTTON_STATE, CTCDCCMDPARAM_SetButtonState>(CTCDCCMD.CTCDCCMD_SetButtonState,
                 (c, v) =>
                 {
-                    c.id = CTCDCBUTTON_ID.CTCDCBUTTON_ID_HaloEnabled;
+                    c.id = CTCDCBUTTON_ID.CTCDCBUTTON_ID_Led;
                     c.state = v;
                     return c;
                 },
                 null,
                 0,
                 null,
-                enabled ? CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_ON : CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_OFF);
+                enabled ? CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_On : CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_Off);
         }
 
         private bool GetButtonState()
@@ -322,7 +320,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Lighting
             return lightingDevice.GetValue<CTCDCBUTTON_STATE, CTCDCCMDPARAM_GetButtonState>(CTCDCCMD.CTCDCCMD_GetButtonState,
                 c =>
                 {
-                    c.id = CTCDCBUTTON_ID.CTCDCBUTTON_ID_HaloEnabled;
+                    c.id = CTCDCBUTTON_ID.CTCDCBUTTON_ID_Led;
                     return c;
                 },
                 null,
@@ -330,7 +328,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Lighting
                 c =>
                 {
                     return c.state;
-                }) == CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_ON;
+                }) == CTCDCBUTTON_STATE.CTCDCBUTTON_STATE_On;
         }
 
         private Color GetColor()

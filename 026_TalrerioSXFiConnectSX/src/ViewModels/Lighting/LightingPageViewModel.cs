@@ -25,17 +25,17 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Lighting
             },
             new LightingPatternViewModel()
             {
-                Type = Pattern.Type.Multicolor,
+                Type = Pattern.Type.Cycle,
                 TitleResId = "resStrCycle"
             },
             new LightingPatternViewModel()
             {
-                Type = Pattern.Type.RgbMusic2,
+                Type = Pattern.Type.Pulsate,
                 TitleResId = "resStrLEDMotionPulsate"
             },
             new LightingPatternViewModel()
             {
-                Type = Pattern.Type.Stereo,
+                Type = Pattern.Type.PeakMeter,
                 TitleResId = "resStrLEDMotionPeakMeter"
             }
         };

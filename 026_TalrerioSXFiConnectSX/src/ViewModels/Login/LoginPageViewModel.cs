@@ -9,6 +9,7 @@ using Talrerio.Platform.Storage;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
+using ZalnoBex.UI.Framework.ViewModels.Login;
 
 namespace Talrerio.SXFiConnect.SX.ViewModels.Login
 {
@@ -144,7 +145,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
 			        (pageName == "resLogin"))
 			{
 				isSignedIn = false;
-                userName = "resLogin".GetLocalizedValue<string>();
+                userName = Utility.GetLocalizedValue<string>("resLogin");
 			}
 
 			var tabItem = TabItemMapper[pageName];
@@ -152,7 +153,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             // listeners are left unchanged.
             if(!string.IsNullOrEmpty(userName))
             {
-                tabItem.Header = isSignedIn ? userName : "resLogin".GetLocalizedValue<string>();
+                tabItem.Header = isSignedIn ? userName : Utility.GetLocalizedValue<string>("resLogin");
                 userPhotoPath = isSignedIn ? defaultUserPhoto : "";
                 userPhotoPath = userPhotoPath == "" ? defaultUserPhoto : userPhotoPath;
                 UpdateUserName(userName, userPhotoPath);
@@ -174,7 +175,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             //In the case, signIn/signUp, the userName will be i18n consideration, get from localization string.
             if(!isSignedIn)
             {
-                userName = "resLogin".GetLocalizedValue<string>();
+                userName = Utility.GetLocalizedValue<string>("resLogin");
             }
 
             if (SelectedTab.Key == "resInfoLowerCase")
@@ -220,13 +221,13 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
 
         private async Task<bool> GetNameAndPhoto()
         {
-            User.Instance.Token = UserManager.Instance.RegistrationInfo.GetAccessToken();
+            TalrerioAccount.Instance.Token = UserManager.Instance.RegistrationInfo.GetAccessToken();
             try
             {
-                var success = await User.Instance.GetUser();
+                var success = await TalrerioAccount.Instance.FetchUser();
                 if (success)
                 {
-                    userName = User.Instance.FirstName + " " + User.Instance.LastName; 
+                    userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName; 
                     userPhotoPath = "";
                 }
                 return success;
@@ -241,12 +242,12 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
         {
             if (isSignedIn)
             {
-                userName = User.Instance.FirstName + " " + User.Instance.LastName;
+                userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName;
                 userName = userName.ToUpper();
             }
             else
             {
-                userName = "resLogin".GetLocalizedValue<string>();
+                userName = Utility.GetLocalizedValue<string>("resLogin");
 
             }
             // selectedTab must already be set, so this is called only after a tab has been

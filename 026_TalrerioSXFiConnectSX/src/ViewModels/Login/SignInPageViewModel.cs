@@ -8,6 +8,7 @@ using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.Views.Login;
 using Facebook;
 using GalaSoft.MvvmLight.Command;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 using log4net;
 using Newtonsoft.Json;
 using System;
@@ -76,7 +77,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             // stays on this page.
             if (nullable.HasValue && nullable.Value)
             {
-                this.userName = Talrerio.Platform.Cloud.User.Instance.FirstName + " " + Talrerio.Platform.Cloud.User.Instance.LastName;
+                this.userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName;
 
                 if (LoginPageNavigatingEventHandler != null)
                 {
@@ -108,9 +109,9 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 {
                     // A false return and an exception both end in the same error message and a
                     // failed-login event.
-                    if (await Talrerio.Platform.Cloud.User.Instance.UserSignIn(this.strEmail, this.strPwd))
+                    if (await TalrerioAccount.Instance.UserSignIn(this.strEmail, this.strPwd))
                     {
-                        this.userName = Talrerio.Platform.Cloud.User.Instance.FirstName + " " + Talrerio.Platform.Cloud.User.Instance.LastName;
+                        this.userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName;
                         this.isLoginErrorMsg = false;
 
                         //Set LoginWay as false to indicate that it is authenticated by Email
@@ -175,20 +176,20 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 }
                 // A valid id token means a cloud profile already exists. Otherwise GoogleLogin
                 // with the access token runs, followed by the social sign-up dialog.
-                if (await Talrerio.Platform.Cloud.User.Instance.ValidateGoogleToken(IdToken))
+                if (await TalrerioAccount.Instance.ValidateGoogleToken(IdToken))
                 {
                     try
                     {
-                        if (await Talrerio.Platform.Cloud.User.Instance.GetUser())
+                        if (await TalrerioAccount.Instance.FetchUser())
                         {
-                            this.userName = Talrerio.Platform.Cloud.User.Instance.FirstName + " " + Talrerio.Platform.Cloud.User.Instance.LastName;
+                            this.userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName;
                             if (LoginPageNavigatingEventHandler != null)
                             {
                                 LoginPageNavigatingEventHandler("resInfoLowerCase");
                             }
 
                             //Update access token and set user state to be logged in
-                            UserManager.Instance.RegistrationInfo.UpdateAccessToken(Talrerio.Platform.Cloud.User.Instance.Token);
+                            UserManager.Instance.RegistrationInfo.UpdateAccessToken(TalrerioAccount.Instance.Token);
                             // The token is saved before the signed-in flag, so stored state never
                             // claims a session without a token.
                             UserManager.Instance.RegistrationInfo.UpdateSignedInState(true);
@@ -210,9 +211,10 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 }
                 else
                 {
-                    if (await Talrerio.Platform.Cloud.User.Instance.GoogleLogin(AccessToken))
+                    var userData = await TalrerioAccount.Instance.GetGoogleUserData(AccessToken);
+                    if (userData != null)
                     {
-                        this.SignupWithSocialAccount(SocialAccount.Google, AccessToken);
+                        this.SignupWithSocialAccount(SocialAccount.Google, AccessToken, userData);
                     }
                 }
                 Mouse.OverrideCursor = (Cursor)null;
@@ -284,14 +286,14 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
         private async void GetUserID()
         {
             //Restore access token and retrieve user informations with access token
-            Talrerio.Platform.Cloud.User.Instance.Token = UserManager.Instance.RegistrationInfo.GetAccessToken();
+            TalrerioAccount.Instance.Token = UserManager.Instance.RegistrationInfo.GetAccessToken();
 
             try
             {
-                if (await Talrerio.Platform.Cloud.User.Instance.GetUser())
+                if (await TalrerioAccount.Instance.FetchUser())
                 {
                     // Use the Email as the User ID
-                    this.userID = User.Instance.Email;
+                    this.userID = TalrerioAccount.Instance.User.Email;
                 }
                 else
                 {
@@ -331,18 +333,18 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 {
                     Mouse.OverrideCursor = (Cursor)null;
                 }
-                else if (await Talrerio.Platform.Cloud.User.Instance.ValidateFacebookToken(accessToken))
+                else if (await TalrerioAccount.Instance.ValidateFacebookToken(accessToken))
                 {
                     try
                     {
-                        if (await Talrerio.Platform.Cloud.User.Instance.GetUser())
+                        if (await TalrerioAccount.Instance.FetchUser())
                         {
-                            this.userName = Talrerio.Platform.Cloud.User.Instance.FirstName + " " + Talrerio.Platform.Cloud.User.Instance.LastName;
+                            this.userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName;
                             if (LoginPageNavigatingEventHandler != null)
                                 LoginPageNavigatingEventHandler("resInfoLowerCase");
 
                             //Update access token and set user state to be logged in
-                            UserManager.Instance.RegistrationInfo.UpdateAccessToken(Talrerio.Platform.Cloud.User.Instance.Token);
+                            UserManager.Instance.RegistrationInfo.UpdateAccessToken(TalrerioAccount.Instance.Token);
                             UserManager.Instance.RegistrationInfo.UpdateSignedInState(true);
                             UserManager.Instance.RegistrationInfo.UpdateLoginWay(true);
 
@@ -359,9 +361,10 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 }
                 else
                 {
-                    if (await Talrerio.Platform.Cloud.User.Instance.FacebookLogin(accessToken))
+                    var userData = await TalrerioAccount.Instance.GetFacebookUserData(accessToken);
+                    if (userData != null)
                     {
-                        this.SignupWithSocialAccount(SocialAccount.Facebook, accessToken);
+                        this.SignupWithSocialAccount(SocialAccount.Facebook, accessToken, userData);
                     }
                 }
                 Mouse.OverrideCursor = (Cursor)null;
@@ -379,7 +382,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                     scope = "email",
                     display = "popup",
                     response_type = "token"
-                }));
+                }), Utility.GetLocalizedValue<string>("resLogin"));
                 // Null from the helper passes through as null. A result that doesn't match the
                 // pattern comes back as an empty string, and the caller only checks for null.
                 return authResult == null ? (string)null : SignInPageViewModel.ParseAuthenticationResult(authResult);
@@ -397,9 +400,9 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             return Regex.Match(authResult, pattern).Groups["access_token"].Value;
         }
 
-        private async void SignupWithSocialAccount(SocialAccount socialAccount, string token)
+        private async void SignupWithSocialAccount(SocialAccount socialAccount, string token, SocialUserData userData)
         {
-            Window window = (Window)new SocialSignUpDialog(socialAccount);
+            Window window = (Window)new SocialSignUpDialog(socialAccount, token, userData);
             window.Owner = Application.Current.MainWindow;
             // The caller set a wait cursor before this point. Clearing it keeps the wait cursor
             // off the modal dialog.
@@ -410,7 +413,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             // Google sign-up does nothing further.
             if (nullable.HasValue && nullable.Value)
             {
-                this.userName = Talrerio.Platform.Cloud.User.Instance.FirstName + " " + Talrerio.Platform.Cloud.User.Instance.LastName;
+                this.userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName;
                 if (LoginPageNavigatingEventHandler != null)
                     LoginPageNavigatingEventHandler("resInfoLowerCase");
             }
@@ -426,7 +429,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 // on.
                 Uri logoutUrl = new FacebookClient().GetLogoutUrl((object)parameters);
                 FacebookLoginHelper.InitDialog((object)this.loginPage);
-                await FacebookLoginHelper.AuthenticateAsync(logoutUrl);
+                await FacebookLoginHelper.AuthenticateAsync(logoutUrl, Utility.GetLocalizedValue<string>("resLogin"));
             }
         }
 

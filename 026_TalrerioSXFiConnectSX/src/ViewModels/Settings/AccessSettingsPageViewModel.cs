@@ -74,7 +74,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Settings
         /// </summary>
         void HandleSimpleEvent(SimpleEventType simpleEventType, object parameters)
         {
-            if (simpleEventType == SimpleEventType.ProductConfigUpdated)
+            if (simpleEventType == SimpleEventType.RunAtSystemStartUpSetToDefaultEvent)
             {
                 GetAccessSettings();
                 RaisePropertyChanged(() => IsVoiceEnabled);

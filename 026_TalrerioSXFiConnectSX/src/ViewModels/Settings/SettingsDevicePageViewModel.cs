@@ -12,10 +12,8 @@ using System.Linq;
 using log4net;
 using System.Reflection;
 using System.Threading.Tasks;
-using ZalnoBex.UI.Framework.Audiolab.Utils;
 using Talrerio.Platform.Storage.Preset;
 using Talrerio.Platform.Profiles;
-using ZalnoBex.UI.Framework.Commands;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.Views;
 using System.Windows;
@@ -26,7 +24,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Settings
     {
         private static readonly ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        private AggregatedFeatureAsync firmwareFeature;
+        private IAggregatedFeatureAsync firmwareFeature;
 
         public SettingsDevicePageViewModel(Device device, string firmwareId, string productLongName) : base(device, firmwareId)
         {
@@ -99,7 +97,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Settings
                 profileManager.Restore();
                 UserManager.Instance.UserSettingsIO.Reset();
                 Utility.RunAtSystemStartUp(true);
-                SimpleEventDispatcher.Fire(SimpleEventType.ProductConfigUpdated, "RunAtSystemStartUpSetToDefault");
+                SimpleEventDispatcher.Fire(SimpleEventType.RunAtSystemStartUpSetToDefaultEvent, "RunAtSystemStartUpSetToDefault");
 
                 // Gives listeners of the config update a second before the device reset command is
                 // sent.

@@ -1,14 +1,11 @@
-using ZalnoBex.UI.Framework.Translation;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.ViewModels.Mixer;
+using ZalnoBex.UI.Framework.CMDViewModels.Audio;
 using Talrerio.Platform.CoreAudio.Enumerations;
-using Talrerio.Platform.Devices.CapabilityIds;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
-using Talrerio.Platform.Devices.Services;
 using Talrerio.SXFiConnect.SX.ViewModels;
-using Talrerio.SXFiConnect.SX.Views.Setup;
 
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -25,7 +22,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Setup
     public class SetupPageViewModel : ProductPageContainerViewModel
     {
         protected readonly Dispatcher mainThreadDispatcher = Dispatcher.CurrentDispatcher;
-        SpeakerConfigViewModel speakerConfigViewModel;
+        CMDSpeakerConfigViewModel speakerConfigViewModel;
         ZalnoBex.UI.Framework.ViewModels.Mixer.MixerPageViewModel_MVVM mixerPageViewModel_MVVM;
 
         public SetupPageViewModel(Device device) : base(device)
@@ -34,7 +31,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Setup
             // config feature.
             if (DeviceEndpointSelectionService.Instance.GetAggregatedSpeakerConfigFeature(device) != null)
             {
-                speakerConfigViewModel = new SpeakerConfigViewModel(device);
+                speakerConfigViewModel = new CMDSpeakerConfigViewModel(device);
                 speakerConfigViewModel.ProductPageViewModelEventHandler += OnProductPageViewModelEventArrived;
             }
 

@@ -4,24 +4,19 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Threading;
 using Talrerio.Platform.CoreAudio.Enumerations;
-using Talrerio.Platform.Devices.Commands;
-using Talrerio.Platform.Devices.Events;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
-using Talrerio.Platform.Mixer.Enumerations;
 using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Storage;
 using Talrerio.Platform.Storage.Preset.Eq;
 using ZalnoBex.UI.Framework;
-using ZalnoBex.UI.Framework.Commands;
 using ZalnoBex.UI.Framework.Events;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
 using ZalnoBex.UI.Framework.Views;
 using Talrerio.SuperXFi.CloudSDK;
-using Talrerio.SXFiConnect.SX.Models.ConfigFile;
 using Talrerio.SXFiConnect.SX.ViewModels.Dashboard;
 using Talrerio.SXFiConnect.SX.ViewModels.Equalizer;
 using Talrerio.SXFiConnect.SX.Views.Sound;
@@ -94,7 +89,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
             // sets the starting value.
             profileManager.ActiveProfileChangedHandler += ActiveProfileChangedHandler;
             //Initial current profile
-            CurrentProfile = profileManager?.GetActiveProfileId().GetLocalizedValue<string>();
+            CurrentProfile = (profileManager == null ? null : Utility.GetLocalizedValue<string>(profileManager.GetActiveProfileId()));
         }
 
 
@@ -176,7 +171,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
         protected void ActiveProfileChangedHandler(string Id)
         {
             //When Profile Changed, update currentProfile
-            CurrentProfile = profileManager?.GetActiveProfileId().GetLocalizedValue<string>();
+            CurrentProfile = (profileManager == null ? null : Utility.GetLocalizedValue<string>(profileManager.GetActiveProfileId()));
         }
 
     }

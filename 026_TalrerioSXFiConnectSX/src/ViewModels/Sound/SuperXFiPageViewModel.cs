@@ -26,6 +26,7 @@ using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using ZalnoBex.UI.Framework.Views;
 using ZalnoBex.UI.Framework.Converters;
 using ZalnoBex.UI.Framework.Utils;
+using Talrerio.SXFiConnect.SX.Converters;
 
 namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
 {
@@ -47,7 +48,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
         private SXFiUserProfile userProfile;
         private List<RRData> PersonalRRData;
 
-        private AggregatedFeatureAsync SXFiFeature;
+        private IAggregatedFeatureAsync SXFiFeature;
 
         protected readonly Dispatcher mainThreadDispatcher = Dispatcher.CurrentDispatcher;
 
@@ -78,7 +79,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
         /// The analytics event fires only on a real change. A null id is reported as no mapping on
         /// the device.
         /// </summary>
-        public string LastProfileUserId { get => lastProfileUserId; set { if (lastProfileUserId != value) { lastProfileUserId = value; RaisePropertyChanged(() => LastProfileUserId); GoogleAnalyticsTracker.Instance.SendEvent("Super X-Fi", "Headmapping Selection", lastProfileUserId == null ? "Device No Mapping" : "Device Personal Mapping"); } } }
+        public string LastProfileUserId { get => lastProfileUserId; set { if (lastProfileUserId != value) { lastProfileUserId = value; RaisePropertyChanged(() => LastProfileUserId); GoogleAnalyticsTracker.Instance.SendEvent("Super X-Fi", "Headmapping Selection", lastProfileUserId == null ? "Device No Mapping" : "Device Personal Mapping", 0L); } } }
         public string LastProfileDateString { get => lastProfileDateString; set { lastProfileDateString = value; RaisePropertyChanged(() => LastProfileDateString); } }
 
         public RelayCommand ToggleSXFiCommand { get; set; }
@@ -151,7 +152,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
 
         protected override void OnSelectedEndpointsChanged(DeviceEvent deviceEvent)
         {
-            if (deviceEvent.EventType == DeviceEventType.EndpointRemoved)
+            if (deviceEvent.EventType == DeviceEventType.DeviceEndpointRemoved)
             {
                 // The feature is dropped only when the device has no render endpoint left.
                 // Removing one of several render endpoints keeps it.
@@ -160,7 +161,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
                     SXFiFeature = null;
                 }
             }
-            else if (deviceEvent.EventType == DeviceEventType.EndpointInserted)
+            else if (deviceEvent.EventType == DeviceEventType.DeviceEndpointAdded)
             {
                 if (device.DeviceEndpoints.Any(e => e.DataFlow == EDataFlow.eRender) && SXFiFeature == null)
                 {
@@ -177,8 +178,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
                   if (IsPageAvailable != sxfiFeatureAvailable)
                   {
                       IsPageAvailable = sxfiFeatureAvailable;
-                      ProductPageViewModelEventOccurred(this, sxfiFeatureAvailable ? new ProductPageViewModelEvent(ProductPageViewModelEventType.Available, "EAXEnvironmentFeatureTitle") :
-                                                                              new ProductPageViewModelEvent(ProductPageViewModelEventType.Unavailable, "EAXEnvironmentFeatureTitle"));
+                      ProductPageViewModelEventOccurred(this, sxfiFeatureAvailable ? new ProductPageViewModelEvent(ProductPageViewModelEventType.PageAvailable, "EAXEnvironmentFeatureTitle") :
+                                                                              new ProductPageViewModelEvent(ProductPageViewModelEventType.PageUnavailable, "EAXEnvironmentFeatureTitle"));
                   }
               }), DispatcherPriority.DataBind);
         }
@@ -198,7 +199,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
                     // UpdateSXFiState then downloads the matching RRData.
                     selectedHeadProfile = newProfile;
                     UpdateSXFiState(null);
-                    GoogleAnalyticsTracker.Instance.SendEvent("Super X-Fi", "Headmapping Selection", "User Personal Mapping");
+                    GoogleAnalyticsTracker.Instance.SendEvent("Super X-Fi", "Headmapping Selection", "User Personal Mapping", 0L);
                 }
                 catch (Exception ex)
                 {
@@ -418,7 +419,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
             {
                 if (PersonalRRData == null || PersonalRRData.Count == 0)
                 {  
-                    GoogleAnalyticsTracker.Instance.SendEvent("Super X-Fi", "Headmapping Selection", "User No Mapping");
+                    GoogleAnalyticsTracker.Instance.SendEvent("Super X-Fi", "Headmapping Selection", "User No Mapping", 0L);
                 }
             }
         }
@@ -438,11 +439,11 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
                     case 63:   //0x3f 5.1
                     case 1551: //0x60F 5.1.4 7.1.4
                     case 1599: // 0x63F 5.1.4 7.1.4 Embedded
-                        currentSpeakerConfigSXFiChannel = Channel.SEVENTHREE;
+                        currentSpeakerConfigSXFiChannel = Channel.Channel_RR7_1Ch;
                         break;
 
                     case 3:   //0x03 Headphone
-                        currentSpeakerConfigSXFiChannel = Channel.TWOZERO;
+                        currentSpeakerConfigSXFiChannel = Channel.Channel_RR2Ch;
                         break;
                 }
 
@@ -460,7 +461,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
             int index = email.IndexOf("@");
             if (index > 2)
             {
-                email = email.Substring(0, 1) + String.Concat(Enumerable.Repeat("*", email.Substring(1, index - 1).Count())) + email.Substring(index - 1);
+                email = email.Substring(0, 1) + String.Concat(Enumerable.Repeat("*", email.Substring(1, index - 2).Count())) + email.Substring(index - 1);
             }
             return email;
         }
@@ -650,7 +651,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Sound
             try
             {
                 await SXFiFeature.SetEnabled(IsSXFiEnabled);
-                GoogleAnalyticsTracker.Instance.SendEvent("Super X-Fi", IsSXFiEnabled ? "On" : "Off", device.DeviceName);
+                GoogleAnalyticsTracker.Instance.SendEvent("Super X-Fi", IsSXFiEnabled ? "On" : "Off", device.DeviceName, 0L);
             }
             catch (Exception ex)
             {

@@ -26,7 +26,7 @@ namespace Talrerio.SXFiConnect.SX.Views.Sound
         public SuperXFiLoginDialog( Platform.Devices.Models.Device device )
         {
             this.InitializeComponent();
-            this.DataContext = new ViewModels.Sound.SuperXFiLoginDialogViewModel(device);
+            this.DataContext = new ZalnoBex.UI.Framework.ViewModels.SXFI.SuperXFiLoginDialogViewModel(device);
         }
 
         /// <summary>

@@ -146,8 +146,8 @@ namespace ZalnoBex.SBXProStudio.ViewModels.Setup
                     // Event type shows the availability
                     //
                     var eventType = (isPageAvailable) ?
-                                    ProductPageViewModelEventType.PageAvailabilityChanged_Availiable :
-                                    ProductPageViewModelEventType.PageAvailabilityChanged_Unavailiable;
+                                    ProductPageViewModelEventType.PageAvailable :
+                                    ProductPageViewModelEventType.PageUnavailable;
 
                     // pageName is only for future use
                     //

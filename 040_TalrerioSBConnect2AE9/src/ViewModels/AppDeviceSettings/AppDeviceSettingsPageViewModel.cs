@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using Talrerio.Platform.Devices.Models;
 using ZalnoBex.UI.Framework.CMDViewModels.Cinematic;
 using ZalnoBex.UI.Framework.CMDViewModels.Settings;
-using ZalnoBex.UI.Framework.Extensions;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Settings;
 using ZalnoBex.UI.Framework.Utils;
@@ -90,7 +89,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings
                 if (IsPageAvailable != isAvailable)
                 {
                     IsPageAvailable = isAvailable;
-                    ProductPageViewModelEventType eventType = isAvailable ? ProductPageViewModelEventType.BecameAvailable : ProductPageViewModelEventType.BecameUnavailable;
+                    ProductPageViewModelEventType eventType = isAvailable ? ProductPageViewModelEventType.FEATURE_AVAILABLE : ProductPageViewModelEventType.FEATURE_UNAVAILABLE;
                     // Raised only when availability actually flips, not on every event.
                     ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(eventType, "resSetup"));    //If product changed, navigation bar need switch view too
                 }

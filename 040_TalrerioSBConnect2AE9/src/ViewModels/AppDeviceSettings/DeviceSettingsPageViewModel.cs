@@ -12,7 +12,6 @@ using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Storage;
 using ZalnoBex.UI.Framework.CMDViewModels.Cinematic;
 using ZalnoBex.UI.Framework.Events;
-using ZalnoBex.UI.Framework.Extensions;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Services.Products;
 using ZalnoBex.UI.Framework.Services.Update;
@@ -94,7 +93,9 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings
                 var feature = endpointSelectionService.GetAggregatedFeature(device, "MicEqFeatureId", EDataFlow.eCapture);
                 // First throws if the preset list is empty. That throw lands in the catch below,
                 // and the later steps do not run.
-                new PresetViewModel(device, "VoiceEq", feature) { SelectedEqPreset = feature?.PresetNames?.First() }.Cleanup();
+                var voiceEq = new PresetViewModel(device, "VoiceEq", feature);
+                voiceEq.SelectedEqPreset = voiceEq.PresetNames?.First();
+                voiceEq.Cleanup();
                 
                 //Reset profile
                 ProfileManagerPool.Instance.GetEqProfileManager(device).Restore();
@@ -116,7 +117,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings
                 // The startup event fires only when the call returns true.
                 if (Utility.RunAtSystemStartUp(true))
                 {
-                    SimpleEventDispatcher.Fire(SimpleEventType.RunAtSystemStartUp, "RunAtSystemStartUpSetToDefault");
+                    SimpleEventDispatcher.Fire(SimpleEventType.RunAtSystemStartUpSetToDefaultEvent, "RunAtSystemStartUpSetToDefault");
                 }
 
                 Utility.ShowMessageBox(Utility.GetLocalizedValue<string>("resRestoreCompleted", "Restore completed."), null, MessageBoxButton.OK);

@@ -2,7 +2,6 @@
 
 using System;
 using Talrerio.Platform.Devices.Features.Effects;
-using Talrerio.Platform.Devices.Features.Feature;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;

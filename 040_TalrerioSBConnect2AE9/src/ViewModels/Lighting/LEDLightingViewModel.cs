@@ -18,8 +18,6 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
     using Talrerio.Platform.Devices.Models;
     using Talrerio.Platform.Devices.Selections;
     using Talrerio.Platform.Devices.Units;
-    using Talrerio.Platform.Devices.Units.Audio;
-    using Talrerio.Platform.Profiles;
     using Talrerio.Platform.Profiles.Lighting.JsonOnly;
     using Talrerio.Platform.Storage;
     using Talrerio.Platform.Analytics;
@@ -27,9 +25,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
     using ZalnoBex.UI.Framework.ViewModels;
     using ZalnoBex.UI.Framework.Utils.Lighting;
     using ZalnoBex.UI.Framework.UserControls;
-    using ZalnoBex.UI.Framework.UIElements.Dialogs;
 
-    using MalcolmLegacy = CtLibDotNet.Library.Malcolm;
     using Talrerio.SBConnect2.AE9.Library;
 
     using System.Threading.Tasks;
@@ -472,7 +468,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             ContextMenu contextMenu = new ContextMenu();
             contextMenu.Style = Utility.GetResource<Style>("SBC2Style_ContextMenu", null);
 
-            if (selectedProfile.PresetType.Equals(LEDPresetType.USER_CREATED))
+            if (selectedProfile.PresetType.Equals(LEDPresetType.PresetTypeCustom))
             {
                 MenuItem deleteItem = new MenuItem();
                 deleteItem.Header = Utility.GetLocalizedValue<string>("resStrDelete");
@@ -498,8 +494,8 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             string profileName = SelectedLEDProfile.DisplayName;
             // Both IDs are looked up by name among user-created profiles; an empty result makes
             // Parse throw.
-            DeleteProfile(profileName, UInt32.Parse(GetProfileMainID(profileName, LEDPresetType.USER_CREATED)),
-                UInt32.Parse(GetProfileSubID(profileName, LEDPresetType.USER_CREATED)));
+            DeleteProfile(profileName, UInt32.Parse(GetProfileMainID(profileName, LEDPresetType.PresetTypeCustom)),
+                UInt32.Parse(GetProfileSubID(profileName, LEDPresetType.PresetTypeCustom)));
             RefreshProfileList();
             bUpdateUI = tmp;
         }
@@ -938,7 +934,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             for (int i = listLEDProfiles.Count - 1; i >= 0; i--)
             {
                 if (string.Equals(listLEDProfiles[i].DisplayName, profileName, StringComparison.OrdinalIgnoreCase) &&
-                    listLEDProfiles[i].PresetType != LEDPresetType.STATIC)
+                    listLEDProfiles[i].PresetType != LEDPresetType.PresetTypeFactory)
                 {
                     LEDprofileManager.DeleteProfile(Id.ToString(), subId.ToString());
                     listLEDProfiles.RemoveAt(i);
@@ -1242,19 +1238,19 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             }
             else
             {
-                if (p1.PresetType == LEDPresetType.USER_CREATED)
+                if (p1.PresetType == LEDPresetType.PresetTypeCustom)
                 {
                     return -1;
                 }
-                else if (p2.PresetType == LEDPresetType.USER_CREATED)
+                else if (p2.PresetType == LEDPresetType.PresetTypeCustom)
                 {
                     return 1;
                 }
-                else if (p1.PresetType == LEDPresetType.STATIC)
+                else if (p1.PresetType == LEDPresetType.PresetTypeFactory)
                 {
                     return -1;
                 }
-                else if (p2.PresetType == LEDPresetType.STATIC)
+                else if (p2.PresetType == LEDPresetType.PresetTypeFactory)
                 {
                     return 1;
                 }
@@ -1277,7 +1273,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
 
             // Factory profiles become STATIC and are never deleted; all others become
             // USER_CREATED.
-            info.PresetType = profile.Type == Profile.ProfileType.Factory ? LEDPresetType.STATIC : LEDPresetType.USER_CREATED;
+            info.PresetType = profile.Type == Profile.ProfileType.Factory ? LEDPresetType.PresetTypeFactory : LEDPresetType.PresetTypeCustom;
             info.FileName = profile.FilePath;
             info.AvatarFileName = profile.Avatar;
             if (profile.Type == Profile.ProfileType.Factory)
@@ -2592,7 +2588,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 bConflict = false;
                 foreach (LEDPresetInfo item in listLEDProfiles)
                 {
-                    if (item.DisplayName.ToLower() == TempNewName.ToLower() && item.PresetType != LEDPresetType.STATIC)
+                    if (item.DisplayName.ToLower() == TempNewName.ToLower() && item.PresetType != LEDPresetType.PresetTypeFactory)
                     {
                         bConflict = true;
                         i++;
@@ -2783,7 +2779,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             presetInfo.DisplayName = name;
             presetInfo.PresetID = nMainID.ToString();
             presetInfo.SubPresetID = nSubID.ToString();
-            presetInfo.PresetType = LEDPresetType.USER_CREATED;
+            presetInfo.PresetType = LEDPresetType.PresetTypeCustom;
 
             // The internal preset is always read with 5 LEDs.
             if (bInternal == true)

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Runtime.CompilerServices;
-using Talrerio.SBConnect2.AE9.ViewModels.Common;
 using Talrerio.SBConnect2.AE9.Library;
-using Talrerio.SBConnect2.AE9.Library.Enums;
-using Talrerio.SBConnect2.AE9.SDKProxy;
-using Talrerio.SBConnect2.AE9.Resource;
 
 namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
 {

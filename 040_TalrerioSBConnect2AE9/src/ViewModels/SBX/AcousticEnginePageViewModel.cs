@@ -76,7 +76,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.SBX
                 return;
             }
 
-            var curProfileSetting = profileManager.GetActiveProfile()?.Settings[curProfileSettingIndex];
+            var curProfileSetting = (profileManager.GetActiveProfile() as Talrerio.Platform.Profiles.Audio.AudioProfile)?.Settings[curProfileSettingIndex];
             // The Scout and SBXMaster settings both have to be present, because either one may be
             // read below depending on scout mode.
             if (curProfileSetting == null || curProfileSetting.Scout == null || curProfileSetting.SBXMaster == null)

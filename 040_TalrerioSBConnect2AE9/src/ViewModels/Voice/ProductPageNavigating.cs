@@ -1,7 +1,4 @@
 using Talrerio.SBConnect2.AE9.Library;
-using Talrerio.SBConnect2.AE9.SDKProxy;
-using Talrerio.SBConnect2.AE9.Pages;
-using Talrerio.SBConnect2.AE9.Resource;
 
 namespace Talrerio.SBConnect2.AE9.ViewModels.Voice
 {

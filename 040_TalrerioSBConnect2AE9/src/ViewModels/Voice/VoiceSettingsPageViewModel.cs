@@ -12,7 +12,7 @@ using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 using log4net;
 
 namespace Talrerio.SBConnect2.AE9.ViewModels.Voice
@@ -264,7 +264,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Voice
                 {
                     IsPageAvailable = isPageAvailableCurrently;
                     ProductPageViewModelEventType pageEventType =
-                        isPageAvailableCurrently ? ProductPageViewModelEventType.ModelTreeAdded : ProductPageViewModelEventType.ModelTreeRemoved;
+                        isPageAvailableCurrently ? ProductPageViewModelEventType.FEATURE_AVAILABLE : ProductPageViewModelEventType.FEATURE_UNAVAILABLE;
                     ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(pageEventType, "resSetup"));
                 }
                 RaisePropertyChanged(() => Tabs);

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Media;
+using ZalnoBex.UI.Framework.Views.Lighting.ColorPicker;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
