@@ -1,12 +1,6 @@
 using System.Windows;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Devices.PrivateProtocols;
 using Talrerio.SBConnect2.AE9.ViewModels;
-using ZalnoBex.UI.Framework.Extensions.EventArgs;
-using ZalnoBex.UI.Framework.Extensions.Models;
-using ZalnoBex.UI.Framework.UIDevices.Commands;
-using ZalnoBex.UI.Framework.UIDevices.Models;
-using ZalnoBex.UI.Framework.Windows.ViewModels;
 
 
 namespace Talrerio.SBConnect2.Z.ViewModels

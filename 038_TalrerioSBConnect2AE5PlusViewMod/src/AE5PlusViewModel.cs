@@ -1,14 +1,10 @@
 using Talrerio.Platform.Devices.Models;
 
 using ZalnoBex.UI.Framework;
-using ZalnoBex.UI.Framework.ViewModels.Navigations;
 
 using System.Windows;
-using ZalnoBex.UI.Framework.Controls.Themes.ContentDialog;
-using Talrerio.SBConnect2.AE9.Views;
 using Talrerio.SBConnect2.AE9.ViewModels;
 using Talrerio.SBConnect2.AE9;
-using Talrerio.SBConnect2.AE9.Config;
 using Newtonsoft.Json;
 
 namespace Talrerio.SBConnect2.AE5Plus.ViewModels

@@ -1,5 +1,4 @@
 using System.Reflection;
-using Talrerio.Platform.UI.Types;
 using ZalnoBex.UI.Framework.ViewModels;
 using log4net;
 using System.Windows;
@@ -7,10 +6,7 @@ using Talrerio.SBConnect2.AE9.ViewModels;
 using System;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices;
-using Talrerio.Platform.Threading;
 using ZalnoBex.UI.Framework.Views;
-using ZalnoBex.UI.Framework.Common;
-using Talrerio.Platform.UI.XAML;
 
 namespace Talrerio.SBConnect2.SBX2Offline.ViewModels
 {

@@ -1,5 +1,4 @@
 using ZalnoBex.UI.Framework.CMDViewModels.Settings;
-using ZalnoBex.UI.Framework.Components;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Settings;
 using ZalnoBex.UI.Framework.Utils;
@@ -110,7 +109,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.AppDeviceSettings
                 {
                     this.IsPageAvailable = isPageAvailable;
 
-                    var eventType = isPageAvailable ? ProductPageViewModelEventType.Show : ProductPageViewModelEventType.Hide;
+                    var eventType = isPageAvailable ? ProductPageViewModelEventType.FEATURE_AVAILABLE : ProductPageViewModelEventType.FEATURE_UNAVAILABLE;
                     ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(eventType, "resSetup"));
                 }
 

@@ -1,4 +1,5 @@
 using Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings;
+using Talrerio.SBConnect2.AE9.Library;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Services.Products;
 using ZalnoBex.UI.Framework.Services.Update;
@@ -14,6 +15,7 @@ using Talrerio.Platform.Lighting;
 using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Storage;
 using GalaSoft.MvvmLight.Command;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -322,7 +324,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.AppDeviceSettings
                 // Reset run at system start
                 Utility.RunAtSystemStartUp(true);
                 // Notifies subscribers that the start-up setting was reset to its default.
-                SimpleEventDispatcher.Fire(SimpleEventType.RunAtSystemStartUpSetToDefault, "RunAtSystemStartUpSetToDefault");
+                SimpleEventDispatcher.Fire(SimpleEventType.RunAtSystemStartUpSetToDefaultEvent, "RunAtSystemStartUpSetToDefault");
 
                 Utility.ShowMessageBox(Utility.GetLocalizedValue<string>("resRestoreCompleted", "Restore completed."), null, MessageBoxButton.OK);
             }

@@ -3,12 +3,11 @@ using Talrerio.Platform.Devices.Features.Effects;
 using Talrerio.Platform.Devices.Features.SpeakerConfigs;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
-using Talrerio.Platform.Profiles.Models;
 using Talrerio.Platform.Storage;
 using ZalnoBex.UI.Framework;
 using ZalnoBex.UI.Framework.CMDViewModels.Audio;
+using ZalnoBex.UI.Framework.CMDDialogs;
 using ZalnoBex.UI.Framework.Utils;
-using Talrerio.SBConnect2.G6.Views.Audio;
 using GalaSoft.MvvmLight.Command;
 using System;
 using System.Collections.Generic;
@@ -17,7 +16,6 @@ using System.Windows;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Analytics;
 using Talrerio.Platform.Devices.Features;
-using ZalnoBex.UI.Framework.ViewModels.Audio;
 
 namespace Talrerio.SBConnect2.G6.ViewModels.Audio
 {
@@ -595,7 +593,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Audio
             }
             aggregatedSpeakerConfigFeature.SetSpeakerConfig(supportedSpeakerConfigs[SelectedSpeakerConfig]);
             SaveSelectedSpkChannelMask();
-            GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", AudioConstants.speakerConfigToNameDict[supportedSpeakerConfigs[SelectedSpeakerConfig]]);
+            GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", AudioConstants.speakerConfigToNameDict[supportedSpeakerConfigs[SelectedSpeakerConfig]], 0);
 
             // Choosing a layout moves a built-in speaker type to desktop. FirstOrDefault gives
             // null if no desktop entry exists.
@@ -621,7 +619,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Audio
             }
             aggregatedSpeakerConfigFeature.SetSpeakerConfig(supportedHeadphoneConfigs[selectedHeadphoneConfig]);
             SaveSelectedHpChannelMask();
-            GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", AudioConstants.speakerConfigToNameDict[supportedHeadphoneConfigs[selectedHeadphoneConfig]]);
+            GoogleAnalyticsTracker.Instance.SendEvent("Speaker", "State Selection", AudioConstants.speakerConfigToNameDict[supportedHeadphoneConfigs[selectedHeadphoneConfig]], 0);
 
             UpdateSpeakerTestPageViewModel();
             RaisePropertyChanged(() => SpkTestPageViewModel);
@@ -831,6 +829,20 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Audio
         #endregion
 
         #region Discrete mode and conflict handling
+        /// <summary>
+        /// A saved speaker mask that the device offers only as a headphone layout conflicts with
+        /// the speaker slot: it is cleared (uint.MaxValue), so SetOutput falls back to stereo.
+        /// </summary>
+        private void CheckConfictedChannelMask()
+        {
+            ProductSettings settings = UserManager.Instance.GetProductSettings(device.DeviceName);
+            List<SpeakerConfig> configs = aggregatedSpeakerConfigFeature?.GetSupportedSpeakerConfigs()?.Where(c => c.SpeakerChannelMask == settings?.GetSelectedSpeakerChannelMask()).ToList();
+            if (configs != null && configs.Count > 0 && configs.All(c => c.SpeakerMode == SpeakerMode.Headphone))
+            {
+                settings.SetSelectedSpeakerChannelMask(uint.MaxValue);
+            }
+        }
+
         protected override void SaveSelectedSpkChannelMask()
         {
             SpeakerConfig config = GetSpeakerConfig();

@@ -67,7 +67,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.EQ
             InitializeSpeakerHRTFFeature();
             InitOutputMode();
 
-            speakerConfigType = isHeadphone ? SpeakerConfigType.Headphone.ToString() : SpeakerConfigType.StandardSpeakers.ToString();
+            speakerConfigType = isHeadphone ? SpeakerConfigType.Headphone.ToString() : SpeakerConfigType.Speaker.ToString();
             lastConfigType = speakerConfigType;
         }
 

@@ -6,13 +6,10 @@ using ZalnoBex.UI.Framework.Utils.Lighting;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels.Lighting;
 using ZalnoBex.UI.Framework.ViewModels;
-using Talrerio.SBConnect2.AE9.Controls;
 using System.Windows;
 using System.Collections.ObjectModel;
-using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Profiles.Audio;
 using Talrerio.Platform.Profiles.Lighting;
-using Talrerio.Platform.Controls;
 using Talrerio.Platform.Lighting;
 using System.Windows.Controls;
 using Talrerio.Platform.Devices.Models;
@@ -26,7 +23,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
             new LightingPatternViewModel(){Type = Pattern.Type.Solo, TitleResId = "resStrSolo"},
             new LightingPatternViewModel(){Type = Pattern.Type.Cycle, TitleResId = "resStrCycle"},
             new LightingPatternViewModel(){Type = Pattern.Type.Pulsate, TitleResId = "resStrLEDMotionPulsate"},
-            new LightingPatternViewModel(){Type = Pattern.Type.Peak, TitleResId = "resStrLEDMotionPeakMeter"}
+            new LightingPatternViewModel(){Type = Pattern.Type.PeakMeter, TitleResId = "resStrLEDMotionPeakMeter"}
             };
 
         public bool CanAddColor { get; set; } = true;
@@ -217,7 +214,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
                 nameExist = false;
                 foreach (var item in ProfileList)
                 {
-                    if (item.Name.ToLower() == strName.ToLower() && item.Type != Profile.ProfileType.Default)
+                    if (item.Name.ToLower() == strName.ToLower() && item.Type != Profile.ProfileType.Factory)
                     {
                         nameExist = true;
                         tryCount++;

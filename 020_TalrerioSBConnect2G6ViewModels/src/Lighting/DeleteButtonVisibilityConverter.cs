@@ -19,7 +19,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting
 			string colorCode = "126";
 			string patt = values[1].ToString();
 			// Hidden for default presets or when the text equals "126"; visible otherwise.
-			if (values[0].Equals(LEDPresetType.Default) || patt == colorCode)
+			if (values[0].Equals(LEDPresetType.PresetTypeFactory) || patt == colorCode)
 			{
 				return Visibility.Collapsed;
 			}

@@ -2,7 +2,6 @@ using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
 using Talrerio.Platform.Profiles.Audio;
 using ZalnoBex.UI.Framework.CMDViewModels.SBX;
-using ZalnoBex.UI.Framework.CMDViewModels.SBX.BasePage;
 using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Utils;
 using ZalnoBex.UI.Framework.ViewModels;

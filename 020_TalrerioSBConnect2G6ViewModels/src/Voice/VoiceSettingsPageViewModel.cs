@@ -82,11 +82,11 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Voice
             mainThreadDispatcher.BeginInvoke(new Action(() =>
             {
                 bool pageAvailable = Tabs.Count > 0;
-                // PageShow or PageHide is raised only when availability flips, not on every event.
+                // FEATURE_AVAILABLE or FEATURE_UNAVAILABLE is raised only when availability flips, not on every event.
                 if (IsPageAvailable != pageAvailable)
                 {
                     IsPageAvailable = pageAvailable;
-                    var eventType = pageAvailable ? ProductPageViewModelEventType.PageShow : ProductPageViewModelEventType.PageHide;
+                    var eventType = pageAvailable ? ProductPageViewModelEventType.FEATURE_AVAILABLE : ProductPageViewModelEventType.FEATURE_UNAVAILABLE;
                     ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(eventType, "resSetup"));
                 }
                 RaisePropertyChanged(() => Tabs);
