@@ -10,9 +10,44 @@ using System.Text;
 /// </summary>
 public static class Util
 {
+    static bool showDebugText = true;
+
     public static void PrintDebug(string message)
     {
-        Debug.WriteLine(message);
+        if (showDebugText)
+            Debug.WriteLine(message);
+    }
+
+    /// <summary>Turns the PrintDebug trace on or off.</summary>
+    public static void SetShowDebugText(bool show)
+    {
+        showDebugText = show;
+    }
+
+    /// <summary>A file name in folder that does not exist yet: prefix, a new GUID, then extension.</summary>
+    public static string GetSaveGuidFullName(string folder, string extension, string prefix = "")
+    {
+        string fullName;
+        do
+            fullName = Path.Combine(folder, prefix + Guid.NewGuid().ToString() + extension);
+        while (File.Exists(fullName));
+        return fullName;
+    }
+
+    /// <summary>Widens the combo box to its widest item plus padding.</summary>
+    public static void FitComboBoxToContents(ref System.Windows.Controls.ComboBox comboBox, int padding)
+    {
+        double width = 0;
+        foreach (object item in comboBox.Items)
+        {
+            var element = item as System.Windows.FrameworkElement;
+            if (element == null)
+                continue;
+            element.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
+            width = Math.Max(width, element.DesiredSize.Width);
+        }
+        if (width > 0)
+            comboBox.Width = width + padding + System.Windows.SystemParameters.VerticalScrollBarWidth;
     }
 
     /// <summary>USB-style device id text, e.g. VID_041E&amp;PID_3126.</summary>

@@ -617,6 +617,11 @@ namespace Talrerio.Platform.HIDMgr
 
         #region LED_SetIndividualKeyForKeyboard
 
+        public bool LED_SetIndividualKeyForKeyboard(List<CTKEYBOARD_LEDIndex> AButtonIDList, List<CTLED_Pattern> APatternList)
+        {
+            return LED_SetIndividualKeyForKeyboard(AButtonIDList, APatternList, null, null, null, null, 1);
+        }
+
         /// <summary>
         /// Sets each listed key as its own one-LED group. List entries are matched by index:
         /// AButtonIDList[i] goes with APatternList[i] and, when given, AColorList[i]. APatternList

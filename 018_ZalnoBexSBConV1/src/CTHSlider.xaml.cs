@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Data;
-using ZalnoBex.SBConV1.Utilities;
+using ZalnoBex.UI.Framework.Converters;
 
 namespace ZalnoBex.SBConV1
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using ZalnoBex.SBConV1.Utilities;
 
 namespace ZalnoBex.SBConV1
 {

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using ZalnoBex.SBConV1.Utilities;
+using ZalnoBex.UI.Framework.Converters;
 
 namespace ZalnoBex.SBConV1
 {

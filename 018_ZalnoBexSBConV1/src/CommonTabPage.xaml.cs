@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using ZalnoBex.SBConV1.Library;
 using ZalnoBex.SBConV1.ViewModels;
 using Talrerio.Platform.Devices.Models;
-using Talrerio.Platform.Devices.Enums;
 using Talrerio.Platform.HIDMgr;
 
 

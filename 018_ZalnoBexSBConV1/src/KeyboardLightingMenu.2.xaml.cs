@@ -3,7 +3,7 @@ namespace ZalnoBex.SBConV1
     /// <summary>
     /// Interaction logic for KeyboardLightingMenuPage.xaml
     /// </summary>
-    public partial class KeyboardLightingMenuPage : System.Windows.Controls.UserControl, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class KeyboardLightingMenuPage : System.Windows.Controls.UserControl, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector
     {
         /// <summary>
         /// Rebuilds one storyboard per key column from seven colours, sweeping in the direction
@@ -179,6 +179,18 @@ namespace ZalnoBex.SBConV1
                     this.storyBoardsWLRB[wave].Completed += new System.EventHandler(this.storyBoardWLRB_Completed);
                 }
             }
+        }
+
+        /// <summary>
+        /// Previews the left/right and clockwise/anticlockwise waves on the 21 key groups filled by
+        /// CollectionKeyForWaveLeftAndRight or CollectionKeyForClockwiseAntiClockwise: forwards for
+        /// LeftToRight and Clockwise, mirrored for the other directions.
+        /// </summary>
+        public void WaveLeftRightAndClockwiseAntiClockwise(System.Windows.Media.Color Ctemp0, System.Windows.Media.Color Ctemp1, System.Windows.Media.Color Ctemp2, System.Windows.Media.Color Ctemp3, System.Windows.Media.Color Ctemp4, System.Windows.Media.Color Ctemp5, System.Windows.Media.Color Ctemp6, int time, CTHIDRpALibrary.CTLED_PatternDirection nPattern)
+        {
+            bool forward = nPattern == CTHIDRpALibrary.CTLED_PatternDirection.LeftToRight || nPattern == CTHIDRpALibrary.CTLED_PatternDirection.Clockwise;
+            this.WaveLeftRightBouncing(Ctemp0, Ctemp1, Ctemp2, Ctemp3, Ctemp4, Ctemp5, Ctemp6, time,
+                forward ? CTHIDRpALibrary.CTLED_PatternDirection.CTLED_LEFTRIGHT : CTHIDRpALibrary.CTLED_PatternDirection.CTLED_RIGHTLEFT);
         }
     }
 }

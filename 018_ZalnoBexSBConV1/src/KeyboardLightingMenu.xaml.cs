@@ -1,6 +1,3 @@
-using ZalnoBex.MB.Observables;
-using Talrerio.UI.Model.Keyboard;
-using Talrerio.UI.ViewModel.Devices.Keyboard;
 using CTHIDRpALibrary;
 using System;
 using System.Collections.Generic;
@@ -15,7 +12,7 @@ using System.Windows.Media.Animation;
 
 namespace ZalnoBex.SBConV1
 {
-	public partial class KeyboardLightingMenuPage : UserControl, INotifyPropertyChanged, IComponentConnector, IStyleConnector
+	public partial class KeyboardLightingMenuPage : UserControl, INotifyPropertyChanged, IComponentConnector
 	{
 		/// <summary>
 		/// Empties a key group in place. An empty list is simply skipped by the loop.

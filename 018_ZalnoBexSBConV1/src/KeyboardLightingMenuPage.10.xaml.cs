@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Runtime.CompilerServices;
-using ZalnoBex.UI.Framework.Commands;
 
 namespace ZalnoBex.SBConV1
 {

@@ -9,24 +9,20 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using Talrerio.Framework;
-using Talrerio.Platform.StorageMgr;
 using Talrerio.Platform.HIDMgr;
 using CTHIDRpALibrary;
 using Talrerio.Platform.Profiles.Lighting;
 using Talrerio.Platform.Profiles.Lighting.JsonOnly;
+using Profile = Talrerio.Platform.Profiles.Lighting.JsonOnly.Profile;
 using System.Windows.Media;
 using System.ComponentModel;
-using ZalnoBex.MB.UI.Layout;
-using ZalnoBex.MB.MP;
 using ZalnoBex.MB.Utilities;
-using Talrerio.Platform.HIDMgr.LED;
 using System.Runtime.CompilerServices;
 using Talrerio.Platform.Analytics;
 namespace ZalnoBex.SBConV1
 {
 ///Lighting-Keyboard
-public partial class KeyboardLightingMenuPage : UserControl, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+public partial class KeyboardLightingMenuPage : UserControl, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector
 {
     public void SavingPersonalJson()
     {
@@ -425,8 +421,6 @@ public partial class KeyboardLightingMenuPage : UserControl, System.ComponentMod
         SldtestingSpeed.IsSnapToTickEnabled = true;
     }
 
-    public event PropertyChangedEventHandler PropertyChanged;
-
     protected void OnPropertyChanged(string propertyName)
     {
         if (PropertyChanged != null)
@@ -772,7 +766,7 @@ public partial class KeyboardLightingMenuPage : UserControl, System.ComponentMod
     {
         // Anything outside the slider range of 10 to 240 falls back to 60: 5 becomes 60 and 250
         // becomes 60, while 10 and 240 are kept as they are.
-        int Value = SldAuroraSpeed.Value1;
+        int Value = (int)SldAuroraSpeed.Value1;
 
         if ((Value < 10) || 
             (Value > 240))

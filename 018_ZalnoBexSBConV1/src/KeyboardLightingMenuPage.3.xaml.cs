@@ -8,16 +8,11 @@ using System.Windows.Media;
 using Talrerio.Platform.HIDMgr;
 using CTHIDRpALibrary;
 using ZalnoBex.UI.Framework.UserControls;
-using ZalnoBex.SBConV1.Common;
 using System.CodeDom;
 using System.Diagnostics;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using Talrerio.Platform.DeviceMgr;
-using ZalnoBex.MB.Framework.Paginator;
-using ZalnoBex.MB.Framework.XSoftButton;
 using ZalnoBex.UI.Framework;
-using Talrerio.Setting;
 
 
 
@@ -356,10 +351,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     // The layer name is the key the keyboard call uses for this swatch. Each
                     // swatch must keep its own distinct name, or two swatches would overwrite the
                     // same layer.
@@ -388,10 +383,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     hidCtrl.FillColorByLayer("ColorLayerOne", aA, aR, aG, aB);
                     this.rtlfill1.Fill = new SolidColorBrush(colorPickerDialog.SelectedColor);
                     df.ChooseColor1 = (Color)ColorConverter.ConvertFromString(colorPickerDialog.SelectedColor.ToString());
@@ -415,10 +410,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     hidCtrl.FillColorByLayer("ColorLayerTwo", aA, aR, aG, aB);
                     this.rtlfill2.Fill = new SolidColorBrush(colorPickerDialog.SelectedColor);
                     df.ChooseColor2 = (Color)ColorConverter.ConvertFromString(colorPickerDialog.SelectedColor.ToString());
@@ -442,10 +437,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     hidCtrl.FillColorByLayer("ColorLayerThree", aA, aR, aG, aB);
                     this.rtlfill3.Fill = new SolidColorBrush(colorPickerDialog.SelectedColor);
                     df.ChooseColor3 = (Color)ColorConverter.ConvertFromString(colorPickerDialog.SelectedColor.ToString());
@@ -469,10 +464,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     hidCtrl.FillColorByLayer("ColorLayerFour", aA, aR, aG, aB);
                     this.rtlfill4.Fill = new SolidColorBrush(colorPickerDialog.SelectedColor);
                     df.ChooseColor4 = (Color)ColorConverter.ConvertFromString(colorPickerDialog.SelectedColor.ToString());
@@ -496,10 +491,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     hidCtrl.FillColorByLayer("ColorLayerFive", aA, aR, aG, aB);
                     this.rtlfill5.Fill = new SolidColorBrush(colorPickerDialog.SelectedColor);
                     df.ChooseColor5 = (Color)ColorConverter.ConvertFromString(colorPickerDialog.SelectedColor.ToString());
@@ -523,10 +518,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     hidCtrl.FillColorByLayer("ColorLayerSix", aA, aR, aG, aB);
                     this.rtlfill6.Fill = new SolidColorBrush(colorPickerDialog.SelectedColor);
                     df.ChooseColor6 = (Color)ColorConverter.ConvertFromString(colorPickerDialog.SelectedColor.ToString());
@@ -550,10 +545,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     hidCtrl.FillColorByLayer("ColorLayerSeven", aA, aR, aG, aB);
                     // The click comes from colorBlasterX, but the swatch that gets repainted is
                     // rtlfillBlasterX.
@@ -580,10 +575,10 @@ namespace ZalnoBex.SBConV1
 
                 if (dialogResult.HasValue && dialogResult.Value == true)
                 {
-                    aA = colorPickerDialog.SelectedColorA;
-                    aR = colorPickerDialog.SelectedColorR;
-                    aG = colorPickerDialog.SelectedColorG;
-                    aB = colorPickerDialog.SelectedColorB;
+                    aA = colorPickerDialog.SelectedColor.A;
+                    aR = colorPickerDialog.SelectedColor.R;
+                    aG = colorPickerDialog.SelectedColor.G;
+                    aB = colorPickerDialog.SelectedColor.B;
                     hidCtrl.FillColorByLayer("ColorLayerSolo", aA, aR, aG, aB);
                     this.rtlfillSolo.Fill = new SolidColorBrush(colorPickerDialog.SelectedColor);
                     df.SoloColor = (Color)ColorConverter.ConvertFromString(colorPickerDialog.SelectedColor.ToString());

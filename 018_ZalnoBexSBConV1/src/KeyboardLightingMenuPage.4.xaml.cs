@@ -14,7 +14,6 @@ using System.ComponentModel;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Media.Effects;
 using System.Windows.Controls.Primitives;
-using ZalnoBex.SBConMsg;
 using ZalnoBex.MB;
 
 namespace ZalnoBex.SBConV1

@@ -20,9 +20,6 @@ namespace ZalnoBex.SBConV1
     /// </summary>
     public partial class KeyboardLightingMenuPage : UserControl, INotifyPropertyChanged
     {
-        HIDControl hidCtrl = null;
-        Boolean bUpdateUI = false;
-        ZalnoBex.UI.Framework.Defaults.Default df;
         /// <summary>
         /// Pulse period in milliseconds derived from the device BPM; 0 means not yet known.
         /// </summary>
@@ -96,7 +93,7 @@ namespace ZalnoBex.SBConV1
 
                 // Select-all applies only in the full-keyboard zone; other zones leave the
                 // selection unchanged.
-                if (GetKeyZoneOptionFromUI() == KeyZoneOption.FullKeyboard)
+                if (GetKeyZoneOptionFromUI() == KeyZoneOptions.All)
                 {
                     Util.PrintDebug("Select all!");
                     // Clearing first keeps the selection list free of duplicates when Ctrl+A is

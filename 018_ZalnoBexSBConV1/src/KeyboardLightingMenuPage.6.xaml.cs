@@ -15,13 +15,11 @@ namespace ZalnoBex.SBConV1
     using System.Runtime.CompilerServices;
     using CTHIDRpALibrary;
     using Talrerio.Platform.HIDMgr;
-    using ZalnoBex.MB.Framework;
     using System.Windows.Interop;
     using System.Windows.Shell;
     using GalaSoft.MvvmLight.Messaging;
     using ZalnoBex.MB;
     using ZalnoBex.UI.Framework;
-    using Component;
 
     #endregion
 

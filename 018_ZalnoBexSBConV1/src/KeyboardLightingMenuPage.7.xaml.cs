@@ -8,12 +8,10 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
 using Talrerio.Platform.Devices;
-using ZalnoBex.Platform.Devices.Libs;
-using ZalnoBex.SBConV1.Properties;
 
 namespace ZalnoBex.SBConV1
 {
-    public partial class KeyboardLightingMenuPage : System.Windows.Controls.UserControl, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class KeyboardLightingMenuPage : System.Windows.Controls.UserControl, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector
     {
         /// <summary>
         /// Previews a looping seven-colour wave on the on-screen keys. Ctemp0 to Ctemp6 are the

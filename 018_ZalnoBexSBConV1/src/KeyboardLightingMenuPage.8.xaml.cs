@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using ZalnoBex.MB;
 using CTHIDRpALibrary;
 using Talrerio.Platform.Profiles;
-using ZalnoBex.SBConV1.ViewModel;
 
 
 namespace ZalnoBex.SBConV1

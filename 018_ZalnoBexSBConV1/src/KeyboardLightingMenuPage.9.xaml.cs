@@ -1,7 +1,5 @@
 using Talrerio.Platform.Analytics;
 using Talrerio.Platform.HIDMgr;
-using ZalnoBex.UI.Framework.AppSettings;
-using ZalnoBex.UI.Framework.KersingDip;
 using log4net;
 using System;
 using System.ComponentModel;

@@ -8,6 +8,7 @@ using log4net;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Talrerio.Platform.HIDMgr;
+using ZalnoBex.UI.Framework.Defaults;
 using System.Windows.Threading;
 
 namespace ZalnoBex.SBConV1
@@ -219,7 +220,7 @@ namespace ZalnoBex.SBConV1
             ND_Keyboard.Visibility = uPID == 0x3129 ? Visibility.Visible : Visibility.Hidden;
             // The static speed slider's marker starts in the disabled look, with no value or unit
             // text.
-            Brush brush = MeltazoUtil.GetResourceSolidColorBrush("CircularSliderDisableBrush");
+            Brush brush = MalcolmUtil.GetResourceSolidColorBrush("CircularSliderDisableBrush");
             SldStaticSpeed.EllipseMarker.Fill = brush;
             df = new Default();
             df.SoloColor = (Color)ColorConverter.ConvertFromString("#FFE00000");
@@ -233,7 +234,7 @@ namespace ZalnoBex.SBConV1
             df.ChooseColor7 = (Color)ColorConverter.ConvertFromString("#FFE00000");
             SldStaticSpeed.ValueText = "";
             SldStaticSpeed.UnitText = "";
-            SldAuroraSpeed.UnitText = MeltazoUtil.GetResourceString("resStrBPM");
+            SldAuroraSpeed.UnitText = MalcolmUtil.GetResourceString("resStrBPM");
             tasks = null;
             tasks = tak.CreateTasks();
             keyZoneListBox = tak1.CreateTasks();
@@ -525,7 +526,7 @@ namespace ZalnoBex.SBConV1
                 listLEDProfiles.Add(ProfileSettingsToLEDPresetInfo(profile, Talrerio.Platform.Profiles.Lighting.JsonOnly.ProfileSettings.ProfileSettingsType.Normal));
                 // Only user-created profiles with a non-empty SubId affect nSmallestSubID. Every
                 // profile is still added to the list.
-                if (profile.Id == MeltazoUtil.String_UserCreatedProfileID &&
+                if (profile.Id == MalcolmUtil.String_UserCreatedProfileID &&
                     !string.IsNullOrEmpty(profile.SubId))
                 {
                     // Convert.ToUInt32 throws on a non-numeric or negative SubId. Nothing here

@@ -1,14 +1,6 @@
 using System.ComponentModel;
-using System.Windows;
-using System.Windows.Media.Animation;
 
-using GalaSoft.MvvmLight.Messaging;
 
-using CTHIDRpALibrary;
-using ZalnoBex.Lib.Language;
-using ZalnoBex.Lib.Enum;
-using ZalnoBex.MB.ViewModel;
-using ZalnoBex.MB.Core.Implementor;
 
 namespace ZalnoBex.SBConV1
 {

@@ -17,11 +17,10 @@ using System.Windows.Threading;
 using System.Xml;
 using Talrerio.Platform.HIDMgr;
 using ZalnoBex.UI.Framework.UserControls;
-using ZalnoBex.SBConV1.Model;
-using Talrerio.Platform.Devices.Services;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Profiles.FirmwareProfile;
 using ZalnoBex.MB.Utilities;
+using ZalnoBex.UI.Framework.Defaults;
 
 namespace ZalnoBex.SBConV1
 {
@@ -263,7 +262,7 @@ namespace ZalnoBex.SBConV1
 
         if ((listLEDProfiles != null) && (listLEDProfiles.Count > 0))
         {
-          ledPattern = (CTHIDRpALibrary.CTLED_Pattern)(-1);
+          ledPattern = unchecked((CTHIDRpALibrary.CTLED_Pattern)(-1));
           if ((listBox.Items.Count > 0) && (listBox.SelectedIndex >= 0))
           {
             ledPattern = (CTHIDRpALibrary.CTLED_Pattern)hidCtrl.GetCurrentActiveLEDPattern();
@@ -4052,10 +4051,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupZero", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());
@@ -4079,10 +4078,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupOne", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor1 = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());
@@ -4106,10 +4105,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupTwo", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor2 = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());
@@ -4133,10 +4132,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupThree", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor3 = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());
@@ -4160,10 +4159,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupFour", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor4 = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());
@@ -4187,10 +4186,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupFive", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor5 = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());
@@ -4214,10 +4213,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupSix", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor6 = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());
@@ -4241,10 +4240,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupSeven", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor7 = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());
@@ -4268,10 +4267,10 @@ namespace ZalnoBex.SBConV1
         dialogResult = formColorPicker.ShowDialog();
         if (dialogResult == true)
         {
-          ALEDColorPickDialogResultA = formColorPicker.SelectedColorA;
-          ALEDColorPickDialogResultR = formColorPicker.SelectedColorR;
-          ALEDColorPickDialogResultG = formColorPicker.SelectedColorG;
-          ALEDColorPickDialogResultB = formColorPicker.SelectedColorB;
+          ALEDColorPickDialogResultA = formColorPicker.SelectedColor.A;
+          ALEDColorPickDialogResultR = formColorPicker.SelectedColor.R;
+          ALEDColorPickDialogResultG = formColorPicker.SelectedColor.G;
+          ALEDColorPickDialogResultB = formColorPicker.SelectedColor.B;
           hidCtrl.FillClolorByGroup("ColorGroupZero", ALEDColorPickDialogResultA, ALEDColorPickDialogResultR, ALEDColorPickDialogResultG, ALEDColorPickDialogResultB);
           (sender as System.Windows.Shapes.Path).Fill = new System.Windows.Media.SolidColorBrush(formColorPicker.SelectedColor);
           df.ChooseColor = (Color)ColorConverter.ConvertFromString(formColorPicker.SelectedColor.ToString());

@@ -12,8 +12,6 @@ using System.Windows.Shapes;
 using System.IO;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using Talrerio.HID.Rp;
-using MacroMgrWrapper;
 using ZalnoBex.SBConV1.ViewModels;
 using CTHIDRpALibrary;
 using Path = System.Windows.Shapes.Path;

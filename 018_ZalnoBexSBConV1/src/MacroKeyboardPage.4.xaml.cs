@@ -1,5 +1,4 @@
 using CTHIDRpALibrary;
-using CTSwUpd;
 using GalaSoft.MvvmLight.Messaging;
 using log4net;
 using System;

@@ -1,10 +1,3 @@
-using ZalnoBex.Lib.Language;
-using ZalnoBex.MB.Core.Implementor;
-using ZalnoBex.MB.ViewModel;
-using CTHIDRpALibrary;
-using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Messaging;
-using System.Windows;
 using System.Windows.Controls;
 
 namespace ZalnoBex.SBConV1

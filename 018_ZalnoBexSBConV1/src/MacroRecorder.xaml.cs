@@ -13,10 +13,8 @@ using System.Windows.Shapes;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
 using System.IO;
-using SBConMessage;
 using Talrerio.Platform.Devices;
 using CTHIDRpALibrary;
-using CTHIDLib;
 using log4net;
 using Talrerio.Platform.Profiles;
 
@@ -232,7 +230,7 @@ namespace ZalnoBex.SBConV1
             MacRecords r = (MacRecords)(sender as Button).DataContext;
             var selectedRec = MacrosList.IndexOf(r);
 
-            if (MeltazoUtil.ShowMessageBox(string.Format(MeltazoUtil.GetResourceString("resStrDeleteThisPresetName"), r.recName), this.Title, MessageBoxButton.YesNo, MessageBoxResult.Yes) == MessageBoxResult.Yes)
+            if (MalcolmUtil.ShowMessageBox(string.Format(MalcolmUtil.GetResourceString("resStrDeleteThisPresetName"), r.recName), this.Title, MessageBoxButton.YesNo, MessageBoxResult.Yes) == MessageBoxResult.Yes)
             {
                 // File.Delete does not throw for a file that doesn't exist, so an entry whose file
                 // was never written can still be removed. If it throws for another reason, the
@@ -243,7 +241,7 @@ namespace ZalnoBex.SBConV1
         }
         private void click_btnClearAll(object sender, RoutedEventArgs e)
         {
-            if (MeltazoUtil.ShowMessageBox(MeltazoUtil.GetResourceString("resStrClearAllConfirmation"), this.Title, MessageBoxButton.YesNo, MessageBoxResult.Yes) == MessageBoxResult.Yes)
+            if (MalcolmUtil.ShowMessageBox(MalcolmUtil.GetResourceString("resStrClearAllConfirmation"), this.Title, MessageBoxButton.YesNo, MessageBoxResult.Yes) == MessageBoxResult.Yes)
             {
                 RECStepsList.Clear();
                 macrosMgr.ClearAllEvents();
@@ -553,7 +551,7 @@ namespace ZalnoBex.SBConV1
                 macrosMgr.ExportToFile((listBoxMacros.SelectedItem as MacRecords).recPath);
                 RECEnableControls(true);
 
-                MeltazoUtil.ShowMessageBox(MeltazoUtil.GetResourceString("resStrRecordingBufferFull"), this.Title, MessageBoxButton.OK, MessageBoxResult.None);                
+                MalcolmUtil.ShowMessageBox(MalcolmUtil.GetResourceString("resStrRecordingBufferFull"), this.Title, MessageBoxButton.OK, MessageBoxResult.None);                
             }
 
             // lc hookup and release
@@ -627,7 +625,7 @@ namespace ZalnoBex.SBConV1
                     tbox.Dispatcher.BeginInvoke(DispatcherPriority.Input, new ThreadStart(() =>
                     {
                         tbox.Focus();
-                        MeltazoUtil.ShowMessageBox(MeltazoUtil.GetResourceString("resStrErrSameMacroName"), this.Title, MessageBoxButton.OK, MessageBoxResult.OK);
+                        MalcolmUtil.ShowMessageBox(MalcolmUtil.GetResourceString("resStrErrSameMacroName"), this.Title, MessageBoxButton.OK, MessageBoxResult.OK);
                         tbox.SelectAll();
                     }));
                     return;
@@ -723,7 +721,7 @@ namespace ZalnoBex.SBConV1
             // On failure the file is not rewritten and the row shows 1.
             if (!macrosMgr.EditDelay(RECStepsList[selectedRECStep].eventIdx, newValue))
             {
-                MeltazoUtil.ShowMessageBox(MeltazoUtil.GetResourceString("resStrRecordingBufferFull"), this.Title, MessageBoxButton.OK, MessageBoxResult.None);                                
+                MalcolmUtil.ShowMessageBox(MalcolmUtil.GetResourceString("resStrRecordingBufferFull"), this.Title, MessageBoxButton.OK, MessageBoxResult.None);                                
                 RECStepsList[selectedRECStep].duration = Convert.ToDouble(MIN_REC_DELAY);
             }
             else
@@ -818,14 +816,14 @@ namespace ZalnoBex.SBConV1
             MenuItem mi2 = new MenuItem();
             MenuItem mi3 = new MenuItem();
             MenuItem mi4 = new MenuItem();
-            mi1.Style = MeltazoUtil.GetSBConV1ThemeResourceStyle("OptionComboBoxMenuItemStyle");
-            mi2.Style = MeltazoUtil.GetSBConV1ThemeResourceStyle("OptionComboBoxMenuItemStyle");
-            mi3.Style = MeltazoUtil.GetSBConV1ThemeResourceStyle("OptionComboBoxMenuItemStyle");
-            mi4.Style = MeltazoUtil.GetSBConV1ThemeResourceStyle("OptionComboBoxMenuItemStyle");            
-            mi1.Header = MeltazoUtil.GetResourceString("resStrKeyDown");
-            mi2.Header = MeltazoUtil.GetResourceString("resStrKeyUp");
-            mi3.Header = MeltazoUtil.GetResourceString("resStrMouseDown");
-            mi4.Header = MeltazoUtil.GetResourceString("resStrMouseUp");
+            mi1.Style = MalcolmUtil.GetSBConV1ThemeResourceStyle("OptionComboBoxMenuItemStyle");
+            mi2.Style = MalcolmUtil.GetSBConV1ThemeResourceStyle("OptionComboBoxMenuItemStyle");
+            mi3.Style = MalcolmUtil.GetSBConV1ThemeResourceStyle("OptionComboBoxMenuItemStyle");
+            mi4.Style = MalcolmUtil.GetSBConV1ThemeResourceStyle("OptionComboBoxMenuItemStyle");            
+            mi1.Header = MalcolmUtil.GetResourceString("resStrKeyDown");
+            mi2.Header = MalcolmUtil.GetResourceString("resStrKeyUp");
+            mi3.Header = MalcolmUtil.GetResourceString("resStrMouseDown");
+            mi4.Header = MalcolmUtil.GetResourceString("resStrMouseUp");
             // The Tag carries the choice to click_InsertMenuItem.
             mi1.Tag = InsertType.KeyDown;
             mi2.Tag = InsertType.KeyUp;
@@ -888,7 +886,7 @@ namespace ZalnoBex.SBConV1
             
             if (!macrosMgr.InsertStep(insertAfterEventIdx, eAction, insertKeyIdx, insertDelayInMs))
             {
-                MeltazoUtil.ShowMessageBox(MeltazoUtil.GetResourceString("resStrRecordingBufferFull"), this.Title, MessageBoxButton.OK, MessageBoxResult.None);                
+                MalcolmUtil.ShowMessageBox(MalcolmUtil.GetResourceString("resStrRecordingBufferFull"), this.Title, MessageBoxButton.OK, MessageBoxResult.None);                
             }
             else
             {

@@ -10,7 +10,7 @@ namespace ZalnoBex.SBConV1
         /// <summary>
         /// Gets or sets the mouse button.
         /// </summary>
-        public MouseButtons mouseBtn { get; set; }
+        public CTHIDRpALibrary.CTMOUSE_ButtonIndex mouseBtn { get; set; }
 
 
         

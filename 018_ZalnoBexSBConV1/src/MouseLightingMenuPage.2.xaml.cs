@@ -8,8 +8,8 @@ using System.Windows.Controls;
 using Talrerio.Platform.HIDMgr;
 using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Profiles.Lighting.JsonOnly;
+using Profile = Talrerio.Platform.Profiles.Lighting.JsonOnly.Profile;
 using ZalnoBex.SBConV1.Library;
-using ZalnoBex.SBConV1.Main_Page;
 
 namespace ZalnoBex.SBConV1
 {
@@ -27,7 +27,7 @@ namespace ZalnoBex.SBConV1
             bool ReadyToSave = false;
 
             // Only a true result continues, and ProfileName is filled through ref.
-            if (MeltazoUtil.GetPresetSaveName(0.0, 0.0, MeltazoControl.MaxGeneralProfileChars, MeltazoUtil.InvalidProfileNameChars, ref ProfileName))
+            if (MalcolmUtil.GetPresetSaveName(0.0, 0.0, Library.MalcolmControl.MaxGeneralProfileChars, MalcolmUtil.InvalidProfileNameChars, ref ProfileName))
             {
                 var ExistingName = false;
                 for (int idx = 0; idx < listLEDProfiles.Count; idx++)
@@ -43,7 +43,7 @@ namespace ZalnoBex.SBConV1
 
                 if (ExistingName)
                 {
-                    var mbResult = MeltazoUtil.ShowMessageBox(MeltazoUtil.GetResourceString("resStrConfirmOverwriteProfile"), "Sound Blaster Connect 2", MessageBoxButton.YesNo);
+                    var mbResult = MalcolmUtil.ShowMessageBox(MalcolmUtil.GetResourceString("resStrConfirmOverwriteProfile"), "Sound Blaster Connect 2", MessageBoxButton.YesNo);
                     if (mbResult == MessageBoxResult.Yes)
                     {
                         ReadyToSave = true;
@@ -93,7 +93,7 @@ namespace ZalnoBex.SBConV1
             bool bProceed = false;
             for (int idx = listLEDProfiles.Count - 1; idx >= 0; idx--)
             {
-                if (listLEDProfiles[idx].PresetID == MeltazoUtil.String_UserCreatedProfileID && !string.IsNullOrEmpty(listLEDProfiles[idx].SubPresetID))
+                if (listLEDProfiles[idx].PresetID == MalcolmUtil.String_UserCreatedProfileID && !string.IsNullOrEmpty(listLEDProfiles[idx].SubPresetID))
                 {
                     uint subid = Convert.ToUInt32(listLEDProfiles[idx].SubPresetID);
                     if (suitableID == subid)
@@ -112,7 +112,7 @@ namespace ZalnoBex.SBConV1
             if (!bProceed)
             {
                 suitableID = 256;
-                MeltazoUtil.ShowMessageBox(MeltazoUtil.GetResourceString("resStrProfileMax"), "Sound Blaster Connect 2", MessageBoxButton.OK);
+                MalcolmUtil.ShowMessageBox(MalcolmUtil.GetResourceString("resStrProfileMax"), "Sound Blaster Connect 2", MessageBoxButton.OK);
             }
             return suitableID;
         }
@@ -177,7 +177,7 @@ namespace ZalnoBex.SBConV1
 
             hidCtrl.SetKeyboardProfileIDs(nLightingID, nSubPresetID);
 
-            lblAudioTitle.Content = MeltazoUtil.GetTranslatedUIString(NewPreset.DisplayName).ToUpper();
+            lblAudioTitle.Content = MalcolmUtil.GetTranslatedUIString(NewPreset.DisplayName).ToUpper();
             bUpdateUI = bPrevState;
             bNeedToSavePersonal = false;
         }
@@ -218,7 +218,7 @@ namespace ZalnoBex.SBConV1
                             // it starts at 255 and sub-IDs 255 then 250 load, it becomes 254, then
                             // 249. A sub-ID of 0 gives -1, which sends AddNewPreset_Click to the
                             // gap search.
-                            if (tProfile.PresetID == MeltazoUtil.String_UserCreatedProfileID && !string.IsNullOrEmpty(tProfile.SubPresetID))
+                            if (tProfile.PresetID == MalcolmUtil.String_UserCreatedProfileID && !string.IsNullOrEmpty(tProfile.SubPresetID))
                             {
                                 // Non-numeric sub-ID text makes Convert.ToUInt32 throw, and the
                                 // catch below then ends the scan for the whole folder.
@@ -545,7 +545,7 @@ namespace ZalnoBex.SBConV1
             listBoxProfile.ScrollIntoView(listBoxProfile.Items[PersonalIndex]);
 
 
-            lblAudioTitle.Content = MeltazoUtil.GetTranslatedUIString(NewPreset.DisplayName).ToUpper();
+            lblAudioTitle.Content = MalcolmUtil.GetTranslatedUIString(NewPreset.DisplayName).ToUpper();
             bUpdateUI = bPrevState;
             bNeedToSavePersonal = false;
          
@@ -781,7 +781,7 @@ namespace ZalnoBex.SBConV1
                 Util.PrintDebug("SaveLightingProfile, after Set profile shortname: " + ANewName);
                 hidCtrl.SetKeyboardProfileIDs(nLightingMainID, nLightingSubID);
 
-                lblAudioTitle.Content = MeltazoUtil.GetTranslatedUIString(NewPreset.DisplayName).ToUpper();
+                lblAudioTitle.Content = MalcolmUtil.GetTranslatedUIString(NewPreset.DisplayName).ToUpper();
                 bUpdateUI = bPrevState;
             }
             return bSaveRes;
@@ -833,7 +833,7 @@ namespace ZalnoBex.SBConV1
                 Util.PrintDebug("SaveLightingProfile, after Set profile shortname: " + ANewName);
                 hidCtrl.SetKeyboardProfileIDs(nLightingMainID, nLightingSubID);
 
-                lblAudioTitle.Content = MeltazoUtil.GetTranslatedUIString(NewPreset.DisplayName).ToUpper();
+                lblAudioTitle.Content = MalcolmUtil.GetTranslatedUIString(NewPreset.DisplayName).ToUpper();
                 bSaveRes = true;
                 bUpdateUI = bPrevState;
             }
@@ -882,7 +882,7 @@ namespace ZalnoBex.SBConV1
             List<uint> CustomSubIDs = new List<uint>();
             for (int i = listLEDProfiles.Count - 1; i >= 0; i--)
             {
-                if (listLEDProfiles[i].PresetID == MeltazoUtil.String_UserCreatedProfileID)
+                if (listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileID)
                 {
                     string ProfileSubID = listLEDProfiles[i].SubPresetID;
                     // Blank sub-IDs are ignored, while non-numeric text makes Convert.ToUInt32

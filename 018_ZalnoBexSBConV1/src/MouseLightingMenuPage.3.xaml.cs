@@ -686,7 +686,7 @@ namespace ZalnoBex.SBConV1
         }
         private uint GetTimeFromUI()
         {
-            int timerValue = SldAuroraSpeed.Value1;
+            int timerValue = (int)SldAuroraSpeed.Value1;
             // Values outside 10 to 240 fall back to 60. For example, 5 gives 60 and 240 stays 240.
             if (timerValue < 10 ||
                 timerValue > 240)

@@ -314,7 +314,7 @@ namespace ZalnoBex.SBConV1
 
             listBoxProfile.SelectedIndex = idx;
 
-            lblAudioTitle.Content = MeltazoUtil.GetTranslatedUIString(listLEDProfiles[idx].DisplayName).ToUpper();
+            lblAudioTitle.Content = MalcolmUtil.GetTranslatedUIString(listLEDProfiles[idx].DisplayName).ToUpper();
             hidCtrl.SetMouseUserProfile(listLEDProfiles[idx]);
             ClearAllSelectedLEDs();
             DecideGlobalOrIndividual();
@@ -342,6 +342,8 @@ namespace ZalnoBex.SBConV1
         /// Bindings and styles set FillColorProperty without calling these accessors, so they must
         /// do nothing beyond GetValue and SetValue.
         /// </summary>
+        public static readonly DependencyProperty FillColorProperty = DependencyProperty.Register("FillColor", typeof(Color), typeof(MouseLightingMenuPage), new PropertyMetadata(Colors.LightGray));
+
         public Color FillColor
         {
             get { return (Color)GetValue(FillColorProperty); }
@@ -364,7 +366,7 @@ namespace ZalnoBex.SBConV1
             if (sender == rtlfill)
             {
                 ColorPickerDialog dialog = new ColorPickerDialog();
-                MeltazoUtil.TranslateColorPicker(dialog);
+                MalcolmUtil.TranslateColorPicker(dialog);
                 dialog.StartingColor = df.ChooseColor;
                 dialog.Owner = System.Windows.Application.Current.MainWindow;
 
@@ -378,10 +380,10 @@ namespace ZalnoBex.SBConV1
 
                 if ((dialogResult.HasValue == true) && (dialogResult.Value == true))
                 {
-                    transparency = dialog.SelectedColorA;
-                    red = dialog.SelectedColorR;
-                    green = dialog.SelectedColorG;
-                    blue = dialog.SelectedColorB;
+                    transparency = dialog.SelectedColor.A;
+                    red = dialog.SelectedColor.R;
+                    green = dialog.SelectedColor.G;
+                    blue = dialog.SelectedColor.B;
 
                     hidCtrl.FillColorByLayer("ColorLayerZero", transparency, red, green, blue);
                     rtlfill.Fill = new SolidColorBrush(dialog.SelectedColor);
@@ -393,7 +395,7 @@ namespace ZalnoBex.SBConV1
             else if (sender == rtlfill1)
             {
                 ColorPickerDialog dialog = new ColorPickerDialog();
-                MeltazoUtil.TranslateColorPicker(dialog);
+                MalcolmUtil.TranslateColorPicker(dialog);
                 dialog.StartingColor = df.ChooseColor1;
                 dialog.Owner = System.Windows.Application.Current.MainWindow;
 
@@ -407,10 +409,10 @@ namespace ZalnoBex.SBConV1
 
                 if ((dialogResult.HasValue == true) && (dialogResult.Value == true))
                 {
-                    transparency = dialog.SelectedColorA;
-                    red = dialog.SelectedColorR;
-                    green = dialog.SelectedColorG;
-                    blue = dialog.SelectedColorB;
+                    transparency = dialog.SelectedColor.A;
+                    red = dialog.SelectedColor.R;
+                    green = dialog.SelectedColor.G;
+                    blue = dialog.SelectedColor.B;
 
                     hidCtrl.FillColorByLayer("ColorLayerOne", transparency, red, green, blue);
                     rtlfill1.Fill = new SolidColorBrush(dialog.SelectedColor);
@@ -422,7 +424,7 @@ namespace ZalnoBex.SBConV1
             else if (sender == rtlfill2)
             {
                 ColorPickerDialog dialog = new ColorPickerDialog();
-                MeltazoUtil.TranslateColorPicker(dialog);
+                MalcolmUtil.TranslateColorPicker(dialog);
                 dialog.StartingColor = df.ChooseColor2;
                 dialog.Owner = System.Windows.Application.Current.MainWindow;
 
@@ -436,10 +438,10 @@ namespace ZalnoBex.SBConV1
 
                 if ((dialogResult.HasValue == true) && (dialogResult.Value == true))
                 {
-                    transparency = dialog.SelectedColorA;
-                    red = dialog.SelectedColorR;
-                    green = dialog.SelectedColorG;
-                    blue = dialog.SelectedColorB;
+                    transparency = dialog.SelectedColor.A;
+                    red = dialog.SelectedColor.R;
+                    green = dialog.SelectedColor.G;
+                    blue = dialog.SelectedColor.B;
 
                     hidCtrl.FillColorByLayer("ColorLayerTwo", transparency, red, green, blue);
                     rtlfill2.Fill = new SolidColorBrush(dialog.SelectedColor);
@@ -451,7 +453,7 @@ namespace ZalnoBex.SBConV1
             else if (sender == rtlfill3)
             {
                 ColorPickerDialog dialog = new ColorPickerDialog();
-                MeltazoUtil.TranslateColorPicker(dialog);
+                MalcolmUtil.TranslateColorPicker(dialog);
                 dialog.StartingColor = df.ChooseColor3;
                 dialog.Owner = System.Windows.Application.Current.MainWindow;
 
@@ -465,10 +467,10 @@ namespace ZalnoBex.SBConV1
 
                 if ((dialogResult.HasValue == true) && (dialogResult.Value == true))
                 {
-                    transparency = dialog.SelectedColorA;
-                    red = dialog.SelectedColorR;
-                    green = dialog.SelectedColorG;
-                    blue = dialog.SelectedColorB;
+                    transparency = dialog.SelectedColor.A;
+                    red = dialog.SelectedColor.R;
+                    green = dialog.SelectedColor.G;
+                    blue = dialog.SelectedColor.B;
 
                     hidCtrl.FillColorByLayer("ColorLayerThree", transparency, red, green, blue);
                     rtlfill3.Fill = new SolidColorBrush(dialog.SelectedColor);
@@ -480,7 +482,7 @@ namespace ZalnoBex.SBConV1
             else if (sender == rtlfill4)
             {
                 ColorPickerDialog dialog = new ColorPickerDialog();
-                MeltazoUtil.TranslateColorPicker(dialog);
+                MalcolmUtil.TranslateColorPicker(dialog);
                 dialog.StartingColor = df.ChooseColor4;
                 dialog.Owner = System.Windows.Application.Current.MainWindow;
 
@@ -494,10 +496,10 @@ namespace ZalnoBex.SBConV1
 
                 if ((dialogResult.HasValue == true) && (dialogResult.Value == true))
                 {
-                    transparency = dialog.SelectedColorA;
-                    red = dialog.SelectedColorR;
-                    green = dialog.SelectedColorG;
-                    blue = dialog.SelectedColorB;
+                    transparency = dialog.SelectedColor.A;
+                    red = dialog.SelectedColor.R;
+                    green = dialog.SelectedColor.G;
+                    blue = dialog.SelectedColor.B;
 
                     hidCtrl.FillColorByLayer("ColorLayerFour", transparency, red, green, blue);
                     rtlfill4.Fill = new SolidColorBrush(dialog.SelectedColor);
@@ -509,7 +511,7 @@ namespace ZalnoBex.SBConV1
             else if (sender == rtlfill5)
             {
                 ColorPickerDialog dialog = new ColorPickerDialog();
-                MeltazoUtil.TranslateColorPicker(dialog);
+                MalcolmUtil.TranslateColorPicker(dialog);
                 dialog.StartingColor = df.ChooseColor5;
                 dialog.Owner = System.Windows.Application.Current.MainWindow;
 
@@ -523,10 +525,10 @@ namespace ZalnoBex.SBConV1
 
                 if ((dialogResult.HasValue == true) && (dialogResult.Value == true))
                 {
-                    transparency = dialog.SelectedColorA;
-                    red = dialog.SelectedColorR;
-                    green = dialog.SelectedColorG;
-                    blue = dialog.SelectedColorB;
+                    transparency = dialog.SelectedColor.A;
+                    red = dialog.SelectedColor.R;
+                    green = dialog.SelectedColor.G;
+                    blue = dialog.SelectedColor.B;
 
                     hidCtrl.FillColorByLayer("ColorLayerFive", transparency, red, green, blue);
                     rtlfill5.Fill = new SolidColorBrush(dialog.SelectedColor);
@@ -539,7 +541,7 @@ namespace ZalnoBex.SBConV1
             else if (sender == rtlfill6)
             {
                 ColorPickerDialog dialog = new ColorPickerDialog();
-                MeltazoUtil.TranslateColorPicker(dialog);
+                MalcolmUtil.TranslateColorPicker(dialog);
                 dialog.StartingColor = df.ChooseColor6;
                 dialog.Owner = System.Windows.Application.Current.MainWindow;
 
@@ -553,10 +555,10 @@ namespace ZalnoBex.SBConV1
 
                 if ((dialogResult.HasValue == true) && (dialogResult.Value == true))
                 {
-                    transparency = dialog.SelectedColorA;
-                    red = dialog.SelectedColorR;
-                    green = dialog.SelectedColorG;
-                    blue = dialog.SelectedColorB;
+                    transparency = dialog.SelectedColor.A;
+                    red = dialog.SelectedColor.R;
+                    green = dialog.SelectedColor.G;
+                    blue = dialog.SelectedColor.B;
 
                     hidCtrl.FillColorByLayer("ColorLayerSix", transparency, red, green, blue);
                     rtlfill6.Fill = new SolidColorBrush(dialog.SelectedColor);
@@ -568,7 +570,7 @@ namespace ZalnoBex.SBConV1
             else if (sender == rtlfillSolo)
             {
                 ColorPickerDialog dialog = new ColorPickerDialog();
-                MeltazoUtil.TranslateColorPicker(dialog);
+                MalcolmUtil.TranslateColorPicker(dialog);
                 dialog.StartingColor = df.SoloColor;
                 dialog.Owner = System.Windows.Application.Current.MainWindow;
 
@@ -582,10 +584,10 @@ namespace ZalnoBex.SBConV1
 
                 if ((dialogResult.HasValue == true) && (dialogResult.Value == true))
                 {
-                    transparency = dialog.SelectedColorA;
-                    red = dialog.SelectedColorR;
-                    green = dialog.SelectedColorG;
-                    blue = dialog.SelectedColorB;
+                    transparency = dialog.SelectedColor.A;
+                    red = dialog.SelectedColor.R;
+                    green = dialog.SelectedColor.G;
+                    blue = dialog.SelectedColor.B;
 
                     hidCtrl.FillColorByLayer("ColorLayerSolo", transparency, red, green, blue);
                     rtlfillSolo.Fill = new SolidColorBrush(dialog.SelectedColor);
@@ -688,7 +690,7 @@ namespace ZalnoBex.SBConV1
             // This is the same value the follow-global button applies in
             // btnIndivFollowGlobalPattern_Click. It stays when neither individual toggle is
             // checked; IsChecked is nullable, so an unset toggle counts as unchecked.
-            CTLED_Pattern _pattern = (CTLED_Pattern)(-2);
+            CTLED_Pattern _pattern = unchecked((CTLED_Pattern)(-2));
             if (IndivPulsatePattern.IsChecked == true)
             {
                 _pattern = CTLED_Pattern.CTPulsate;
@@ -805,7 +807,7 @@ namespace ZalnoBex.SBConV1
             Cursor ocsr = Cursor;
             Mouse.OverrideCursor = Cursors.Wait;
 
-            ApplyPatternToIndividualKeys((CTLED_Pattern)(-2));
+            ApplyPatternToIndividualKeys(unchecked((CTLED_Pattern)(-2)));
             UpdateIndividualControlUI();
             Mouse.OverrideCursor = ocsr;
         }

@@ -18,8 +18,8 @@ using Talrerio.Platform.Profiles.Lighting.JsonOnly;
 
 using Talrerio.Platform.Storage;
 using System.Collections.ObjectModel;
+using ZalnoBex.UI.Framework.Defaults;
 
-using Talrerio.UI.Theme;
 
 namespace ZalnoBex.SBConV1
 {
@@ -137,7 +137,7 @@ namespace ZalnoBex.SBConV1
 
             device = deviceTemp;
 
-            SldStaticSpeed.EllipseMarker.Fill = MeltazoUtil.GetSBConV1ThemeResourceSolidColorBrush("CircularSliderDisableBrush");
+            SldStaticSpeed.EllipseMarker.Fill = MalcolmUtil.GetSBConV1ThemeResourceSolidColorBrush("CircularSliderDisableBrush");
 
             df = new Default();
             df.SoloColor = (Color)ColorConverter.ConvertFromString("#FFE00000");
@@ -152,13 +152,13 @@ namespace ZalnoBex.SBConV1
             
             SldStaticSpeed.ValueText = "";
             SldStaticSpeed.UnitText = "";
-            SldAuroraSpeed.UnitText = MeltazoUtil.GetResourceString("resStrBPM");
+            SldAuroraSpeed.UnitText = MalcolmUtil.GetResourceString("resStrBPM");
              hidCtrl = hidCtrlTemp;
 
             listBoxLEDZone.ItemsSource = ledZones;
             // Insertion order fixes the list positions: Custom at 0, All at 1.
-            ledZones.Add(new LEDZones(MeltazoUtil.GetResourceString("resStrCustom"), LEDZonesType.Custom));
-            ledZones.Add(new LEDZones(MeltazoUtil.GetResourceString("resStrAll"), LEDZonesType.All));
+            ledZones.Add(new LEDZones(MalcolmUtil.GetResourceString("resStrCustom"), LEDZonesType.Custom));
+            ledZones.Add(new LEDZones(MalcolmUtil.GetResourceString("resStrAll"), LEDZonesType.All));
 
             tasks = null;
             tasks = tak.CreateTasks();
@@ -383,7 +383,7 @@ namespace ZalnoBex.SBConV1
             {
                 listLEDProfiles.Add(ProfileSettingsToLEDPresetInfo(p, ProfileSettings.ProfileSettingsType.CurrentSettings));
 
-                if (p.Id == MeltazoUtil.String_UserCreatedProfileID && !string.IsNullOrEmpty(p.SubId))
+                if (p.Id == MalcolmUtil.String_UserCreatedProfileID && !string.IsNullOrEmpty(p.SubId))
                 {
                     // Convert.ToUInt32 throws on a non-numeric or negative SubId, which aborts the
                     // whole load.
@@ -488,7 +488,7 @@ namespace ZalnoBex.SBConV1
                                 }
                                 // The title uses the translated display name, so it can differ
                                 // from the name stored in the profile.
-                                lblAudioTitle.Content = MeltazoUtil.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
+                                lblAudioTitle.Content = MalcolmUtil.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
                                 break;
                                 
                             }

@@ -369,12 +369,12 @@ namespace ZalnoBex.SBConV1
             if (bSetIndividualKeys)
             {
                 rectCoverIndivMotion.Visibility = Visibility.Collapsed;
-                txtIndivMotion.Foreground = MeltazoUtil.GetSBConV1ThemeResourceSolidColorBrush("MainFontBrush");
+                txtIndivMotion.Foreground = MalcolmUtil.GetSBConV1ThemeResourceSolidColorBrush("MainFontBrush");
             }
             else
             {
                 rectCoverIndivMotion.Visibility = Visibility.Visible;
-                txtIndivMotion.Foreground = MeltazoUtil.GetSBConV1ThemeResourceSolidColorBrush("LightingGreyBrush");
+                txtIndivMotion.Foreground = MalcolmUtil.GetSBConV1ThemeResourceSolidColorBrush("LightingGreyBrush");
             }
             UpdateIndividualControlUI();
         }

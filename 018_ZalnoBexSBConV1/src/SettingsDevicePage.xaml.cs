@@ -8,6 +8,8 @@ namespace ZalnoBex.SBConV1
     using System.Windows.Data;
     using System.Globalization;
     using System.Windows.Media.Animation;
+    using ZalnoBex.UI.Framework.Services;
+    using Platform = Talrerio.Platform;
 
     public class VisibilityConverter : System.Windows.Data.IValueConverter
     {

@@ -150,9 +150,9 @@ namespace ZalnoBex.SBConV1
             this.csldrRepeatDelay.Maximum =
                                 ((int)KeyboardDelayRange.MAXIMUM - (int)KeyboardDelayRange.MINIMUM);
             this.csldrRepeatDelay.Step = 1;
-            this.csldrRepeatDelay.MinValueText = MeltazoUtil.GetResourceString("resStrRepeatDelayLong");
+            this.csldrRepeatDelay.MinValueText = MalcolmUtil.GetResourceString("resStrRepeatDelayLong");
             this.csldrRepeatDelay.MidValueText = "";
-            this.csldrRepeatDelay.MaxValueText = MeltazoUtil.GetResourceString("resStrRepeatDelayShort");
+            this.csldrRepeatDelay.MaxValueText = MalcolmUtil.GetResourceString("resStrRepeatDelayShort");
             this.csldrRepeatDelay.SetValueTextFontSize(kSliderValueFontSize);
             this.csldrRepeatDelay.bAlwaysShowValueText = false;
 
@@ -162,9 +162,9 @@ namespace ZalnoBex.SBConV1
             // the slowest rate.
             this.csldrRepeatRate.Maximum = ((int)KeyboardRepeatRange.MAXIMUM - (int)KeyboardRepeatRange.MINIMUM);
             this.csldrRepeatRate.Step = 1;
-            this.csldrRepeatRate.MinValueText = MeltazoUtil.GetResourceString("resStrRepeatRateSlow");
+            this.csldrRepeatRate.MinValueText = MalcolmUtil.GetResourceString("resStrRepeatRateSlow");
             this.csldrRepeatRate.MidValueText = "";
-            this.csldrRepeatRate.MaxValueText = MeltazoUtil.GetResourceString("resStrRepeatRateFast");
+            this.csldrRepeatRate.MaxValueText = MalcolmUtil.GetResourceString("resStrRepeatRateFast");
             this.csldrRepeatRate.SetValueTextFontSize(kSliderValueFontSize);
             this.csldrRepeatRate.bAlwaysShowValueText = false;
 
@@ -331,7 +331,7 @@ namespace ZalnoBex.SBConV1
         {
             // Keeps ValueText as the actual rate, so ValueChangeCompleted can send it without
             // mapping it again.
-            this.csldrPolling.ValueText = this.PollingRateMapDialUIToActualRate(this.csldrPolling.Value).ToString();
+            this.csldrPolling.ValueText = this.PollingRateMapDialUIToActualRate((int)this.csldrPolling.Value).ToString();
 
             // Avoid function call from harware, prevent miss update of last cursor/ last control status
             if (this.bPageReady==false)
@@ -485,7 +485,7 @@ namespace ZalnoBex.SBConV1
         // inform to click
         private void InitTBoxRepeatDelayNRatetest()
         {
-            this.tboxRepeatDelayNRatetest.Text = MeltazoUtil.GetResourceString("resStrRepeatDelayNRateTest");
+            this.tboxRepeatDelayNRatetest.Text = MalcolmUtil.GetResourceString("resStrRepeatDelayNRateTest");
             // Center alignment marks the prompt as showing. The click handler and the slider
             // handlers test for Left.
             this.tboxRepeatDelayNRatetest.HorizontalContentAlignment = HorizontalAlignment.Center;

@@ -20,31 +20,31 @@ namespace ZalnoBex.SBConV1
                 {
                     case MouseButtonsForKeyboard.LeftClick:
                         {
-                            return MeltazoUtil.GetResourceString("resStrLeftClick");
+                            return MalcolmUtil.GetResourceString("resStrLeftClick");
                         }
                     case MouseButtonsForKeyboard.RightClick:
                         {
-                            return MeltazoUtil.GetResourceString("resStrRightClick");
+                            return MalcolmUtil.GetResourceString("resStrRightClick");
                         }
                     case MouseButtonsForKeyboard.MiddleClick:
                         {
-                            return MeltazoUtil.GetResourceString("resStrMiddleClick");
+                            return MalcolmUtil.GetResourceString("resStrMiddleClick");
                         }
                     case MouseButtonsForKeyboard.Back:
                         {
-                            return MeltazoUtil.GetResourceString("resStrBack");
+                            return MalcolmUtil.GetResourceString("resStrBack");
                         }
                     case MouseButtonsForKeyboard.Forward:
                         {
-                            return MeltazoUtil.GetResourceString("resStrForward");
+                            return MalcolmUtil.GetResourceString("resStrForward");
                         }
                     case MouseButtonsForKeyboard.ScrollDown:
                         {
-                            return MeltazoUtil.GetResourceString("resStrScrollDown");
+                            return MalcolmUtil.GetResourceString("resStrScrollDown");
                         }
                     case MouseButtonsForKeyboard.ScrollUp:
                         {
-                            return MeltazoUtil.GetResourceString("resStrScrollUp");
+                            return MalcolmUtil.GetResourceString("resStrScrollUp");
                         }
 					// Members without a case of their own also show an empty label.
 					default:

@@ -9,7 +9,6 @@ using System.ComponentModel;
 
 using Talrerio.Platform.HIDMgr;
 using Talrerio.Platform.Analytics;
-using ZalnoBex.WinApp;
 using System.Windows.Media.Animation;
 using log4net;
 using System.Runtime.CompilerServices;
@@ -127,7 +126,7 @@ namespace ZalnoBex.SBConV1
             Path path = (Path)FindName(name);
             if (path != null)
             {
-                path.Fill = MeltazoUtil.GetSBConV1ThemeResourceSolidColorBrush("LEDSelected");
+                path.Fill = MalcolmUtil.GetSBConV1ThemeResourceSolidColorBrush("LEDSelected");
             }
         }
 
@@ -279,12 +278,12 @@ namespace ZalnoBex.SBConV1
             if (bSetIndividualKeys)
             {
                 rectCoverIndivMotion.Visibility = System.Windows.Visibility.Hidden;
-                txtIndivMotion.Foreground = MeltazoUtil.GetSBConV1ThemeResourceSolidColorBrush("MainFontBrush");
+                txtIndivMotion.Foreground = MalcolmUtil.GetSBConV1ThemeResourceSolidColorBrush("MainFontBrush");
             }
             else
             {
                 rectCoverIndivMotion.Visibility = System.Windows.Visibility.Visible;
-                txtIndivMotion.Foreground = MeltazoUtil.GetSBConV1ThemeResourceSolidColorBrush("LightingGreyBrush");
+                txtIndivMotion.Foreground = MalcolmUtil.GetSBConV1ThemeResourceSolidColorBrush("LightingGreyBrush");
             }
 
             UpdateIndividualControlUI();
@@ -444,7 +443,7 @@ namespace ZalnoBex.SBConV1
             // No light is selected yet, so the per-light motion controls are covered. OnKeyAdded
             // uncovers them once a light is picked.
             rectCoverIndivMotion.Visibility = System.Windows.Visibility.Visible;
-            txtIndivMotion.Foreground = MeltazoUtil.GetSBConV1ThemeResourceSolidColorBrush("LightingGreyBrush");
+            txtIndivMotion.Foreground = MalcolmUtil.GetSBConV1ThemeResourceSolidColorBrush("LightingGreyBrush");
 
             bUpdateUI = tPrevBUpdate;
         }

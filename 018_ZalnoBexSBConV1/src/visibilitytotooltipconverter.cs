@@ -13,17 +13,17 @@ namespace ZalnoBex.SBConV1
                 // keymap name fills the pattern's placeholder.
                 if ((System.Windows.Visibility)value == System.Windows.Visibility.Collapsed)
                 {
-                    return string.Format(MeltazoUtil.GetResourceString("resStrShowX"), MeltazoUtil.GetResourceString("resStrKeymap"));
+                    return string.Format(MalcolmUtil.GetResourceString("resStrShowX"), MalcolmUtil.GetResourceString("resStrKeymap"));
                 }
                 else
                 {
-                    return string.Format(MeltazoUtil.GetResourceString("resStrHideX"), MeltazoUtil.GetResourceString("resStrKeymap"));
+                    return string.Format(MalcolmUtil.GetResourceString("resStrHideX"), MalcolmUtil.GetResourceString("resStrKeymap"));
                 }
             } 
             catch (Exception)
             {
                 // Input that is not a Visibility falls back to the show text.
-                return string.Format(MeltazoUtil.GetResourceString("resStrShowX"), MeltazoUtil.GetResourceString("resStrKeymap"));
+                return string.Format(MalcolmUtil.GetResourceString("resStrShowX"), MalcolmUtil.GetResourceString("resStrKeymap"));
             }
         }
 

@@ -27,6 +27,9 @@ namespace Talrerio.Platform.Devices.Models
         AudioProcessingModeChangedEvent = 18,
         OutEndpointChangedEvent = 19,
         InEndpointChangedEvent = 20,
-        SelectedEndpointsChanged = 21
+        SelectedEndpointsChanged = 21,
+        USABILITY_CHANGED_REMOVED = DeviceRemoved,
+        USABILITY_CHANGED_READY = DeviceAdded,
+        DeviceEndpointDisconnected = DeviceEndpointRemoved
     }
 }

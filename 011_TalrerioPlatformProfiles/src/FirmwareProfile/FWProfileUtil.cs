@@ -53,7 +53,22 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
             }
         }
 
-        public static string GenerateProperProfileFileName(string name)
+        /// <summary>
+        /// Name of the built-in lighting preset of id: the LEDProfileID_ name without its prefix,
+        /// e.g. "Gaming"; empty for a value that is no LEDProfileID_ entry.
+        /// </summary>
+        public static string GetLightingProfileString(etLEDProfileIDs id)
+        {
+            const string prefix = "LEDProfileID_";
+            foreach (string name in Enum.GetNames(typeof(etLEDProfileIDs)))
+            {
+                if (name.StartsWith(prefix) && (etLEDProfileIDs)Enum.Parse(typeof(etLEDProfileIDs), name) == id)
+                    return name.Substring(prefix.Length);
+            }
+            return "";
+        }
+
+        public static string GenerateProperProfileFileName(this string name)
         {
             foreach (char c in Path.GetInvalidFileNameChars())
             {

@@ -51,7 +51,13 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         /// <summary>
         /// 0xFFFFFFFF means no preset is assigned.
         /// </summary>
-        LEDProfileID_NotAssigned = 0xFFFFFFFF
+        LEDProfileID_NotAssigned = 0xFFFFFFFF,
+
+        TalrerioSoundBlasterConnectOff = LEDProfileID_Off,
+        /// <summary>
+        /// Custom lighting kept under the profile's own name, so no built-in preset is assigned.
+        /// </summary>
+        TalrerioSoundBlasterConnectUnsaved = LEDProfileID_NotAssigned
     };
 
     /// <summary>

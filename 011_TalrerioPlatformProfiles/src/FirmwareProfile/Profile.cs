@@ -30,7 +30,9 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         {
             Factory = 0,
             User = 1,
-            UserManuallySaved = 2
+            UserManuallySaved = 2,
+            System = Factory, Immutable = Factory, Default = Factory,
+            Custom = User, Customized = User
         }
         
         public const string VERSION = "1.0.0.0";

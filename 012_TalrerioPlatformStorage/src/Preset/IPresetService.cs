@@ -17,7 +17,8 @@ namespace Talrerio.Platform.Storage.Preset
         Device,
         // Names the MB pages use: a factory preset saved again as the user's copy, and a factory preset.
         Duplicated = CustomOverwriteFactory,
-        SystemPreset = Factory
+        SystemPreset = Factory,
+        PresetType_System = Factory
     }
 
     public interface IPresetService

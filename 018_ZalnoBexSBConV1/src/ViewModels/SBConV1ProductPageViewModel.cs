@@ -6,10 +6,7 @@ using ZalnoBex.UI.Framework.ViewModels;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.HIDMgr;
-using Talrerio.Platform.Devices.Messages.ProductInfo;
-using Talrerio.Platform.Devices.Messages.Amp;
 using GalaSoft.MvvmLight;
-using ZalnoBex.SBConV1.Views;
 
 namespace ZalnoBex.SBConV1.ViewModels
 {

@@ -24,6 +24,8 @@ using ZalnoBex.UI.Framework.Localization;
 using ZalnoBex.UI.Framework.Utils;
 using Talrerio.Platform.Devices.Models;
 using ZalnoBex.SBConV1.Library;
+using Utility = ZalnoBex.MB.Utilities.Utility;
+using Constants = ZalnoBex.MB.Utilities.Constants;
 
 namespace ZalnoBex.SBConV1.ViewModels
 {

@@ -27,6 +27,8 @@ namespace Talrerio.Platform.Profiles.Lighting.JsonOnly
         {
             Factory = 0,
             User = 1,
+            System = Factory,
+            Custom = User, UserDefined = User
         }
 
         public ProfileType Type { get; set; }

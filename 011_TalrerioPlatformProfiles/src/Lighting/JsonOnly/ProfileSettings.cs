@@ -12,6 +12,7 @@ namespace Talrerio.Platform.Profiles.Lighting.JsonOnly
         {
             Internal = 0,
             External = 1,
+            Normal = Internal, Reserved = Internal, CurrentSettings = Internal
         }
 
         public ProfileSettingsType Type { get; set; }

@@ -9,17 +9,18 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Command;
 using ZalnoBex.MB.Utilities;
-using ZalnoBex.UI.ViewModels;
-using ZalnoBex.SBConV1.Views;
-using ZalnoBex.SBConV1.Views.Sound;
 using ZalnoBex.SBConV1.ViewModels.Sound;
+using ZalnoBex.MB.ViewModels.Sound;
 using ZalnoBex.SBConV1.ViewModels.Dashboard;
 using Talrerio.Platform.Profiles.FirmwareProfile;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Profiles;
+using Profile = Talrerio.Platform.Profiles.FirmwareProfile.Profile;
 using Talrerio.Platform.HIDMgr;
 using Talrerio.Platform.Analytics;
 using ZalnoBex.UI.Framework.Events;
+using ProfileManagerPool = Talrerio.Platform.Profiles.FirmwareProfile.ProfileManagerPool;
+using Platform = Talrerio.Platform;
 
 
 namespace ZalnoBex.SBConV1.ViewModels.AvengerDashboard
@@ -246,7 +247,7 @@ namespace ZalnoBex.SBConV1.ViewModels.AvengerDashboard
                             }
                         }
                         // Send Google Analytics Event
-                        GoogleAnalyticsTracker.Instance.SendEvent("Profile Selection", device.DeviceName + " - Change FW profile", value.Id);
+                        GoogleAnalyticsTracker.Instance.SendEvent("Profile Selection", device.DeviceName + " - Change FW profile", value.Id, 0);
 
                         SimpleEventDispatcher.Fire(SimpleEventType.ProfileSwitched, null);
 
@@ -259,7 +260,7 @@ namespace ZalnoBex.SBConV1.ViewModels.AvengerDashboard
                         uint ulID = (value as AvengerFWProfile).nFWSlotProfileIndex;
                         FWProfileManager?.SetActiveFWProfileIndex(ulID);
 
-                        if ((value as AvengerFWProfile).LEDProfileIndex == (int)etLEDProfileIDs.TalrerioSoundBlasterConnectOff)
+                        if ((value as AvengerFWProfile).LEDProfileIndex == etLEDProfileIDs.TalrerioSoundBlasterConnectOff)
                         {
                             LightingMenuPage pgLight = LightingPageViewModel.GetLightingMenuPage();
                             pgLight?.SetLEDOnOFF(false, false);
@@ -402,7 +403,7 @@ namespace ZalnoBex.SBConV1.ViewModels.AvengerDashboard
                     if (value != null)
                     {
                         // Send Google Analytics Event
-                        GoogleAnalyticsTracker.Instance.SendEvent("Profile Selection", device.DeviceName + " - Change profile", value.Id);
+                        GoogleAnalyticsTracker.Instance.SendEvent("Profile Selection", device.DeviceName + " - Change profile", value.Id, 0);
                         
                         SimpleEventDispatcher.Fire(SimpleEventType.ProfileSwitched, null);
                         

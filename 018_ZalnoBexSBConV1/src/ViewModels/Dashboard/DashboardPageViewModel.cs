@@ -6,7 +6,6 @@ using System.Linq;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Profiles.FirmwareProfile;
 using Talrerio.Platform.Analytics;
-using ZalnoBex.SBConV1.Properties;
 using ZalnoBex.SBConV1.ViewModels.Voice;
 
 using GalaSoft.MvvmLight;
@@ -20,6 +19,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ZalnoBex.MB.ViewModels.Equalizer;
 using ZalnoBex.MB.ViewModels.Sound;
+using ZalnoBex.MB.ViewModels.Dashboard;
 using GalaSoft.MvvmLight.Command;
 
 namespace ZalnoBex.SBConV1.ViewModels.Dashboard

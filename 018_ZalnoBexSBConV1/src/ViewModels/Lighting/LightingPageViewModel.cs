@@ -6,7 +6,6 @@ using GalaSoft.MvvmLight;
 
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.HIDMgr;
-using ZalnoBex.SBConV1.Utilities;
 using ZalnoBex.UI.Framework.ViewModels;
 
 namespace ZalnoBex.SBConV1.ViewModels.Lighting

@@ -1,5 +1,4 @@
 using Talrerio.Platform.Devices.Models;
-using ZalnoBex.SBConV1.Utilities;
 using ZalnoBex.UI.Framework.ViewModels;
 using Talrerio.Platform.HIDMgr;
 using GalaSoft.MvvmLight.Messaging;

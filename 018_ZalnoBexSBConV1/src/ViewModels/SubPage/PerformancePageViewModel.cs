@@ -2,7 +2,6 @@ using Talrerio.Platform.Devices.Models;
 using ZalnoBex.UI.Framework.ViewModels;
 using Talrerio.Platform.HIDMgr;
 using Talrerio.Platform.Profiles;
-using ZalnoBex.SBConV1.Utilities;
 
 namespace ZalnoBex.SBConV1.ViewModels.SubPage
 {

@@ -7,7 +7,6 @@ using ZalnoBex.UI.Framework.ViewModels;
 using System.Windows;
 using System.Windows.Media.Effects;
 using Talrerio.Platform.Storage;
-using ZalnoBex.SBConV1.Utilities;
 using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Profiles.FirmwareProfile;
 using GalaSoft.MvvmLight.Threading;
