@@ -1212,12 +1212,13 @@ namespace CTHIDRpALibrary
         GETGENERALCONTROL_Msg_MacroOnOff,
         STND_GetControl_AudioProfileDefault,
         STND_GetControl_AudioProfile,
-        GETGENERALCONTROL_GetMacroKeyAssignment,
         GetKeyboard_PollingRate,
         // Further names 040 uses.
         CTHIDGENERALCONTROLSTATUSPROCMSG_GetMacroKeyAssignment,
         CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset,
-        Msg_GetLedV2Settings
+        Msg_GetLedV2Settings,
+        // 008's MacrosMgr names the message HIDControl sends as GETGENERALCONTROL_Msg_MacroKeyAssignment.
+        GETGENERALCONTROL_GetMacroKeyAssignment = GETGENERALCONTROL_Msg_MacroKeyAssignment
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
@@ -1532,12 +1533,13 @@ namespace CTHIDRpALibrary
         SETGENERALCONTROL_Msg_MacroOnOff,
         CTHIDRPA_SETGENERALCONTROLMSG_LED_V2GROUP_RGBSETTINGS,
         STND_SetControl_AudioProfile,
-        SETGENERALCONTROL_SetMacroKeyAssignment,
         SETGENERALCONTROL_MacroKeyMap,
         SetKeyboard_PollingRate,
         // Further names 040 uses.
         CTHIDGENERALCONTROLPROCMSG_SetMacroKeyAssignment,
-        CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset
+        CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset,
+        // 008's MacrosMgr names the message HIDControl sends as SETGENERALCONTROL_Msg_MacroKeyAssignment.
+        SETGENERALCONTROL_SetMacroKeyAssignment = SETGENERALCONTROL_Msg_MacroKeyAssignment
     }
 
     public enum STND_Button_ID : uint

@@ -55,7 +55,7 @@ namespace CTHIDRpALibrary
     /// <summary>
     /// One attached device (vendor, product, names). A Set*ControlParam keeps the parameter block
     /// of its message; the paired Get fills its own block with the same-named fields, per slot
-    /// (dwIndexSlotProfile) where the block has one. LED colour blocks are kept per slot.
+    /// (dwIndexSlotProfile) or key (dwMacroIndex) where the block has one. LED colour blocks are kept per slot.
     /// </summary>
     public class CTHIDRpA : ICTHIDRpA
     {
@@ -70,6 +70,7 @@ namespace CTHIDRpALibrary
             (SETDEVICECONTROL_Msg.CT_HIDControl_SetAutoSleepMode, typeof(SETDEVICECONTROLPARAM_SetAutoSleepMode), GETDEVICECONTROL_Msg.CT_HIDControl_GetAutoSleepMode, typeof(GETDEVICECONTROLPARAM_GetAutoSleepMode)),
             (SETDEVICECONTROL_Msg.CT_HIDControl_SetAudioPromptControl, typeof(SETDEVICECONTROLPARAM_SetAudioPromptControl), GETDEVICECONTROL_Msg.CT_HIDControl_GetAudioPromptControl, typeof(GETDEVICECONTROLPARAM_GetAudioPromptControl)),
             (SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_SetLedV2Settings, typeof(SETGENERALCONTROLPARAM_SetLedV2Settings), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings)),
+            (SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, typeof(SETGENERALCONTROLPARAM_SetMacroKeyAssignment), GETGENERALCONTROL_Msg.GETGENERALCONTROL_GetMacroKeyAssignment, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment)),
         };
         private readonly Dictionary<string, object> stored = new Dictionary<string, object>();
         private readonly Dictionary<uint, List<LedGroup>> slotColours = new Dictionary<uint, List<LedGroup>>();
@@ -185,7 +186,7 @@ namespace CTHIDRpALibrary
             return E_FAIL;
         }
 
-        private static string Key(Enum msg, object param) => msg.GetType().Name + "." + msg + "/" + param.GetType().GetField("dwIndexSlotProfile")?.GetValue(param);
+        private static string Key(Enum msg, object param) => msg.GetType().Name + "." + msg + "/" + (param.GetType().GetField("dwIndexSlotProfile") ?? param.GetType().GetField("dwMacroIndex"))?.GetValue(param);
 
         /// <summary>Values the device reports for SCP queries and passthrough commands.</summary>
         public VT1728MALCOLMSCPQUERYRANGE ScpQueryRange { get; set; }
