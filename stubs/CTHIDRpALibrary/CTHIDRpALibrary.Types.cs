@@ -784,7 +784,22 @@ namespace CTHIDRpALibrary
         LED_PATTERN_SOLO,
         LED_PATTERN_WAVE,
         Max,
-        StaticBreath
+        StaticBreath,
+        // Further names 016's lighting page uses; an alias has the value of the pattern the page
+        // treats as the same one (sent under one name, read back under the other).
+        CTLED_Pattern_Pulsate,
+        CTLED_PAT_AURORA,
+        CTLED_PAT_AURORA_MONOCHROME,
+        CTLED_PAT_MONOCHROME,
+        CTLED_PAT_SPARK,
+        CTLED_PAT_STARLIGHT,
+        CTLED_PATTERN_AURORA = CTLED_PAT_AURORA,
+        CTLED_Pattern_LowSpeedAurora = CTLED_PAT_AURORA,
+        CTLED_Pattern_HueShift = CTLED_PATTERN_STATIC,
+        CTLED_PAT_COLOR = CTLED_PATTERN_STATIC,
+        CTLED_PAT_RIPPLE = CTLED_Pattern_Wave,
+        CTLED_PAT_SNAP = CTLED_Pattern_Pulsate,
+        CTLED_PAT_SPECTRUM = CTLED_Pattern_Spectrum
     }
 
     public enum CTLED_PatternDirection
@@ -838,7 +853,12 @@ namespace CTHIDRpALibrary
         CTLED_PATTERN_DIRECTION_BACKFORTH,
         INVALID,
         RBOW_SHIFT_NONE,
-        RBOW_SHIFT_SPECTRUM
+        RBOW_SHIFT_SPECTRUM,
+        // Names 016 uses for the two wave directions.
+        CTLED_PATTERN_DIRECTION_LEFT = LeftToRight,
+        CTLED_PATDIRECTION_CC = LeftToRight,
+        CTLED_PATTERN_DIRECTION_RIGHT = RightToLeft,
+        CTLED_PATDIRECTION_C = RightToLeft
     }
 
     public enum CTLED_PatternDirectionFlag
@@ -854,7 +874,14 @@ namespace CTHIDRpALibrary
         INVALID,
         RBOW_FLAG_SPECTRUM_NONE,
         RBOW_FLAG_SPECTRUM_REVERSE,
-        USAGE_LED_PATTERN_DIRECTION_FLAG_NORMAL
+        USAGE_LED_PATTERN_DIRECTION_FLAG_NORMAL,
+        // Further names 016 uses: loop (one way) and bounce (both ways).
+        None,
+        Bounce,
+        CTLED_PATTERN_DIRECTION_FLAG_ONE_WAY = Loop,
+        CTLED_PATDIRECTION_FLAG_NORMAL = Loop,
+        CTLED_PATTERN_DIRECTION_FLAG_BOUNCE = Bounce,
+        CTLED_PATDIRECTION_FLAG_BIDIRECTIONAL = Bounce
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]

@@ -11,6 +11,7 @@ namespace ZalnoBex.AE5.ViewModels
     using Talrerio.Platform.CoreAudio.Enumerations;
     using Talrerio.Platform.Devices.Models;
     using Talrerio.Platform.Devices.Selections;
+    using ZalnoBex.AE5.ViewModels.Lighting;
     using ZalnoBex.AE5.ViewModels.Setup;
     using ZalnoBex.AE5.ViewModels.Sound;
     using ZalnoBex.MB.Utilities;
@@ -22,10 +23,13 @@ namespace ZalnoBex.AE5.ViewModels
 
     /// <summary>
     /// Main view model for the AE-5 card: top menu holds dashboard, sound (with DAC filter) and
-    /// voice; bottom menu holds setup (speakers, calibration, mixer) and settings.
+    /// voice and lighting; bottom menu holds setup (speakers, calibration, mixer) and settings.
     /// </summary>
     public class AE5ViewModel : MBViewModel
     {
+        protected ProductPageViewModel lightingPage;
+        protected ProductMenuItemViewModel lightingMenuItem;
+
         public AE5ViewModel(Device device)
             : base(device)
         {
@@ -36,6 +40,7 @@ namespace ZalnoBex.AE5.ViewModels
             dashboardMenuItem = new ProductMenuItemViewModel("ImageDashboard", "resDashboardTitle");
             soundMenuItem = new ProductMenuItemViewModel("ImageSound", "resSound");
             voiceMenuItem = new ProductMenuItemViewModel("ImageVoice", "resVoice");
+            lightingMenuItem = new ProductMenuItemViewModel("ImageLighting", "resLighting");
             settingMenuItem = new ProductMenuItemViewModel("ImageSettings", "resSettings");
             setupMenuItem = new ProductMenuItemViewModel("ImageSetup", "resSetup");
 
@@ -48,14 +53,17 @@ namespace ZalnoBex.AE5.ViewModels
                 soundPage.ProductPageViewModelEventHandler += OnSoundPageViewModelEvent;
                 voicePage = new VoicePageViewModel(device);
                 voicePage.ProductPageViewModelEventHandler += OnVoicePageViewModelEvent;
+                lightingPage = new LightingPageViewModel(device);
 
                 menuItemToPageDict[dashboardMenuItem] = dashboardPage;
                 menuItemToPageDict[soundMenuItem] = soundPage;
                 menuItemToPageDict[voiceMenuItem] = voicePage;
+                menuItemToPageDict[lightingMenuItem] = lightingPage;
 
                 if (dashboardPage.IsPageAvailable) MenuItemViewModels.Add(dashboardMenuItem);
                 if (soundPage.IsPageAvailable) MenuItemViewModels.Add(soundMenuItem);
                 if (voicePage.IsPageAvailable) MenuItemViewModels.Add(voiceMenuItem);
+                if (lightingPage.IsPageAvailable) MenuItemViewModels.Add(lightingMenuItem);
             }
 
             UpdateSetupPage();

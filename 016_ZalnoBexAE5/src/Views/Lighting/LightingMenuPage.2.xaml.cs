@@ -6,6 +6,7 @@ using System.Timers;
 using CTHIDRpALibrary;
 using System.Windows.Input;
 using log4net;
+using ZalnoBex.SBConV1;
 
 
 namespace ZalnoBex.AE5.Views.Lighting

@@ -9,6 +9,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Effects;
+using Talrerio.SBConnect2.AE9.Library;
+using ZalnoBex.SBConV1;
 
 namespace ZalnoBex.AE5.Views.Lighting
 {
@@ -34,7 +36,7 @@ namespace ZalnoBex.AE5.Views.Lighting
                 this.rectCoverMultibandSL2.Visibility = (cbLEDONOF.IsChecked == true) ? Visibility.Collapsed : Visibility.Visible;
                 this.rectCoverMultibandSL4.Visibility = (cbLEDONOF.IsChecked == true) ? Visibility.Collapsed : Visibility.Visible;
 
-                string strOn = (cbLEDONOF.IsChecked == true) ? Task.GetResourceString("resStrOn") : Task.GetResourceString("resStrOff");
+                string strOn = (cbLEDONOF.IsChecked == true) ? MalcolmUtil.GetResourceString("resStrOn") : MalcolmUtil.GetResourceString("resStrOff");
                 cbLEDONOF.Content = strOn;
             }
         }
@@ -56,7 +58,7 @@ namespace ZalnoBex.AE5.Views.Lighting
                 string strOnoff_Internal = (cbLEDONOF_Internal.IsChecked == true) ? ONInternalLEDs : OFFInternalLEDs;
                 cbLEDONOF_Internal.Content = strOnoff_Internal;
 
-                string strOn = (cbLEDONOF.IsChecked == true) ? Task.GetResourceString("resStrOn") : Task.GetResourceString("resStrOff");
+                string strOn = (cbLEDONOF.IsChecked == true) ? MalcolmUtil.GetResourceString("resStrOn") : MalcolmUtil.GetResourceString("resStrOff");
                 cbLEDONOF.Content = strOn;
             }
         }
@@ -73,7 +75,7 @@ namespace ZalnoBex.AE5.Views.Lighting
                 string strOnoff_External = (cbLEDONOF_External.IsChecked == true) ? ONExternalLEDs : OFFExternalLEDs;
                 cbLEDONOF_External.Content = strOnoff_External;
 
-                string strOn = (cbLEDONOF.IsChecked == true) ? Task.GetResourceString("resStrOn") : Task.GetResourceString("resStrOff");
+                string strOn = (cbLEDONOF.IsChecked == true) ? MalcolmUtil.GetResourceString("resStrOn") : MalcolmUtil.GetResourceString("resStrOff");
                 cbLEDONOF.Content = strOn;
             }
         }
@@ -146,8 +148,8 @@ namespace ZalnoBex.AE5.Views.Lighting
                         if (i >= listLEDProfiles.Count)
                             break;
 
-                        lblAudioTitle.Content = Task.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
-                        df.ProfileName = Task.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
+                        lblAudioTitle.Content = MalcolmUtil.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
+                        df.ProfileName = MalcolmUtil.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
                         break;
                     }
                 }
@@ -182,8 +184,8 @@ namespace ZalnoBex.AE5.Views.Lighting
                         if (i >= listLEDProfiles.Count)
                             break;
 
-                        lblAudioTitle.Content = Task.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
-                        df.ProfileName = Task.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
+                        lblAudioTitle.Content = MalcolmUtil.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
+                        df.ProfileName = MalcolmUtil.GetTranslatedUIString(listLEDProfiles[i].DisplayName).ToUpper();
                         break;
                     }
                 }
@@ -231,7 +233,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             // tak.ImagePath is set first because that is the value passed to AddMyItem.
             // ItemsSource is then replaced with the returned collection.
             tak.ImagePath = imagepath;
-            tasks = Task.AddMyItem(name, tak.ImagePath, VS);
+            tasks = tak.AddMyItem(name, tak.ImagePath, VS);
             listBoxSW.ItemsSource = tasks;
         }
 
