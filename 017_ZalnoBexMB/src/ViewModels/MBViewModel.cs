@@ -339,7 +339,7 @@ namespace ZalnoBex.MB.ViewModels
             }
         }
 
-        private void OnDashboardPageNavigatingEventHandler(string groupName, string pageName)
+        protected void OnDashboardPageNavigatingEventHandler(string groupName, string pageName)
         {
             // groupName is matched against TitleKey, such as "resSound". The dictionary keeps the
             // sound and voice entries even while they are hidden from the menu, so a hidden item
@@ -371,7 +371,7 @@ namespace ZalnoBex.MB.ViewModels
         /// </summary>
         /// <param name="sender">the sender object</param>
         /// <param name="viewModelEvent">the event args</param>
-        private void OnSoundPageViewModelEvent(object sender, ProductPageViewModelEvent viewModelEvent)
+        protected void OnSoundPageViewModelEvent(object sender, ProductPageViewModelEvent viewModelEvent)
         {
             mainThreadDispatcher.Invoke(() =>
             {
@@ -420,7 +420,7 @@ namespace ZalnoBex.MB.ViewModels
         /// </summary>
         /// <param name="sender">the sender object</param>
         /// <param name="viewModelEvent">the event args</param>
-        private void OnVoicePageViewModelEvent(object sender, ProductPageViewModelEvent viewModelEvent)
+        protected void OnVoicePageViewModelEvent(object sender, ProductPageViewModelEvent viewModelEvent)
         {
             mainThreadDispatcher.Invoke(() =>
             {
@@ -470,7 +470,7 @@ namespace ZalnoBex.MB.ViewModels
         /// Popup confirm dialog
         /// </summary>
         /// <param name="args"></param>
-        private void ShowMessageBox(ShowConfirmDialogArgs args)
+        protected void ShowMessageBox(ShowConfirmDialogArgs args)
         {
             // OK/Cancel prompt with an empty caption.
             MessageBoxResult result = Utility.ShowMessageBox(args.Message, "", MessageBoxButton.OKCancel);
