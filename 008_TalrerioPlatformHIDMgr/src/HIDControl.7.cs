@@ -387,6 +387,8 @@ namespace Talrerio.Platform.HIDMgr
       if (AData.dwTarget == 1)
       {
         Util.PrintDebug("Callback DEFINITION_TalrerioLEDTarget_LedSlotProfile " + AData.dwIndexSlotProfile);
+        UpdateLEDStatus = true;
+        ReportIndex = AData.dwIndexSlotProfile;
 
         // With no subscribers the event field is null and the notification is dropped.
         if (CBLEDColor != null)

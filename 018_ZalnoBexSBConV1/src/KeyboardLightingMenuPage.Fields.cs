@@ -1,6 +1,6 @@
 // Fields and InitializeComponent of KeyboardLightingMenuPage: the named elements that
-// KeyboardLightingMenuPage.10.xaml.cs connects (a few are declared in .5). The page's .xaml is
-// not in the project, so the markup compiler generates neither these nor a second Connect.
+// KeyboardLightingMenuPage.10.xaml.cs connects (a few are declared in .5) and a few more. Of the
+// page's .xaml only the BAML is used (see the csproj), so these and Connect are not generated twice.
 using System;
 using System.CodeDom.Compiler;
 using System.Windows;
@@ -1113,6 +1113,17 @@ namespace ZalnoBex.SBConV1
         internal Grid StaticSpeed;
         internal TextBlock tbStaticSpeed;
         internal CircularSliderControlSPeed SldStaticSpeed;
+        // Named elements of the page's .xaml that .10's Connect does not wire; InitializeComponent
+        // finds them by name.
+        internal Path rtlfillGrey7;
+        internal Path rtlfill7;
+        internal Path rtlfillGrey8;
+        internal Path rtlfill8;
+        internal Ellipse L_DN_CTKEYBOARD_LEDIndex_Logo_Frame;
+        internal SpeedDotsControl TestSpeed;
+        internal ColorMeterControl ColorMeter;
+        internal ToggleSwitchControl ToggleSwitch;
+        internal ToggleSwitchControl ToggleSwitchLOGO;
 
         private bool _contentLoaded;
 
@@ -1123,6 +1134,15 @@ namespace ZalnoBex.SBConV1
                 return;
             _contentLoaded = true;
             Application.LoadComponent(this, new Uri("/ZalnoBex.SBConV1;component/keyboardlightingmenupage.xaml", UriKind.Relative));
+            rtlfillGrey7 = (Path)FindName("rtlfillGrey7");
+            rtlfill7 = (Path)FindName("rtlfill7");
+            rtlfillGrey8 = (Path)FindName("rtlfillGrey8");
+            rtlfill8 = (Path)FindName("rtlfill8");
+            L_DN_CTKEYBOARD_LEDIndex_Logo_Frame = (Ellipse)FindName("L_DN_CTKEYBOARD_LEDIndex_Logo_Frame");
+            TestSpeed = (SpeedDotsControl)FindName("TestSpeed");
+            ColorMeter = (ColorMeterControl)FindName("ColorMeter");
+            ToggleSwitch = (ToggleSwitchControl)FindName("ToggleSwitch");
+            ToggleSwitchLOGO = (ToggleSwitchControl)FindName("ToggleSwitchLOGO");
         }
     }
 }

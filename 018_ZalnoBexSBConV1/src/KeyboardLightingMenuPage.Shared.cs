@@ -1,6 +1,5 @@
 // Shared fields and the PropertyChanged event of KeyboardLightingMenuPage, moved unchanged out of
-// KeyboardLightingMenuPage.xaml.cs (left out of the build, see the csproj) because the other pieces
-// of the partial class use them.
+// KeyboardLightingMenuPage.xaml.cs because the other pieces of the partial class use them.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
@@ -28,7 +27,7 @@ namespace ZalnoBex.SBConV1
         private ActivePatternIndex activePatternindex;
         /// <summary>
         /// Rows of the profile list box, filled by Tasks.AddLedProfiles. Each row's Position is
-        /// matched against the Keys in listLEDProfiles.
+        /// matched against the Keys in listDeviceLEDProfiles.
         /// </summary>
         private ObservableCollection<Task> tasks = new ObservableCollection<Task>();
 
@@ -39,8 +38,7 @@ namespace ZalnoBex.SBConV1
         private ObservableCollection<Task1> keyZoneListBox = new ObservableCollection<Task1>();
 
         /// <summary>
-        /// Profiles built from the device's LED config. Their order follows createCurrentProfile
-        /// and is used as the list box index.
+        /// The lighting profiles loaded from the profile manager, sorted by ID.
         /// </summary>
         public List<LEDPresetInfo> listLEDProfiles = new List<LEDPresetInfo>();
         //Dynamic LED

@@ -1,23 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using System.Windows.Media.Effects;
-using System.Windows.Resources;
-using System.Windows.Shapes;
 using System.Linq;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.HIDMgr;
-using Talrerio.Platform.Storage;
-using Talrerio.Platform.Profiles.Lighting.JsonOnly;
-using System.Threading;
-using System.Collections.ObjectModel;
-using System.Windows.Controls.Primitives;
-using System.Threading.Tasks;
 using ZalnoBex.UI.Framework.Defaults;
+using Talrerio.Platform.Devices.Models.Lighting;
+using ZalnoBex.SBConV1.Library;
+using Talrerio.Platform.Profiles.Lighting.JsonOnly;
+using LEDPresetInfo = Talrerio.Platform.Devices.Models.Lighting.LEDPresetInfo;
 
 
 namespace ZalnoBex.SBConV1
@@ -39,7 +33,7 @@ namespace ZalnoBex.SBConV1
             this.unselectmotion();
             this.unselectMProfile();
 
-            profileManager = new ProfileManager();
+            profileManager = ProfileManagerPool.Instance.GetProfileManager(Global.Instance.CurrentDevice);
             device = Global.Instance.CurrentDevice;
             // Global.Instance.CurrentDevice must be set before the page is built, since every step
             // below reads device.
@@ -704,14 +698,14 @@ namespace ZalnoBex.SBConV1
             // that row's preset and sends the per-key state before the SOLO entry is set below.
             ListBoxItem listboxItem = (ListBoxItem)(listBox.ItemContainerGenerator.ContainerFromIndex(0));
             listboxItem.IsSelected = true;
-            // Only index 0 does anything, so this acts on listLEDProfiles[0] when the list is not
+            // Only index 0 does anything, so this acts on listDeviceLEDProfiles[0] when the list is not
             // empty. With an empty list the SOLO, PULSATE and DEFAULT flags are left as they are.
-            for (int i = 0; i < listLEDProfiles.Count; ++i)
+            for (int i = 0; i < listDeviceLEDProfiles.Count; ++i)
             {
                 if (i == 0)
                 {
                     if (this.device.IndividualLED != null)
-                        device.IndividualLED["SOLO"].Tag = listLEDProfiles[i];
+                        device.IndividualLED["SOLO"].Tag = listDeviceLEDProfiles[i];
                     device.IndividualLED["SOLO"].Enabled = true;
                     device.IndividualLED["PULSATE"].Enabled = false;
                     device.IndividualLED["DEFAULT"].Enabled = false;
@@ -1800,7 +1794,7 @@ namespace ZalnoBex.SBConV1
                     // converted. Any other Position that is not a plain unsigned number throws at
                     // that enumeration (FormatException, or OverflowException for a negative
                     // number). A null Position converts to 0.
-                    IEnumerable<LEDPresetInfo> ledpe = listLEDProfiles.Where(LEDPresetInfo => LEDPresetInfo.Key == Convert.ToUInt32((i)));
+                    IEnumerable<LEDPresetInfo> ledpe = listDeviceLEDProfiles.Where(LEDPresetInfo => LEDPresetInfo.Key == Convert.ToUInt32((i)));
                     if (i != "Test")
                     {
                         foreach (var item1 in ledpe)
@@ -1881,23 +1875,23 @@ namespace ZalnoBex.SBConV1
             // This local HIDControl hides the hidCtrl field, which is left untouched.
             HIDControl hidCtrl = new HIDControl();
             Tasks ledTask = new Tasks();
-            // listLEDProfiles must be filled before the search below; its entries are built from
+            // listDeviceLEDProfiles must be filled before the search below; its entries are built from
             // the device's live LED config.
             createCurrentProfile();
             bool isFound = false;
             #region "SoundkoreUpdate"
-            for (int i = 0; i < listLEDProfiles.Count; i++)
+            for (int i = 0; i < listDeviceLEDProfiles.Count; i++)
             {
                 // Match on effect, motion index and direction only; colour, brightness and speed
                 // are ignored. createCurrentProfile clamped the list entries to effect 4, so a
                 // device effect of 5 or more never matches and isFound stays false. The first
                 // match wins, and i is used as the list box row, so the rows must be in
-                // listLEDProfiles order.
-                if (listLEDProfiles[i].Effect == device.CurrentLEDPreset.Value.Effect &&
-                    listLEDProfiles[i].MotionIndex == device.CurrentLEDPreset.Value.MotionIndex &&
-                    listLEDProfiles[i].MotionDirection == device.CurrentLEDPreset.Value.MotionDirection)
+                // listDeviceLEDProfiles order.
+                if (listDeviceLEDProfiles[i].Effect == device.CurrentLEDPreset.Value.Effect &&
+                    listDeviceLEDProfiles[i].MotionIndex == device.CurrentLEDPreset.Value.MotionIndex &&
+                    listDeviceLEDProfiles[i].MotionDirection == device.CurrentLEDPreset.Value.MotionDirection)
                 {
-                    device.CurrentLEDPreset.Value.Key = listLEDProfiles[i].Key;
+                    device.CurrentLEDPreset.Value.Key = listDeviceLEDProfiles[i].Key;
                     device.SetLEDPreset(device.CurrentLEDPreset.Value.Key, true);
                     listBox.SelectedIndex = i;
                     isFound = true;
@@ -1950,7 +1944,7 @@ namespace ZalnoBex.SBConV1
             // Profiles are appended in a fixed order, and that order sets their list index.
             // "blaster ssk" gets [Sound1, 6, 7], "sbaxxon" gets [Sound1, 7, 8], and any other
             // device gets [Sound1, 7]. Index 0 is always the profile built from the live config.
-            listLEDProfiles.Add(presetInfo);
+            listDeviceLEDProfiles.Add(presetInfo);
 
             // The profile with key 6 is built for every device but added only for "blaster ssk".
             LEDPresetInfo presetInfoCustom = new LEDPresetInfo("test", 6, device.LedConfig.Effect);
@@ -1966,7 +1960,7 @@ namespace ZalnoBex.SBConV1
             {
                 createFrequencies(presetInfoCustom);
                 presetInfoCustom.Effect = (presetInfoCustom.Effect >= 4) ? 4 : presetInfoCustom.Effect;
-                listLEDProfiles.Add(presetInfoCustom);
+                listDeviceLEDProfiles.Add(presetInfoCustom);
             }
             LEDPresetInfo presetInfoDynm = new LEDPresetInfo("test", 7, device.LedConfig.Effect);
             presetInfoDynm.Name0 = string.Format("{0}_{1}", presetInfoDynm.Effect, 7);
@@ -1983,7 +1977,7 @@ namespace ZalnoBex.SBConV1
             if ((device.Data.ConnectionInfo & (uint)Global.ConnectionType.STORAGE) != 0)
                 createFrequencies(presetInfoDynm);
             presetInfoDynm.Effect = (presetInfoDynm.Effect >= 4) ? 4 : presetInfoDynm.Effect;
-            listLEDProfiles.Add(presetInfoDynm);
+            listDeviceLEDProfiles.Add(presetInfoDynm);
             if (device.DevTypeName == "sbaxxon")
             {
                 LEDPresetInfo presetInfoLow = new LEDPresetInfo("test", 8, device.LedConfig.Effect);
@@ -1999,7 +1993,7 @@ namespace ZalnoBex.SBConV1
                 if ((device.Data.ConnectionInfo & (uint)Global.ConnectionType.STORAGE) != 0)
                     createFrequencies(presetInfoLow);
                 presetInfoLow.Effect = (presetInfoLow.Effect >= 4) ? 4 : presetInfoLow.Effect;
-                listLEDProfiles.Add(presetInfoLow);
+                listDeviceLEDProfiles.Add(presetInfoLow);
             }
         }
         #endregion

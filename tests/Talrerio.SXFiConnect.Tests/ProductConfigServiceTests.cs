@@ -64,7 +64,7 @@ namespace Talrerio.SXFiConnect.Tests
             "\",\"DeviceViewModelClassPath\":\"" + name + ".VM\",\"UpdateURL\":\"http://127.0.0.1/" + name + ".zip\",\"Hash\":\"ab cd\"}";
 
         internal static string List(DateTime updated, params string[] entries) =>
-            "{\"LastUpdated\":\"" + updated.ToString("yyyy-MM-ddTH:mm:ss.fffK") + "\",\"Configs\":[" + string.Join(",", entries) + "]}";
+            "{\"LastUpdated\":\"" + updated.ToString("yyyy-MM-ddTHH:mm:ss.fffK") + "\",\"Configs\":[" + string.Join(",", entries) + "]}";
 
         [Fact]
         public async Task GetProductConfigAsync_ReadsTheDeviceFromTheSavedList()

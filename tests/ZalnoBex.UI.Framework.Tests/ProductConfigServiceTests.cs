@@ -51,7 +51,7 @@ namespace ZalnoBex.UI.Framework.Tests
             "\",\"DeviceViewModelClassPath\":\"" + name + ".VM\",\"UpdateURL\":\"http://127.0.0.1/" + name + ".zip\",\"Hash\":\"ab cd\"}";
 
         private static string List(DateTime updated, params string[] entries) =>
-            "{\"LastUpdated\":\"" + updated.ToString("yyyy-MM-ddTH:mm:ss.fffK") + "\",\"Configs\":[" + string.Join(",", entries) + "]}";
+            "{\"LastUpdated\":\"" + updated.ToString("yyyy-MM-ddTHH:mm:ss.fffK") + "\",\"Configs\":[" + string.Join(",", entries) + "]}";
 
         private ProductConfigService Configure()
         {

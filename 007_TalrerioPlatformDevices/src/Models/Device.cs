@@ -9,7 +9,7 @@ namespace Talrerio.Platform.Devices.Models
     /// A group of endpoints seen as one device, kept sorted by form factor, raising add, remove and
     /// active-state events.
     /// </summary>
-    public class Device : IMMNotificationClient, IDevice
+    public partial class Device : IMMNotificationClient, IDevice
     {
         public string DeviceName { get; set; }
         public List<DeviceEndpoint> DeviceEndpoints { get; }
