@@ -29,7 +29,7 @@ namespace ZalnoBex.SBConV1
 
             // createCurrentProfile appends without clearing, so the list must be empty before
             // UpdateDeviceProfiles fills it.
-            this.listLEDProfiles.Clear();
+            this.listDeviceLEDProfiles.Clear();
             this.unselectmotion();
             this.unselectMProfile();
 
@@ -38,7 +38,7 @@ namespace ZalnoBex.SBConV1
             // Global.Instance.CurrentDevice must be set before the page is built, since every step
             // below reads device.
             this.uPID = device.Data.PID;
-            // Builds listLEDProfiles from the device's live LED config and selects the matching
+            // Builds listDeviceLEDProfiles from the device's live LED config and selects the matching
             // row. It runs before the early return, so it happens on both paths.
             UpdateDeviceProfiles();
             isDocumentSaved = false;
