@@ -21,6 +21,8 @@ namespace Talrerio.SXFiConnect.UI.Views
             // Tag starts as false; code elsewhere may read it as a flag.
             this.Tag = false;
             SourceInitialized += win_SourceInitialized;
+            // The tray icon is needed also when the window starts hidden (/background).
+            NotifyIcon.ForceCreate(false);
         }
 
         public void BringToForeground()
