@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Talrerio.Platform.Network;
+using TalrerioProductServer;
 using Xunit;
 using ZalnoBex.UI.Framework.Services.Products;
 using ZalnoBex.UI.Framework.Utils;
@@ -122,6 +124,44 @@ namespace ZalnoBex.UI.Framework.Tests
             Assert.Null(await service.LoadConfigListFromFile());
             Save("[");
             Assert.Null(await service.LoadConfigListFromFile());
+        }
+
+        [Fact]
+        public async Task PackageManager_InstallsAListedDevicesPackage_AndRefusesOneWhoseHashDiffers()
+        {
+            string folder = DeploymentUtils.GetProductFolder("AE9");
+            using (var server = new ProductServer())
+            {
+                // The AE-9 plug-in of this build, copied beside the tests by the project reference.
+                server.AddDevice("AE9", "AE9", AppDomain.CurrentDomain.BaseDirectory, "Talrerio.SBConnect2.AE9.ViewModels.AE9ViewModel", "Talrerio.SBConnect2.AE9");
+                var service = ProductConfigService.Instance;
+                service.Configure(new AppProductInfo("Test App", name, server.ListUrl));
+                service.FileRetriever = new WebFileRetriever();
+                var manager = ProductPackageManager.Instance;
+                try
+                {
+                    var config = await service.GetProductConfigAsync("AE9", true);
+                    byte[] package = server.Packages["AE9"];
+                    byte[] altered = (byte[])package.Clone();
+                    altered[altered.Length - 1] ^= 1;
+
+                    server.Packages["AE9"] = altered;
+                    await Assert.ThrowsAsync<WebException>(() => manager.CheckAndUpdateProductPackage(config, null));
+                    Assert.False(Directory.Exists(folder));
+                    Assert.False(File.Exists(Path.Combine(DeploymentUtils.GetProductsFolder(), "AE9.zip")));
+
+                    server.Packages["AE9"] = package;
+                    Assert.True(await manager.CheckAndUpdateProductPackage(config, null));
+                    Assert.True(File.Exists(Path.Combine(folder, "Talrerio.SBConnect2.AE9.dll")));
+                    Assert.True(Directory.Exists(DeploymentUtils.GetProductLanguageFolder("AE9")));
+                }
+                finally
+                {
+                    if (Directory.Exists(folder)) Directory.Delete(folder, true);
+                    // The service is one per process: the other tests start from no cached list.
+                    typeof(ProductConfigService).GetProperty("CachedConfigList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, null);
+                }
+            }
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using Talrerio.Platform.Devices.Features;
 using System.Collections.Generic;
 using ZalnoBex.UI.Framework.Views;
 using System.Windows;
+using System.Configuration;
 
 namespace ZalnoBex.UI.Framework.Utils
 {
@@ -168,20 +169,26 @@ namespace ZalnoBex.UI.Framework.Utils
         public const string FILEFILTER = "Json files (*.json)|*.json";
 
         /// <summary>
+        /// The product list's address from the host's appSettings key "ProductsConfigUrl". When it
+        /// is not set, each product list below keeps its own address.
+        /// </summary>
+        public static readonly string ProductsConfigUrlSetting = ConfigurationManager.AppSettings["ProductsConfigUrl"];
+
+        /// <summary>
         /// The file name and address here repeat PRODUCTCONFIGFILE_SBCON and
         /// PRODUCTCONFIGFILE_URL_SBCON; keep both in step.
         /// </summary>
         public static readonly AppProductInfo PRODUCTINFO_SBCON = new AppProductInfo("Sound Blaster Connect 2",
             "Products.json",
-            "https://s3-ap-southeast-1.amazonaws.com/sbconnect/windows/v2.0/product/Products.json");
+            ProductsConfigUrlSetting ?? "https://s3-ap-southeast-1.amazonaws.com/sbconnect/windows/v2.0/product/Products.json");
 
         public static readonly AppProductInfo PRODUCTINFO_SBCMD = new AppProductInfo("Sound Blaster Command",
             "SBCDProducts.json",
-            "http://files.vendor.example/vendor/bin/apps/swureleases/win/sbcommand/release/SBCDProducts.json");
+            ProductsConfigUrlSetting ?? "http://files.vendor.example/vendor/bin/apps/swureleases/win/sbcommand/release/SBCDProducts.json");
 
         public static readonly AppProductInfo PRODUCTINFO_SXFI = new AppProductInfo("SXFi Control",
              "SXFiProducts.json",
-             "http://sxficonnect.vendor.example/windows/v1.0/product/Products.json");
+             ProductsConfigUrlSetting ?? "http://sxficonnect.vendor.example/windows/v1.0/product/Products.json");
 
         /// <summary>
         /// Every product in ProductToDriverType appears here, together with the SBX2Offline

@@ -30,7 +30,10 @@ namespace Talrerio.SXFiConnect.Services
         public VersionChecker VersionChecker { get; set; } = new VersionChecker();
 
         public const string PRODUCTCONFIGFILE = "SXFiProducts.json";
-        public static string PRODUCTCONFIGFILE_URL = "https://downloads.example/windows/v1.0/product/Products.json";
+        /// <summary>
+        /// The "ProductsConfigUrl" setting when the host sets it, otherwise the product's own list.
+        /// </summary>
+        public static string PRODUCTCONFIGFILE_URL = Constants.ProductsConfigUrlSetting ?? "https://downloads.example/windows/v1.0/product/Products.json";
 
         /// <summary>
         /// A cached list older than this many days triggers a refresh.

@@ -63,7 +63,9 @@ namespace Talrerio.SBConnect2.Services
 
 			try
 			{
-				bool success = await FileRetriever.RetrieveFile("https://files.vendor.example/bin/apps/swureleases/win/sbcommand/release/SBCDProducts.json", filename);
+				// The "ProductsConfigUrl" setting when the host sets it, otherwise the product's own list.
+				string url = Constants.ProductsConfigUrlSetting ?? "https://files.vendor.example/bin/apps/swureleases/win/sbcommand/release/SBCDProducts.json";
+				bool success = await FileRetriever.RetrieveFile(url, filename);
 
 				if (success)
 				{
