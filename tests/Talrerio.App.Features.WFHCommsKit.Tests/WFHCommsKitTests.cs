@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
+using System.Windows.Threading;
 using Talrerio.App.Features.WFHCommsKit.Library;
 using Talrerio.App.Features.WFHCommsKit.ViewModels;
 using Talrerio.App.UI.Framework.Enums;
@@ -9,8 +13,14 @@ using Talrerio.App.UI.Framework.Services;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Features.Effects;
+using Talrerio.Platform.Devices.Features.Enrichers;
+using Talrerio.Platform.Devices.Features.SoundCore;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
+using Talrerio.Platform.Profiles;
+using Talrerio.Platform.Storage;
+using VellaZa;
+using VellaZa.SoundCore;
 using Xunit;
 using MonStatus = Talrerio.App.Features.WFHCommsKit.Library.CTVADMonLibrary.CTVADMonStatus;
 
@@ -215,5 +225,85 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
             await vm.UpdateVADMonitoringAsync(new List<IDevice> { device });
             Assert.Empty(library.Ids);
         });
+    }
+
+    public class FeatureGroupTests
+    {
+        private const _etFeature NoiseReduction = _etFeature.eFeature_Effects_VIP_NoiseReduction;
+
+        class TempFolderLocator : IProductFolderLocator
+        {
+            private readonly string root = Path.Combine(Path.GetTempPath(), "WFHCommsKitTests-" + Guid.NewGuid().ToString("N"));
+            // The factory profile ships beside the tests, under Profiles/WFHEnvironmentSettings.
+            public string GetProductsFolder() => AppDomain.CurrentDomain.BaseDirectory;
+            public string GetProductFolder(string productName) => GetProductsFolder();
+            public string GetUserProductsFolder() => root;
+            public string GetUserProductFolder(string productName) => Path.Combine(root, productName);
+        }
+
+        static FeatureGroupTests()
+        {
+            // Under Mono the user settings file lives below XDG_DATA_HOME; keep it in a temp folder.
+            string root = Path.Combine(Path.GetTempPath(), "WFHCommsKitTests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(root, "data"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
+            // The real service starts the Core Audio device manager, which needs Windows.
+            typeof(DeviceEndpointSelectionService).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, FormatterServices.GetUninitializedObject(typeof(DeviceEndpointSelectionService)));
+        }
+
+        private static void SetOnEngine(SoundCoreStandIn engine, ATVIPNoiseReduction param, _etParamType type, _utParamValue value)
+        {
+            var id = new _stParam { contextId = (_etContext)1, featureId = NoiseReduction };
+            id.paramId.paramIdDummy = (_etParam)param;
+            engine.SetParamValue(id, new _stParamValue { paramType = type, paramVal = value });
+        }
+
+        /// <summary>Runs what the engine's callback queued on this thread's dispatcher.</summary>
+        private static void RunQueuedCallbacks()
+        {
+            var frame = new DispatcherFrame();
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+            Dispatcher.PushFrame(frame);
+        }
+
+        [Fact]
+        public void GroupInitializesWithNoiseReductionAndShowsChangesMadeOnTheEngine()
+        {
+            DeviceContext.Instance.Dispatcher = Dispatcher.CurrentDispatcher;
+            var engine = new SoundCoreStandIn();
+            engine.AddContext((_etContext)1, NoiseReduction);
+            engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_Enable, new _stParamValue { paramType = _etParamType.eParamType_Bool });
+            engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_Temp_Level,
+                new _stParamValue { paramType = _etParamType.eParamType_Float, paramVal = new _utParamValue { floatVal = 0.5f } });
+            engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_AutoEnable,
+                new _stParamValue { paramType = _etParamType.eParamType_Bool, paramVal = new _utParamValue { boolVal = 1 } });
+            var headsetMic = new DeviceEndpoint { DeviceEndpointId = "{0.0.1.00000000}.{headset}", DataFlow = EDataFlow.eCapture };
+            var repository = new SoundCoreRepository(engine, (_etContext)1, new SoundCoreFeatureChecker(new List<_etFeature> { NoiseReduction }));
+            // As the sound-engine repository initializer joins the engine to the endpoint.
+            typeof(DeviceEndpoint).GetMethod("AddDeviceRepository", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(headsetMic, new object[] { DeviceRepositoryType.SoundCore, repository });
+            engine.RegisterEventCallback(SoundCoreStandIn.ParamChangedEvent, headsetMic);
+            FeatureEnricherPool.Instance.Enrich(new FeatureEnrichTarget(headsetMic, repository), "NoiseReductionFeatureId");
+            var device = new Device(new List<DeviceEndpoint> { headsetMic }, new DefaultDeviceEndpointGrouper()) { DeviceName = "Headset" + Guid.NewGuid().ToString("N") };
+            ProfileManagerPool<WFHEnvironmentSettings>.Instance.GetProfileManager(device, null, new TempFolderLocator()).Wait();
+
+            var group = new WFHCommsKitFeatureGroupViewModel(device, "WFHCommsKitFeatureGroupId");
+            var noiseReduction = new NoiseReductionCommsKitFeatureViewModel(device,
+                DeviceEndpointSelectionService.Instance.GetFeature(device, "NoiseReductionFeatureId", EDataFlow.eCapture));
+            group.AddSubFeature(noiseReduction);
+            group.OnViewInitialized().Wait();
+            Assert.True(noiseReduction.AutoAdjust.Value);
+            Assert.Equal(0.5f, noiseReduction.Value);
+            Assert.True(noiseReduction.GetAnalyticsData().Result.noiseclean_out_auto);
+
+            // The engine's change events carry no value; the view models read it back.
+            Assert.False(noiseReduction.IsEnabled);
+            SetOnEngine(engine, ATVIPNoiseReduction.eATVIPNoiseReduction_Enable, _etParamType.eParamType_Bool, new _utParamValue { boolVal = 1 });
+            SetOnEngine(engine, ATVIPNoiseReduction.eATVIPNoiseReduction_Temp_Level, _etParamType.eParamType_Float, new _utParamValue { floatVal = 0.8f });
+            RunQueuedCallbacks();
+            Assert.True(noiseReduction.IsEnabled);
+            Assert.Equal(0.8f, noiseReduction.Value);
+        }
     }
 }

@@ -50,6 +50,16 @@ namespace Talrerio.Platform.Devices.Features
         public const string MicSmartVolumeEffectParameterId = "MicSmartVolumeEffectParameterId";
 
         public const string NoiseReductionEffectParameterId = "NoiseReductionEffectParameterId";
+        public const string NoiseReductionAutoEnabledEffectParameterId = "NoiseReductionAutoEnabledEffectParameterId";
+
+        public const string FarEndNoiseReductionEffectParameterId = "FarEndNoiseReductionEffectParameterId";
+        public const string FarEndNoiseReductionAutoEnabledEffectParameterId = "FarEndNoiseReductionAutoEnabledEffectParameterId";
+
+        public const string VoiceActivityDetectionThresholdModeEffectParameterId = "VoiceActivityDetectionThresholdModeEffectParameterId";
+        public const string VoiceActivityDetectionPresetVoiceEffectParameterId = "VoiceActivityDetectionPresetVoiceEffectParameterId";
+        public const string VoiceActivityDetectionPresetEnvironmentEffectParameterId = "VoiceActivityDetectionPresetEnvironmentEffectParameterId";
+        public const string VoiceActivityDetectionMuteDelayEffectParameterId = "VoiceActivityDetectionMuteDelayEffectParameterId";
+        public const string VoiceActivityDetectionPresetMicrophoneEffectParameterId = "VoiceActivityDetectionPresetMicrophoneEffectParameterId";
 
         public const string VoiceFxEffectParameterId = "VoiceFxEffectParameterId";
 
@@ -217,6 +227,11 @@ namespace Talrerio.Platform.Devices.Features
         public const string MicSVMFeatureId = "MicSVMFeatureId";
 
         public const string NoiseReductionFeatureId = "NoiseReductionFeatureId";
+
+        public const string FarEndNoiseReductionFeatureId = "FarEndNoiseReductionFeatureId";
+
+        public const string VoiceActivityDetectionFeatureId = "VoiceActivityDetectionFeatureId";
+        public const string VoiceActivityDetectionV2FeatureId = "VoiceActivityDetectionV2FeatureId";
 
         public const string VoiceFxFeatureId = "VoiceFxFeatureId";
 

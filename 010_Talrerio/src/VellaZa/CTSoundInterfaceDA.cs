@@ -21,7 +21,8 @@ namespace VellaZa
     /// <summary>
     /// The high nibble groups features: 0 system, 1 playback effects, 2 decoders, 3 voice input
     /// processing, 4 encoders. 0x30000004 (mic reverb) and 0x80000001 (surround type) are used
-    /// by callers as raw values and are kept free here.
+    /// by callers as raw values and are kept free here. No caller fixes the ids of the comms kit's
+    /// voice features (0x30000009 to 0x3000000B); they take the next free ids of their group.
     /// </summary>
     public enum _etFeature
     {
@@ -67,6 +68,9 @@ namespace VellaZa
         efxVIP_MicArray = 0x30000006,
         efxVIP_MicSmartVolume = 0x30000007,
         efxVIP_MicEQ = 0x30000008,
+        efxVIP_VoiceActivityDetection = 0x30000009,
+        efxVIP_VoiceActivityDetectionV2 = 0x3000000A,
+        efxVIP_FarEndNoiseReduction = 0x3000000B,
         efxVIP_VoiceFX2 = 0x30000011,
         efxReverb2 = 0x30000014,
         efxVIP_MicSmartVolume2 = 0x30000017,
@@ -98,6 +102,9 @@ namespace VellaZa
         eFeature_Effects_VIP_MicArray = efxVIP_MicArray,
         eFeature_Effects_VIP_MicSmartVolume = efxVIP_MicSmartVolume,
         eFeature_Effects_VIP_MicEQ = efxVIP_MicEQ,
+        eFeature_Effects_VIP_VoiceActivityDetection = efxVIP_VoiceActivityDetection,
+        eFeature_Effects_VIP_VoiceActivityDetectionV2 = efxVIP_VoiceActivityDetectionV2,
+        eFeature_Effects_VIP_FarEndNoiseReduction = efxVIP_FarEndNoiseReduction,
         eFeature_Encoder_DDLive = efxDDLive,
         eFeature_Encoder_DTSInteractive = efxDTSInteractive
     }
@@ -429,7 +436,14 @@ namespace VellaZa
     public enum ATVIPAEC { eATVIPAEC_Enable = 0 }
     public enum ATVIPMicArray { eATVIPMicArray_Enable = 0, eATVIPMicArray_WedgeAngle = 2 }
     public enum ATVIPMicEQ { eATVIPMicEQ_Enable = 0, eATVIPMicEQ_BandLevel = 2 }
-    public enum ATVIPNoiseReduction { eATVIPNoiseReduction_Enable = 0, eATVIPNoiseReduction_Temp_Level = 1 }
+    public enum ATVIPNoiseReduction { eATVIPNoiseReduction_Enable = 0, eATVIPNoiseReduction_Temp_Level = 1, eATVIPNoiseReduction_AutoEnable = 3 }
+    public enum ATVIPFarEndNoiseReduction { eATVIPFarEndNoiseReduction_Enable = 0, eATVIPFarEndNoiseReduction_Level, eATVIPFarEndNoiseReduction_AutoEnable }
+    public enum ATVIPVoiceActivityDetection
+    {
+        eATVIPVoiceActivityDetection_Enable = 0, eATVIPVoiceActivityDetection_ThresholdMode, eATVIPVoiceActivityDetection_PresetVoice,
+        eATVIPVoiceActivityDetection_PresetEnvironment, eATVIPVoiceActivityDetection_MuteDelay, eATVIPVoiceActivityDetection_PresetMicrophone
+    }
+    public enum ATVIPVoiceActivityDetectionV2 { eATVIPVoiceActivityDetectionV2_Enable = 0 }
     public enum ATVIPVoiceFX
     {
         eATVIPVoiceFX_Enable = 0, eATVIPVoiceFX_FormantFreq1 = 1, eATVIPVoiceFX_FormantFreq2 = 2, eATVIPVoiceFX_FormantFreq3 = 3,

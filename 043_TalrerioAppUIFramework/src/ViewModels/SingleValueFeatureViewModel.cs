@@ -83,10 +83,13 @@ namespace Talrerio.App.UI.Framework.ViewModels
             Value = value;
         }
 
-        private void OnValueChanged(object parameters)
+        /// <summary>
+        /// An event that carries no value (as the sound engine's) is read back from the feature.
+        /// </summary>
+        private async void OnValueChanged(object parameters)
         {
-            if (parameters is IPropertyChangedEvent e && e.GetEffectParameterId() == effectId && e.GetValue() is T value)
-                ShowDeviceValue(value);
+            if (parameters is IPropertyChangedEvent e && e.GetEffectParameterId() == effectId)
+                ShowDeviceValue(e.GetValue() is T value ? value : await valueFeature.GetValueAsync<T>(effectId));
         }
 
         public override void OnDispose(bool isDisposing)

@@ -46,10 +46,17 @@ namespace Talrerio.App.UI.Framework.ViewModels
             IsEnabled = await feature.IsEnabledAsync();
         }
 
-        protected virtual void OnToggled(object parameters)
+        /// <summary>
+        /// An event that carries no value (as the sound engine's) is read back from the feature.
+        /// </summary>
+        protected virtual async void OnToggled(object parameters)
         {
-            if (parameters is IPropertyChangedEvent propertyChangedEvent && propertyChangedEvent.GetValue() is bool enabled)
+            if (!(parameters is IPropertyChangedEvent propertyChangedEvent))
+                return;
+            if (propertyChangedEvent.GetValue() is bool enabled)
                 IsEnabled = enabled;
+            else
+                await SyncSettings();
         }
 
         private async void Toggle()

@@ -30,6 +30,10 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
             featureEnrichers["ScoutFeatureId"] = new ScoutModeFeatureEnricher();
             featureEnrichers["MicSVMFeatureId"] = new MicSmartVolumeFeatureEnricher();
             featureEnrichers["NoiseReductionFeatureId"] = new NoiseReductionFeatureEnricher();
+            featureEnrichers["FarEndNoiseReductionFeatureId"] = new NoiseReductionFeatureEnricher("FarEndNoiseReductionFeatureId",
+                "FarEndNoiseReductionEffectParameterId", "FarEndNoiseReductionAutoEnabledEffectParameterId");
+            featureEnrichers["VoiceActivityDetectionFeatureId"] = new VoiceActivityDetectionFeatureEnricher();
+            featureEnrichers["VoiceActivityDetectionV2FeatureId"] = new VoiceActivityDetectionFeatureEnricher();
             featureEnrichers["VoiceFxFeatureId"] = new VoiceFxFeatureEnricher();
             featureEnrichers["MicEqFeatureId"] = new MicEqFeatureEnricher();
             featureEnrichers["AECFeatureId"] = new AECFeatuerEnricher();

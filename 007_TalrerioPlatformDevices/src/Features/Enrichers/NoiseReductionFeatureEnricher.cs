@@ -5,15 +5,34 @@ using System.Collections.Generic;
 
 namespace Talrerio.Platform.Devices.Features.Enrichers
 {
+    /// <summary>
+    /// Builds noise reduction: the near-end one by default, the far-end one from its own ids. Both
+    /// have a strength and, where the store keys it, an auto-adjust switch.
+    /// </summary>
     public class NoiseReductionFeatureEnricher : AbstractFeatureEnricher
     {
+        private readonly string noiseReductionFeatureId;
+        private readonly string strengthParameterId;
+        private readonly string autoEnabledParameterId;
+
+        public NoiseReductionFeatureEnricher() : this("NoiseReductionFeatureId", "NoiseReductionEffectParameterId", "NoiseReductionAutoEnabledEffectParameterId")
+        {
+        }
+
+        public NoiseReductionFeatureEnricher(string featureId, string strengthParameterId, string autoEnabledParameterId)
+        {
+            noiseReductionFeatureId = featureId;
+            this.strengthParameterId = strengthParameterId;
+            this.autoEnabledParameterId = autoEnabledParameterId;
+        }
+
         public override IFeature EnrichUndetermined(FeatureEnrichTarget target, string featureId)
         {
             var config = new SimpleToggleableFeatureEnrichConfig()
             {
                 Target = target,
-                FeatureId = "NoiseReductionFeatureId",
-                TogglePropKey = target.DeviceRepo.GetKey("NoiseReductionFeatureId",
+                FeatureId = noiseReductionFeatureId,
+                TogglePropKey = target.DeviceRepo.GetKey(noiseReductionFeatureId,
                     DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature),
                 EffectParamConfigs = new List<SimpleEffectParamConfig>()
                 {
@@ -22,13 +41,19 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
                         // Strength runs from 0 to 1 in steps of 0.01, which gives 101 positions.
                         // The default is 0.5.
                         EffectParamRangeConfig = new EffectParameterRangeConfig<float>(0, 1, 0.01f, 0.5f),
-                        EffectParameterId = "NoiseReductionEffectParameterId",
-                        EffectParamPropKey = target.DeviceRepo.GetKey("NoiseReductionEffectParameterId",
+                        EffectParameterId = strengthParameterId,
+                        EffectParamPropKey = target.DeviceRepo.GetKey(strengthParameterId,
                             DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature)
                     },
                 }
             };
-            return FeatureEnricherUtils.EnrichSimpleToggleableFeature(config);
+            var feature = FeatureEnricherUtils.EnrichSimpleToggleableFeature<BasicValueToggleableFeature>(config);
+            var autoEnabledKey = target.DeviceRepo.GetKey(autoEnabledParameterId, DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
+            if (autoEnabledKey != null)
+            {
+                feature.AddEffectParameter(new ByValueEffectParameter<bool>(target.DeviceEndpoint, target.DeviceRepo, autoEnabledParameterId, autoEnabledKey));
+            }
+            return feature;
         }
     }
 }

@@ -68,6 +68,21 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             //VIP Noise Reduction Effect
             {"NoiseReductionFeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_NoiseReduction, (uint)VellaZa.ATVIPNoiseReduction.eATVIPNoiseReduction_Enable)},
             {"NoiseReductionEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_NoiseReduction, (uint)VellaZa.ATVIPNoiseReduction.eATVIPNoiseReduction_Temp_Level)},
+            {"NoiseReductionAutoEnabledEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_NoiseReduction, (uint)VellaZa.ATVIPNoiseReduction.eATVIPNoiseReduction_AutoEnable)},
+
+            //VIP Far End Noise Reduction Effect
+            {"FarEndNoiseReductionFeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReduction, (uint)VellaZa.ATVIPFarEndNoiseReduction.eATVIPFarEndNoiseReduction_Enable)},
+            {"FarEndNoiseReductionEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReduction, (uint)VellaZa.ATVIPFarEndNoiseReduction.eATVIPFarEndNoiseReduction_Level)},
+            {"FarEndNoiseReductionAutoEnabledEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReduction, (uint)VellaZa.ATVIPFarEndNoiseReduction.eATVIPFarEndNoiseReduction_AutoEnable)},
+
+            //VIP Voice Activity Detection Effect
+            {"VoiceActivityDetectionFeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_VoiceActivityDetection, (uint)VellaZa.ATVIPVoiceActivityDetection.eATVIPVoiceActivityDetection_Enable)},
+            {"VoiceActivityDetectionThresholdModeEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_VoiceActivityDetection, (uint)VellaZa.ATVIPVoiceActivityDetection.eATVIPVoiceActivityDetection_ThresholdMode)},
+            {"VoiceActivityDetectionPresetVoiceEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_VoiceActivityDetection, (uint)VellaZa.ATVIPVoiceActivityDetection.eATVIPVoiceActivityDetection_PresetVoice)},
+            {"VoiceActivityDetectionPresetEnvironmentEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_VoiceActivityDetection, (uint)VellaZa.ATVIPVoiceActivityDetection.eATVIPVoiceActivityDetection_PresetEnvironment)},
+            {"VoiceActivityDetectionMuteDelayEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_VoiceActivityDetection, (uint)VellaZa.ATVIPVoiceActivityDetection.eATVIPVoiceActivityDetection_MuteDelay)},
+            {"VoiceActivityDetectionPresetMicrophoneEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_VoiceActivityDetection, (uint)VellaZa.ATVIPVoiceActivityDetection.eATVIPVoiceActivityDetection_PresetMicrophone)},
+            {"VoiceActivityDetectionV2FeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_VoiceActivityDetectionV2, (uint)VellaZa.ATVIPVoiceActivityDetectionV2.eATVIPVoiceActivityDetectionV2_Enable)},
 
             //VIP Microphone Smart Volume Effect
             {"MicSVMFeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_MicSmartVolume, (uint)VellaZa.ATVipMicSmartVolume.eATVipMicSmartVolume_Enable)},

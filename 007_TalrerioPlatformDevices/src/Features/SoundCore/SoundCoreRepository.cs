@@ -70,6 +70,10 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             SndCoreSetDict[_etFeature.eFeature_LEDControl] = (ref _stParam param, uint val) => { param.paramId.paramIdLEDControl = (_etParamLEDControl)val; };
             SndCoreSetDict[_etFeature.eFeature_Effects_VIP_MicEQ] = (ref _stParam param, uint val) => { param.paramId.paramIdVIP_MicEQ = (_etParamVIP_MicEQ)val; };
             SndCoreSetDict[_etFeature.eFeature_Miscellaneous] = (ref _stParam param, uint val) => { param.paramId.paramIdMiscellaneous = (_etParamMiscellaneous)val; };
+            // The comms kit's voice features have no parameter enum of their own in the union.
+            SndCoreSetDict[_etFeature.eFeature_Effects_VIP_FarEndNoiseReduction] = (ref _stParam param, uint val) => { param.paramId.paramIdDummy = (_etParam)val; };
+            SndCoreSetDict[_etFeature.eFeature_Effects_VIP_VoiceActivityDetection] = (ref _stParam param, uint val) => { param.paramId.paramIdDummy = (_etParam)val; };
+            SndCoreSetDict[_etFeature.eFeature_Effects_VIP_VoiceActivityDetectionV2] = (ref _stParam param, uint val) => { param.paramId.paramIdDummy = (_etParam)val; };
         }
 
         /// <summary>
