@@ -74,6 +74,17 @@ namespace Talrerio.Platform.Profiles.Tests
             Assert.Throws<InvalidOperationException>(() => manager.DeleteProfile("music"));
         }
 
+        [Fact]
+        public void FirmwareProfileIsSavedAsOneJsonFile()
+        {
+            var device = new Device(null, null) { DeviceName = "Dev" + Guid.NewGuid().ToString("N") };
+            var locator = new TempFolderLocator();
+            var night = new FirmwareProfile.ProfileManager(device, locator).SaveNewProfile("Night.json", "night", "Night", "", "", "", "");
+
+            Assert.Equal("Night.json", Path.GetFileName(night.FilePath));
+            Assert.Equal("Night", new FirmwareProfile.ProfileManager(device, locator).GetProfileList().Single(p => p.Id == "night").Name);
+        }
+
         /// <summary>A demo render endpoint, as the device layer builds it, with the given features.</summary>
         static Device DemoDevice(params string[] featureIds)
         {

@@ -83,15 +83,25 @@ namespace Talrerio.Platform.Storage.Tests
             var service = new MicEqPresetService(device, SectionIds.VoiceEq, feature);
             service.LoadPresets(WriteEqFactory(SectionIds.VoiceEq));
 
-            service.SetPreset("Rock");
-            service.AddCustomPreset("Mine");
-
             var settings = UserManager.Instance.UserSettingsIO;
+            settings.SetSelectedEQPreset(device.DeviceName, "Flat");
+            service.SetPreset("Rock");
+            Assert.Equal("Rock", settings.GetSelectedMicEq(device.DeviceName));
+
+            // Adding a mic preset selects it as the mic EQ and leaves the speaker selection alone.
+            service.AddCustomPreset("Mine");
             Assert.Equal(Rock, Bands(feature, MicEqEffect));
             Assert.Equal(Flat, Bands(feature, EqEffect));
-            Assert.Equal("Rock", settings.GetSelectedMicEq(device.DeviceName));
-            Assert.Equal("Mine", settings.GetCustomPresets<EqSettings>(device.DeviceName, SectionIds.VoiceEq).Presets.Single().Name);
+            var mine = settings.GetCustomPresets<EqSettings>(device.DeviceName, SectionIds.VoiceEq).Presets.Single();
+            Assert.Equal("Mine", mine.Name);
+            Assert.Equal(mine.Id, settings.GetSelectedMicEq(device.DeviceName));
+            Assert.Equal("Flat", settings.GetSelectedEQPreset(device.DeviceName));
             Assert.Null(settings.GetCustomPresets<EqSettings>(device.DeviceName, SectionIds.SpeakerEq));
+
+            // A new mic service starts from the mic selection.
+            var reloaded = new MicEqPresetService(device, SectionIds.VoiceEq, feature);
+            reloaded.LoadPresets(WriteEqFactory(SectionIds.VoiceEq));
+            Assert.Equal(mine.Id, reloaded.CurrentPresetId);
         }
 
         [Fact]

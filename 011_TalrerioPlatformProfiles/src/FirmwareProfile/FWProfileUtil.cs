@@ -68,8 +68,16 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
             return "";
         }
 
+        /// <summary>
+        /// The name with invalid file name characters replaced and without a ".json" extension:
+        /// the profile managers add it.
+        /// </summary>
         public static string GenerateProperProfileFileName(this string name)
         {
+            if (name.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
+            {
+                name = name.Substring(0, name.Length - ".json".Length);
+            }
             foreach (char c in Path.GetInvalidFileNameChars())
             {
                 name = name.Replace(c, '_');

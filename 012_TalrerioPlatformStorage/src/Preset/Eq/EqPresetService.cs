@@ -100,7 +100,7 @@ namespace Talrerio.Platform.Storage.Preset.Eq
 
             // The last selection is read before the presets so that FindClosestPresetId can prefer
             // it when matching.
-            lastPresetSetByUser = UserManager.Instance.UserSettingsIO.GetSelectedEQPreset(this.device.DeviceName);
+            lastPresetSetByUser = GetSelectedPreset();
             this.strFactoryPresetPath = factoryPresetPath; 
 
             ReadPresetsFromFile(strFactoryPresetPath);
@@ -311,6 +311,11 @@ namespace Talrerio.Platform.Storage.Preset.Eq
                 //lastly mark that this preset is the one that the user currently is using. 
                 SetSelectedPreset(tempValues);
             }
+        }
+
+        protected virtual string GetSelectedPreset()
+        {
+            return UserManager.Instance.UserSettingsIO.GetSelectedEQPreset(this.device.DeviceName);
         }
 
         protected virtual void SetSelectedPreset(List<float> tempValues = null)
@@ -554,7 +559,7 @@ namespace Talrerio.Platform.Storage.Preset.Eq
             }
 
             this.lastPresetSetByUser = presetId;
-            UserManager.Instance.UserSettingsIO.SetSelectedEQPreset(this.device.DeviceName, this.lastPresetSetByUser);
+            SetSelectedPreset();
         }
 
         /// <summary>
@@ -857,7 +862,7 @@ namespace Talrerio.Platform.Storage.Preset.Eq
         public void ClearLastPresetOption(string strFallbackPreset = INVALID_LAST_EQ_PRESET)
         {
             this.lastPresetSetByUser = strFallbackPreset;
-            UserManager.Instance.UserSettingsIO.SetSelectedEQPreset(this.device.DeviceName, this.lastPresetSetByUser);
+            SetSelectedPreset();
         }
 
         /// <summary>
@@ -1130,7 +1135,7 @@ namespace Talrerio.Platform.Storage.Preset.Eq
                 if (string.IsNullOrEmpty(this.lastPresetSetByUser))
                 {
                     this.lastPresetSetByUser = eqConfig[0].Id;
-                    UserManager.Instance.UserSettingsIO.SetSelectedEQPreset(device.DeviceName, this.lastPresetSetByUser);
+                    SetSelectedPreset();
 
                     //usually cant be in bPresetDirty state and this preset is no longer existing
                     this.bPresetDirty = false;
@@ -1149,7 +1154,7 @@ namespace Talrerio.Platform.Storage.Preset.Eq
                 // A matched preset becomes the persisted selection and clears the dirty state, so
                 // the next SetPreset will not overwrite it.
                 this.lastPresetSetByUser = presetId;
-                UserManager.Instance.UserSettingsIO.SetSelectedEQPreset(device.DeviceName, this.lastPresetSetByUser);
+                SetSelectedPreset();
                 this.bPresetDirty = false;
             }
 

@@ -22,6 +22,11 @@ namespace Talrerio.Platform.Storage.Preset.Eq
             EqEffectId = "MicEqBandLevelEffectParameterId";
         }
 
+        protected override string GetSelectedPreset()
+        {
+            return UserManager.Instance.UserSettingsIO.GetSelectedMicEq(device.DeviceName);
+        }
+
         protected override void SetSelectedPreset(List<float> tempValues = null)
         {
             // Stores lastPresetSetByUser and ignores tempValues.
