@@ -1,7 +1,8 @@
 // Stand-in for the native legacy mixer library (Platform\MalLgcy.dll), the device side of
 // CTMalLgcyLibrary: keeps endpoint levels, mutes, mic boost levels, AGC states and monitoring
-// controls in memory and calls the registered callbacks when a value changes; the audio endpoints
-// it reports are the ones put in AudioEndpoints, the first render one being the default playback.
+// controls in memory and calls the registered callbacks (one per open mic boost or AGC handle)
+// when a value changes; the audio endpoints it reports are the ones put in AudioEndpoints, the
+// first render one being the default playback.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -33,6 +34,9 @@ namespace MalLgcy
             public CTMalLgcyLibrary.PFNCTREGISTERCONTROLCHANGEPROC Proc;
             public CTMalLgcyLibrary.PFNCTREGISTERVOLUMEPROC VolumeProc;
             public IntPtr UserData;
+            // A mic boost or AGC handle: the control it opened; a control: its open handles.
+            public Node Control;
+            public readonly List<Node> Opens = new List<Node>();
         }
 
         private readonly Dictionary<string, Endpoint> endpoints = new Dictionary<string, Endpoint>();
@@ -88,7 +92,7 @@ namespace MalLgcy
             var data = new CTMalLgcyLibrary.CTREGISTERCONTROLCHANGEPROC_DATA { lpcwszAudEndpointID = node.EndpointId, subtypePart = subtype, guidEventContext = context };
             IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(data));
             Marshal.StructureToPtr(data, p, false);
-            if (node.Proc != null) node.Proc(p, node.UserData);
+            foreach (Node open in node.Opens.ToArray()) open.Proc?.Invoke(p, open.UserData);
             foreach (var reg in monitorRegistrations.Values)
                 if (reg.Subtype == subtype && reg.Name == node.Name && reg.EndpointId == node.EndpointId) reg.Proc(p, reg.UserData);
             Marshal.DestroyStructure(p, typeof(CTMalLgcyLibrary.CTREGISTERCONTROLCHANGEPROC_DATA));
@@ -259,18 +263,25 @@ namespace MalLgcy
         private R Open(Dictionary<string, Node> kind, Sub subtype, string endpointId, uint index, CTMalLgcyLibrary.PFNCTREGISTERCONTROLCHANGEPROC proc, int userData, ref IntPtr handle)
         {
             string key = endpointId + "#" + index;
-            Node node;
-            if (!kind.TryGetValue(key, out node)) kind[key] = node = new Node { EndpointId = endpointId, Subtype = subtype, Level = BoostMinimum };
-            node.Proc = proc;
-            node.UserData = new IntPtr(userData);
-            handle = Add(node);
+            Node control;
+            if (!kind.TryGetValue(key, out control)) kind[key] = control = new Node { EndpointId = endpointId, Subtype = subtype, Level = BoostMinimum };
+            var open = new Node { EndpointId = endpointId, Subtype = subtype, Proc = proc, UserData = new IntPtr(userData), Control = control };
+            control.Opens.Add(open);
+            handle = Add(open);
             return R.CTAUDENDPOINTRESULT_Success;
         }
 
         private R Close(IntPtr handle)
         {
-            return nodes.Remove(handle.ToInt32()) ? R.CTAUDENDPOINTRESULT_Success : R.CTAUDENDPOINTRESULT_NotFound;
+            Node open = Find(handle);
+            if (open == null) return R.CTAUDENDPOINTRESULT_NotFound;
+            open.Control?.Opens.Remove(open);
+            nodes.Remove(handle.ToInt32());
+            return R.CTAUDENDPOINTRESULT_Success;
         }
+
+        // The control a mic boost or AGC handle opened.
+        private R WithControl(IntPtr handle, Action<Node> action) { return WithNode(handle, n => action(n.Control ?? n)); }
 
         public R OpenKsNodeTypeVolumeOfAudioEndpoint(string endpointId, uint index, CTMalLgcyLibrary.PFNCTREGISTERCONTROLCHANGEPROC proc, int userData, ref IntPtr handle) { return Open(boosts, Sub.CTPARTSUBTYPE_VolumeOfAudioEndpoint, endpointId, index, proc, userData, ref handle); }
 
@@ -286,7 +297,7 @@ namespace MalLgcy
         public R GetLevelOfKsNodeTypeVolumeOfAudioEndpoint(IntPtr handle, bool scalar, ref float level)
         {
             float l = 0f;
-            R r = WithNode(handle, n => l = n.Level);
+            R r = WithControl(handle, n => l = n.Level);
             level = l;
             return r;
         }
@@ -294,7 +305,7 @@ namespace MalLgcy
         public R SetLevelOfKsNodeTypeVolumeOfAudioEndpoint(IntPtr handle, bool scalar, float level, ref Guid eventContext)
         {
             Guid context = eventContext;
-            return WithNode(handle, n => { if (n.Level != level) { n.Level = level; NotifyControl(n, n.Subtype, context); } });
+            return WithControl(handle, n => { if (n.Level != level) { n.Level = level; NotifyControl(n, n.Subtype, context); } });
         }
 
         public R OpenKsNodeTypeAutoGainControlOfAudioEndpoint(string endpointId, uint index, CTMalLgcyLibrary.PFNCTREGISTERCONTROLCHANGEPROC proc, int userData, ref IntPtr handle) { return Open(agcs, Sub.CTPARTSUBTYPE_AutoGainControlOfAudioEndpoint, endpointId, index, proc, userData, ref handle); }
@@ -304,7 +315,7 @@ namespace MalLgcy
         public R GetStateOfKsNodeTypeAutoGainControlOfAudioEndpoint(IntPtr handle, ref bool agc)
         {
             bool s = false;
-            R r = WithNode(handle, n => s = n.State);
+            R r = WithControl(handle, n => s = n.State);
             agc = s;
             return r;
         }
@@ -312,7 +323,7 @@ namespace MalLgcy
         public R SetStateOfKsNodeTypeAutoGainControlOfAudioEndpoint(IntPtr handle, bool agc, ref Guid eventContext)
         {
             Guid context = eventContext;
-            return WithNode(handle, n => { if (n.State != agc) { n.State = agc; NotifyControl(n, n.Subtype, context); } });
+            return WithControl(handle, n => { if (n.State != agc) { n.State = agc; NotifyControl(n, n.Subtype, context); } });
         }
 
         private R FindEndpoint(Predicate<MalcolmLegacy.CTAUDENDPOINT> match, ref MalcolmLegacy.CTAUDENDPOINT endpoint)

@@ -1,6 +1,6 @@
 // Stand-in for the Fentetia audio engine's interface (the installed engine is not rebuilt here): it keeps the
-// profiles, active profile, master enables and demo mode set on it (its spectrum stays silent), shared by every instance in the
-// process as the one engine of the machine would be.
+// profiles, active profile, master enables, engine version (2.0 and Home Theater at start) and demo mode set on it
+// (its spectrum stays silent), shared by every instance in the process as the one engine of the machine would be.
 using System;
 using System.Linq;
 
@@ -23,13 +23,14 @@ namespace Fentetia.Interop
         private static readonly string[] Names = { "Movie", "Music", "Game", "Voice", "Custom 1", "Custom 2" };
         private static int activeProfile;
         private static bool demoMode;
-        private static readonly MasterEnables masterEnables = MasterEnables.MeHomeTheater;
+        private static MasterEnables masterEnables = MasterEnables.MeHomeTheater;
+        private static Version version = new Version(2, 0);
         private static readonly float[] spectrum = new float[16];
 
         /// <summary>Raised when a profile is renamed (by the profile editor).</summary>
         public static event EventHandler ProfilesChanged;
 
-        public Version Version { get { return new Version(2, 0); } }
+        public Version Version { get { lock (Sync) return version; } set { lock (Sync) version = value; } }
 
         public int ActiveProfile
         {
@@ -43,7 +44,7 @@ namespace Fentetia.Interop
 
         public bool DemoMode { get { lock (Sync) return demoMode; } set { lock (Sync) demoMode = value; } }
 
-        public MasterEnables MasterEnables { get { lock (Sync) return masterEnables; } }
+        public MasterEnables MasterEnables { get { lock (Sync) return masterEnables; } set { lock (Sync) masterEnables = value; } }
 
         public ProfileInfo[] GetProfiles()
         {
