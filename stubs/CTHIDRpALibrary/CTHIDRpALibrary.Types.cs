@@ -118,7 +118,8 @@ namespace CTHIDRpALibrary
     public struct CTHIDGENERALCONTROL_MacroKeyMap
     {
         public uint dwMacroIndex;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)] public byte[] bDataArray;
+        // A whole raw macro as the macro recorder packs it (2048 bytes).
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2048)] public byte[] bDataArray;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
@@ -1560,13 +1561,14 @@ namespace CTHIDRpALibrary
         SETGENERALCONTROL_Msg_MacroOnOff,
         CTHIDRPA_SETGENERALCONTROLMSG_LED_V2GROUP_RGBSETTINGS,
         STND_SetControl_AudioProfile,
-        SETGENERALCONTROL_MacroKeyMap,
         SetKeyboard_PollingRate,
         // Further names 040 uses.
         CTHIDGENERALCONTROLPROCMSG_SetMacroKeyAssignment,
         CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset,
         // 008's MacrosMgr names the message HIDControl sends as SETGENERALCONTROL_Msg_MacroKeyAssignment.
-        SETGENERALCONTROL_SetMacroKeyAssignment = SETGENERALCONTROL_Msg_MacroKeyAssignment
+        SETGENERALCONTROL_SetMacroKeyAssignment = SETGENERALCONTROL_Msg_MacroKeyAssignment,
+        // and the macro key map message as SETGENERALCONTROL_Msg_MacroKeyMap.
+        SETGENERALCONTROL_MacroKeyMap = SETGENERALCONTROL_Msg_MacroKeyMap
     }
 
     public enum STND_Button_ID : uint
@@ -1576,7 +1578,7 @@ namespace CTHIDRpALibrary
 
     public enum STND_Button_Mask : uint
     {
-        STND_Button_SuperXfi = 0,
+        STND_Button_SuperXfi = 1 << (int)STND_Button_ID.STND_Button_SuperXfi,
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]

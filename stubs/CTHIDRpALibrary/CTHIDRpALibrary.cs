@@ -3,6 +3,7 @@
 // set on it and returns them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -61,17 +62,60 @@ namespace CTHIDRpALibrary
     {
         private const uint S_OK = 0, E_FAIL = 0x80004005;
 
-        // Set message and block, and the Get message and block that read it back.
-        private static readonly (Enum set, Type setBlock, Enum get, Type getBlock)[] pairs =
+        // Set message and block, the Get message and block that read it back, and the fields both blocks
+        // name that pick the slot, key or profile the value is kept for.
+        private static readonly (Enum set, Type setBlock, Enum get, Type getBlock, string keys)[] pairs =
         {
-            (SETDEVICECONTROL_Msg.CT_HIDControl_SetTalrerioLedActiveSlot, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot), GETDEVICECONTROL_Msg.CT_HIDControl_GetTalrerioLedActiveSlot, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot)),
-            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_TalrerioLedPattern, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedPattern), GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetTalrerioLedPattern, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedPattern)),
-            (SETDEVICECONTROL_Msg.CT_HIDControl_SetTalrerioLedState, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedState), GETDEVICECONTROL_Msg.CT_HIDControl_GetTalrerioLedState, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedState)),
-            (SETDEVICECONTROL_Msg.CT_HIDControl_SetAutoSleepMode, typeof(SETDEVICECONTROLPARAM_SetAutoSleepMode), GETDEVICECONTROL_Msg.CT_HIDControl_GetAutoSleepMode, typeof(GETDEVICECONTROLPARAM_GetAutoSleepMode)),
-            (SETDEVICECONTROL_Msg.CT_HIDControl_SetAudioPromptControl, typeof(SETDEVICECONTROLPARAM_SetAudioPromptControl), GETDEVICECONTROL_Msg.CT_HIDControl_GetAudioPromptControl, typeof(GETDEVICECONTROLPARAM_GetAudioPromptControl)),
-            (SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_SetLedV2Settings, typeof(SETGENERALCONTROLPARAM_SetLedV2Settings), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings)),
-            (SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, typeof(SETGENERALCONTROLPARAM_SetMacroKeyAssignment), GETGENERALCONTROL_Msg.GETGENERALCONTROL_GetMacroKeyAssignment, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment)),
+            (SETDEVICECONTROL_Msg.CT_HIDControl_SetTalrerioLedActiveSlot, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot), GETDEVICECONTROL_Msg.CT_HIDControl_GetTalrerioLedActiveSlot, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot), ""),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_TalrerioLedPattern, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedPattern), GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetTalrerioLedPattern, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedPattern), "dwIndexSlotProfile"),
+            (SETDEVICECONTROL_Msg.CT_HIDControl_SetTalrerioLedState, typeof(SETDEVICECONTROLPARAM_SetTalrerioLedState), GETDEVICECONTROL_Msg.CT_HIDControl_GetTalrerioLedState, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedState), ""),
+            (SETDEVICECONTROL_Msg.CT_HIDControl_SetAutoSleepMode, typeof(SETDEVICECONTROLPARAM_SetAutoSleepMode), GETDEVICECONTROL_Msg.CT_HIDControl_GetAutoSleepMode, typeof(GETDEVICECONTROLPARAM_GetAutoSleepMode), ""),
+            (SETDEVICECONTROL_Msg.CT_HIDControl_SetAudioPromptControl, typeof(SETDEVICECONTROLPARAM_SetAudioPromptControl), GETDEVICECONTROL_Msg.CT_HIDControl_GetAudioPromptControl, typeof(GETDEVICECONTROLPARAM_GetAudioPromptControl), ""),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_TALRERIOLEDSLOTPROFILENAME, typeof(CTHIDDEVICECONTROL_TalrerioLedSlotProfileName), GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTPROFILENAME, typeof(CTHIDDEVICECONTROL_TalrerioLedSlotProfileName), "dwIndex"),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_PROFILENAME, typeof(CTHIDDEVICECONTROL_ProfileName), GETDEVICECONTROL_Msg.CT_HIDControl_GetProfileIDMainName, typeof(CTHIDDEVICECONTROL_ProfileName), "dwIndex"),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_SetProfileInfo, typeof(SETDEVICECONTROLPARAM_SetProfileInfo), GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetProfileInfo, typeof(GETDEVICECONTROLPARAM_GetProfileInfo), "paramProfileTypeID,bIndex"),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_SetActiveProfile, typeof(SETDEVICECONTROLPARAM_SetActiveProfile), GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetActiveProfile, typeof(GETDEVICECONTROLPARAM_GetActiveProfile), "paramProfileTypeID"),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_SetProfileVisibility, typeof(GETDEVICECONTROLPARAM_GetProfileVisibility), GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetProfileVisibility, typeof(GETDEVICECONTROLPARAM_GetProfileVisibility), "paramProfileTypeID,bIndex"),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_LedPatternPeriodTiming, typeof(CTHIDDEVICECONTROL_TalrerioLedPatternTiming), GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_LedPatternPeriodTiming, typeof(CTHIDDEVICECONTROL_TalrerioLedPatternTiming), "patternLed_,dwIndexSlotProfile"),
+            (SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_LedPatternDirection, typeof(CTHIDDEVICECONTROL_TalrerioLedPatternDirection), GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_LedPatternDirection, typeof(CTHIDDEVICECONTROL_TalrerioLedPatternDirection), "patternLed_,dwIndexSlotProfile"),
+            (SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_SetLedV2Settings, typeof(SETGENERALCONTROLPARAM_SetLedV2Settings), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), ""),
+            (SETGENERALCONTROL_Msg.CT_DEVICECONTROL_SetLedsV2, typeof(SETGENERALCONTROLPARAM_SetLedV2Settings), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), ""),
+            (SETGENERALCONTROL_Msg.CTHIDRPA_SETGENERALCONTROLMSG_LED_V2GROUP_RGBSETTINGS, typeof(SETGENERALCONTROLPARAM_SetLedV2Settings), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), ""),
+            // 040 sends its LED V2 settings as message 12.
+            ((SETGENERALCONTROL_Msg)12u, typeof(SETGENERALCONTROLPARAM_SetLedV2Settings), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), ""),
+            (SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, typeof(SETGENERALCONTROLPARAM_SetMacroKeyAssignment), GETGENERALCONTROL_Msg.GETGENERALCONTROL_GetMacroKeyAssignment, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment), "dwMacroIndex"),
+            (SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_MacroKeyMap, typeof(CTHIDGENERALCONTROL_MacroKeyMap), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_MacroKeyMap, typeof(CTHIDGENERALCONTROL_MacroKeyMap), "dwMacroIndex"),
+            (SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_MacroOnOff, typeof(CTHIDGENERALCONTROL_Data), GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_MacroOnOff, typeof(CTHIDGENERALCONTROL_Data), ""),
+            (SETGENERALCONTROL_Msg.STND_SetControl_AudioProfile, typeof(CTHIDGENERALCONTROL_Data), GETGENERALCONTROL_Msg.STND_GetControl_AudioProfile, typeof(CTHIDGENERALCONTROL_Data), ""),
+            (SETGENERALCONTROL_Msg.SetKeyboard_PollingRate, typeof(CTHIDGENERALCONTROL_SetData), GETGENERALCONTROL_Msg.GetKeyboard_PollingRate, typeof(CTHIDGENERALCONTROL_GetData), ""),
         };
+
+        // Get fields filled from a Set field of another name.
+        private static readonly Dictionary<string, string> sourceOf = new Dictionary<string, string>
+        {
+            { "activeGlobalLedPattern", "patternLed" },
+            { "bDefaultCustom1Category7", "bCategory" },
+            { "bCustomization1Subcategory7", "bSubCategory" },
+        };
+
+        // The LED V2 fields a Set leaves as they were when its fIgnore flag is on.
+        private static readonly Dictionary<string, string[]> ignoredBy = new Dictionary<string, string[]>
+        {
+            { "fIgnoreProfileID", new[] { "dwProfileIDMain", "dwProfileIDSub" } },
+            { "fIgnoreMasterLedState", new[] { "dwMasterLedState" } },
+            { "fIgnorePattern", new[] { "patternLed" } },
+            { "fIgnorePatternDirection", new[] { "directionLed" } },
+            { "fIgnorePatternDirectionFlag", new[] { "flagLedPatternDirection" } },
+            { "fIgnorePeriodicTime", new[] { "dwPeriodicTimeInMilliseconds", "dwPeriodicTimeInCyclesPerMinute" } },
+        };
+
+        /// <summary>Profile slots the device reports per profile type.</summary>
+        public byte NumProfiles { get; set; }
+
+        private readonly Dictionary<string, List<LedGroup>> v2Colours = new Dictionary<string, List<LedGroup>>();
+        private readonly Dictionary<string, VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[]> profileData = new Dictionary<string, VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[]>();
+        private readonly Dictionary<DEFINITION_PassThroughDataType, byte[]> passthroughData = new Dictionary<DEFINITION_PassThroughDataType, byte[]>();
+        private uint buttons;
         private readonly Dictionary<string, object> stored = new Dictionary<string, object>();
         private readonly Dictionary<uint, List<LedGroup>> slotColours = new Dictionary<uint, List<LedGroup>>();
         private bool initialized, open;
@@ -142,6 +186,36 @@ namespace CTHIDRpALibrary
                 block.Groups = new List<LedGroup>(groups);
                 return S_OK;
             }
+            switch (msg)
+            {
+                case GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetNumProfile:
+                    Write(lparam, new GETDEVICECONTROLPARAM_GetNumProfile { paramProfileTypeID = Read<GETDEVICECONTROLPARAM_GetNumProfile>(lparam).paramProfileTypeID, bNum = NumProfiles });
+                    return S_OK;
+                case GETDEVICECONTROL_Msg.STND_GetControl_Button:
+                    Write(lparam, new GETDEVICECONTROLPARAM_GetButton { dwButtonBitwiseMask = buttons });
+                    return S_OK;
+                case GETDEVICECONTROL_Msg.STND_GetControl_PassThroughData:
+                    {
+                        var p = Read<GETDEVICECONTROLPARAM_GetPassthroughData>(lparam);
+                        byte[] data;
+                        if (!passthroughData.TryGetValue(p.dwDataType, out data) || data.Length > p.dwTotalBufferSize) return E_FAIL;
+                        Marshal.Copy(data, 0, p.pbBuffer, data.Length);
+                        p.dwDataSize = (uint)data.Length;
+                        Write(lparam, p);
+                        return S_OK;
+                    }
+                case GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetProfileDataEx:
+                    {
+                        var p = Read<GETDEVICECONTROLPARAM_GetProfileDataEx>(lparam);
+                        VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[] commands;
+                        if (!profileData.TryGetValue(p.paramProfileTypeID + "/" + p.bIndex, out commands)) return E_FAIL;
+                        p.dwCount = (uint)commands.Length;
+                        p.arrayVT1728I2CPassthroughSCPCommandParam = new VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[256];
+                        Array.Copy(commands, p.arrayVT1728I2CPassthroughSCPCommandParam, commands.Length);
+                        Write(lparam, p);
+                        return S_OK;
+                    }
+            }
             return ReadBack(msg, lparam);
         }
 
@@ -151,8 +225,41 @@ namespace CTHIDRpALibrary
             ColourBlock block;
             if ((msg == SETDEVICECONTROL_Msg.SET_TALRERIO_LED_COLOUR || msg == SETDEVICECONTROL_Msg.CT_SET_TALRERIO_LED_COLOUR) && colourStructures.TryGetValue(lparam, out block))
                 slotColours[block.Slot] = block.Groups;
+            switch (msg)
+            {
+                case SETDEVICECONTROL_Msg.STND_SetControl_Button:
+                    {
+                        var p = Read<SETDEVICECONTROLPARAM_SetButton>(lparam);
+                        buttons = p.bButtonState != 0 ? buttons | (1u << p.bButtonID) : buttons & ~(1u << p.bButtonID);
+                        break;
+                    }
+                case SETDEVICECONTROL_Msg.STND_SetControl_PassThroughData:
+                    {
+                        var p = Read<SETDEVICECONTROLPARAM_SetPassthroughData>(lparam);
+                        var data = new byte[p.dwDataSize];
+                        Marshal.Copy(p.pbBuffer, data, 0, data.Length);
+                        passthroughData[p.dwDataType] = data;
+                        break;
+                    }
+                case SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_SetProfileDataEx:
+                    {
+                        var p = Read<SETDEVICECONTROLPARAM_SetProfileDataEx>(lparam);
+                        var c = p.collectionVT1728I2CPassthroughSCPCommandParam;
+                        var commands = new VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[c.dwCount];
+                        int size = Marshal.SizeOf(typeof(VT1728I2CPASSTHROUGHSCPCOMMANDPARAM));
+                        for (int i = 0; i < commands.Length; i++) commands[i] = Read<VT1728I2CPASSTHROUGHSCPCOMMANDPARAM>(c.pVT1728I2CPassthroughSCPCommandParamArray + i * size);
+                        profileData[p.paramProfileTypeID + "/" + p.bIndex] = commands;
+                        break;
+                    }
+                case SETDEVICECONTROL_Msg.CT_DEVICECONTROL_FactoryReset:
+                    stored.Clear(); slotColours.Clear(); v2Colours.Clear(); profileData.Clear(); passthroughData.Clear(); buttons = 0;
+                    break;
+            }
             return Keep(msg, lparam);
         }
+
+        private static T Read<T>(IntPtr p) => (T)Marshal.PtrToStructure(p, typeof(T));
+        private static void Write(IntPtr p, object value) => Marshal.StructureToPtr(value, p, false);
 
         public uint GetGeneralControlParam(GETGENERALCONTROL_Msg msg, IntPtr lparam, uint dwFlag) => open ? ReadBack(msg, lparam) : E_FAIL;
         public uint SetGeneralControlParam(SETGENERALCONTROL_Msg msg, IntPtr lparam, uint dwFlag) => open ? Keep(msg, lparam) : E_FAIL;
@@ -162,8 +269,25 @@ namespace CTHIDRpALibrary
             foreach (var pair in pairs)
             {
                 if (!pair.set.Equals(msg)) continue;
-                object param = Marshal.PtrToStructure(lparam, pair.setBlock);
-                stored[Key(pair.get, param)] = param;
+                object param = Marshal.PtrToStructure(lparam, pair.setBlock), before;
+                string key = Key(pair.get, pair.keys, param);
+                bool hasBefore = stored.TryGetValue(key, out before);
+                foreach (var flag in ignoredBy)
+                {
+                    var ignore = pair.setBlock.GetField(flag.Key);
+                    if (ignore == null || !(bool)ignore.GetValue(param)) continue;
+                    foreach (string name in flag.Value)
+                    {
+                        var field = pair.setBlock.GetField(name);
+                        field.SetValue(param, hasBefore ? field.GetValue(before) : Activator.CreateInstance(field.FieldType));
+                    }
+                }
+                stored[key] = param;
+                // LED V2 colour groups: in the colour structure that follows the settings block.
+                ColourBlock block;
+                var ignoreColour = pair.setBlock.GetField("fIgnoreColour");
+                if (ignoreColour != null && !(bool)ignoreColour.GetValue(param) && colourStructures.TryGetValue(lparam + Marshal.SizeOf(pair.setBlock), out block))
+                    v2Colours[key] = new List<LedGroup>(block.Groups);
             }
             return S_OK;
         }
@@ -174,19 +298,29 @@ namespace CTHIDRpALibrary
             {
                 if (!pair.get.Equals(msg)) continue;
                 object param = Marshal.PtrToStructure(lparam, pair.getBlock), from;
-                if (!stored.TryGetValue(Key(msg, param), out from)) return E_FAIL;
+                string key = Key(msg, pair.keys, param);
+                if (!stored.TryGetValue(key, out from)) continue;
                 foreach (var field in pair.getBlock.GetFields())
                 {
-                    var source = pair.setBlock.GetField(field.Name);
-                    if (source != null && source.FieldType == field.FieldType) field.SetValue(param, source.GetValue(from));
+                    string name;
+                    var source = pair.setBlock.GetField(sourceOf.TryGetValue(field.Name, out name) ? name : field.Name);
+                    if (source == null || field.Name.StartsWith("fIgnore")) continue;
+                    object value = source.GetValue(from);
+                    field.SetValue(param, source.FieldType == field.FieldType ? value : Convert.ChangeType(value, field.FieldType));
                 }
                 Marshal.StructureToPtr(param, lparam, false);
+                ColourBlock block;
+                List<LedGroup> groups;
+                if (v2Colours.TryGetValue(key, out groups) && colourStructures.TryGetValue(lparam + Marshal.SizeOf(pair.getBlock), out block))
+                    block.Groups = new List<LedGroup>(groups);
                 return S_OK;
             }
             return E_FAIL;
         }
 
-        private static string Key(Enum msg, object param) => msg.GetType().Name + "." + msg + "/" + (param.GetType().GetField("dwIndexSlotProfile") ?? param.GetType().GetField("dwMacroIndex"))?.GetValue(param);
+        // The Get message (by value, as one message may have several names) and the key fields' values.
+        private static string Key(Enum msg, string keys, object param) => msg.GetType().Name + "." + Convert.ToUInt32(msg) + "/"
+            + string.Join(",", keys.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(k => param.GetType().GetField(k).GetValue(param)));
 
         /// <summary>Values the device reports for SCP queries and passthrough commands.</summary>
         public VT1728MALCOLMSCPQUERYRANGE ScpQueryRange { get; set; }

@@ -8,7 +8,7 @@ namespace Talrerio.Platform.HIDMgr.Tests
     {
         // A 49-LED board (product 12871) in seven zones; the device comes from the stand-in
         // library, opened as the SDK loader would hand it over.
-        class Board : HIDControl
+        internal class Board : HIDControl
         {
             public Board()
             {

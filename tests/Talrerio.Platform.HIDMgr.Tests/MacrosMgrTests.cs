@@ -10,9 +10,9 @@ namespace Talrerio.Platform.HIDMgr.Tests
     {
         // The SDK loader (CTIntrfu.dll) is not on this machine, so the recorder is handed in
         // where the loader would put it.
-        static MacrosMgr Open(out CCTMacroMgr recorder)
+        static MacrosMgr Open(out CCTMacroMgr recorder, HIDControl device = null)
         {
-            var mgr = new MacrosMgr(0x041E, 0x3126, null);
+            var mgr = new MacrosMgr(0x041E, 0x3126, device?.HIDCtrl);
             recorder = new CCTMacroMgr();
             typeof(MacrosMgr).GetField("MacroMgrCtrl", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mgr, recorder);
             Assert.True(mgr.InitializeMacroMgrCtrl(0x041E, 0x3126, ""));
@@ -57,6 +57,38 @@ namespace Talrerio.Platform.HIDMgr.Tests
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void ARecordedMacroSentToAKeyIsKeptWholeAndSwitchedOn()
+        {
+            var board = new HIDControlTests.Board();
+            var mgr = Open(out _, board);
+            mgr.StartRecording(true, false, false);
+            Assert.True(mgr.InsertStep(0, CTMACROMGREVENTACTION.CTMACROMGREVENTACTION_KEYBOARDKEY_DOWN, 0x41, 20));
+            mgr.StopRecording();
+            mgr.SendRecordingToDevice(4, "Macro B");
+            board.SetMacroOnOff(true);
+
+            string path = Path.GetTempFileName();
+            try
+            {
+                // The recorder's own raw macro, as the device was sent it.
+                mgr.strMacroName = "";
+                mgr.ExportToFile(path);
+                Assert.Equal(File.ReadAllBytes(path), board.GetMacroBuffer(4));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+            var function = CTHIDRpALibrary.CTKEYANDBUTTON_FunctionId.CTKEYANDBUTTON_FunctionId_Macro;
+            uint p1 = 0, p2 = 0, p3 = 0, p4 = 0;
+            board.GetMacroKeyAssignment(4, ref function, ref p1, ref p2, ref p3, ref p4);
+            Assert.Equal(CTHIDRpALibrary.CTKEYANDBUTTON_FunctionId.CTBUTTON_FunctionId_UserDefinedSavedMacro, function);
+            Assert.True(board.GetMacroOnOff());
+            board.SetMacroOnOff(false);
+            Assert.False(board.GetMacroOnOff());
         }
 
         [Fact]
