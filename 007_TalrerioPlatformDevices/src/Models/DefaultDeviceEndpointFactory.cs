@@ -12,6 +12,7 @@ using Talrerio.Platform.Devices.PropStore;
 using Talrerio.Platform.Devices.Models.Apo;
 using Talrerio.Platform.Devices.Models.SoundCore;
 using Talrerio.Platform.Devices.Models.CDCDevices;
+using Talrerio.Platform.Devices.Models.HIDDevices;
 
 namespace Talrerio.Platform.Devices.Models
 {
@@ -33,7 +34,8 @@ namespace Talrerio.Platform.Devices.Models
         internal List<IDeviceRepositoryInitializer> DeviceRepositoryInitializers { get; set; } =
             new List<IDeviceRepositoryInitializer>
             {
-                new SoundCoreDeviceRepositoryInitializer(), new ApoDeviceRepositoryInitializer(), new CDCDeviceRepositoryInitializer()
+                new SoundCoreDeviceRepositoryInitializer(), new ApoDeviceRepositoryInitializer(), new CDCDeviceRepositoryInitializer(),
+                new HIDDeviceRepositoryInitializer()
             };
 
         private bool QueryDeviceEndpointId(DeviceEndpoint deviceEndpoint, IMMDevice mmDevice)
@@ -49,6 +51,25 @@ namespace Talrerio.Platform.Devices.Models
 
             deviceEndpoint.DeviceEndpointId = deviceEndpointId;
             return true;
+        }
+
+        /// <summary>
+        /// The state comes from the device, the data flow from its IMMEndpoint interface; a failed
+        /// query leaves the default (render, no state).
+        /// </summary>
+        private void QueryDeviceEndpointDataFlowAndState(DeviceEndpoint deviceEndpoint, IMMDevice mmDevice)
+        {
+            uint deviceState;
+            if (MMDeviceUtils.IsSuccess(mmDevice.GetState(out deviceState)))
+            {
+                deviceEndpoint.DeviceState = deviceState;
+            }
+
+            EDataFlow dataFlow;
+            if (MMDeviceUtils.IsSuccess(((IMMEndpoint)mmDevice).GetDataFlow(out dataFlow)))
+            {
+                deviceEndpoint.DataFlow = dataFlow;
+            }
         }
 
         /// <summary>
@@ -230,6 +251,8 @@ namespace Talrerio.Platform.Devices.Models
                 return null;
             }
 
+            QueryDeviceEndpointDataFlowAndState(deviceEndpoint, mmDevice);
+
             int ret;
             IPropertyStore propStore;
             if (!MMDeviceUtils.IsSuccess(ret = mmDevice.OpenPropertyStore(0, out propStore)))
@@ -266,6 +289,12 @@ namespace Talrerio.Platform.Devices.Models
             }
 
             MMDeviceUtils.ReleaseComObject(propStore);
+
+            // The initializers have marked what they found, so the name and the support state can
+            // be told from it.
+            deviceEndpoint.ProductCodeName = new ProductCodeNameAPOGenerator().GenerateName(deviceEndpoint);
+            deviceEndpoint.IsTalrerioHardware = DeviceEndpointFilter.IsTalrerioHardware(deviceEndpoint.HardwareInfo);
+            deviceEndpoint.IsSupported = CheckSupportState(deviceEndpoint);
 
             return deviceEndpoint;
         }

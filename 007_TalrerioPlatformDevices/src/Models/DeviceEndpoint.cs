@@ -711,7 +711,7 @@ namespace Talrerio.Platform.Devices.Models
             {
                 Logger.Info(String.Format("GetAudioFormat got exception, {0}", ex));
             }
-            return new AudioFormat(channel, validBitRate, bitRate, samplingRate, subFormat);
+            return new AudioFormat(channel, bitRate, validBitRate, samplingRate, subFormat);
         }
 
         /// <summary>

@@ -40,6 +40,12 @@ namespace Talrerio.Platform.Devices.Models.Apo
                 // endpoint's APO info, which must already be set by the query step.
                 PropStoreRepository repository = new PropStoreRepository(deviceEndpoint.DeviceEndpointId, new ApoFeatureChecker(new ApoInfoWrapper(deviceEndpoint)));
                 deviceEndpoint.AddDeviceRepository(Features.DeviceRepositoryType.PropertyStore, repository);
+                // An endpoint the sound core already serves stays a sound core endpoint.
+                if (deviceEndpoint.DefaultDeviceRepository == null)
+                {
+                    deviceEndpoint.DefaultDeviceRepository = repository;
+                    deviceEndpoint.DeviceEndpointType = Features.DeviceEndpointType.Apo;
+                }
                 return true;
             }
             Logger.Info("Device end point " + deviceEndpoint.DeviceEndpointFriendlyName + " is not apo end point.");

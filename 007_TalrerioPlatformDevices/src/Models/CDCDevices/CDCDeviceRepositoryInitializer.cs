@@ -42,6 +42,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                 // The repository is registered under the CDC type only once it is fully set up and
                 // subscribed.
                 deviceEndpoint.AddDeviceRepository(Features.DeviceRepositoryType.CDC, repository);
+                deviceEndpoint.SetCDCAsDeviceDefaultRepository(repository);
                 return true;
             }
             Logger.Info("Device end point " + deviceEndpoint.DeviceEndpointFriendlyName + " is not a supported CDC end point.");

@@ -23,6 +23,12 @@ namespace Talrerio.Platform.Devices.Models.HIDDevices
                 // from the start.
                 hIDDeviceRepository.HIDRepositoryEvent += deviceEndpoint.OnCDCEvent;
                 deviceEndpoint.AddDeviceRepository(DeviceRepositoryType.HID, hIDDeviceRepository);
+                // An endpoint another repository already serves keeps that one as its default.
+                if (deviceEndpoint.DefaultDeviceRepository == null)
+                {
+                    deviceEndpoint.DefaultDeviceRepository = hIDDeviceRepository;
+                    deviceEndpoint.DeviceEndpointType = DeviceEndpointType.HID;
+                }
                 return true;
             }
             else

@@ -19,6 +19,12 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
         private static readonly log4net.ILog Logger = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
 
+        /// <summary>
+        /// Creates the sound core object of a CLSID over COM; settable so another engine can be
+        /// supplied in place of the COM one.
+        /// </summary>
+        internal Func<Guid, object> CreateSoundCore { get; set; } = clsid => Activator.CreateInstance(Type.GetTypeFromCLSID(clsid));
+
         public bool Initialize(DeviceEndpoint deviceEndpoint, IPropertyStore propertyStore)
         {
             // The hardware info lookup runs first, so no COM object is created for unknown models.
@@ -29,6 +35,7 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
                 {
                     Logger.Info($"Device end point {deviceEndpoint.DeviceEndpointFriendlyName} is sound core end point.");
                     InitializeSoundCoreEndpoint(deviceEndpoint, soundCore);
+                    deviceEndpoint.DeviceEndpointType = PropStoreHelper.IsMalcolmSubEndpoint(propertyStore) ? DeviceEndpointType.SoundCoreSub : DeviceEndpointType.SoundCore;
                     return true;
                 }
                 else
@@ -61,8 +68,7 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
                 GuidConverter gc = new GuidConverter();
                 Guid guid = (Guid)gc.ConvertFromString(clsid);
 
-                Type t = Type.GetTypeFromCLSID(guid);
-                object o = Activator.CreateInstance(t);
+                object o = CreateSoundCore(guid);
 
                 soundCore = (ISoundCore)o;
 
@@ -128,6 +134,7 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
             // The repository is registered before the callback, so events arriving through the
             // endpoint can already reach it.
             deviceEndpoint.AddDeviceRepository(DeviceRepositoryType.SoundCore, soundCoreRepository);
+            deviceEndpoint.DefaultDeviceRepository = soundCoreRepository;
 
             IEventNotify eventNotify = (IEventNotify)soundCore;
 
