@@ -543,12 +543,12 @@ namespace Talrerio.Platform.WebService
 
         /// <summary>
         /// Paths are formed by plain concatenation onto these roots, so neither root may end with
-        /// '/', or the result would contain "//". Both come from the host's appSettings keys
-        /// "TalrerioStagingServerUrl" and "TalrerioServerUrl", or are set by the host before a
-        /// request.
+        /// '/', or the result would contain "//". The host's appSettings keys
+        /// "TalrerioStagingServerUrl" and "TalrerioServerUrl", or the host before a request, can
+        /// point them elsewhere.
         /// </summary>
-        public static string StagingServer = ConfigurationManager.AppSettings["TalrerioStagingServerUrl"];
-        public static string ProductionServer = ConfigurationManager.AppSettings["TalrerioServerUrl"];
+        public static string StagingServer = ConfigurationManager.AppSettings["TalrerioStagingServerUrl"] ?? "https://api.stage.talrerio.example/v1";
+        public static string ProductionServer = ConfigurationManager.AppSettings["TalrerioServerUrl"] ?? "https://api.talrerio.example/v1";
         public static bool debug = false;
 
 

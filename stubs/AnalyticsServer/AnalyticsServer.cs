@@ -45,7 +45,13 @@ namespace AnalyticsServer
             {
                 HttpListenerContext ctx;
                 try { ctx = await _listener.GetContextAsync(); } catch { return; }
-                lock (this) { RequestCount++; Handle(ctx); }
+                lock (this)
+                {
+                    RequestCount++;
+                    // A body that is not JSON (or lacks what a path reads) gets an error and serving goes on.
+                    try { Handle(ctx); }
+                    catch (Exception e) { Reply(ctx.Response, e is JsonException ? 400 : 500, new { message = e.Message }, null); }
+                }
             }
         }
 
@@ -84,7 +90,11 @@ namespace AnalyticsServer
             else if (req.HttpMethod == "GET" && seg.Length == 3 && Files.TryGetValue(seg[1] + "/" + seg[2], out file)) { }
             else { status = 404; answer = new { message = "not found" }; }
 
-            var res = ctx.Response;
+            Reply(ctx.Response, status, answer, file);
+        }
+
+        private static void Reply(HttpListenerResponse res, int status, object answer, byte[] file)
+        {
             res.StatusCode = status;
             res.ContentType = file != null ? "application/octet-stream" : "application/json";
             var bytes = file ?? Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));

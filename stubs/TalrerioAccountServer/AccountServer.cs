@@ -1,6 +1,8 @@
 // Stand-in for the Talrerio account service (a sign-in service, not rebuilt): a small HttpListener
 // server on 127.0.0.1 keeping the users and registered products it is given, answering the user and
-// product paths the WebService part calls. Social and SXFI sign-in and password reset are not served.
+// product paths the WebService part calls (a GET of its base address answers 200, for connectivity
+// checks); a product registers only under a SKU of its catalogue, whose name and model it keeps.
+// Social and SXFI sign-in and password reset are not served.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -99,6 +101,7 @@ namespace TalrerioAccountServer
                 string prefix = p.Substring("/products/mappings".Length).TrimStart('/');
                 return new JArray(Mappings.Where(x => ((string)x["modelNumber"] ?? "").StartsWith(prefix)));
             }
+            if (m == "GET" && p == "") return new JObject();
             if (me == null) return 401;
             if (m == "GET" && p == "/users") return Users[me];
             if (m == "PUT" && p == "/users")
@@ -123,10 +126,12 @@ namespace TalrerioAccountServer
             if (m == "POST" && p == "/products/register")
             {
                 string serial = f["serialNumber"];
-                if (string.IsNullOrEmpty(serial) || Products.Values.Any(l => l.Any(x => (string)x["serialNumber"] == serial))) return 400;
+                JObject known = Mappings.FirstOrDefault(x => (string)x["sku"] == f["sku"]);
+                if (string.IsNullOrEmpty(serial) || known == null || Products.Values.Any(l => l.Any(x => (string)x["serialNumber"] == serial))) return 400;
                 DateTime purchase = DateTime.Parse(f["dateOfPurchase"]), expiry = purchase.AddYears(WarrantyYears);
                 if (!Products.ContainsKey(me)) Products[me] = new List<JObject>();
-                Products[me].Add(new JObject { ["productID"] = f["productId"], ["sku"] = f["sku"], ["serialNumber"] = serial, ["dateOfPurchase"] = purchase,
+                Products[me].Add(new JObject { ["productID"] = known["productID"], ["sku"] = f["sku"], ["productName"] = known["productName"], ["modelNumber"] = known["modelNumber"],
+                    ["masterProductID"] = f["productId"], ["serialNumber"] = serial, ["dateOfPurchase"] = purchase,
                     ["dateRegistered"] = DateTime.UtcNow.Date, ["warrantyUntil"] = expiry, ["country"] = f["country"] });
                 return new JObject { ["warrantyExpiry"] = new DateTime(expiry.Ticks, DateTimeKind.Utc) };
             }

@@ -21,6 +21,7 @@ namespace Talrerio.Platform.Cloud.Tests
         public TalrerioAccountTests()
         {
             Utility.ProductionServer = server.BaseUrl;
+            NetWorkConnectivity.Server = server.BaseUrl;
             account = TalrerioAccount.Instance;
             info = UserManager.Instance.RegistrationInfo;
         }
@@ -36,7 +37,8 @@ namespace Talrerio.Platform.Cloud.Tests
             Assert.Equal("Lee", account.User.LastName);
             Assert.Equal(account.Token, info.GetAccessToken());
             Assert.True(info.GetSignedInState());
-            Assert.True(await account.UserSignIn("ann@example.com", "secret123"));
+            // As the sign-in page does: the connectivity check first, then the sign-in.
+            Assert.True(NetWorkConnectivity.IsNetWorkConnected() && await account.UserSignIn("ann@example.com", "secret123"));
             Assert.True(await account.UpdateUserProfile(firstName: "Anna", country: new RegionInfo("DE")));
             Assert.True(await account.FetchUser());
             Assert.Equal("Anna", account.User.FirstName);
@@ -89,7 +91,7 @@ namespace Talrerio.Platform.Cloud.Tests
 
             var listed = await account.GetProducts();
             Assert.Equal(new[] { product.SerialNumber, first.SerialNumber, second.SerialNumber }, listed.Select(p => p.SerialNumber));
-            Assert.True(listed.All(p => p.IsRegistered));
+            Assert.True(listed.All(p => p.IsRegistered && p.ProductName == "Speaker"));
         }
 
         [Theory]

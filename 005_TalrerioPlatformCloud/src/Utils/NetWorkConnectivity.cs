@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 
 namespace Talrerio.Platform.Cloud.Utils
@@ -6,10 +7,10 @@ namespace Talrerio.Platform.Cloud.Utils
     public static class NetWorkConnectivity
     {
         /// <summary>
-        /// Connectivity means only that an HTTP response came back from this address, the API
-        /// server's address from the web service settings.
+        /// Connectivity means only that an HTTP response came back from this address. The host's
+        /// appSettings key "TalrerioConnectivityCheckUrl", or the host itself, can point it elsewhere.
         /// </summary>
-        private static string SERVER => Talrerio.Platform.WebService.Utility.Server;
+        public static string Server = ConfigurationManager.AppSettings["TalrerioConnectivityCheckUrl"] ?? "https://api.service.example/";
 
         /// <summary>
         /// 测试是否能连通API服务器
@@ -19,7 +20,7 @@ namespace Talrerio.Platform.Cloud.Utils
         {
             // WebRequest.Create is outside the try block, so an invalid address would throw to the
             // caller.
-            WebRequest hRequest = WebRequest.Create(SERVER);
+            WebRequest hRequest = WebRequest.Create(Server);
             try
             {
                 // GetResponse throws on 4xx and 5xx statuses as well as network failure, so an

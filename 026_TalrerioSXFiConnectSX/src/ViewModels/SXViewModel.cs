@@ -103,9 +103,10 @@ namespace Talrerio.SXFiConnect.SX.ViewModels
             lightingMenuItem = new ProductMenuItemViewModel("ImageLighting", "resLighting");
             setupMenuItem = new ProductMenuItemViewModel("ImageSetup", "resSetup");
             settingMenuItem = new ProductMenuItemViewModel("ImageSettings", "resSettings");
+            loginMenuItem = new ProductMenuItemViewModel("ImageLogin", "resLogin");
 
-            // Without a device, only the setup and settings pages are built and no bottom bar is
-            // set.
+            // Without a device, only the setup, login and settings pages are built and no bottom
+            // bar is set.
             if (this.device != null)
             {
                 sxfiPage = new SuperXFiPageViewModel(this.device);
@@ -141,6 +142,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels
             // SXFi, EQ, lighting or settings.
             UpdateSetupPage();
 
+            // Bottom menu: login, then settings.
+            UpdateLoginPage();
             InitSettingsPage(firmwareInstallerId);
 
             if (MenuItemViewModels.Count > 0)
@@ -339,7 +342,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels
         }
 
         /// <summary>
-        /// Expects loginMenuItem to be set already; this class never assigns it before this call.
+        /// Adds the login item made in Initialize to the bottom menu, with its page.
         /// </summary>
         protected virtual void UpdateLoginPage()
         {

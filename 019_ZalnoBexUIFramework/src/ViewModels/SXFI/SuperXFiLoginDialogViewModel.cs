@@ -1,4 +1,6 @@
 using System;
+using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using GalaSoft.MvvmLight;
@@ -11,8 +13,9 @@ using ZalnoBex.UI.Framework.Views.SXFI;
 namespace ZalnoBex.UI.Framework.ViewModels.SXFI
 {
     /// <summary>
-    /// Drives the SXFI sign-in dialog: signs in with e-mail and password and, on success, hands
-    /// the token and e-mail to the dialog and closes it with a true result.
+    /// Drives the SXFI sign-in dialogs (019's and 026's): signs in with e-mail and password and,
+    /// on success, keeps the token, hands it and the e-mail to 019's dialog and closes the dialog
+    /// with a true result.
     /// </summary>
     public class SuperXFiLoginDialogViewModel : ViewModelBase
     {
@@ -22,10 +25,12 @@ namespace ZalnoBex.UI.Framework.ViewModels.SXFI
         public SuperXFiLoginDialogViewModel(Device device)
         {
             PasswordChangedCommand = new RelayCommand<PasswordBox>(p => password = p.Password);
-            SignInCommand = new RelayCommand<SuperXFiLoginDialog>(SignIn);
+            SignInCommand = new RelayCommand<Window>(SignIn);
         }
 
         public string UserEmail { get; set; } = "";
+
+        public string Token { get; private set; }
 
         public bool IsShowErrorMsg
         {
@@ -35,30 +40,45 @@ namespace ZalnoBex.UI.Framework.ViewModels.SXFI
 
         public RelayCommand<PasswordBox> PasswordChangedCommand { get; private set; }
 
-        public RelayCommand<SuperXFiLoginDialog> SignInCommand { get; private set; }
+        public RelayCommand<Window> SignInCommand { get; private set; }
 
-        private async void SignIn(SuperXFiLoginDialog dialog)
+        private async void SignIn(Window dialog)
         {
             Mouse.OverrideCursor = Cursors.Wait;
             try
             {
-                string token = await new SuperXFiCloud(Constants.SxfiAppAccessToken).Login(password, UserEmail);
-                IsShowErrorMsg = string.IsNullOrEmpty(token);
-                if (!IsShowErrorMsg)
+                if (await SignIn(password))
                 {
-                    dialog.Token = token;
-                    dialog.UserEmail = UserEmail;
+                    if (dialog is SuperXFiLoginDialog sxfiDialog)
+                    {
+                        sxfiDialog.Token = Token;
+                        sxfiDialog.UserEmail = UserEmail;
+                    }
                     dialog.DialogResult = true;
                 }
-            }
-            catch (Exception)
-            {
-                IsShowErrorMsg = true;
             }
             finally
             {
                 Mouse.OverrideCursor = null;
             }
+        }
+
+        /// <summary>
+        /// Signs in with UserEmail and this password and keeps the token; a refused or failed
+        /// sign-in shows the error message instead.
+        /// </summary>
+        public async Task<bool> SignIn(string userPassword)
+        {
+            try
+            {
+                Token = await new SuperXFiCloud(Constants.SxfiAppAccessToken).Login(userPassword, email: UserEmail);
+                IsShowErrorMsg = string.IsNullOrEmpty(Token);
+            }
+            catch (Exception)
+            {
+                IsShowErrorMsg = true;
+            }
+            return !IsShowErrorMsg;
         }
     }
 }

@@ -21,12 +21,19 @@ namespace Talrerio.SXFiConnect.SX.Views.Sound
 
         /// <summary>
         /// The view model built for this device becomes the binding source for the whole dialog.
-        /// Token and UserEmail can only be set from inside the assembly.
+        /// Token and UserEmail can only be set from inside the assembly: they take the view
+        /// model's when the dialog closes.
         /// </summary>
         public SuperXFiLoginDialog( Platform.Devices.Models.Device device )
         {
             this.InitializeComponent();
-            this.DataContext = new ZalnoBex.UI.Framework.ViewModels.SXFI.SuperXFiLoginDialogViewModel(device);
+            var viewModel = new ZalnoBex.UI.Framework.ViewModels.SXFI.SuperXFiLoginDialogViewModel(device);
+            this.DataContext = viewModel;
+            this.Closed += (sender, e) =>
+            {
+                this.Token = viewModel.Token;
+                this.UserEmail = viewModel.UserEmail;
+            };
         }
 
         /// <summary>
