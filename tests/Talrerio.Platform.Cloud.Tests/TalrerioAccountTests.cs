@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -17,6 +18,15 @@ namespace Talrerio.Platform.Cloud.Tests
         readonly AccountServer server = new AccountServer();
         readonly IUserRegistrationInfo info;
         readonly ITalrerioAccount account;
+
+        static TalrerioAccountTests()
+        {
+            // Under Mono the user settings file lives below XDG_DATA_HOME, shared by every run of
+            // these tests; keep it in a temp folder of this run.
+            string root = Path.Combine(Path.GetTempPath(), "CloudTests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(root, "data"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
+        }
 
         public TalrerioAccountTests()
         {
