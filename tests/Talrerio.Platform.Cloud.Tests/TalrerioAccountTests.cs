@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -18,9 +19,19 @@ namespace Talrerio.Platform.Cloud.Tests
         readonly IUserRegistrationInfo info;
         readonly ITalrerioAccount account;
 
+        static TalrerioAccountTests()
+        {
+            // Under Mono the user settings file lives below XDG_DATA_HOME, shared by every run of
+            // these tests; keep it in a temp folder of this run.
+            string root = Path.Combine(Path.GetTempPath(), "CloudTests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(root, "data"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
+        }
+
         public TalrerioAccountTests()
         {
             Utility.ProductionServer = server.BaseUrl;
+            NetWorkConnectivity.Server = server.BaseUrl;
             account = TalrerioAccount.Instance;
             info = UserManager.Instance.RegistrationInfo;
         }
@@ -36,7 +47,8 @@ namespace Talrerio.Platform.Cloud.Tests
             Assert.Equal("Lee", account.User.LastName);
             Assert.Equal(account.Token, info.GetAccessToken());
             Assert.True(info.GetSignedInState());
-            Assert.True(await account.UserSignIn("ann@example.com", "secret123"));
+            // As the sign-in page does: the connectivity check first, then the sign-in.
+            Assert.True(NetWorkConnectivity.IsNetWorkConnected() && await account.UserSignIn("ann@example.com", "secret123"));
             Assert.True(await account.UpdateUserProfile(firstName: "Anna", country: new RegionInfo("DE")));
             Assert.True(await account.FetchUser());
             Assert.Equal("Anna", account.User.FirstName);
@@ -89,7 +101,7 @@ namespace Talrerio.Platform.Cloud.Tests
 
             var listed = await account.GetProducts();
             Assert.Equal(new[] { product.SerialNumber, first.SerialNumber, second.SerialNumber }, listed.Select(p => p.SerialNumber));
-            Assert.True(listed.All(p => p.IsRegistered));
+            Assert.True(listed.All(p => p.IsRegistered && p.ProductName == "Speaker"));
         }
 
         [Theory]
