@@ -1176,23 +1176,23 @@ namespace CTHIDRpALibrary
         STND_GetControl_Button,
         STND_GetControl_PassThroughData,
         CT_GET_TALRERIO_LED_COLOUR,
-        // Further names 040 uses.
-        GETDEVICECONTROL_FEATUREMASK,
-        GETDEVICECONTROL_GET_SUPPORTED_TALRERIOLEDPATTERNS,
-        GETDEVICECONTROL_GET_SUPPORTED_TALRERIOLEDPATTERNTIMINGS,
-        GETDEVICECONTROL_GET_TALRERIOLEDPATTERN,
-        GETDEVICECONTROL_GET_TALRERIOLEDPATTERNDIRECTION,
-        GETDEVICECONTROL_GET_TALRERIOLEDPATTERNTIMING,
-        GETDEVICECONTROL_Msg_TalrerioLedColour,
-        GETDEVICECONTROL_Msg_TalrerioLedSlotProfileName,
-        GETDEVICECONTROL_Msg_TalrerioLedSlotProfileNameSupportedInfo,
-        USAGE_GETDEVICECONTROL_MSG_DEVICECONTROL_PROFILENAME,
-        USAGE_GETDEVICECONTRO_MSG_GETAUTOSLEEPMODE,
-        USAGE_GETDEVICE_CONTROL_MSG_GET_ACTIVE_SPEAKERS_OUT_TARGETS,
-        USAGE_GETDEVICE_CONTROL_MSG_GET_AUDIO_PROMPT_CONTROL,
-        USAGE_GETDEVICE_CONTROL_MSG_GET_SUPPORTED_AUDIO_PROMPT_CONTROL,
-        USAGE_GETDEVICE_CONTROL_MSG_TALRERIO_LED_ACTIVE_SLOT,
-        USAGE_GETDEVICE_CONTROL_MSG_TALRERIO_LED_STATE
+        // Names 040 uses for the same messages.
+        GETDEVICECONTROL_FEATUREMASK = GETDEVICECONTROL_Msg_GetFeatureMask,
+        GETDEVICECONTROL_GET_SUPPORTED_TALRERIOLEDPATTERNS = GETDEVICECONTROL_Msg_GetSupportedTalrerioLedPattern,
+        GETDEVICECONTROL_GET_SUPPORTED_TALRERIOLEDPATTERNTIMINGS = GETDEVICECONTROL_Msg_LedPatternTiming,
+        GETDEVICECONTROL_GET_TALRERIOLEDPATTERN = GETDEVICECONTROL_Msg_GetTalrerioLedPattern,
+        GETDEVICECONTROL_GET_TALRERIOLEDPATTERNDIRECTION = GETDEVICECONTROL_Msg_LedPatternDirection,
+        GETDEVICECONTROL_GET_TALRERIOLEDPATTERNTIMING = GETDEVICECONTROL_Msg_LedPatternPeriodTiming,
+        GETDEVICECONTROL_Msg_TalrerioLedColour = GETDEVICECONTROL_TALRERIOLEDSLOTCOLOUR,
+        GETDEVICECONTROL_Msg_TalrerioLedSlotProfileName = GETDEVICECONTROL_TALRERIOLEDSLOTPROFILENAME,
+        GETDEVICECONTROL_Msg_TalrerioLedSlotProfileNameSupportedInfo = GETDEVICECONTROL_TALRERIOLEDSLOTPROFILENAMELENGTH,
+        USAGE_GETDEVICECONTROL_MSG_DEVICECONTROL_PROFILENAME = CT_HIDControl_GetProfileIDMainName,
+        USAGE_GETDEVICECONTRO_MSG_GETAUTOSLEEPMODE = CT_HIDControl_GetAutoSleepMode,
+        USAGE_GETDEVICE_CONTROL_MSG_GET_ACTIVE_SPEAKERS_OUT_TARGETS = CT_HIDControl_GetActiveSpeakersOutputTarget,
+        USAGE_GETDEVICE_CONTROL_MSG_GET_AUDIO_PROMPT_CONTROL = CT_HIDControl_GetAudioPromptControl,
+        USAGE_GETDEVICE_CONTROL_MSG_GET_SUPPORTED_AUDIO_PROMPT_CONTROL = CT_HIDControl_GetSupportedAudioPromptControl,
+        USAGE_GETDEVICE_CONTROL_MSG_TALRERIO_LED_ACTIVE_SLOT = CT_HIDControl_GetTalrerioLedActiveSlot,
+        USAGE_GETDEVICE_CONTROL_MSG_TALRERIO_LED_STATE = CT_HIDControl_GetTalrerioLedState
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
@@ -1234,17 +1234,18 @@ namespace CTHIDRpALibrary
     public enum GETGENERALCONTROL_Msg : uint
     {
         GETGENERALCONTROL_Msg_GetLedV2Settings = 0,
-        GETGENERALCONTROL_SETGETLEDV2SETTINGS,
+        // The name 008 reads the LED V2 settings under.
+        GETGENERALCONTROL_SETGETLEDV2SETTINGS = GETGENERALCONTROL_Msg_GetLedV2Settings,
         GETGENERALCONTROL_Msg_MacroKeyAssignment,
         GETGENERALCONTROL_Msg_MacroKeyMap,
         GETGENERALCONTROL_Msg_MacroOnOff,
         STND_GetControl_AudioProfileDefault,
         STND_GetControl_AudioProfile,
         GetKeyboard_PollingRate,
-        // Further names 040 uses.
-        CTHIDGENERALCONTROLSTATUSPROCMSG_GetMacroKeyAssignment,
-        CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset,
-        Msg_GetLedV2Settings,
+        // Names 040 uses for the same messages (its macro switch is read as ..._SetPerformanceModeActiveDpiPreset).
+        CTHIDGENERALCONTROLSTATUSPROCMSG_GetMacroKeyAssignment = GETGENERALCONTROL_Msg_MacroKeyAssignment,
+        CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset = GETGENERALCONTROL_Msg_MacroOnOff,
+        Msg_GetLedV2Settings = GETGENERALCONTROL_Msg_GetLedV2Settings,
         // 008's MacrosMgr names the message HIDControl sends as GETGENERALCONTROL_Msg_MacroKeyAssignment.
         GETGENERALCONTROL_GetMacroKeyAssignment = GETGENERALCONTROL_Msg_MacroKeyAssignment
     }
@@ -1350,9 +1351,9 @@ namespace CTHIDRpALibrary
         PROFILETYPEID_AUDIOSETTINGS = 0,
         MAIN_ID,
         PROFILETYPE_CONFIG,
-        // Further names 040 uses.
-        PROFILETYPEID_Audio,
-        USAGE_PROFILETYPEID_AUDIO_SLOT
+        // Names 040 uses for the audio settings profile type.
+        PROFILETYPEID_Audio = PROFILETYPEID_AUDIOSETTINGS,
+        USAGE_PROFILETYPEID_AUDIO_SLOT = PROFILETYPEID_AUDIOSETTINGS
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
@@ -1501,19 +1502,19 @@ namespace CTHIDRpALibrary
         STND_SetControl_Button,
         STND_SetControl_PassThroughData,
         CT_SET_TALRERIO_LED_COLOUR,
-        // Further names 040 uses.
-        SETDEVICECONTROL_Msg_TalrerioAudioSlotProfileStore,
-        SETDEVICECONTROL_Msg_TalrerioLedSlotProfileCopy,
-        SETDEVICECONTROL_Msg_TalrerioLedSlotProfileStore,
-        SETDEVICECONTROL_Msg_TalrerioLedSlotProfileSwapA,
-        SETDEVICECONTROL_TALRERIOLEDPATTERN,
-        SETDEVICECONTROL_TALRERIOLEDPATTERNDIRECTION,
-        SETDEVICECONTROL_TALRERIOLEDPATTERNTIMING,
-        USAGE_SETDEVICECONTROL_MSG_FACTORY_RESET,
-        USAGE_SETDEVICECONTROL_MSG_SET_AUTOSLEEPMODE,
-        USAGE_SETDEVICE_CONTROL_MSG_SET_AUDIO_PROMPT_CONTROL,
-        USAGE_SETDEVICE_CONTROL_MSG_SET_TALRERIO_LED_ACTIVE_SLOT,
-        USAGE_SETDEVICE_CONTROL_MSG_SET_TALRERIO_LED_STATE
+        // Names 040 uses for the same messages.
+        SETDEVICECONTROL_Msg_TalrerioAudioSlotProfileStore = SETDEVICECONTROL_PROFILENAME,
+        SETDEVICECONTROL_Msg_TalrerioLedSlotProfileCopy = SETDEVICECONTROL_TALRERIOLEDSLOTPROFILECOPY,
+        SETDEVICECONTROL_Msg_TalrerioLedSlotProfileStore = SETDEVICECONTROL_TALRERIOLEDSLOTPROFILENAME,
+        SETDEVICECONTROL_Msg_TalrerioLedSlotProfileSwapA = SETDEVICECONTROL_TALRERIOLEDSLOTPROFILESWAP,
+        SETDEVICECONTROL_TALRERIOLEDPATTERN = SETDEVICECONTROL_Msg_TalrerioLedPattern,
+        SETDEVICECONTROL_TALRERIOLEDPATTERNDIRECTION = SETDEVICECONTROL_Msg_LedPatternDirection,
+        SETDEVICECONTROL_TALRERIOLEDPATTERNTIMING = SETDEVICECONTROL_Msg_LedPatternPeriodTiming,
+        USAGE_SETDEVICECONTROL_MSG_FACTORY_RESET = CT_DEVICECONTROL_FactoryReset,
+        USAGE_SETDEVICECONTROL_MSG_SET_AUTOSLEEPMODE = CT_HIDControl_SetAutoSleepMode,
+        USAGE_SETDEVICE_CONTROL_MSG_SET_AUDIO_PROMPT_CONTROL = CT_HIDControl_SetAudioPromptControl,
+        USAGE_SETDEVICE_CONTROL_MSG_SET_TALRERIO_LED_ACTIVE_SLOT = CT_HIDControl_SetTalrerioLedActiveSlot,
+        USAGE_SETDEVICE_CONTROL_MSG_SET_TALRERIO_LED_STATE = CT_HIDControl_SetTalrerioLedState
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Unicode)]
@@ -1562,9 +1563,9 @@ namespace CTHIDRpALibrary
         CTHIDRPA_SETGENERALCONTROLMSG_LED_V2GROUP_RGBSETTINGS,
         STND_SetControl_AudioProfile,
         SetKeyboard_PollingRate,
-        // Further names 040 uses.
-        CTHIDGENERALCONTROLPROCMSG_SetMacroKeyAssignment,
-        CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset,
+        // Names 040 uses for the same messages (its macro switch is sent as ..._SetPerformanceModeActiveDpiPreset).
+        CTHIDGENERALCONTROLPROCMSG_SetMacroKeyAssignment = SETGENERALCONTROL_Msg_MacroKeyAssignment,
+        CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset = SETGENERALCONTROL_Msg_MacroOnOff,
         // 008's MacrosMgr names the message HIDControl sends as SETGENERALCONTROL_Msg_MacroKeyAssignment.
         SETGENERALCONTROL_SetMacroKeyAssignment = SETGENERALCONTROL_Msg_MacroKeyAssignment,
         // and the macro key map message as SETGENERALCONTROL_Msg_MacroKeyMap.

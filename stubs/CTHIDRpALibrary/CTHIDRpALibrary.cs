@@ -57,6 +57,8 @@ namespace CTHIDRpALibrary
     /// One attached device (vendor, product, names). A Set*ControlParam keeps the parameter block
     /// of its message; the paired Get fills its own block with the same-named fields, per slot
     /// (dwIndexSlotProfile) or key (dwMacroIndex) where the block has one. LED colour blocks are kept per slot.
+    /// Copy and swap messages copy or exchange what is kept for two LED slots or profiles; restoring a
+    /// profile forgets what was set for it, as a factory reset does for the whole device.
     /// </summary>
     public class CTHIDRpA : ICTHIDRpA
     {
@@ -113,11 +115,9 @@ namespace CTHIDRpALibrary
         public byte NumProfiles { get; set; }
 
         private readonly Dictionary<string, List<LedGroup>> v2Colours = new Dictionary<string, List<LedGroup>>();
-        private readonly Dictionary<string, VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[]> profileData = new Dictionary<string, VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[]>();
         private readonly Dictionary<DEFINITION_PassThroughDataType, byte[]> passthroughData = new Dictionary<DEFINITION_PassThroughDataType, byte[]>();
         private uint buttons;
         private readonly Dictionary<string, object> stored = new Dictionary<string, object>();
-        private readonly Dictionary<uint, List<LedGroup>> slotColours = new Dictionary<uint, List<LedGroup>>();
         private bool initialized, open;
         private PFNCTHIDRPANOTIFYPROC notifyProc;
 
@@ -181,9 +181,9 @@ namespace CTHIDRpALibrary
             if (msg == GETDEVICECONTROL_Msg.GET_TALRERIO_LED_COLOUR || msg == GETDEVICECONTROL_Msg.CT_GET_TALRERIO_LED_COLOUR || msg == GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTCOLOUR)
             {
                 ColourBlock block;
-                List<LedGroup> groups;
-                if (!colourStructures.TryGetValue(lparam, out block) || !slotColours.TryGetValue(block.Slot, out groups)) return E_FAIL;
-                block.Groups = new List<LedGroup>(groups);
+                object groups;
+                if (!colourStructures.TryGetValue(lparam, out block) || !stored.TryGetValue(Key(GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTCOLOUR, block.Slot), out groups)) return E_FAIL;
+                block.Groups = new List<LedGroup>((List<LedGroup>)groups);
                 return S_OK;
             }
             switch (msg)
@@ -207,8 +207,9 @@ namespace CTHIDRpALibrary
                 case GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetProfileDataEx:
                     {
                         var p = Read<GETDEVICECONTROLPARAM_GetProfileDataEx>(lparam);
-                        VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[] commands;
-                        if (!profileData.TryGetValue(p.paramProfileTypeID + "/" + p.bIndex, out commands)) return E_FAIL;
+                        object kept;
+                        if (!stored.TryGetValue(Key(msg, p.paramProfileTypeID, p.bIndex), out kept)) return E_FAIL;
+                        var commands = (VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[])kept;
                         p.dwCount = (uint)commands.Length;
                         p.arrayVT1728I2CPassthroughSCPCommandParam = new VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[256];
                         Array.Copy(commands, p.arrayVT1728I2CPassthroughSCPCommandParam, commands.Length);
@@ -224,7 +225,7 @@ namespace CTHIDRpALibrary
             if (!open) return E_FAIL;
             ColourBlock block;
             if ((msg == SETDEVICECONTROL_Msg.SET_TALRERIO_LED_COLOUR || msg == SETDEVICECONTROL_Msg.CT_SET_TALRERIO_LED_COLOUR) && colourStructures.TryGetValue(lparam, out block))
-                slotColours[block.Slot] = block.Groups;
+                stored[Key(GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTCOLOUR, block.Slot)] = block.Groups;
             switch (msg)
             {
                 case SETDEVICECONTROL_Msg.STND_SetControl_Button:
@@ -248,11 +249,41 @@ namespace CTHIDRpALibrary
                         var commands = new VT1728I2CPASSTHROUGHSCPCOMMANDPARAM[c.dwCount];
                         int size = Marshal.SizeOf(typeof(VT1728I2CPASSTHROUGHSCPCOMMANDPARAM));
                         for (int i = 0; i < commands.Length; i++) commands[i] = Read<VT1728I2CPASSTHROUGHSCPCOMMANDPARAM>(c.pVT1728I2CPassthroughSCPCommandParamArray + i * size);
-                        profileData[p.paramProfileTypeID + "/" + p.bIndex] = commands;
+                        stored[Key(GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetProfileDataEx, p.paramProfileTypeID, p.bIndex)] = commands;
+                        break;
+                    }
+                case SETDEVICECONTROL_Msg.SETDEVICECONTROL_TALRERIOLEDSLOTPROFILECOPY:
+                    {
+                        var p = Read<CTHIDDEVICECONTROL_TalrerioLedSlotProfileCopy>(lparam);
+                        Move(ledSlotMessages, null, p.dwIndexSource, p.dwIndexDestination, false);
+                        break;
+                    }
+                case SETDEVICECONTROL_Msg.SETDEVICECONTROL_TALRERIOLEDSLOTPROFILESWAP:
+                    {
+                        var p = Read<CTHIDDEVICECONTROL_TalrerioLedSlotProfileSwap>(lparam);
+                        Move(ledSlotMessages, null, p.dwIndexA, p.dwIndexB, true);
+                        break;
+                    }
+                case SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_CopyProfile:
+                    {
+                        var p = Read<SETDEVICECONTROLPARAM_CopyProfile>(lparam);
+                        Move(profileMessages, p.paramProfileTypeID, p.bIndexSource, p.bIndexDestination, false);
+                        break;
+                    }
+                case SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_SwapProfile:
+                    {
+                        var p = Read<SETDEVICECONTROLPARAM_SwapProfile>(lparam);
+                        Move(profileMessages, p.paramProfileTypeID, p.bIndexA, p.bIndexB, true);
+                        break;
+                    }
+                case SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_RestoreProfile:
+                    {
+                        var p = Read<SETDEVICECONTROLPARAM_RestoreProfile>(lparam);
+                        Take(profileMessages, p.paramProfileTypeID, p.bIndex);
                         break;
                     }
                 case SETDEVICECONTROL_Msg.CT_DEVICECONTROL_FactoryReset:
-                    stored.Clear(); slotColours.Clear(); v2Colours.Clear(); profileData.Clear(); passthroughData.Clear(); buttons = 0;
+                    stored.Clear(); v2Colours.Clear(); passthroughData.Clear(); buttons = 0;
                     break;
             }
             return Keep(msg, lparam);
@@ -270,7 +301,7 @@ namespace CTHIDRpALibrary
             {
                 if (!pair.set.Equals(msg)) continue;
                 object param = Marshal.PtrToStructure(lparam, pair.setBlock), before;
-                string key = Key(pair.get, pair.keys, param);
+                string key = KeyOf(pair.get, pair.keys, param);
                 bool hasBefore = stored.TryGetValue(key, out before);
                 foreach (var flag in ignoredBy)
                 {
@@ -298,13 +329,14 @@ namespace CTHIDRpALibrary
             {
                 if (!pair.get.Equals(msg)) continue;
                 object param = Marshal.PtrToStructure(lparam, pair.getBlock), from;
-                string key = Key(msg, pair.keys, param);
+                string key = KeyOf(msg, pair.keys, param);
                 if (!stored.TryGetValue(key, out from)) continue;
                 foreach (var field in pair.getBlock.GetFields())
                 {
                     string name;
                     var source = pair.setBlock.GetField(sourceOf.TryGetValue(field.Name, out name) ? name : field.Name);
-                    if (source == null || field.Name.StartsWith("fIgnore")) continue;
+                    // Key fields stay as asked: a block copied from another slot names that slot.
+                    if (source == null || field.Name.StartsWith("fIgnore") || pair.keys.Split(',').Contains(field.Name)) continue;
                     object value = source.GetValue(from);
                     field.SetValue(param, source.FieldType == field.FieldType ? value : Convert.ChangeType(value, field.FieldType));
                 }
@@ -318,9 +350,49 @@ namespace CTHIDRpALibrary
             return E_FAIL;
         }
 
-        // The Get message (by value, as one message may have several names) and the key fields' values.
-        private static string Key(Enum msg, string keys, object param) => msg.GetType().Name + "." + Convert.ToUInt32(msg) + "/"
-            + string.Join(",", keys.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(k => param.GetType().GetField(k).GetValue(param)));
+        // The Get message (by value, as one message may have several names) and the values it is kept for.
+        private static string Key(Enum msg, params object[] values) => msg.GetType().Name + "." + Convert.ToUInt32(msg) + "/" + string.Join(",", values);
+        private static string KeyOf(Enum msg, string keys, object param)
+            => Key(msg, keys.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(k => param.GetType().GetField(k).GetValue(param)).ToArray());
+
+        // What is kept for an LED slot, and for a profile: the last value of each key is the slot or
+        // profile index, and a profile's type is the first where the key names one.
+        private static readonly Enum[] ledSlotMessages =
+        {
+            GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTCOLOUR, GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetTalrerioLedPattern,
+            GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_LedPatternPeriodTiming, GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_LedPatternDirection,
+            GETDEVICECONTROL_Msg.GETDEVICECONTROL_TALRERIOLEDSLOTPROFILENAME,
+        };
+        private static readonly Enum[] profileMessages =
+        {
+            GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetProfileInfo, GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetProfileDataEx,
+            GETDEVICECONTROL_Msg.CT_HIDControl_GetProfileIDMainName,
+        };
+
+        // Takes away what is kept for one slot or profile, by key without its index.
+        private Dictionary<string, object> Take(Enum[] messages, object type, uint index)
+        {
+            var taken = new Dictionary<string, object>();
+            foreach (var entry in stored.ToList())
+            {
+                int cut = entry.Key.LastIndexOfAny(new[] { '/', ',' });
+                string head = entry.Key.Substring(0, cut + 1);
+                if (entry.Key.Substring(cut + 1) != index.ToString() || !messages.Any(m => head.StartsWith(Key(m)))
+                    || (type != null && head.EndsWith(",") && !head.EndsWith("/" + type + ","))) continue;
+                stored.Remove(entry.Key);
+                taken[head] = entry.Value;
+            }
+            return taken;
+        }
+
+        // Copies (or swaps) what is kept for slot or profile a to b.
+        private void Move(Enum[] messages, object type, uint a, uint b, bool swap)
+        {
+            var fromA = Take(messages, type, a);
+            var fromB = Take(messages, type, b);
+            foreach (var entry in fromA) stored[entry.Key + b] = entry.Value;
+            foreach (var entry in swap ? fromB : fromA) stored[entry.Key + a] = entry.Value;
+        }
 
         /// <summary>Values the device reports for SCP queries and passthrough commands.</summary>
         public VT1728MALCOLMSCPQUERYRANGE ScpQueryRange { get; set; }
