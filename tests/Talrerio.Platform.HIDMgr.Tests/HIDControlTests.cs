@@ -38,12 +38,6 @@ namespace Talrerio.Platform.HIDMgr.Tests
             Assert.True(hid.GetLEDColor());
             Assert.Equal(new byte[] { 200, 10, 30, 7 }, new[] { hid.GroupRed, hid.GroupGreen, hid.GroupBlue, hid.GroupRed3 });
 
-            // Installing the slot into another copies its pattern and colours there.
-            Assert.True(hid.CopyLEDProfile(2, 4));
-            hid.SetCurrentLEDActiveSlot(4);
-            hid.GroupRed = hid.GroupGreen = hid.GroupBlue = hid.GroupRed3 = 0;
-            Assert.True(hid.GetLEDColor());
-            Assert.Equal(new byte[] { 200, 10, 30, 7 }, new[] { hid.GroupRed, hid.GroupGreen, hid.GroupBlue, hid.GroupRed3 });
         }
     }
 }

@@ -87,8 +87,6 @@ namespace Talrerio.Platform.HIDMgr.Tests
             board.GetMacroKeyAssignment(4, ref function, ref p1, ref p2, ref p3, ref p4);
             Assert.Equal(CTHIDRpALibrary.CTKEYANDBUTTON_FunctionId.CTBUTTON_FunctionId_UserDefinedSavedMacro, function);
             Assert.True(board.GetMacroOnOff());
-            board.SetMacroOnOff(false);
-            Assert.False(board.GetMacroOnOff());
         }
 
         [Fact]

@@ -88,8 +88,12 @@ namespace Talrerio.App.UI.Framework.ViewModels
         /// </summary>
         private async void OnValueChanged(object parameters)
         {
-            if (parameters is IPropertyChangedEvent e && e.GetEffectParameterId() == effectId)
-                ShowDeviceValue(e.GetValue() is T value ? value : await valueFeature.GetValueAsync<T>(effectId));
+            if (!(parameters is IPropertyChangedEvent e) || e.GetEffectParameterId() != effectId)
+                return;
+            if (e.GetValue() is T value)
+                ShowDeviceValue(value);
+            else
+                await SyncSettings();
         }
 
         public override void OnDispose(bool isDisposing)
