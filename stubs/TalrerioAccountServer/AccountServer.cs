@@ -130,7 +130,7 @@ namespace TalrerioAccountServer
                 if (string.IsNullOrEmpty(serial) || known == null || Products.Values.Any(l => l.Any(x => (string)x["serialNumber"] == serial))) return 400;
                 DateTime purchase = DateTime.Parse(f["dateOfPurchase"]), expiry = purchase.AddYears(WarrantyYears);
                 if (!Products.ContainsKey(me)) Products[me] = new List<JObject>();
-                Products[me].Add(new JObject { ["productID"] = known["productID"], ["sku"] = f["sku"], ["productName"] = known["productName"], ["modelNumber"] = known["modelNumber"],
+                Products[me].Add(new JObject { ["productID"] = f["productId"], ["sku"] = f["sku"], ["productName"] = known["productName"], ["modelNumber"] = known["modelNumber"],
                     ["masterProductID"] = f["productId"], ["serialNumber"] = serial, ["dateOfPurchase"] = purchase,
                     ["dateRegistered"] = DateTime.UtcNow.Date, ["warrantyUntil"] = expiry, ["country"] = f["country"] });
                 return new JObject { ["warrantyExpiry"] = new DateTime(expiry.Ticks, DateTimeKind.Utc) };
