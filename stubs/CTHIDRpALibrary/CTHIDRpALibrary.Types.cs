@@ -239,8 +239,8 @@ namespace CTHIDRpALibrary
 
     public enum CTKEYANDBUTTON_FunctionId : int
     {
-        CTBUTTON_FunctionId_UserDefinedSavedMacro = 0,
-        CTKEYANDBUTTON_FUNCTION_DISABLED,
+        // 0 is what a key with no assignment reads: no function has it.
+        CTKEYANDBUTTON_FUNCTION_DISABLED = 1,
         CTKEYANDBUTTON_FUNCTION_KEYBOARD,
         CTKEYANDBUTTON_FUNCTION_MACRO_KEYBOARD,
         CTKEYANDBUTTON_FUNCTION_MOUSE_BUTTON,
@@ -258,13 +258,15 @@ namespace CTHIDRpALibrary
         CTKEYANDBUTTON_FunctionId_Factory,
         CTKEYANDBUTTON_FunctionId_KEY,
         CTKEYANDBUTTON_FunctionId_Keystroke,
-        CTKEYANDBUTTON_FunctionId_Macro,
         CTKEYANDBUTTON_FunctionId_Mouse,
         CTKEYANDBUTTON_FunctionId_MouseLimit,
         CTKEYANDBUTTON_FunctionId_MouseWheel,
         CTKEYANDBUTTON_FunctionId_Reserved6,
         CTKEYANDBUTTON_FunctionId_Undefined,
         CTKEYANDBUTTON_FunctionId_WHEEL,
+        // The saved macro 008's MacrosMgr assigns, under the names 018's keyboard and mouse pages read it by.
+        CTBUTTON_FunctionId_UserDefinedSavedMacro = CTKEYANDBUTTON_FUNCTION_SIMPLEMACRO,
+        CTKEYANDBUTTON_FunctionId_Macro = CTKEYANDBUTTON_FUNCTION_SIMPLEMACRO,
     }
 
     public enum CTKEYBOARD_KeyIndex : int

@@ -82,10 +82,12 @@ namespace Talrerio.Platform.HIDMgr.Tests
             {
                 File.Delete(path);
             }
-            var function = CTHIDRpALibrary.CTKEYANDBUTTON_FunctionId.CTKEYANDBUTTON_FunctionId_Macro;
+            var function = CTHIDRpALibrary.CTKEYANDBUTTON_FunctionId.CTKEYANDBUTTON_FUNCTION_UNKNOWN;
             uint p1 = 0, p2 = 0, p3 = 0, p4 = 0;
             board.GetMacroKeyAssignment(4, ref function, ref p1, ref p2, ref p3, ref p4);
-            Assert.Equal(CTHIDRpALibrary.CTKEYANDBUTTON_FunctionId.CTBUTTON_FunctionId_UserDefinedSavedMacro, function);
+            // As 018's keyboard and mouse macro pages read a recording back.
+            Assert.Equal(CTHIDRpALibrary.CTKEYANDBUTTON_FunctionId.CTKEYANDBUTTON_FUNCTION_SIMPLEMACRO, function);
+            Assert.Equal(CTHIDRpALibrary.CTKEYANDBUTTON_FunctionId.CTKEYANDBUTTON_FunctionId_Macro, function);
             Assert.True(board.GetMacroOnOff());
         }
 
