@@ -17,11 +17,13 @@ using Talrerio.Platform.Devices.Features.Enrichers;
 using Talrerio.Platform.Devices.Features.SoundCore;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
+using Talrerio.Platform.Mixer;
 using Talrerio.Platform.Profiles;
 using Talrerio.Platform.Storage;
 using VellaZa;
 using VellaZa.SoundCore;
 using Xunit;
+using MalLgcy;
 using MonStatus = Talrerio.App.Features.WFHCommsKit.Library.CTVADMonLibrary.CTVADMonStatus;
 
 // CTVADMon is one instance per process, so these tests do not run side by side.
@@ -216,6 +218,27 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
         });
 
         [Fact]
+        public Task MuteOfAnEndpointReachesTheMonitorThroughItsMixerFeature() => WithVADMon(async library =>
+        {
+            var mic = new DeviceEndpoint { DeviceEndpointId = "{0.0.1.00000000}.{" + Guid.NewGuid() + "}", DataFlow = EDataFlow.eCapture };
+            var legacyMixer = new MalLgcyStandIn();
+            MixerLinePool.Instance.AddMixerLine(mic.DeviceEndpointId, new MixerLine(mic.DeviceEndpointId) { MalLgcyLibrary = legacyMixer });
+            // As endpoint discovery enriches each endpoint; this one has no sound engine.
+            DeviceEndpointFeatureEnricher.Instance.Enrich(new FeatureEnrichTarget(mic, null));
+            var device = new Talrerio.Platform.Devices.Models.Device(new List<DeviceEndpoint> { mic }, new DefaultDeviceEndpointGrouper());
+            var vm = new VADMonAggregationViewModel { registryUtil = new Switch { On = true } };
+            await vm.StartVADMonitoringAsync(new List<IDevice> { device });
+            Assert.Equal(EVADMicMode.NotSupport, vm.VADMonState);
+
+            DeviceContext.Instance.Dispatcher = Dispatcher.CurrentDispatcher;
+            var context = Guid.Empty;
+            legacyMixer.SetMute(mic.DeviceEndpointId, true, ref context);
+            FeatureGroupTests.RunQueuedCallbacks();
+            Assert.Equal(EVADMicMode.Mute, vm.VADMonState);
+            await vm.StopVADMonitoring();
+        });
+
+        [Fact]
         public Task NothingIsMonitoredWhileTheSwitchIsOff() => WithVADMon(async library =>
         {
             var device = new Device { Endpoints = { new Endpoint { DeviceEndpointId = "mic", Mixer = new Mixer { Enabled = true } } } };
@@ -260,7 +283,7 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
         }
 
         /// <summary>Runs what the engine's callback queued on this thread's dispatcher.</summary>
-        private static void RunQueuedCallbacks()
+        internal static void RunQueuedCallbacks()
         {
             var frame = new DispatcherFrame();
             Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));

@@ -54,6 +54,10 @@ namespace Talrerio.Platform.Devices.Features
 
         public const string FarEndNoiseReductionEffectParameterId = "FarEndNoiseReductionEffectParameterId";
         public const string FarEndNoiseReductionAutoEnabledEffectParameterId = "FarEndNoiseReductionAutoEnabledEffectParameterId";
+        public const string FarEndNoiseReductionV2CommAudioEnableEffectParameterId = "FarEndNoiseReductionV2CommAudioEnableEffectParameterId";
+        public const string FarEndNoiseReductionV2SpeechDetectEffectParameterId = "FarEndNoiseReductionV2SpeechDetectEffectParameterId";
+
+        public const string AudioFormatParameterId = "AudioFormatParameterId";
 
         public const string VoiceActivityDetectionThresholdModeEffectParameterId = "VoiceActivityDetectionThresholdModeEffectParameterId";
         public const string VoiceActivityDetectionPresetVoiceEffectParameterId = "VoiceActivityDetectionPresetVoiceEffectParameterId";
@@ -229,6 +233,11 @@ namespace Talrerio.Platform.Devices.Features
         public const string NoiseReductionFeatureId = "NoiseReductionFeatureId";
 
         public const string FarEndNoiseReductionFeatureId = "FarEndNoiseReductionFeatureId";
+        public const string FarEndNoiseReductionV2FeatureId = "FarEndNoiseReductionV2FeatureId";
+
+        public const string MixerFeatureId = "MixerFeatureId";
+
+        public const string AudioFormatFeatureId = "AudioFormatFeatureId";
 
         public const string VoiceActivityDetectionFeatureId = "VoiceActivityDetectionFeatureId";
         public const string VoiceActivityDetectionV2FeatureId = "VoiceActivityDetectionV2FeatureId";

@@ -22,7 +22,7 @@ namespace VellaZa
     /// The high nibble groups features: 0 system, 1 playback effects, 2 decoders, 3 voice input
     /// processing, 4 encoders. 0x30000004 (mic reverb) and 0x80000001 (surround type) are used
     /// by callers as raw values and are kept free here. No caller fixes the ids of the comms kit's
-    /// voice features (0x30000009 to 0x3000000B); they take the next free ids of their group.
+    /// voice features (0x30000009 to 0x3000000C); they take the next free ids of their group.
     /// </summary>
     public enum _etFeature
     {
@@ -71,6 +71,7 @@ namespace VellaZa
         efxVIP_VoiceActivityDetection = 0x30000009,
         efxVIP_VoiceActivityDetectionV2 = 0x3000000A,
         efxVIP_FarEndNoiseReduction = 0x3000000B,
+        efxVIP_FarEndNoiseReductionV2 = 0x3000000C,
         efxVIP_VoiceFX2 = 0x30000011,
         efxReverb2 = 0x30000014,
         efxVIP_MicSmartVolume2 = 0x30000017,
@@ -105,6 +106,7 @@ namespace VellaZa
         eFeature_Effects_VIP_VoiceActivityDetection = efxVIP_VoiceActivityDetection,
         eFeature_Effects_VIP_VoiceActivityDetectionV2 = efxVIP_VoiceActivityDetectionV2,
         eFeature_Effects_VIP_FarEndNoiseReduction = efxVIP_FarEndNoiseReduction,
+        eFeature_Effects_VIP_FarEndNoiseReductionV2 = efxVIP_FarEndNoiseReductionV2,
         eFeature_Encoder_DDLive = efxDDLive,
         eFeature_Encoder_DTSInteractive = efxDTSInteractive
     }
@@ -438,6 +440,10 @@ namespace VellaZa
     public enum ATVIPMicEQ { eATVIPMicEQ_Enable = 0, eATVIPMicEQ_BandLevel = 2 }
     public enum ATVIPNoiseReduction { eATVIPNoiseReduction_Enable = 0, eATVIPNoiseReduction_Temp_Level = 1, eATVIPNoiseReduction_AutoEnable = 3 }
     public enum ATVIPFarEndNoiseReduction { eATVIPFarEndNoiseReduction_Enable = 0, eATVIPFarEndNoiseReduction_Level, eATVIPFarEndNoiseReduction_AutoEnable }
+    public enum ATVIPFarEndNoiseReductionV2
+    {
+        eATVIPFarEndNoiseReductionV2_Enable = 0, eATVIPFarEndNoiseReductionV2_CommAudioEnable, eATVIPFarEndNoiseReductionV2_SpeechDetect
+    }
     public enum ATVIPVoiceActivityDetection
     {
         eATVIPVoiceActivityDetection_Enable = 0, eATVIPVoiceActivityDetection_ThresholdMode, eATVIPVoiceActivityDetection_PresetVoice,

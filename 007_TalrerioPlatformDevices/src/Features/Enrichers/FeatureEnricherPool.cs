@@ -32,6 +32,7 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
             featureEnrichers["NoiseReductionFeatureId"] = new NoiseReductionFeatureEnricher();
             featureEnrichers["FarEndNoiseReductionFeatureId"] = new NoiseReductionFeatureEnricher("FarEndNoiseReductionFeatureId",
                 "FarEndNoiseReductionEffectParameterId", "FarEndNoiseReductionAutoEnabledEffectParameterId");
+            featureEnrichers["FarEndNoiseReductionV2FeatureId"] = new FarEndNoiseReductionV2FeatureEnricher();
             featureEnrichers["VoiceActivityDetectionFeatureId"] = new VoiceActivityDetectionFeatureEnricher();
             featureEnrichers["VoiceActivityDetectionV2FeatureId"] = new VoiceActivityDetectionFeatureEnricher();
             featureEnrichers["VoiceFxFeatureId"] = new VoiceFxFeatureEnricher();
@@ -75,6 +76,8 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
             featureEnrichers["AudioEnhancementFeatureId"] = new AudioEnhancementFeatureEnricher();
             featureEnrichers["UAC2FeatureId"] = new UAC2FeatureEnricher();
             featureEnrichers["MusicCallFeatureId"] = new MusicCallFeatureEnricher();
+            featureEnrichers["MixerFeatureId"] = new EndpointFeatureEnricher(target => new MixerFeature(target.DeviceEndpoint, target.DeviceRepo));
+            featureEnrichers["AudioFormatFeatureId"] = new EndpointFeatureEnricher(EndpointFeatureEnricher.BuildAudioFormatFeature);
         }
         #endregion
         #region Private Members

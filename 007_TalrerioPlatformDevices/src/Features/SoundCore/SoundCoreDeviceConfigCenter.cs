@@ -74,6 +74,9 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             {"FarEndNoiseReductionFeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReduction, (uint)VellaZa.ATVIPFarEndNoiseReduction.eATVIPFarEndNoiseReduction_Enable)},
             {"FarEndNoiseReductionEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReduction, (uint)VellaZa.ATVIPFarEndNoiseReduction.eATVIPFarEndNoiseReduction_Level)},
             {"FarEndNoiseReductionAutoEnabledEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReduction, (uint)VellaZa.ATVIPFarEndNoiseReduction.eATVIPFarEndNoiseReduction_AutoEnable)},
+            {"FarEndNoiseReductionV2FeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReductionV2, (uint)VellaZa.ATVIPFarEndNoiseReductionV2.eATVIPFarEndNoiseReductionV2_Enable)},
+            {"FarEndNoiseReductionV2CommAudioEnableEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReductionV2, (uint)VellaZa.ATVIPFarEndNoiseReductionV2.eATVIPFarEndNoiseReductionV2_CommAudioEnable)},
+            {"FarEndNoiseReductionV2SpeechDetectEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_FarEndNoiseReductionV2, (uint)VellaZa.ATVIPFarEndNoiseReductionV2.eATVIPFarEndNoiseReductionV2_SpeechDetect)},
 
             //VIP Voice Activity Detection Effect
             {"VoiceActivityDetectionFeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_VIP_VoiceActivityDetection, (uint)VellaZa.ATVIPVoiceActivityDetection.eATVIPVoiceActivityDetection_Enable)},

@@ -27,6 +27,7 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             {"VoiceFxFeatureId", _etFeature.eFeature_Effects_VIP_VoiceFX},
             {"NoiseReductionFeatureId", _etFeature.eFeature_Effects_VIP_NoiseReduction},
             {"FarEndNoiseReductionFeatureId", _etFeature.eFeature_Effects_VIP_FarEndNoiseReduction},
+            {"FarEndNoiseReductionV2FeatureId", _etFeature.eFeature_Effects_VIP_FarEndNoiseReductionV2},
             {"VoiceActivityDetectionFeatureId", _etFeature.eFeature_Effects_VIP_VoiceActivityDetection},
             {"VoiceActivityDetectionV2FeatureId", _etFeature.eFeature_Effects_VIP_VoiceActivityDetectionV2},
             {"MicSVMFeatureId", _etFeature.eFeature_Effects_VIP_MicSmartVolume},

@@ -72,6 +72,7 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             SndCoreSetDict[_etFeature.eFeature_Miscellaneous] = (ref _stParam param, uint val) => { param.paramId.paramIdMiscellaneous = (_etParamMiscellaneous)val; };
             // The comms kit's voice features have no parameter enum of their own in the union.
             SndCoreSetDict[_etFeature.eFeature_Effects_VIP_FarEndNoiseReduction] = (ref _stParam param, uint val) => { param.paramId.paramIdDummy = (_etParam)val; };
+            SndCoreSetDict[_etFeature.eFeature_Effects_VIP_FarEndNoiseReductionV2] = (ref _stParam param, uint val) => { param.paramId.paramIdDummy = (_etParam)val; };
             SndCoreSetDict[_etFeature.eFeature_Effects_VIP_VoiceActivityDetection] = (ref _stParam param, uint val) => { param.paramId.paramIdDummy = (_etParam)val; };
             SndCoreSetDict[_etFeature.eFeature_Effects_VIP_VoiceActivityDetectionV2] = (ref _stParam param, uint val) => { param.paramId.paramIdDummy = (_etParam)val; };
         }
