@@ -1,5 +1,6 @@
 // Stand-in for the analytics web service (the real one can't be had): an HttpListener on 127.0.0.1
 // serving the paths com.talrerio.AnalyticsSDK's AnalyticsApi calls, answering from what it receives.
+// Started by itself: AnalyticsServer.exe <port>.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,11 +28,14 @@ namespace AnalyticsServer
         /// <summary>Number of requests received.</summary>
         public int RequestCount { get; private set; }
 
-        public AnalyticsService()
+        public AnalyticsService() : this(0) { }
+
+        /// <summary>Serves at the given port (0: a free one of its choosing).</summary>
+        public AnalyticsService(int port)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             BaseUrl = "http://127.0.0.1:" + port;
             _listener.Prefixes.Add(BaseUrl + "/");
@@ -120,5 +124,15 @@ namespace AnalyticsServer
         }
 
         public void Dispose() => _listener.Close();
+    }
+
+    static class Program
+    {
+        /// <summary>Serves at the port on the command line until stopped.</summary>
+        static void Main(string[] args)
+        {
+            Console.WriteLine(new AnalyticsService(int.Parse(args[0])).BaseUrl);
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        }
     }
 }

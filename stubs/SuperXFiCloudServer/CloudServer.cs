@@ -1,5 +1,6 @@
 // Stand-in for the SuperXFi cloud service, which cannot be had: a small HttpListener server on
 // 127.0.0.1 answering the paths the SDK's CloudServices call, from the data it is given.
+// Started by itself (SuperXFiCloudServer.exe <port>) it begins with no users: sign up with POST /v1/users.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +27,8 @@ namespace SuperXFiCloudServer
         readonly Dictionary<string, string> passwords = new Dictionary<string, string>(), tokens = new Dictionary<string, string>();
         readonly Dictionary<string, Dictionary<string, JObject>> userAppData = new Dictionary<string, Dictionary<string, JObject>>();
 
-        public string AppId { get; }
+        /// <summary>App ids (x-appid) whose requests it takes.</summary>
+        public string[] AppIds { get; }
         public string BaseUrl { get; }
         /// <summary>Users by email or phone, in the shape /users/me returns them.</summary>
         public readonly Dictionary<string, JObject> Users = new Dictionary<string, JObject>();
@@ -38,12 +40,15 @@ namespace SuperXFiCloudServer
         public readonly Dictionary<string, Blob> Files = new Dictionary<string, Blob>();
         public long MaxAppDataSize = 65536;
 
-        public CloudServer(string appId)
+        public CloudServer(string appId) : this(0, appId) { }
+
+        /// <summary>Serves at the given port (0: a free one of its choosing).</summary>
+        public CloudServer(int port, params string[] appIds)
         {
-            AppId = appId;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            AppIds = appIds;
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();
@@ -102,7 +107,7 @@ namespace SuperXFiCloudServer
             bool At(string method, string pattern) => m == method && (r = Regex.Match(p, "^" + pattern + "$")).Success;
             string id = (string)body["email"] ?? (string)body["phone"];
 
-            if (rq.Headers["x-appid"] != AppId) return 403;
+            if (!AppIds.Contains(rq.Headers["x-appid"])) return 403;
             if (At("GET", "/licenses")) return 403; // licence stand-in: always refuses
             if (At("POST", "/appdebuglogs")) { DebugLogs.Add(body); return 201; }
             if (At("POST", "/users"))
@@ -204,6 +209,18 @@ namespace SuperXFiCloudServer
 
             if (m == "GET" && Files.TryGetValue(p.TrimStart('/'), out var file)) return file;
             return 404;
+        }
+    }
+
+    static class Program
+    {
+        /// <summary>Takes the app keys the programs pass: 019's Constants.SxfiAppAccessToken (sign-in)
+        /// and 026's SuperXFiPageViewModel (the signed-in user's data). Serves until stopped.</summary>
+        static void Main(string[] args)
+        {
+            var server = new CloudServer(int.Parse(args[0]), "YOUR_SXFI_CLOUD_ACCESS_TOKEN", "YOUR_SUPERXFI_CLOUD_API_KEY");
+            Console.WriteLine(server.BaseUrl);
+            Thread.Sleep(Timeout.Infinite);
         }
     }
 }
