@@ -2,7 +2,9 @@
 // server on 127.0.0.1 keeping the users and registered products it is given, answering the user and
 // product paths the WebService part calls (a GET of its base address answers 200, for connectivity
 // checks); a product registers only under a SKU of its catalogue, whose name and model it keeps.
-// Social and SXFI sign-in and password reset are not served.
+// Social and SXFI sign-in and password reset are not served. Started by itself
+// ("TalrerioAccountServer.exe <port>") it starts with no users and an empty catalogue and serves
+// until it is stopped (Ctrl+C or killed).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -31,11 +33,12 @@ namespace TalrerioAccountServer
         public readonly List<JObject> Mappings = new List<JObject>();
         public int WarrantyYears = 1;
 
-        public AccountServer()
+        /// <summary>Listens on the given port, or on a free one when it is 0.</summary>
+        public AccountServer(int port = 0)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();
@@ -44,6 +47,12 @@ namespace TalrerioAccountServer
         }
 
         public void Dispose() => listener.Close();
+
+        static void Main(string[] args)
+        {
+            Console.WriteLine($"Account service at {new AccountServer(int.Parse(args[0])).BaseUrl}; Ctrl+C stops it.");
+            Thread.Sleep(Timeout.Infinite);
+        }
 
         void Serve()
         {

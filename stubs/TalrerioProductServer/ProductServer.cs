@@ -3,10 +3,15 @@
 // for each device it lists, a package zipped from a plug-in's build output: the plug-in assemblies
 // in the device's product folder with its Lang folder, listed with the package's MD5 hash. The
 // programs reach it through the "ProductsConfigUrl" setting.
+// Started by itself ("TalrerioProductServer.exe <port>") it lists each device named in the Devices.txt
+// beside this file, one a line: device name, product folder, the plug-in's part folder (its build
+// output is that folder's bin/<the configuration this exe was built in>), view-model class path and
+// the assemblies as AddDevice takes them. It serves until it is stopped (Ctrl+C or killed).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -29,11 +34,12 @@ namespace TalrerioProductServer
         /// <summary>The package served for each listed device.</summary>
         public readonly Dictionary<string, byte[]> Packages = new Dictionary<string, byte[]>();
 
-        public ProductServer()
+        /// <summary>Listens on the given port, or on a free one when it is 0.</summary>
+        public ProductServer(int port = 0)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();
@@ -42,6 +48,20 @@ namespace TalrerioProductServer
         }
 
         public void Dispose() => listener.Close();
+
+        static void Main(string[] args)
+        {
+            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            string repo = output.Parent.Parent.Parent.Parent.FullName;
+            var server = new ProductServer(int.Parse(args[0]));
+            foreach (string line in File.ReadAllLines(Path.Combine(repo, "stubs", "TalrerioProductServer", "Devices.txt")))
+            {
+                string[] f = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                server.AddDevice(f[0], f[1], Path.Combine(repo, f[2], "bin", output.Name), f[3], f.Skip(4).ToArray());
+            }
+            Console.WriteLine($"Product list at {server.ListUrl} ({server.Configs.Count} devices); Ctrl+C stops it.");
+            Thread.Sleep(Timeout.Infinite);
+        }
 
         /// <summary>
         /// Lists a device whose package holds the named assemblies from the plug-in's build output
