@@ -423,6 +423,11 @@ namespace Talrerio.Platform.Profiles
             return currentProfile;
         }
 
+        protected void RaiseActiveProfileChanged(string id)
+        {
+            ActiveProfileChangedHandler?.Invoke(id);
+        }
+
         public virtual void SetDefaultProfile(string defaultProfileId)
         {
             this.DefaultProfileId = defaultProfileId;

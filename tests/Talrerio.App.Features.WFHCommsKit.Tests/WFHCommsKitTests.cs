@@ -252,11 +252,32 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
                 .SetValue(null, FormatterServices.GetUninitializedObject(typeof(DeviceEndpointSelectionService)));
         }
 
-        private static void SetOnEngine(SoundCoreStandIn engine, ATVIPNoiseReduction param, _etParamType type, _utParamValue value)
+        private static _stParam EngineParam(_etFeature feature, uint param)
         {
-            var id = new _stParam { contextId = (_etContext)1, featureId = NoiseReduction };
+            var id = new _stParam { contextId = (_etContext)1, featureId = feature };
             id.paramId.paramIdDummy = (_etParam)param;
-            engine.SetParamValue(id, new _stParamValue { paramType = type, paramVal = value });
+            return id;
+        }
+
+        private static void SetOnEngine(SoundCoreStandIn engine, ATVIPNoiseReduction param, _etParamType type, _utParamValue value) =>
+            engine.SetParamValue(EngineParam(NoiseReduction, (uint)param), new _stParamValue { paramType = type, paramVal = value });
+
+        /// <summary>A headset whose microphone has the engine's features, enriched under their ids.</summary>
+        private static Device NewHeadset(SoundCoreStandIn engine, Dictionary<_etFeature, string> features)
+        {
+            DeviceContext.Instance.Dispatcher = Dispatcher.CurrentDispatcher;
+            engine.AddContext((_etContext)1, features.Keys.ToArray());
+            var headsetMic = new DeviceEndpoint { DeviceEndpointId = "{0.0.1.00000000}.{headset}", DataFlow = EDataFlow.eCapture };
+            var repository = new SoundCoreRepository(engine, (_etContext)1, new SoundCoreFeatureChecker(features.Keys.ToList()));
+            // As the sound-engine repository initializer joins the engine to the endpoint.
+            typeof(DeviceEndpoint).GetMethod("AddDeviceRepository", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(headsetMic, new object[] { DeviceRepositoryType.SoundCore, repository });
+            engine.RegisterEventCallback(SoundCoreStandIn.ParamChangedEvent, headsetMic);
+            foreach (var id in features.Values)
+                FeatureEnricherPool.Instance.Enrich(new FeatureEnrichTarget(headsetMic, repository), id);
+            var device = new Device(new List<DeviceEndpoint> { headsetMic }, new DefaultDeviceEndpointGrouper()) { DeviceName = "Headset" + Guid.NewGuid().ToString("N") };
+            ProfileManagerPool<WFHEnvironmentSettings>.Instance.GetProfileManager(device, null, new TempFolderLocator()).Wait();
+            return device;
         }
 
         /// <summary>Runs what the engine's callback queued on this thread's dispatcher.</summary>
@@ -270,23 +291,13 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
         [Fact]
         public void GroupInitializesWithNoiseReductionAndShowsChangesMadeOnTheEngine()
         {
-            DeviceContext.Instance.Dispatcher = Dispatcher.CurrentDispatcher;
             var engine = new SoundCoreStandIn();
-            engine.AddContext((_etContext)1, NoiseReduction);
             engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_Enable, new _stParamValue { paramType = _etParamType.eParamType_Bool });
             engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_Temp_Level,
                 new _stParamValue { paramType = _etParamType.eParamType_Float, paramVal = new _utParamValue { floatVal = 0.5f } });
             engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_AutoEnable,
                 new _stParamValue { paramType = _etParamType.eParamType_Bool, paramVal = new _utParamValue { boolVal = 1 } });
-            var headsetMic = new DeviceEndpoint { DeviceEndpointId = "{0.0.1.00000000}.{headset}", DataFlow = EDataFlow.eCapture };
-            var repository = new SoundCoreRepository(engine, (_etContext)1, new SoundCoreFeatureChecker(new List<_etFeature> { NoiseReduction }));
-            // As the sound-engine repository initializer joins the engine to the endpoint.
-            typeof(DeviceEndpoint).GetMethod("AddDeviceRepository", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(headsetMic, new object[] { DeviceRepositoryType.SoundCore, repository });
-            engine.RegisterEventCallback(SoundCoreStandIn.ParamChangedEvent, headsetMic);
-            FeatureEnricherPool.Instance.Enrich(new FeatureEnrichTarget(headsetMic, repository), "NoiseReductionFeatureId");
-            var device = new Device(new List<DeviceEndpoint> { headsetMic }, new DefaultDeviceEndpointGrouper()) { DeviceName = "Headset" + Guid.NewGuid().ToString("N") };
-            ProfileManagerPool<WFHEnvironmentSettings>.Instance.GetProfileManager(device, null, new TempFolderLocator()).Wait();
+            var device = NewHeadset(engine, new Dictionary<_etFeature, string> { { NoiseReduction, "NoiseReductionFeatureId" } });
 
             var group = new WFHCommsKitFeatureGroupViewModel(device, "WFHCommsKitFeatureGroupId");
             var noiseReduction = new NoiseReductionCommsKitFeatureViewModel(device,
@@ -304,6 +315,46 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
             RunQueuedCallbacks();
             Assert.True(noiseReduction.IsEnabled);
             Assert.Equal(0.8f, noiseReduction.Value);
+        }
+
+        [Fact]
+        public void VoiceActivitySettingsReachTheEngineAndEachModeKeepsItsOwn()
+        {
+            const _etFeature Vad = _etFeature.eFeature_Effects_VIP_VoiceActivityDetection;
+            var muteDelay = EngineParam(Vad, (uint)ATVIPVoiceActivityDetection.eATVIPVoiceActivityDetection_MuteDelay);
+            var engine = new SoundCoreStandIn();
+            uint param = 0;
+            engine.AddParam(Vad, param++, new _stParamValue { paramType = _etParamType.eParamType_Bool });
+            // Threshold mode, voice, environment, mute delay, microphone.
+            foreach (var initial in new[] { 3f, 0.5f, 0.5f, 1500f, 0f })
+                engine.AddParam(Vad, param++, new _stParamValue { paramType = _etParamType.eParamType_Float, paramVal = new _utParamValue { floatVal = initial } });
+            var device = NewHeadset(engine, new Dictionary<_etFeature, string> { { Vad, "VoiceActivityDetectionFeatureId" } });
+            var manager = ProfileManagerPool<WFHEnvironmentSettings>.Instance.GetProfileManager(device).Result;
+            var group = new WFHCommsKitFeatureGroupViewModel(device, "WFHCommsKitFeatureGroupId");
+            var vad = new VoiceActivityDetectionFeatureViewModel(device,
+                DeviceEndpointSelectionService.Instance.GetFeature(device, "VoiceActivityDetectionFeatureId", EDataFlow.eCapture));
+            group.AddSubFeature(vad);
+            group.OnViewInitialized().Wait();
+            Action<bool> switchTo = advanced =>
+            {
+                group.IsAdvancedMode = advanced;
+                group.ToggleAdvancedModeCommand.Execute(null);
+                RunQueuedCallbacks();
+                Assert.Equal(advanced, group.IsAdvancedMode);
+                Assert.Equal(!advanced, manager.GetProfileList().Any(p => p.Name == "AdvancedModeProfile"));
+            };
+
+            switchTo(true);
+            vad.MicMuteDelay.Value = 900;
+            engine.GetParamValue(muteDelay, out var value);
+            Assert.Equal(900f, value.paramVal.floatVal);
+            switchTo(false);
+            engine.SetParamValue(muteDelay, new _stParamValue { paramType = _etParamType.eParamType_Float, paramVal = new _utParamValue { floatVal = 600 } });
+            RunQueuedCallbacks();
+            // The advanced settings come back in place of those of basic mode.
+            switchTo(true);
+            engine.GetParamValue(muteDelay, out value);
+            Assert.Equal(900f, value.paramVal.floatVal);
         }
     }
 }

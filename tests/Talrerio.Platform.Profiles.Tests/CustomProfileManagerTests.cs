@@ -69,8 +69,11 @@ namespace Talrerio.Platform.Profiles.Tests
             Assert.Equal(7, LevelSettings.DeviceLevel);
             await manager.SelectProfileAsync(advanced.Id);
             Assert.Equal(7, LevelSettings.DeviceLevel);
+            // The working (factory) profile chosen after another takes over what is in force.
+            LevelSettings.DeviceLevel = 4;
             await manager.SelectProfileAsync(FactoryId);
-            Assert.Equal(3, LevelSettings.DeviceLevel);
+            Assert.Equal(4, LevelSettings.DeviceLevel);
+            Assert.Equal(4, ((CustomProfile<LevelSettings>)manager.GetProfileList()[0]).Settings.Level);
 
             await manager.SelectProfileAsync(advanced.Id);
             await manager.DeleteProfileAsync(advanced.Id);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Threading;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Storage;
 
@@ -31,9 +32,28 @@ namespace Talrerio.Platform.Profiles
             return CurrentProfileId;
         }
 
+        /// <summary>
+        /// The working profile (the first factory one, which the manager starts on) chosen after
+        /// another takes over the settings that one put in force instead of applying its own.
+        /// Listeners hear of an applied choice on the device dispatcher, after the caller's run of
+        /// selects, and read the selection then.
+        /// </summary>
         public Task SelectProfileAsync(string id, bool apply = true)
         {
-            SetActiveProfileId(id, !apply);
+            var profile = ProfileList.FirstOrDefault(p => p.Id == id);
+            if (profile != null)
+            {
+                bool takeOver = profile != currentProfile && profile == ProfileList.FirstOrDefault(p => p.Type == ProfileType.Factory);
+                SwitchCurrentProfile(profile, apply && !takeOver);
+                if (takeOver)
+                {
+                    OnProfileFeatureChanged();
+                }
+                if (apply)
+                {
+                    DeviceContext.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action<string>(RaiseActiveProfileChanged), id);
+                }
+            }
             return Task.CompletedTask;
         }
 
