@@ -229,12 +229,16 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
             var vm = new VADMonAggregationViewModel { registryUtil = new Switch { On = true } };
             await vm.StartVADMonitoringAsync(new List<IDevice> { device });
             Assert.Equal(EVADMicMode.NotSupport, vm.VADMonState);
+            // The value voice activity detection V2 reads: enabled while not muted.
+            object enabled = null;
+            ((IToggleFeature)mic.GetFeature("MixerFeatureId")).FeatureToggledHandler += e => enabled = ((IPropertyChangedEvent)e).GetValue();
 
             DeviceContext.Instance.Dispatcher = Dispatcher.CurrentDispatcher;
             var context = Guid.Empty;
             legacyMixer.SetMute(mic.DeviceEndpointId, true, ref context);
             FeatureGroupTests.RunQueuedCallbacks();
             Assert.Equal(EVADMicMode.Mute, vm.VADMonState);
+            Assert.Equal(false, enabled);
             await vm.StopVADMonitoring();
         });
 
