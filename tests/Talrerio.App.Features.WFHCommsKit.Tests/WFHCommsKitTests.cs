@@ -123,11 +123,13 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
             public VADStatus GetStatus(IntPtr h) => Status;
         }
 
+        // A value written is kept under its key path; On is read where nothing was written.
         class Switch : IRegistryUtil
         {
             public bool On;
-            public bool GetVADV2RegistryKey(string path, string key, string appId) => On;
-            public void SetVADV2RegistryKey(string path, string key, bool value) => On = value;
+            private readonly Dictionary<string, bool> written = new Dictionary<string, bool>();
+            public bool GetVADV2RegistryKey(string path, string key, string appId) => written.TryGetValue(path + "\\" + key, out var on) ? on : On;
+            public void SetVADV2RegistryKey(string path, string key, bool value) => written[path + "\\" + key] = value;
         }
 
         class Mixer : IToggleFeature, IFeature
@@ -243,10 +245,36 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
         });
 
         [Fact]
+        public void EnrichingAMicLeavesItsMixerLineToTheBottomBarWhichFollowsItsMute()
+        {
+            var mic = new DeviceEndpoint { DeviceEndpointId = "{0.0.1.00000000}.{" + Guid.NewGuid() + "}", DataFlow = EDataFlow.eCapture };
+            DeviceEndpointFeatureEnricher.Instance.Enrich(new FeatureEnrichTarget(mic, null));
+            Assert.NotNull(mic.GetFeature("MixerFeatureId"));
+
+            // As 019's BaseBottomBarViewModel.InitMic: only a line it creates gets its handler.
+            var legacyMixer = new MalLgcyStandIn();
+            var micLine = (MixerLine)MixerLinePool.Instance.GetMixerLine(mic.DeviceEndpointId);
+            bool? micMute = null;
+            if (micLine == null)
+            {
+                micLine = new MixerLine(mic.DeviceEndpointId) { MalLgcyLibrary = legacyMixer };
+                MixerLinePool.Instance.AddMixerLine(mic.DeviceEndpointId, micLine);
+                micLine.MixerChangedHandler += (volume, mute, channels, channelVolumes) => micMute = mute;
+            }
+            var context = Guid.Empty;
+            legacyMixer.SetMute(mic.DeviceEndpointId, true, ref context);
+            Assert.Equal(true, micMute);
+        }
+
+        [Fact]
         public Task NothingIsMonitoredWhileTheSwitchIsOff() => WithVADMon(async library =>
         {
             var device = new Device { Endpoints = { new Endpoint { DeviceEndpointId = "mic", Mixer = new Mixer { Enabled = true } } } };
-            var vm = new VADMonAggregationViewModel { registryUtil = new Switch { On = false } };
+            // Turned off on the voice activity V2 panel, where it was on before.
+            var registry = new Switch { On = true };
+            var panel = new VoiceActivityDetectionV2FeatureViewModel(device, null, null) { registryUtil = registry, IsEnableVADMonitoring = false };
+            panel.SetIsEnableVADMonitoringCommand.Execute(null);
+            var vm = new VADMonAggregationViewModel { registryUtil = registry };
 
             await vm.StartVADMonitoringAsync(new List<IDevice> { device });
             await vm.UpdateVADMonitoringAsync(new List<IDevice> { device });

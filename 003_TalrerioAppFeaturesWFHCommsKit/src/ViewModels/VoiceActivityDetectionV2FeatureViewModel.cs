@@ -261,7 +261,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
         /// </summary>
         private bool GetVADState()
         {
-            return registryUtil.GetVADV2RegistryKey("SOFTWARE\\Northwind Labs\\Northwind Hub", "VADV2_Enable", "Northwind Hub");
+            return registryUtil.GetVADV2RegistryKey("SOFTWARE\\Talrerio Tech\\Talrerio App", "VADV2_Enable", "Talrerio App");
         }
         private void InitializeVolumeColors()
         {
@@ -394,7 +394,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 
         private void SetVADState(bool isEnabled)
         {
-            registryUtil.SetVADV2RegistryKey("SOFTWARE\\Northwind Labs\\Northwind Hub", "VADV2_Enable", isEnabled);
+            registryUtil.SetVADV2RegistryKey("SOFTWARE\\Talrerio Tech\\Talrerio App", "VADV2_Enable", isEnabled);
         }
 
         private void ShowInfoDialog()

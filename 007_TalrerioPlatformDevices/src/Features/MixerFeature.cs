@@ -8,9 +8,10 @@ namespace Talrerio.Platform.Devices.Features
 {
     /// <summary>
     /// The endpoint's mute as a toggle: enabled while the endpoint is not muted. It works on the
-    /// endpoint's mixer line, shared through the mixer line pool, and raises its toggled event on
-    /// the device dispatcher, as the endpoint's other change events are, with the new enabled
-    /// state as the event's value.
+    /// endpoint's pooled mixer line where there is one, else on a line of its own that it keeps
+    /// out of the pool: a viewer that finds no pooled line, as 019's bottom bar, creates the
+    /// pooled line and watches it. It raises its toggled event on the device dispatcher, as the
+    /// endpoint's other change events are, with the new enabled state as the event's value.
     /// </summary>
     public class MixerFeature : BasicFeature, IToggleFeature
     {
@@ -20,12 +21,7 @@ namespace Talrerio.Platform.Devices.Features
 
         public MixerFeature(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository) : base(deviceEndpoint, deviceRepository, "MixerFeatureId")
         {
-            mixerLine = MixerLinePool.Instance.GetMixerLine(deviceEndpoint.DeviceEndpointId);
-            if (mixerLine == null)
-            {
-                mixerLine = new MixerLine(deviceEndpoint.DeviceEndpointId);
-                MixerLinePool.Instance.AddMixerLine(deviceEndpoint.DeviceEndpointId, mixerLine);
-            }
+            mixerLine = MixerLinePool.Instance.GetMixerLine(deviceEndpoint.DeviceEndpointId) ?? new MixerLine(deviceEndpoint.DeviceEndpointId);
         }
 
         /// <summary>
