@@ -81,6 +81,7 @@ namespace Talrerio.App.Features.Encoder.ViewModels
         {
             await base.OnViewInitialized();
             IsDDLInstalled = IsDDLPackageInstalled();
+            this.RaisePropertyChanged(() => IsDDLInstalled);
             InitEndpoint();
             InitAudioEnhancementFeature();
             InitAudioFormatFeature();
@@ -439,17 +440,29 @@ namespace Talrerio.App.Features.Encoder.ViewModels
         }
 
         /// <summary>
-        /// No null checks on the config or its fields: a missing config, URL or version throws
-        /// here, and as async void the exception is not returned to the command.
+        /// A config that cannot be fetched, or that lacks a URL or version, ends the method
+        /// without installing; as async void no exception is returned to the command.
         /// </summary>
         private async void DownloadInstallDDLAsync()
         {
-            PackageConfig packageConfig =
-                await PackageConfigService.Instance.GetPackageConfigAsync(
-                    "Encoder", false, configFilePathOverride: null, doFallbackIfNot: false);
+            PackageConfig packageConfig = null;
+            try
+            {
+                packageConfig =
+                    await PackageConfigService.Instance.GetPackageConfigAsync(
+                        "Encoder", false, configFilePathOverride: null, doFallbackIfNot: false);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            if (packageConfig == null)
+                return;
 
             DDLPackageInfo ddlPackage = new DDLPackageInfo();
             packageConfig.GetAdditionalPackageInformationAs("DDLPackage", ref ddlPackage);
+            if (ddlPackage == null || string.IsNullOrEmpty(ddlPackage.Version) || string.IsNullOrEmpty(ddlPackage.PackageUrl))
+                return;
 
             var filePath = Path.Combine(ProductFolderLocatorFactory.GetFolderLocator().GetProductsFolder(), "DDLInstaller.exe");
             var installer = new DDLEncoderUpdateModule(device, new Version("0.0.0.0"), new Version(ddlPackage.Version), new Uri(ddlPackage.PackageUrl), new AppUpdateHelper(), filePath, ddlPackage.PackageHash);
