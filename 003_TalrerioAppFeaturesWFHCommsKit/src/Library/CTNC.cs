@@ -24,11 +24,12 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
                     {
                         if (instance == null)
                         {
-                            instance = new CTNC();
+                            CTNC newInstance = new CTNC();
 
-                            // Set inside the lock so no caller gets the instance before its
-                            // library is assigned.
-                            instance.CTNCLibrary = new CTNCLibrary();
+                            // Set before the instance is published so no caller gets the instance
+                            // before its library is assigned.
+                            newInstance.CTNCLibrary = new CTNCLibrary();
+                            instance = newInstance;
                         }
                     }
                 }
@@ -66,9 +67,12 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
                     {
                         IntPtr handle = CTNCLibrary.Open(capture, render);
 
-                        // Open returns IntPtr.Zero on failure, and that zero handle is still
-                        // stored and later passed to Close.
-                        CTNCSetList.Add(new CTNCSet(capture, render, handle));
+                        // Open returns IntPtr.Zero on failure; that pairing is not stored, so a
+                        // later Start tries it again.
+                        if (handle != IntPtr.Zero)
+                        {
+                            CTNCSetList.Add(new CTNCSet(capture, render, handle));
+                        }
                     }
                 }
             }
