@@ -20,6 +20,7 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
         internal CTVADMonLibrary.PFNCTVADMONNOTIFYPROC VADMonNotifyProc;
 
         private List<CTVADMonSet> CTVADMonSetList = new List<CTVADMonSet>();
+        private readonly object listLock = new object();
         private int masterNotificationId;
         private static readonly object padlock = new object();
         private static ICTVADMon instance = null;
@@ -74,7 +75,10 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
                 CTVADMonLibrary.UnregisterNotification(CTVADMonSet.Handle);
                 CTVADMonLibrary.Close(CTVADMonSet.Handle);
             }
-            CTVADMonSetList.Clear();
+            lock (listLock)
+            {
+                CTVADMonSetList.Clear();
+            }
         }
 
         public void CloseSlave(string captureEndptId, string renderEndptId)
@@ -88,7 +92,10 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
             {
                 CTVADMonLibrary.UnregisterNotification(ntemp.Handle);
                 CTVADMonLibrary.Close(ntemp.Handle);
-                CTVADMonSetList.Remove(ntemp);
+                lock (listLock)
+                {
+                    CTVADMonSetList.Remove(ntemp);
+                }
             }
         }
 
@@ -132,27 +139,33 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
 
                     if (CTVADMonLibrary.RegisterNotification(handle, VADMonNotifyProc, newVADMonNotificationId) == CTError.STATUS_SUCCESS)
                     {
-                        CTVADMonSetList.Add(new CTVADMonSet()
+                        lock (listLock)
                         {
-                            CaptureEndpointId = captureEndptId,
-                            RenderEndpointId = renderEndptId,
-                            Handle = handle,
-                            NotificationFunction = VADMonNotifyProc,
-                            NotificationId = newVADMonNotificationId
-                        });
+                            CTVADMonSetList.Add(new CTVADMonSet()
+                            {
+                                CaptureEndpointId = captureEndptId,
+                                RenderEndpointId = renderEndptId,
+                                Handle = handle,
+                                NotificationFunction = VADMonNotifyProc,
+                                NotificationId = newVADMonNotificationId
+                            });
+                        }
                     }
                     else
                     {
                         // When registration fails the monitor is kept with id -1; it never
                         // receives events but is still closed later.
-                        CTVADMonSetList.Add(new CTVADMonSet()
+                        lock (listLock)
                         {
-                            CaptureEndpointId = captureEndptId,
-                            RenderEndpointId = renderEndptId,
-                            Handle = handle,
-                            NotificationFunction = VADMonNotifyProc,
-                            NotificationId = -1
-                        });
+                            CTVADMonSetList.Add(new CTVADMonSet()
+                            {
+                                CaptureEndpointId = captureEndptId,
+                                RenderEndpointId = renderEndptId,
+                                Handle = handle,
+                                NotificationFunction = VADMonNotifyProc,
+                                NotificationId = -1
+                            });
+                        }
                     }
                 }
             }
@@ -167,7 +180,11 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
             Logger.Info(string.Format("CTVADMon VADMonNotify {0} {1} {2}", fEffectIsRunning, (CTVADMonLibrary.CTVADMonStatus)dwStatus, lparamUserData));
             
 
-            var ntemp = CTVADMonSetList.FirstOrDefault(p => p.NotificationId == lparamUserData);
+            CTVADMonSet ntemp;
+            lock (listLock)
+            {
+                ntemp = CTVADMonSetList.FirstOrDefault(p => p.NotificationId == lparamUserData);
+            }
 
             if (ntemp != null)
             {
