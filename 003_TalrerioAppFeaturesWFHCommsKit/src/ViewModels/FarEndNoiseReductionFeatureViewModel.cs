@@ -211,9 +211,13 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
             {
                 var packageConfig = await PackageConfigService.Instance.GetPackageConfigAsync("WFHCommsKit");
                 var aiPackageInfo = default(AIPackageInfo);
-                // Leaves aiPackageInfo null when the entry cannot be read, and the version and URL
-                // reads below depend on it.
+                // Leaves aiPackageInfo null when the entry cannot be read; then nothing is
+                // downloaded.
                 packageConfig.GetAdditionalPackageInformationAs("AIPackage", ref aiPackageInfo);
+                if (aiPackageInfo == null)
+                {
+                    return;
+                }
 
                 var filePath = Path.Combine(ProductFolderLocatorFactory.GetFolderLocator().GetProductsFolder(), "NCIEUpdate.exe");
                 var updateModule = new UpdateService.SCKAIUpdateModule(device,
