@@ -82,36 +82,46 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
             }
 
             await mutex.WaitAsync();
-            Logger.Info($"StartVADMonitoringAsync");
-            // Only endpoints that report VoiceActivityDetectionV2 as Unsupported are monitored
-            // here. Endpoints with built-in voice detection are left out.
-            var applicableEndpoints = devices.SelectMany(d => d.DeviceEndpoints.Where(ep => ep.IsFeatureSupported("VoiceActivityDetectionV2FeatureId") == FeatureSupportState.NotSupported)).ToList();
-
-            foreach (var endpoint in applicableEndpoints)
+            try
             {
-                var mixerFeature = endpoint.GetFeature("MixerFeatureId") as IToggleFeature;
-                bool isMuted = false;
-                if (mixerFeature != null)
+                Logger.Info($"StartVADMonitoringAsync");
+                // Only endpoints that report VoiceActivityDetectionV2 as Unsupported are monitored
+                // here. Endpoints with built-in voice detection are left out.
+                var applicableEndpoints = devices.SelectMany(d => d.DeviceEndpoints.Where(ep => ep.IsFeatureSupported("VoiceActivityDetectionV2FeatureId") == FeatureSupportState.NotSupported)).ToList();
+
+                foreach (var endpoint in applicableEndpoints)
                 {
-                    isMuted = !await mixerFeature.IsEnabledAsync();
-                    mixerFeature.FeatureToggledHandler += OnMuteChanged;
+                    if (VADMonInfoList.ContainsKey(endpoint.DeviceInformation.DeviceEndpointId))
+                    {
+                        continue;
+                    }
+                    var mixerFeature = endpoint.GetFeature("MixerFeatureId") as IToggleFeature;
+                    bool isMuted = false;
+                    if (mixerFeature != null)
+                    {
+                        isMuted = !await mixerFeature.IsEnabledAsync();
+                        mixerFeature.FeatureToggledHandler += OnMuteChanged;
+                    }
+
+                    // The detector slave must be opened before its status is read. Otherwise the
+                    // initial VADStatus would not reflect this endpoint.
+                    CTVADMon.Instance.OpenSlave(endpoint.DeviceInformation.DeviceEndpointId);
+                    var VADStatus = CTVADMon.Instance.GetVADStatus(endpoint.DeviceInformation.DeviceEndpointId);
+                    // Dictionary.Add throws on a repeated endpoint id, so endpoints already in the
+                    // dictionary are skipped at the top of this loop.
+                    VADMonInfoList.Add(endpoint.DeviceInformation.DeviceEndpointId, new VADMonInfo() { VADStatus = VADStatus, IsMuted = isMuted, MixerFeature = mixerFeature });
+                    UpdateVADMonState();
                 }
-
-                // The detector slave must be opened before its status is read. Otherwise the
-                // initial VADStatus would not reflect this endpoint.
-                CTVADMon.Instance.OpenSlave(endpoint.DeviceInformation.DeviceEndpointId);
-                var VADStatus = CTVADMon.Instance.GetVADStatus(endpoint.DeviceInformation.DeviceEndpointId);
-                // Dictionary.Add throws on a repeated endpoint id, so this loop expects the
-                // dictionary not to hold any of these endpoints yet.
-                VADMonInfoList.Add(endpoint.DeviceInformation.DeviceEndpointId, new VADMonInfo() { VADStatus = VADStatus, IsMuted = isMuted, MixerFeature = mixerFeature });
-                UpdateVADMonState();
             }
-
-            mutex.Release();
+            finally
+            {
+                mutex.Release();
+            }
 
             // Subscribing after the mutex is released means status events raised while the loop
             // runs are not delivered here. Each endpoint's initial status comes from GetVADStatus
             // instead.
+            CTVADMon.Instance.VADStatusChanged -= OnVADStatusChanged;
             CTVADMon.Instance.VADStatusChanged += OnVADStatusChanged;
         }
 
@@ -203,22 +213,30 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
         {            
             if (parameters is IPropertyChangedEvent iparameter && iparameter.GetFeatureId() == "MixerFeatureId")
             {
-                // A single toggle event re-reads the mute state of every endpoint, not only the
-                // one that fired, so every IsMuted value is refreshed at once. Entries with no
-                // mixer feature are always treated as unmuted.
-                foreach (var VADMonInfo in VADMonInfoList)
+                await mutex.WaitAsync();
+                try
                 {
-                    var mixerFeature = VADMonInfo.Value.MixerFeature;
-                    if (mixerFeature != null)
+                    // A single toggle event re-reads the mute state of every endpoint, not only the
+                    // one that fired, so every IsMuted value is refreshed at once. Entries with no
+                    // mixer feature are always treated as unmuted.
+                    foreach (var VADMonInfo in VADMonInfoList)
                     {
-                        VADMonInfo.Value.IsMuted = !(await mixerFeature.IsEnabledAsync());                        
+                        var mixerFeature = VADMonInfo.Value.MixerFeature;
+                        if (mixerFeature != null)
+                        {
+                            VADMonInfo.Value.IsMuted = !(await mixerFeature.IsEnabledAsync());                        
+                        }
+                        else
+                        {
+                            VADMonInfo.Value.IsMuted = false;
+                        }
                     }
-                    else
-                    {
-                        VADMonInfo.Value.IsMuted = false;
-                    }
+                    UpdateVADMonState();
                 }
-                UpdateVADMonState();
+                finally
+                {
+                    mutex.Release();
+                }
             }            
         }
 
@@ -251,6 +269,10 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
             }
 
             System.Threading.Thread.Sleep(1000);            
+            if (devices == null)
+            {
+                return;
+            }
             await StartVADMonitoringAsync(devices);
         }
 
