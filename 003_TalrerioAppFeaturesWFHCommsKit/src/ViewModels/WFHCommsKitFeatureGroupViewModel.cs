@@ -201,6 +201,9 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 
 			UserManager.Instance.UserSettingsIO.PropertyChanged -= OnUserSettingsChanged;
 
+			if (profileManager != null)
+				profileManager.ActiveProfileChangedHandler -= this.OnActiveProfileChanged;
+
 			if (voiceActivityDetectionFeature != null)
 				voiceActivityDetectionFeature.FeatureToggledHandler -= voiceActivityDetectionFeatureToggled;
 
@@ -220,6 +223,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 
 			if (profileManager != null)
 			{
+				profileManager.ActiveProfileChangedHandler -= this.OnActiveProfileChanged;
 				profileManager.ActiveProfileChangedHandler += this.OnActiveProfileChanged;
 
 				// Sub-features must finish their own initialization before the mode is applied to
@@ -228,6 +232,8 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 
 				// Reapplies the persisted mode now that a profile manager exists; the constructor
 				// could only read the flags.
+				if (!IsAdvancedMode)
+					lastSelectedBasicProfile = profileManager.GetSelectedProfileId();
 				ToggleAdvancedMode();
 
 				CheckIsVADMicOn();
@@ -306,6 +312,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 			if (profileManager.GetSelectedProfileId() != profileManager.GetProfileList().Where(e => e.Type == ProfileType.Factory).FirstOrDefault()?.Id && IsAdvancedMode)
 			{
 				IsAdvancedMode = false;
+				lastSelectedBasicProfile = profileManager.GetSelectedProfileId();
 				UserManager.Instance.UserSettingsIO.SetLastCommsKitIsAdvanced(device.DeviceName, IsAdvancedMode);
 				IsEnabled = false;
 				UserManager.Instance.UserSettingsIO.SetLastCommsKitEnabled(device.DeviceName, IsEnabled);
@@ -422,6 +429,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 		/// </summary>
 		private async void ToggleAdvancedMode()
 		{
+			var wasAdvancedMode = UserManager.Instance.UserSettingsIO.GetLastCommsKitIsAdvanced(device.DeviceName);
 			UserManager.Instance.UserSettingsIO.SetLastCommsKitIsAdvanced(device.DeviceName, IsAdvancedMode);
 
 			if (IsAdvancedMode)
@@ -445,10 +453,10 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 				}
 				else
 				{
-					// The saved setting still reads false here only when this is a switch into
-					// advanced mode, because it is written at the top of this method; on a restart
+					// The saved setting, read before it is written at the top of this method, is
+					// false only when this is a switch into advanced mode; on a restart
 					// it is already true and sub-features keep their state.
-					if (!UserManager.Instance.UserSettingsIO.GetLastCommsKitIsAdvanced(device.DeviceName))
+					if (!wasAdvancedMode)
 					{
 						await Task.WhenAll(
 							SubFeatureViewModels
