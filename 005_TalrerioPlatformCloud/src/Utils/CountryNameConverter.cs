@@ -36,9 +36,8 @@ namespace Talrerio.Platform.Cloud.Utils
 
             TalrerioAccount ca = new TalrerioAccount();
             // This returns the first specific culture whose English region name contains the text.
-            // If nothing matches, FirstOrDefault returns null and reading it throws
-            // NullReferenceException.
-            return (from culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures) let region = new RegionInfo(culture.Name) where region.EnglishName.Contains(fullName) select region).FirstOrDefault().TwoLetterISORegionName;
+            // If nothing matches, FirstOrDefault returns null and null is returned.
+            return (from culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures) let region = new RegionInfo(culture.Name) where region.EnglishName.Contains(fullName) select region).FirstOrDefault()?.TwoLetterISORegionName;
         }
 
         public static System.Globalization.RegionInfo StringToRegionInfoConverter(string name)
