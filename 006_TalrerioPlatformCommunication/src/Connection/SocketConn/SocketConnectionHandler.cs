@@ -84,6 +84,14 @@ namespace Talrerio.Platform.Communication.Connection.SocketConn
                         HandleSocketClosing(message);
                     }
                 }
+                else
+                {
+                    string message = "Socket is no longer connected, closing this connection";
+                    Console.WriteLine(message);
+                    _handler.EndReceive(ar);
+                    _handler.Close();
+                    HandleSocketClosing(message);
+                }
             }
             catch (SocketException w)
             {
