@@ -126,18 +126,28 @@ namespace Talrerio.Platform.Communication.Connection.SocketConn
         private void CreateConnectionHandler(Object[] parameters)
         {
             SocketConnectionHandler clientHandler = (SocketConnectionHandler)_socketConnectionFactory.CreateConnectionHandler(parameters);
-            _connectionHandlers.Add(clientHandler);
+            int count;
+            lock (_connectionHandlers)
+            {
+                _connectionHandlers.Add(clientHandler);
+                count = _connectionHandlers.Count;
+            }
             _connectionListenerDelegate?.ConnectionHandlerAdded(clientHandler);
-            Console.WriteLine("Added new connection, current number of connection is {0}", _connectionHandlers.Count);
+            Console.WriteLine("Added new connection, current number of connection is {0}", count);
 
             clientHandler.Receive();
         }
 
         public void ConnectionEventOccurred(ConnectionEvent connectionEvent)
         {
-            _connectionHandlers.Remove((SocketConnectionHandler)connectionEvent.ConnectionHandler);
+            int count;
+            lock (_connectionHandlers)
+            {
+                _connectionHandlers.Remove((SocketConnectionHandler)connectionEvent.ConnectionHandler);
+                count = _connectionHandlers.Count;
+            }
             _connectionListenerDelegate?.ConnectionHandlerRemoved((SocketConnectionHandler)connectionEvent.ConnectionHandler);
-            Console.WriteLine("Removed connection, current number of connection is {0}", _connectionHandlers.Count);
+            Console.WriteLine("Removed connection, current number of connection is {0}", count);
         }
     }
 }
