@@ -48,16 +48,27 @@ namespace Talrerio.Platform.Communication.Message.SimpleText
             return 2<<bits;
         }
 
+        private static int IndexOfBytes(byte[] buffer, int count, byte[] pattern)
+        {
+            for (int i = 0; i + pattern.Length <= count; i++)
+            {
+                int j = 0;
+                while (j < pattern.Length && buffer[i + j] == pattern[j]) j++;
+                if (j == pattern.Length) return i;
+            }
+            return -1;
+        }
+
         public byte[] ExtractLastFrame()
         {
-            String dataStr = Encoding.UTF8.GetString(dataBuffer, 0 ,bufferEnd);
+            byte[] endBytes = Encoding.UTF8.GetBytes(SimpleTextMessageConstants.MessageEndIndicator);
 
             // get latest message
-            int endIndex = dataStr.IndexOf(SimpleTextMessageConstants.MessageEndIndicator);
+            int endIndex = IndexOfBytes(dataBuffer, bufferEnd, endBytes);
             if (endIndex != -1)
             {
-                string msg = dataStr.Substring(0,endIndex+SimpleTextMessageConstants.MessageEndIndicator.Length);
-                byte[] extractBytes = Encoding.UTF8.GetBytes(msg);
+                byte[] extractBytes = new byte[endIndex + endBytes.Length];
+                Array.Copy(dataBuffer, 0, extractBytes, 0, extractBytes.Length);
 
                 int newBufferSize = GetNearestPowerOfTwo(bufferEnd - extractBytes.Length); 
                 bufferSize = newBufferSize;
