@@ -58,13 +58,14 @@ namespace Talrerio.Platform.Devices.Features.Apo
 					pPropStore.GetValue(ref configKey, out configProp);
 
 					// The config id stays 0 unless the property is stored as VT_UI4; it is read
-					// here but the configId field is not assigned from it.
+					// here and stored in the configId field.
 					uint readConfigId = 0;
 					if (configProp.vt == (int)VarEnum.VT_UI4)
 					{
 						readConfigId = configProp.Data.AsUInt32;
 					}
 
+					configId = readConfigId;
 					Console.WriteLine("configure id is {0}", readConfigId);
 
 					// canQuery becomes true only after the component was created and answered the
