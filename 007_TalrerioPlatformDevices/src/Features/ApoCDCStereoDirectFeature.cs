@@ -59,9 +59,8 @@ namespace Talrerio.Platform.Devices.Features
         public override bool IsEnabled()
         {
             uint value = GetValue<uint>("StereoDirectParameterId");
-            // The CDC value is read as a bit field; stereo direct counts as on when bit 0x20 (32)
-            // is set, even though Enable writes 1.
-            return (value & 0x20) != 0;
+            // Stereo direct counts as on when the CDC value is non-zero, matching the 1 that Enable writes.
+            return value != 0;
         }
 
         /// <summary>
@@ -74,8 +73,8 @@ namespace Talrerio.Platform.Devices.Features
             IDeviceRepositoryKeyWithEvent sourcePropertyKey = propertykey as IDeviceRepositoryKeyWithEvent;
             if (sourcePropertyKey != null)
             {
-                // Any non-zero uint from the CDC side counts as enabled for the APO flag, unlike
-                // IsEnabled, which tests only bit 0x20.
+                // Any non-zero uint from the CDC side counts as enabled for the APO flag, as in
+                // IsEnabled.
                 if (sourcePropertyKey.CallbackValue is uint value)
                 {
                     bool isEnabled = value != 0;
