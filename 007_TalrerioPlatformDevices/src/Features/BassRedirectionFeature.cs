@@ -33,8 +33,8 @@ namespace Talrerio.Platform.Devices.Features
 
         public override void SetValue<T>(T newValue, string effectId)
         {
-            // For the subwoofer gain id with a parameter of another type, nothing is written and
-            // no error is raised.
+            // For the subwoofer gain id with a parameter of another type, the write falls back to
+            // the base handling.
             if ("BassMgmtSubwooferGainId".Equals(effectId))
             {
                 IEffectParameter parameter = GetEffectParameter(effectId);
@@ -44,6 +44,7 @@ namespace Talrerio.Platform.Devices.Features
                     byValueParameter.SetValue(newValue);
                     return;
                 }
+                base.SetValue(newValue, effectId);
             }
             else
             {
