@@ -171,9 +171,9 @@ namespace Talrerio.Platform.Devices.Features.CDCDevices
 
         public ICDCGetKey<T> GenerateIndexedKey(int index)
         {
-            // The clone keeps CommandId and Data but resets FeatureMask to all ones, so indexed
-            // reads come back unmasked even when this key masks its replies.
-            return new CDCRawGetKey<T, C, R>(Command.CommandId, Command.Data) { IndexOffset = index, FeatureMask = 0xFFFFFFFF };
+            // The clone keeps CommandId, Data and FeatureMask, so indexed reads are masked the
+            // same way as this key's replies.
+            return new CDCRawGetKey<T, C, R>(Command.CommandId, Command.Data, FeatureMask) { IndexOffset = index };
         }
 
         public T GetValue(CDCConnection cDCConnection)
@@ -241,9 +241,8 @@ namespace Talrerio.Platform.Devices.Features.CDCDevices
 
         public ICDCSetKey<T> GenerateIndexedKey(int index)
         {
-            // The clone does not carry FireImmediateResponse, so indexed set keys always use the
-            // default of false.
-            return new CDCRawSetKey<T, C>(Command.CommandId, Command.Data) { IndexOffset = index };
+            // The clone carries FireImmediateResponse, so indexed set keys behave like this key.
+            return new CDCRawSetKey<T, C>(Command.CommandId, Command.Data, FireImmediateResponse) { IndexOffset = index };
         }
 
         public void SetValue(CDCConnection cDCConnection, T value)
