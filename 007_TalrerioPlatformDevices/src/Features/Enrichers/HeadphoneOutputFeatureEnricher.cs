@@ -26,10 +26,10 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
             IDeviceRepository cdcRepo = target.DeviceEndpoint.GetDeviceRepository(DeviceRepositoryType.CDC);
             if (cdcRepo != null)
             {
-                // This toggle key uses the endpoint's own type, while the parameter key below is
-                // fixed to Apo, so the two may resolve differently on non-Apo endpoints.
+                // This toggle key and the parameter key below are both fixed to Apo, so the two
+                // resolve to the same entry.
                 CDCHeadphoneOutputFeature feature = new CDCHeadphoneOutputFeature(target.DeviceEndpoint, target.DeviceRepo, "HeadphoneOutputFeatureId",
-                    target.DeviceRepo.GetKey("HeadphoneOutputAttributeId", target.DeviceEndpoint.DeviceEndpointType, DeviceRepositoryKeyType.Feature), false);
+                    target.DeviceRepo.GetKey("HeadphoneOutputAttributeId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature), false);
                 
                 // Two-state selector: 0 or 1 in steps of 1, default 0.
                 feature.AddEffectParameter(new BasicNonIndexedEffectParameter(target.DeviceEndpoint, target.DeviceRepo, typeof(UInt32), "HeadphoneOutputAttributeId",
