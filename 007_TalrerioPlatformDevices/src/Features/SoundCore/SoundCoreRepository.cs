@@ -143,7 +143,7 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             if (typeof(T) == typeof(long))
                 return (T)(object)paramVal.paramVal.longVal;
             else if (typeof(T) == typeof(uint) || typeof(T) == typeof(int))
-                return (T)(object)paramVal.paramVal.dwordVal;
+                return typeof(T) == typeof(int) ? (T)(object)(int)paramVal.paramVal.dwordVal : (T)(object)paramVal.paramVal.dwordVal;
             else if (typeof(T) == typeof(bool))
             {
                 // Any nonzero boolVal reads as true, not only 1.
@@ -155,7 +155,7 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             else if (typeof(T) == typeof(float))
                 return (T)(object)paramVal.paramVal.floatVal;
             else if (typeof(T) == typeof(ulong))
-                return (T)(object)paramVal.paramVal.longVal;
+                return (T)(object)(ulong)paramVal.paramVal.longVal;
             throw new InvalidOperationException(string.Format("Type {0} is not supported.", typeof(T)));
         }
 
@@ -185,10 +185,9 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             else if(typeof(T) == typeof(uint) || typeof(T) == typeof(int))
             {
                 paramVal.paramType = _etParamType.eParamType_Dword;
-                // Unboxing an int as uint throws InvalidCastException, so for int only uint
-                // callers reach the device. This cast is outside the try block, so the exception
-                // reaches the caller.
-                paramVal.paramVal.dwordVal = (uint)(object)val;
+                // An int is unboxed as int and then converted, so both int and uint callers
+                // reach the device.
+                paramVal.paramVal.dwordVal = typeof(T) == typeof(int) ? (uint)(int)(object)val : (uint)(object)val;
             }
             else if(typeof(T) == typeof(bool))
             {
