@@ -71,7 +71,7 @@ namespace Talrerio.Platform.Devices.Features {
                         if (eqPresetFileName == DEFAULT_EQ || eqPresetFileName == HP_NONE) {
                             // If neither default name is in the list, defaultEQ keeps its earlier
                             // value, initially 0.
-                            this.defaultEQ = j;
+                            this.defaultEQ = i;
                         }
                         this.speakerEQMap.Add(i,j);
                         break;
