@@ -59,9 +59,17 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
                     speakerConfig = supportedSpeakerConfigs.FirstOrDefault(config => config.SpeakerMode == SpeakerMode.SpeakerModeHeadPhone);
                 }
 
-                // If neither fallback exists, speakerConfig is null. SetSpeakerConfig then fails
-                // the Contains check and throws ArgumentException.
-                SetSpeakerConfig(speakerConfig);
+                // If neither fallback exists, the first supported config is used. Nothing is
+                // written back when no config is supported at all.
+                if (speakerConfig == null)
+                {
+                    speakerConfig = supportedSpeakerConfigs.FirstOrDefault();
+                }
+
+                if (speakerConfig != null)
+                {
+                    SetSpeakerConfig(speakerConfig);
+                }
             }
 
             return speakerConfig;
