@@ -311,7 +311,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                                             // state for the message or its state differs from the
                                             // stored one, so repeated identical reports are
                                             // suppressed.
-                                            if (_callbackArgs != null && !(lastCallbackStates.ContainsKey(msg) && lastCallbackStates[msg].ContainsKey(Id_index) && lastCallbackStates[msg][Id_index].Equals(State_index)))
+                                            if (_callbackArgs != null && !HasCallbackState(msg, Id_index, State_index))
                                             {
                                                 OnCDCDeviceEvent?.Invoke(_callbackArgs);
                                                 SetCallbackState(msg, Id_index, State_index);
@@ -339,7 +339,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                                         // States here are recorded under the PassthroughData
                                         // message even though the event carries the ButtonState
                                         // message.
-                                        if (!(lastCallbackStates.ContainsKey(msg) && lastCallbackStates[msg].ContainsKey(Id_index) && lastCallbackStates[msg][Id_index].Equals(State_index)))
+                                        if (!HasCallbackState(msg, Id_index, State_index))
                                         {
                                             OnCDCDeviceEvent?.Invoke(_callbackArgs);
                                             SetCallbackState(msg, Id_index, State_index);
@@ -350,7 +350,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                                 {
                                     // Other passthrough groups are keyed by their group id. A null
                                     // Id becomes 0, so all such reports share one slot.
-                                    if (!(lastCallbackStates.ContainsKey(msg) && lastCallbackStates[msg].ContainsKey(GroupId_) && lastCallbackStates[msg][GroupId_].Equals(State_Value)))
+                                    if (!HasCallbackState(msg, GroupId_, State_Value))
                                     {
                                         OnCDCDeviceEvent?.Invoke(callbackArgs);
                                         SetCallbackState(msg, GroupId_, State_Value);
@@ -376,7 +376,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                         {
                             var CommandId_ = callbackArgs.Id.GetValueOrDefault();
                             var State_ = callbackArgs.State;
-                            if (!(lastCallbackStates.ContainsKey(msg) && lastCallbackStates[msg].ContainsKey(CommandId_) && lastCallbackStates[msg][CommandId_].Equals(State_)))
+                            if (!HasCallbackState(msg, CommandId_, State_))
                             {
                                 OnCDCDeviceEvent?.Invoke(callbackArgs);
                                 SetCallbackState(msg, CommandId_, State_);
@@ -461,12 +461,23 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
 
         private void SetCallbackState(CTCDCNOTIFYPROCMSG msg, uint callbackId, object callbackState)
         {
-            if (lastCallbackStates.ContainsKey(msg))
-                lastCallbackStates[msg][callbackId] = callbackState;
-            else
+            lock (lastCallbackStates)
             {
-                var dictionary = new Dictionary<uint, object> { { callbackId, callbackState } };
-                lastCallbackStates[msg] = dictionary;
+                if (lastCallbackStates.ContainsKey(msg))
+                    lastCallbackStates[msg][callbackId] = callbackState;
+                else
+                {
+                    var dictionary = new Dictionary<uint, object> { { callbackId, callbackState } };
+                    lastCallbackStates[msg] = dictionary;
+                }
+            }
+        }
+
+        private bool HasCallbackState(CTCDCNOTIFYPROCMSG msg, uint callbackId, object callbackState)
+        {
+            lock (lastCallbackStates)
+            {
+                return lastCallbackStates.ContainsKey(msg) && lastCallbackStates[msg].ContainsKey(callbackId) && lastCallbackStates[msg][callbackId].Equals(callbackState);
             }
         }
 
@@ -707,7 +718,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
 
                 // Clearing after each set makes the next notification for every id be reported,
                 // even if it equals the old state.
-                lastCallbackStates.Clear();
+                lock (lastCallbackStates) lastCallbackStates.Clear();
             }
             catch (TargetInvocationException e)
             {
@@ -729,7 +740,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                 {
                     CallSetValue(cmd, prepare, prepareIndex, indexOffset, cleanup, value);
                 });
-                lastCallbackStates.Clear();
+                lock (lastCallbackStates) lastCallbackStates.Clear();
             }
             catch (TargetInvocationException e)
             {
@@ -772,7 +783,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                     Write<C>(command); //Send Command
                     CheckResponse();
                 });
-                lastCallbackStates.Clear();
+                lock (lastCallbackStates) lastCallbackStates.Clear();
             }
             catch (TargetInvocationException e)
             {
@@ -789,7 +800,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                     Write<C>(command); //Send Command
                     CheckResponse();
                 });
-                lastCallbackStates.Clear();
+                lock (lastCallbackStates) lastCallbackStates.Clear();
             }
             catch (TargetInvocationException e)
             {
@@ -815,7 +826,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
         private void Write<T>(RawCmd5A<T> cmd)
         {
             Func<CTCDCCMDPARAM_WritePassthroughData, RawCmd5A<T>, CTCDCCMDPARAM_WritePassthroughData> prepare = PrepareWriteData<T>;
-            CallSetValue(CTCDCCMD.CTCDCCMD_WritePassthroughData, prepare, null, 0, null, cmd);
+            CallSetValue(CTCDCCMD.CTCDCCMD_WritePassthroughData, prepare, null, 0, c => Marshal.FreeHGlobal(c.lpvBuf), cmd);
         }
 
         public T RawGetValue<T, C, R>(RawCmd5A<C> command)
@@ -1062,7 +1073,8 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
 
         private RawRes5A<T> Read<T>()
         {
-            Func<CTCDCCMDPARAM_ReadPassthroughData, CTCDCCMDPARAM_ReadPassthroughData> prepare = PrepareReadData<T>;
+            IntPtr readBuf = IntPtr.Zero;
+            Func<CTCDCCMDPARAM_ReadPassthroughData, CTCDCCMDPARAM_ReadPassthroughData> prepare = d => { d = PrepareReadData<T>(d); readBuf = d.lpvBuf; return d; };
             Func<CTCDCCMDPARAM_ReadPassthroughData, RawRes5A<T>> extract;
             // The reply type picks the parser. Profile and audio level replies have variable
             // layouts, and everything else is read as a fixed structure at offset 3.
@@ -1078,7 +1090,14 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
             {
                 extract = ExtractResponse<T>;
             }
-            return CallGetValue(CTCDCCMD.CTCDCCMD_ReadPassthroughData, prepare, null, 0, extract);
+            try
+            {
+                return CallGetValue(CTCDCCMD.CTCDCCMD_ReadPassthroughData, prepare, null, 0, extract);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(readBuf);
+            }
         }
 
         public async Task<CTCDCBUTTON_ID[]> GetFeatures()
