@@ -86,12 +86,15 @@ namespace Talrerio.Platform.Devices.Models
                 // adapter name.
                 int indexOfFirstParentheses = deviceEndpoint.DeviceEndpointFriendlyName.LastIndexOf('(');
                 // A "(" at index 0 counts as none. The -1 drops the space before "(". If there is
-                // no ")" after the "(", Substring throws ArgumentOutOfRangeException, and that
-                // exception is not caught here.
+                // no ")" after the "(", the adapter name runs to the end of the friendly name.
                 if (indexOfFirstParentheses > 0)
                 {
                     int indexOdSecondParentheses =
                         deviceEndpoint.DeviceEndpointFriendlyName.LastIndexOf(')');
+                    if (indexOdSecondParentheses < indexOfFirstParentheses)
+                    {
+                        indexOdSecondParentheses = deviceEndpoint.DeviceEndpointFriendlyName.Length;
+                    }
                     deviceEndpoint.DeviceEndpointFriendlyNameShort =
                         deviceEndpoint.DeviceEndpointFriendlyName.Substring(0, indexOfFirstParentheses - 1);
                     deviceEndpoint.AdapterFriendlyName =
@@ -178,12 +181,21 @@ namespace Talrerio.Platform.Devices.Models
 
         /// <summary>
         /// Reads driver info shaped like "a:b:c:d:e" and stores the first and fourth fields joined
-        /// by "_". For example, "1.0:x:y:7:z" gives "1.0_7". A missing key throws
-        /// PropertyNotFoundException, and this method does not catch it.
+        /// by "_". For example, "1.0:x:y:7:z" gives "1.0_7". A missing key leaves the driver
+        /// version unset.
         /// </summary>
         private void QueryDeviceEndpointDriverVersion(DeviceEndpoint deviceEndpoint, IPropertyStore propStore)
         {       
-            string driverInfo = (string)PropStoreHelper.GetPropertyValue(propStore, PropStoreHelper.DriverInfoPropKey);
+            string driverInfo;
+            try
+            {
+                driverInfo = (string)PropStoreHelper.GetPropertyValue(propStore, PropStoreHelper.DriverInfoPropKey);
+            }
+            catch (PropertyNotFoundException e)
+            {
+                Logger.Debug($"Not able to get driver info, exception is {e}");
+                return;
+            }
             if (driverInfo == null)
             {
                 return;
