@@ -89,10 +89,10 @@ namespace Talrerio.Platform.Devices.Models
                         }
                         catch (PropertyNotFoundException e)
                         {
-                            // One device without hardware info ends the whole search and returns
-                            // the endpoint unpatched.
+                            // A device without hardware info is skipped and the search goes on
+                            // with the next device.
                             Logger.Debug($"Not able to get hardware info, exception is {e}");
-                            return deviceEndpoint;
+                            continue;
                         }
                         finally
                         {
