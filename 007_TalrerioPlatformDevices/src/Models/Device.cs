@@ -96,17 +96,17 @@ namespace Talrerio.Platform.Devices.Models
         
 
         /// <summary>
-        /// Raises an event only when the active state flips, then stores the new state.
+        /// Stores the new state, then raises an event only when the active state flipped.
         /// </summary>
         protected void HandleDeviceChanges(string deviceId)
         {
             bool isActive = CheckIsActive();
-            if (IsActive != isActive)
+            bool changed = IsActive != isActive;
+            IsActive = isActive;
+            if (changed)
             {
                 DeviceEventHandler?.Invoke(new DeviceEvent(this, DeviceEventType.DeviceActiveStateChanged));
             }
-
-            IsActive = isActive;
         }
 
         /// <summary>
