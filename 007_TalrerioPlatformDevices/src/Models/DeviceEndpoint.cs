@@ -683,9 +683,8 @@ namespace Talrerio.Platform.Devices.Models
             catch (Exception ex)
             {
                 Logger.Info(String.Format("SetAudioFormat got exception, {0}", ex));
-                // The exception path returns 0, the same value the summary gives for success, so
-                // callers cannot tell a failure from a success by the return value.
-                return 0;
+                // The exception path returns -1, the value the summary gives for failure.
+                return -1;
             }
         }
 
