@@ -113,6 +113,7 @@ namespace Talrerio.Platform.Devices.Models
 			// Refresh clears every subscriber to DeviceEventHandler, so listeners must subscribe
 			// again after each call.
 			DeviceEventHandler = null;
+			EndpointsWithoutDriver.Clear();
 			DiscoveredDeviceEndpoints = new List<DeviceEndpoint>();
             // The list holds every active endpoint, supported or not. It is copied into the
             // dictionary keyed by endpoint id, and a duplicate id keeps the last one.
@@ -599,11 +600,14 @@ namespace Talrerio.Platform.Devices.Models
                 }
             }
 
-            // These forwards run on the notifying thread, not the dispatcher, and run even when
-            // deviceId is null or empty.
-            DiscoveredDeviceEndpoints.ForEach(endpoint => endpoint.OnDeviceStateChanged(deviceId, newState));
-            DiscoveredDevices.ForEach(device => device.OnDeviceStateChanged(deviceId, newState));
-            mmNotificationClients.ForEach(client => client.OnDeviceStateChanged(deviceId, newState));
+            // These forwards are queued on the dispatcher ahead of the handlers queued above, and
+            // run even when deviceId is null or empty.
+            DeviceContext.Instance.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                DiscoveredDeviceEndpoints.ForEach(endpoint => endpoint.OnDeviceStateChanged(deviceId, newState));
+                DiscoveredDevices.ForEach(device => device.OnDeviceStateChanged(deviceId, newState));
+                mmNotificationClients.ForEach(client => client.OnDeviceStateChanged(deviceId, newState));
+            }), DispatcherPriority.Send);
         }
 
 		public void OnDeviceStateChanged(string deviceId, uint newState)
@@ -751,6 +755,7 @@ namespace Talrerio.Platform.Devices.Models
                 var duplicatedDeviceEndpoint = DiscoveredDeviceEndpoints.FirstOrDefault(endpoint => endpoint.DeviceEndpointId.Equals(deviceId));
                 if (duplicatedDeviceEndpoint != null)
                     return;
+                RemoveFromDisabledDeviceEndpoints(deviceId);
 
 				bool isMixerDeviceEndpointAdded = false;
                 IMMDevice addedMmDevice;
@@ -1186,8 +1191,37 @@ namespace Talrerio.Platform.Devices.Models
 			// is rebuilt only when the list actually changes.
 			if (DisabledDeviceEndpoints.Find(ep => ep.DeviceEndpointId == deviceEndpoint.DeviceEndpointId) == null)
 			{
-				DisabledDeviceEndpoints.Add(deviceEndpoint);
+				IMMDevice mmDevice;
+				if (!MMDeviceUtils.IsSuccess(deviceEnumerator.GetDevice(deviceEndpoint.DeviceEndpointId, out mmDevice)))
+				{
+					return;
+				}
+				var disabledEndpoint = DeviceEndpointFactory.CreateDeviceEndPoint(mmDevice);
+				if (disabledEndpoint == null)
+				{
+					return;
+				}
+				DisabledDeviceEndpoints.Add(disabledEndpoint);
 				DevicesWDisabledEndpoints = EndpointHardwareInfoGrouper.GroupDisabledEndpoints(DisabledDeviceEndpoints);
+			}
+		}
+
+		private void RemoveFromDisabledDeviceEndpoints(string deviceId)
+		{
+			var disabledEndpoint = DisabledDeviceEndpoints?.Find(ep => ep.DeviceEndpointId == deviceId);
+			if (disabledEndpoint == null)
+			{
+				return;
+			}
+			DisabledDeviceEndpoints.Remove(disabledEndpoint);
+			DevicesWDisabledEndpoints = EndpointHardwareInfoGrouper.GroupDisabledEndpoints(DisabledDeviceEndpoints);
+			try
+			{
+				disabledEndpoint.Dispose();
+			}
+			catch (Exception ex)
+			{
+				Logger.Warn(string.Format("Exception occurred when releasing MMDevice, exception is {0}", ex));
 			}
 		}
 
