@@ -69,7 +69,7 @@ namespace Talrerio.Platform.Devices.Render
                     RenderBuffer item = new RenderBuffer(new byte[durationBufferInInt]);
                     // A negative channel leaves the freshly allocated array zeroed, which is
                     // silence in both sample types.
-                    if (config.ChannelIndex >= 0)
+                    if (config.ChannelIndex >= 0 && deviceFormat.ChannelBitArray.Length > 0)
                     {
                         int j = 0;
                         for (; j < item.Buffer.Length;)
