@@ -56,10 +56,10 @@ namespace Talrerio.Platform.Devices.Selections
 
             List<DeviceEndpoint> selecteDeviceEndpoints = GetUserSelections(device, dataFlow);
             // Only endpoints reporting Supported are kept; every other support state is dropped.
-            selecteDeviceEndpoints = selecteDeviceEndpoints.Where(ep => ep.IsFeatureSupported(featureId) == FeatureSupportState.Supported).ToList();
+            selecteDeviceEndpoints = selecteDeviceEndpoints?.Where(ep => ep.IsFeatureSupported(featureId) == FeatureSupportState.Supported).ToList();
             // Null means no selected endpoint supports the feature; callers rely on null rather
             // than an empty aggregate.
-            if (selecteDeviceEndpoints.Count == 0)
+            if (selecteDeviceEndpoints == null || selecteDeviceEndpoints.Count == 0)
             {
                 return null;
             }
@@ -185,8 +185,8 @@ namespace Talrerio.Platform.Devices.Selections
 
             // Reads the device's endpoints directly rather than GetUserSelections, so only render
             // endpoints are used and SoundCore capture endpoints are not added.
-            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints.FindAll(
-                ep => ep.IsFeatureSupported("SpeakerEqFeatureId") == FeatureSupportState.Supported && (ep.DataFlow == EDataFlow.eRender)).ToList();
+            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints?.FindAll(
+                ep => ep.IsFeatureSupported("SpeakerEqFeatureId") == FeatureSupportState.Supported && (ep.DataFlow == EDataFlow.eRender)).ToList() ?? new List<DeviceEndpoint>();
             if (selecteDeviceEndpoints.Count == 0)
             {
                 return null;
@@ -203,8 +203,8 @@ namespace Talrerio.Platform.Devices.Selections
                 return null;
             }
 
-            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints.FindAll(
-                ep => ep.IsFeatureSupported("HeadphoneLoadFeatureId") == FeatureSupportState.Supported && (ep.DataFlow == EDataFlow.eRender)).ToList();
+            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints?.FindAll(
+                ep => ep.IsFeatureSupported("HeadphoneLoadFeatureId") == FeatureSupportState.Supported && (ep.DataFlow == EDataFlow.eRender)).ToList() ?? new List<DeviceEndpoint>();
             Logger.Info(string.Format("GetAggregatedHeadphoneLoadFeature, num support {0}.", selecteDeviceEndpoints.Count));
             if (selecteDeviceEndpoints.Count == 0)
             {
@@ -222,8 +222,8 @@ namespace Talrerio.Platform.Devices.Selections
                 return null;
             }
 
-            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints.FindAll(
-                ep => ep.IsFeatureSupported("HeadphoneOutputFeatureId") == FeatureSupportState.Supported && (ep.DataFlow == EDataFlow.eRender)).ToList();
+            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints?.FindAll(
+                ep => ep.IsFeatureSupported("HeadphoneOutputFeatureId") == FeatureSupportState.Supported && (ep.DataFlow == EDataFlow.eRender)).ToList() ?? new List<DeviceEndpoint>();
             Logger.Info(string.Format("GetAggregatedHeadphoneOutputFeature, num support {0}.", selecteDeviceEndpoints.Count));
             if (selecteDeviceEndpoints.Count == 0)
             {
@@ -241,8 +241,8 @@ namespace Talrerio.Platform.Devices.Selections
                 return null;
             }
 
-            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints.FindAll(
-                ep => ep.IsFeatureSupported("MultiplexInputFeatureId") == FeatureSupportState.Supported && ep.DataFlow == EDataFlow.eRender).ToList();
+            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints?.FindAll(
+                ep => ep.IsFeatureSupported("MultiplexInputFeatureId") == FeatureSupportState.Supported && ep.DataFlow == EDataFlow.eRender).ToList() ?? new List<DeviceEndpoint>();
             Logger.Info(string.Format("GetAggregatedMultiplexInputFeature, num support {0}.", selecteDeviceEndpoints.Count));
             if (selecteDeviceEndpoints.Count == 0)
             {
@@ -260,8 +260,8 @@ namespace Talrerio.Platform.Devices.Selections
                 return null;
             }
 
-            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints.FindAll(
-                ep => ep.IsFeatureSupported("DACFilterFeatureId") == FeatureSupportState.Supported && (ep.DataFlow == EDataFlow.eRender)).ToList();
+            List<DeviceEndpoint> selecteDeviceEndpoints = device.DeviceEndpoints?.FindAll(
+                ep => ep.IsFeatureSupported("DACFilterFeatureId") == FeatureSupportState.Supported && (ep.DataFlow == EDataFlow.eRender)).ToList() ?? new List<DeviceEndpoint>();
             Logger.Info(string.Format("GetAggregatedDACFilterFeature, num support {0}.", selecteDeviceEndpoints.Count));
             if (selecteDeviceEndpoints.Count == 0)
             {
