@@ -67,7 +67,7 @@ namespace Talrerio.Platform.HIDMgr
             if (this.HIDCtrl.AllocateLedV2GroupingPatternAndColour(intPtr + 76, (uint)count, dwFlags) == HRes.S_OK)
             {
                 int num4 = num2;
-                CTColour[,] array2 = new CTColour[count, num3];
+                CTColour[,] array2 = new CTColour[count, Math.Max(num3, 7)];
                 for (int i = 0; i < count; i++)
                 {
                     int[] array3 = new int[num4];
