@@ -171,6 +171,7 @@ namespace Talrerio.Platform.HIDMgr
                         // The colour is read back out of unmanaged memory after the native call
                         // has written it.
                         ledColourInLedGroup = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(ptrColour, typeof(CTHIDRpALibrary.CTColour));
+                        Marshal.FreeHGlobal(ptrColour);
                          if (this.CBKeyboardPerKeyInfo != null)
                          {
                              // The period passed here is the one in the managed copy taken before
@@ -184,6 +185,7 @@ namespace Talrerio.Platform.HIDMgr
 
             // The result reflects only the most recent native call, which may be a retrieve inside
             // the loop, not the main Get call.
+            Marshal.FreeHGlobal(ptrParam);
             return (nRet == HRes.S_OK) ? true : false;
         }
 
@@ -275,6 +277,7 @@ namespace Talrerio.Platform.HIDMgr
                 HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
             }
 
+            Marshal.FreeHGlobal(ptrParam);
             return (nRet == HRes.S_OK) ? true : false;
         }
 
@@ -363,6 +366,7 @@ namespace Talrerio.Platform.HIDMgr
                                 nRet = HIDCtrl.RetrieveLedV2ColourFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwNumColourLayerIndex, ptrColour, dwFlags);
 
                                 ledColourInLedGroup = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(ptrColour, typeof(CTHIDRpALibrary.CTColour));
+                                Marshal.FreeHGlobal(ptrColour);
                                 if (bSimulateOnUI && this.CBKeyboardPerKeyInfo != null)
                                 {
                                     CTKEYBOARD_LEDIndex aLEDColor = (CTHIDRpALibrary.CTKEYBOARD_LEDIndex)dwLEDIDFromColourStructure;
@@ -393,6 +397,7 @@ namespace Talrerio.Platform.HIDMgr
                 HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
             }
 
+            Marshal.FreeHGlobal(ptrParam);
             return (nRet == HRes.S_OK) ? true : false;
         }
 
@@ -472,6 +477,8 @@ namespace Talrerio.Platform.HIDMgr
                     // A new unmanaged block takes the modified request. From here on ptrParam
                     // points to the new block, so the final release acts on the second colour
                     // structure only.
+                    HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
+                    Marshal.FreeHGlobal(ptrParam);
                     ptrParam = Marshal.AllocHGlobal(Marshal.SizeOf(settingGet));
                     Marshal.StructureToPtr(settingGet, ptrParam, false);
 
@@ -486,6 +493,7 @@ namespace Talrerio.Platform.HIDMgr
                 HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
             }
 
+            Marshal.FreeHGlobal(ptrParam);
             return (nRet == HRes.S_OK) ? true : false;
         }
 
@@ -557,6 +565,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
 
+            Marshal.FreeHGlobal(ptrParam);
             return (nRet == HRes.S_OK) ? true : false;
         }
 
@@ -595,6 +604,7 @@ namespace Talrerio.Platform.HIDMgr
             if (nRet != HRes.S_OK)
             {
                 HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
+                Marshal.FreeHGlobal(ptrParam);
                 return false;
             }
 
@@ -609,6 +619,7 @@ namespace Talrerio.Platform.HIDMgr
                 this.activeKBPattern == CTLED_Pattern.CTLED_Pattern_CustomInitAll )
             {
                 HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
+                Marshal.FreeHGlobal(ptrParam);
                 return true;
             }
             else
@@ -636,6 +647,8 @@ namespace Talrerio.Platform.HIDMgr
             settingGet.fIgnoreColour = false;
             settingGet.patternLed = this.activeKBPattern;
 
+            HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
+            Marshal.FreeHGlobal(ptrParam);
             ptrParam = Marshal.AllocHGlobal(Marshal.SizeOf(settingGet));
             Marshal.StructureToPtr(settingGet, ptrParam, false); 
 
@@ -676,6 +689,7 @@ namespace Talrerio.Platform.HIDMgr
 
                             nRet = HIDCtrl.RetrieveLedV2ColourFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwNumColourLayerIndex, ptrColour, dwFlags);
                             ledColourInLedGroup = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(ptrColour, typeof(CTHIDRpALibrary.CTColour));
+                            Marshal.FreeHGlobal(ptrColour);
                             // How the colours are stored depends on the structure's shape. One
                             // group with one layer fills the single solo colour. One group with
                             // several layers maps each layer to a slot. Several groups with one
@@ -720,6 +734,7 @@ namespace Talrerio.Platform.HIDMgr
             }
 
 
+            Marshal.FreeHGlobal(ptrParam);
             // True only if the last native call in the loop succeeded. A failure earlier in the
             // loop followed by a later success still returns true.
             if (nRet != HRes.S_OK)
@@ -764,6 +779,7 @@ namespace Talrerio.Platform.HIDMgr
             if (nRet != HRes.S_OK)
             {
                 HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
+                Marshal.FreeHGlobal(ptrParam);
                 return false;
             }
 
@@ -785,6 +801,8 @@ namespace Talrerio.Platform.HIDMgr
             // colours match that pattern.
             settingGet.patternLed = settingGet.activeGlobalLedPattern;
 
+            HIDCtrl.ReleaseLedV2ColourStructure((IntPtr)((Int64)ptrParam + 76), dwFlags);
+            Marshal.FreeHGlobal(ptrParam);
             ptrParam = Marshal.AllocHGlobal(Marshal.SizeOf(settingGet));
             Marshal.StructureToPtr(settingGet, ptrParam, false);
 
@@ -860,6 +878,7 @@ namespace Talrerio.Platform.HIDMgr
             }
 
 
+            Marshal.FreeHGlobal(ptrParam);
             // As in the other overload, the result follows the last native call, so the preset may
             // be partly filled when false is returned.
             if (nRet != HRes.S_OK)
