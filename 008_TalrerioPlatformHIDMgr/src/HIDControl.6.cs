@@ -82,6 +82,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(exc1.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrLedSettings);
+            }
         }
 
 
@@ -118,6 +122,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrLedSettings);
             }
         }
        
@@ -176,6 +184,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(exc1.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrLedSettings);
+            }
         }
 
         public bool SetXLogoPattern(bool PatternTF, CTHIDRpALibrary.CTLED_Pattern APattern, bool DirectionTF, CTHIDRpALibrary.CTLED_PatternDirection Direction, bool TimeTF, uint Timing, bool bPersistant)
@@ -225,6 +237,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrLedSettings);
             }
         }
 
@@ -280,6 +296,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrGetAudioControl);
             // On failure the default struct is used, so the result is 0, the same as a genuine
             // state 0. Callers cannot distinguish the two.
             return Convert.ToInt32(GetAudioControl.bState.ToString());
@@ -306,6 +323,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrSetAudioControl);
         }
 
         public void GetCurrentOutputTargetStatus(ref uint AJackMask)
@@ -329,6 +347,8 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+
+            Marshal.FreeHGlobal(ptrSpkOutputTargetState);
 
             // On any failure the mask is reported as 0, meaning no output target is active.
             if (bSuccess)
@@ -360,6 +380,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrGetLEDActiveSlot);
             // As with the prompt getter, a failed read returns 0.
             return Convert.ToInt32(GetLEDActiveSlot.dwState.ToString());
         }
@@ -384,6 +405,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrAudioActiveSlot);
         }
 
         public bool GetCurrentAutoSleepMode()
@@ -404,6 +426,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrGetAutoSleep);
             // A failed read returns false, which is indistinguishable from auto-sleep being off.
             return Convert.ToBoolean(GetAutoSleep.bState);
         }
@@ -427,6 +450,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrSetAutoSleep);
         }
         public bool GetCurrentLEDONMode()
         {
@@ -446,6 +470,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrGetLEDONMode);
             // A failed read reports the LED as off.
             return Convert.ToBoolean(GetLEDONMode.dwState);
         }
@@ -470,6 +495,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrSetLEDONMode);
         }
 
         public void ResetHIDDevice()
