@@ -660,6 +660,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(e.Message);
             }
+            finally
+            {
+                Marshal.FreeHGlobal(pAttrInBuffer);
+            }
 
             return result;
         }
@@ -695,6 +699,10 @@ namespace Talrerio.Platform.HIDMgr
             catch (Exception e)
             {
                 Util.PrintDebug(e.Message);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pAttrInBuffer);
             }
 
             return result;
