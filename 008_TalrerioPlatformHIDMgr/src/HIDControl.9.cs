@@ -242,6 +242,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(e.Message);
             }
+            finally
+            {
+                Marshal.FreeHGlobal(pstuGetDynamicKeyAssgiment);
+            }
 
             return;
         }
@@ -272,6 +276,10 @@ namespace Talrerio.Platform.HIDMgr
             catch(Exception e)
             {
                 Util.PrintDebug(e.Message);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pstuSetDynamicKeyAssgiment);
             }
         }
 
@@ -424,6 +432,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
+            }
 
             Util.PrintDebug("GetNumProfile, dwNum = " + dwNum.ToString());
             return true;
@@ -459,6 +471,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
+            }
 
             Util.PrintDebug("GetProfileInfo, SlotIndex=" + hidParam.bIndex.ToString());
             return true;
@@ -486,6 +502,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(e.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
             }
 
             Util.PrintDebug("SetProfileInfo, SlotIndex=" + hidParam.bIndex.ToString() + ", MainID=" + hidParam.bCategory.ToString() + ", SubID=" + hidParam.bSubCategory.ToString());
@@ -528,6 +548,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
+            }
 
             Util.PrintDebug("GetActiveProfile, SlotIndex = " + dwProfileIndex.ToString());
             return true;
@@ -560,6 +584,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(e.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
             }
 
             return true;
@@ -597,6 +625,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
+            }
 
             Util.PrintDebug("GetDefaultProfile, dwIndex = " + dwProfileIndex.ToString());
             return true;
@@ -629,6 +661,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(e.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
             }
 
             return true;
@@ -790,6 +826,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
+            }
 
             // The device gives no usable result for a copy, so success here means only that the
             // request was sent without an exception.
@@ -825,6 +865,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(e.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
             }
 
             return true;
@@ -867,6 +911,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
+            }
 
             Util.PrintDebug("GetFWSlotVisibility, SlotIndex = " + dwProfileIndex.ToString() + ", isVisible = " + isVisible.ToString());
             return true;
@@ -905,6 +953,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(e.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptrParam);
             }
 
             return true;
