@@ -306,8 +306,7 @@ namespace Talrerio.Platform.HIDMgr
                     else
                     {
                         // If Initialize or Open fails, the interface is released here.
-                        // ReleaseComObject only acts when bHasInitialized is true, which is still
-                        // false at this point.
+                        // ReleaseComObject also acts while the interface pointer is still held.
                         ReleaseComObject();
                     }
                 }
@@ -322,9 +321,9 @@ namespace Talrerio.Platform.HIDMgr
         private void ReleaseComObject()
         {
             Util.PrintDebug("HIDControl Release COM: " + HIDControl.Guid_CCTHIDRpA);
-            // All teardown is skipped unless initialization fully succeeded, so calling this a
-            // second time does nothing.
-            if(bHasInitialized)
+            // All teardown is skipped unless initialization succeeded or the interface is still
+            // held, so calling this a second time does nothing.
+            if(bHasInitialized || Ptr_Interface != IntPtr.Zero)
             {
                 if (Ptr_Interface != IntPtr.Zero)
                 {
@@ -695,7 +694,9 @@ namespace Talrerio.Platform.HIDMgr
         {
             CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternTiming GetCtrl = new CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternTiming();
 
-            // Target 0 is used and the slot index is left at its default value of 0.
+            // Target 0 is used with the active slot, the slot SetCurrentActiveLEDPatternTiming
+            // writes.
+            GetCtrl.dwIndexSlotProfile = (uint)GetCurrentLEDActiveSlot();
             GetCtrl.dwTarget = 0;
             GetCtrl.patternLed_ = AName;
             
@@ -763,8 +764,8 @@ namespace Talrerio.Platform.HIDMgr
         {
             CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternTiming SetCtrl = new CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternTiming();
 
-            // Unlike SetLEDPatternTiming, this leaves dwIndexSlotProfile at its default value of 0
-            // instead of using the active slot.
+            // Unlike SetLEDPatternTiming, this uses the active slot for dwIndexSlotProfile.
+            SetCtrl.dwIndexSlotProfile = (uint)GetCurrentLEDActiveSlot();
             SetCtrl.dwTarget = 0;
             SetCtrl.patternLed_ = AName;
             SetCtrl.dwPeriodicTimeInMilliseconds = Timing;
