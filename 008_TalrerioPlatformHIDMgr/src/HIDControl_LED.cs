@@ -704,8 +704,9 @@ namespace Talrerio.Platform.HIDMgr
             {
                 int nArrayGroupingLength = (int)nArrayLength;
 
-                // Allocated once for all keys, with one row per key and nColourLayer columns.
-                CTColour[,] arrayColourForAllGrouping = new CTColour[nLedGroupNumber, nLedColourLayerNumber];
+                // Allocated once for all keys, with one row per key and at least seven columns so
+                // the default colours fit. Only the first nColourLayer columns are sent.
+                CTColour[,] arrayColourForAllGrouping = new CTColour[nLedGroupNumber, Math.Max(nLedColourLayerNumber, 7u)];
 
                 #region Fillup Grouping and Colour data
                 for (i = 0; i < nLedGroupNumber; i++)
