@@ -358,6 +358,8 @@ namespace Talrerio.Platform.HIDMgr.HIDDeviceUnits
                         {
                             nVendorID = (ushort)vendorID;
                             nProductID = (ushort)productID;
+                            VendorID = nVendorID;
+                            ProductID = nProductID;
 
                             DeviceUnitStateChangedHandler?.Invoke(DeviceUnitState.DeviceUnitAdded);
 
