@@ -720,8 +720,8 @@ namespace Talrerio.Platform.HIDMgr
         }
 
         /// <summary>
-        /// The result is never read back, so the caller's macroBuffer keeps its old name; only the
-        /// copy passed to the native side is changed.
+        /// The result is read back and copied into the caller's macroBuffer, so the caller sees the
+        /// new name in place.
         /// </summary>
         public void SetMacroName(byte[] macroBuffer, string strNewName)
         {
@@ -732,7 +732,10 @@ namespace Talrerio.Platform.HIDMgr
             IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
             Marshal.StructureToPtr(macroData, intPtr, false);
             MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroNameToRawData, intPtr, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
             Marshal.FreeHGlobal(intPtr);
+
+            Array.Copy(macroData.buffer, macroBuffer, Math.Min(macroData.buffer.Length, macroBuffer.Length));
         }
         /// <summary>
         /// This is a read-modify-write on the recorder: the raw data is fetched, only the name is
