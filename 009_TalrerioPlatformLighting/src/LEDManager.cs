@@ -175,14 +175,19 @@ namespace Talrerio.Platform.Lighting
 
         /// <summary>
         /// Builds one LED grouping for the whole strip: every group gets the same pattern and the
-        /// colour layers of its matching ColorGroup. Returns null for a null or empty list or when
-        /// the native fill fails.
+        /// colour layers of its matching ColorGroup. Returns null for a null or empty list, when a
+        /// group has fewer colour layers than the first group, or when the native fill fails.
         /// </summary>
         public virtual CTColourLayerForMultipleLedGroups? GetCTColourLayerForMutlipleLedGroups(CTLED_Pattern pattern, List<ColorGroup> colorGroups)
         {
             CTLEDINFOCMDPARAM_FillupAll param = new CTLEDINFOCMDPARAM_FillupAll { };
 
             if ((colorGroups == null) || !colorGroups.Any())
+            {
+                return null;
+            }
+
+            if (colorGroups.Any(g => g.ColorLayers.Count < colorGroups[0].ColorLayers.Count))
             {
                 return null;
             }
@@ -308,7 +313,7 @@ namespace Talrerio.Platform.Lighting
             {
                 Logger.Debug($"Success");
                 // The device path points to native memory, and is read only when the command
-                // returned without throwing.
+                // returned a success code without throwing.
                 return Marshal.PtrToStringUni(deviceAttributes.pwszDevicePath);
             }
             Logger.Debug($"Fail");
@@ -448,7 +453,11 @@ namespace Talrerio.Platform.Lighting
             try
             {
                 Thread.Sleep(100);
-                ICTLedMgr.ExecuteCommand(cmd, ptr, 0);
+                if (!HResult.SUCCEEDED(ICTLedMgr.ExecuteCommand(cmd, ptr, 0)))
+                {
+                    Logger.Error($"ExecuteCommand {cmd} failed");
+                    return false;
+                }
                 param = (T)Marshal.PtrToStructure(ptr, typeof(T));
                 return true;
             }
