@@ -211,12 +211,14 @@ namespace Talrerio.Platform.Lighting.Library
         [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
         public interface ICTLEDMgr
         {
+            [PreserveSig]
             int Initialize([In] uint dwInterfaceVersion, [In] uint dwFlag);
             /// <summary>
             /// The marshaller makes a function pointer from the delegate, but it does not keep the
             /// delegate alive. Hold a reference for as long as the callback is registered, or the
             /// garbage collector may free it while native code can still call it.
             /// </summary>
+            [PreserveSig]
             int RegisterNotificationCallback([In][MarshalAs(UnmanagedType.FunctionPtr)] PFNCTLEDMGRNOTIFYPROC pfnCTLEDMgrNotifyProc, [In] nint lparamUserData, [In] uint dwFlag);
 
             // if the given ushort usVendorID and usProductID are both valid (!= 0), and all others are not applicable (== 0 or == "")
@@ -226,6 +228,7 @@ namespace Talrerio.Platform.Lighting.Library
             // if all given are not able to identify a device
             //      return CTERROR_DEVICENOTFOUND
 
+            [PreserveSig]
             int Open(
                 [In] ushort usVendorID,
                 [In] ushort usProductID,
@@ -241,14 +244,20 @@ namespace Talrerio.Platform.Lighting.Library
             /// lparam points at the parameter struct that matches cmd. The caller pins it or
             /// allocates it unmanaged, and copies it back afterwards to read the outputs.
             /// </summary>
+            [PreserveSig]
             int PrepareLedGrouping([In] CTLEDGROUPINGCMD cmd, [In][Out] nint lparam, [In] uint dwFlag);
+            [PreserveSig]
             int PrepareLedInfo([In] CTLEDINFOCMD cmd, [In][Out] nint lparam, [In] uint dwFlag);
 
+            [PreserveSig]
             int ExecuteCommand([In] CTLEDMGRCMD cmd, [In][Out] nint lparam, [In] uint dwFlag);
+            [PreserveSig]
             int Close([In] uint dwFlag);
 
+            [PreserveSig]
             int UnregisterNotificationCallback([In] uint dwFlag);
 
+            [PreserveSig]
             int Shutdown([In] uint dwFlag);
         }
         #endregion
