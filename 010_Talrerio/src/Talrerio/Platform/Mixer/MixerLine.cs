@@ -177,8 +177,8 @@ namespace Talrerio.Platform.Mixer
 
         private List<MonitorLine> monitorLines = null;
         /// <summary>
-        /// The list is built once and cached; later calls return the same list even if the first
-        /// open failed and it is empty.
+        /// The list is built once and cached until ReleaseMonitoringLines; later calls return the
+        /// same list even if the first open failed and it is empty.
         /// </summary>
         public List<MonitorLine> GetMonitoringLines()
         {
@@ -216,6 +216,7 @@ namespace Talrerio.Platform.Mixer
             {
                 Logger.Error("CloseMonitoringControl returns error.", new MalLgcyLibraryErrorException(result));
             }
+            monitorLines = null;
         }
 
         private void RegisterCallback()
