@@ -173,8 +173,7 @@ namespace Talrerio.Platform.Profiles.Audio
             Settings = newSettings;
 
             // Stereo selects the headphones block here. SelectCurrentProfileSettings selects
-            // headphones for the Multi category instead, so the two paths can pick different
-            // blocks for the same mode.
+            // headphones for the Stereo category as well.
             if (GetSpeakerMode() == SpeakerMode.Stereo)
             {
                 currentProfileSettings = Settings.Find((p) => p.Type == AudioProfileSettings.OutputType.Headphones);
@@ -477,9 +476,9 @@ namespace Talrerio.Platform.Profiles.Audio
                 Logger.Debug("currentProfileSettings is null");
             }
 
-            // Multi-category layouts use the headphones block; Stereo and any other category use
+            // Stereo-category layouts use the headphones block; Multi and any other category use
             // the speakers block.
-            if (SpeakerConfig.GetSpeakerModeCategory(speakerMode) == SpeakerModeCat.Multi)
+            if (SpeakerConfig.GetSpeakerModeCategory(speakerMode) == SpeakerModeCat.Stereo)
             {
                 currentProfileSettings = Settings.Find((p) => p.Type == AudioProfileSettings.OutputType.Headphones);                
             }
@@ -488,7 +487,7 @@ namespace Talrerio.Platform.Profiles.Audio
                 currentProfileSettings = Settings.Find((p) => p.Type == AudioProfileSettings.OutputType.Speakers);
             }
 
-            if (currentProfileSettings != null)
+            if (isListening && currentProfileSettings != null)
             {
                 currentProfileSettings.ProfileSettingsChangedHandler += ProfileSettingsChangedHandler;
             }
