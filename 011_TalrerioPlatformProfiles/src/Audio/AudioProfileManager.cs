@@ -78,11 +78,15 @@ namespace Talrerio.Platform.Profiles.Audio
             {
                 currentProfile = this.ProfileList.FirstOrDefault<IBaseProfile>((p) => p.Type == ProfileType.Factory) as AudioProfile;
                 Logger.Info("CurrentProfile is null, set first Factory profile as CurrentProfile.");
+                if (currentProfile == null)
+                {
+                    return;
+                }
             }
 
             // An invalid Factory profile is reverted and an invalid Custom profile is deleted.
             // Both paths return before SwitchCurrentProfile. If no Factory profile exists,
-            // currentProfile is null here.
+            // initialisation stops before this point.
             if (!ValidateCurrentProfile())
             {
                 if (currentProfile.Type == ProfileType.Factory)
