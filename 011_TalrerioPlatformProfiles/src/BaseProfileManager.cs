@@ -148,8 +148,7 @@ namespace Talrerio.Platform.Profiles
         }
 
         /// <summary>
-        /// Save errors are only logged at Info level, so callers cannot tell whether the write
-        /// failed.
+        /// Save errors are logged and rethrown, so callers can tell whether the write failed.
         /// </summary>
         public void SaveProfile(IBaseProfile profile)
         {
@@ -159,7 +158,8 @@ namespace Talrerio.Platform.Profiles
             }
             catch (Exception ex)
             {
-                Logger.Info("Exception occurred when trying to save profile", ex);
+                Logger.Error("Exception occurred when trying to save profile", ex);
+                throw;
             }
         }
 
