@@ -174,6 +174,7 @@ namespace Talrerio.Platform.Profiles.Eq
                 return;
             }
 
+            ListenCurrentSettings(false);
             this.Settings = newSettings;
 
             // Uses the raw mode here: only HEADPHONE selects headphone settings, not every mode in
@@ -181,10 +182,28 @@ namespace Talrerio.Platform.Profiles.Eq
             if (GetSpeakerMode() == SpeakerMode.HEADPHONE)
             {
                 currentProfileSettings = Settings.Find(p => p.Type == "Headphone");
+                ListenCurrentSettings(true);
                 return;
             }
 
             currentProfileSettings = Settings.Find(p => p.Type == "Speaker");
+            ListenCurrentSettings(true);
+        }
+
+        private void ListenCurrentSettings(bool bListen)
+        {
+            if (!isListening || currentProfileSettings == null) { return; }
+
+            if (bListen)
+            {
+                currentProfileSettings.ProfileSettingsChangedHandler += ProfileSettingsChangedHandler;
+            }
+            else
+            {
+                currentProfileSettings.ProfileSettingsChangedHandler -= ProfileSettingsChangedHandler;
+            }
+
+            currentProfileSettings.Listen(bListen);
         }
 
         /// <summary>
