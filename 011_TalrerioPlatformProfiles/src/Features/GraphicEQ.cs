@@ -118,12 +118,11 @@ namespace Talrerio.Platform.Profiles.Features
             {
                 // Index in band
                 IDeviceRepositoryKey key = e.Key;
-                // An indexed event checks just that band. The index must fall inside Bands, or the
-                // lookup throws.
+                // An indexed event checks just that band. An index outside Bands counts as a change.
                 if (key.HasIndex)
                 {
                     int i = key.Index;
-                    bandChanged = CheckBandChanged(i);
+                    bandChanged = i < 0 || i >= Bands.Count || CheckBandChanged(i);
                 }
                 // Not bands index
                 else
