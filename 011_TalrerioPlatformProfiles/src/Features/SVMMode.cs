@@ -24,7 +24,7 @@ namespace Talrerio.Platform.Profiles.Features
         /// </summary>
         AggregatedSvmFeature aggregatedSvmFeature = null;
         // CTOR
-        public SVMMode() : base("SVMFeatureId", EDataFlow.ERender)
+        public SVMMode() : base("SVMFeatureId", EDataFlow.eRender)
         {
             bypassOnOff = true;
         }
