@@ -593,9 +593,9 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
                 for (int nIndex = ProfileList.Count - 1; nIndex >= 0; nIndex--)
                 {
                     var profile = ProfileList[nIndex] as AvengerSWProfile;
-                    // This converts every profile's main ID, so a profile whose main ID is empty
-                    // or in hex would throw here.
-                    if (Convert.ToUInt32(profile.ProfileMainID) == (uint)etProfileTypeID.ProfileTypeID_Custom)
+                    // This converts every non-empty main ID, so a profile whose main ID is in
+                    // hex would throw here.
+                    if (!string.IsNullOrEmpty(profile.ProfileMainID) && Convert.ToUInt32(profile.ProfileMainID) == (uint)etProfileTypeID.ProfileTypeID_Custom)
                     {
                         string sSubId = profile.ProfileSubID;
                         if (!string.IsNullOrEmpty(sSubId) && !string.IsNullOrWhiteSpace(sSubId))
