@@ -127,7 +127,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         /// </summary>
         public void cbProfileInfo(UInt32 nActiveProfileIndex, UInt32 nMainID, UInt32 nSubID)
         {
-            if ((nActiveProfileIndex > 0) && (nActiveProfileIndex < (int)GetScratchSlotProfileIndex()))
+            if ((nActiveProfileIndex > 0) && (nActiveProfileIndex < GetScratchSlotProfileIndex()))
             {
                 UpdateFWSavedProfileInfo((int)nActiveProfileIndex, false);
             }
