@@ -265,6 +265,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
             if (speakerFeature == null)
             {
                 currentProfileSettings = null;
+                lastSpeakerMode = SpeakerMode.R5;
                 return;
             }
 
@@ -284,6 +285,10 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
             // ProfileFeatureChangedHandler.
             if (isListening)
             {
+                if (currentProfileSettings != null)
+                {
+                    currentProfileSettings.ProfileSettingsChangedHandler -= ProfileSettingsChangedHandler;
+                }
                 currentProfileSettings?.Listen(false);
             }
 
@@ -299,6 +304,10 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
 
             if (isListening)
             {
+                if (currentProfileSettings != null)
+                {
+                    currentProfileSettings.ProfileSettingsChangedHandler += ProfileSettingsChangedHandler;
+                }
                 currentProfileSettings?.Listen(true);
             }
 
