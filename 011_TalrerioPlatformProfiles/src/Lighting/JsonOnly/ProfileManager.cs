@@ -89,7 +89,9 @@ namespace Talrerio.Platform.Profiles.Lighting.JsonOnly
                         if (profile.Upgrade(device, fileName))
                         {
                             // upgraded profiles, need to save to drive and re-init.
-                            SaveNewProfile(profile);
+                            profile.FilePath = fileName;
+                            profile.Version = Profile.VERSION;
+                            new ConfigIO(fileName).Save(profile, false);
                         }
                         ProfileList.Add(profile);
                     }
@@ -159,6 +161,11 @@ namespace Talrerio.Platform.Profiles.Lighting.JsonOnly
                 profile.FilePath = filePath;
                 File.Create(profile.FilePath).Close();
                 ProfileList.Add(profile);
+            }
+            else
+            {
+                profile.FilePath = existingUserProfile.FilePath;
+                ProfileList[ProfileList.IndexOf(existingUserProfile)] = profile;
             }
 
             //Set profile version to 1.1
