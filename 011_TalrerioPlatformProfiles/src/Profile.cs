@@ -111,6 +111,14 @@ namespace Talrerio.Platform.Profiles
         {
             EQPresetService = eqPresetService;
             EQPresetService2 = eqPresetService2;
+            if (currentProfileSettings != null)
+            {
+                string configType = (currentProfileSettings.Type == ProfileSettings.ProfileSettingsType.Headphones) ? "Headphone" : "Speaker";
+                if ((currentProfileSettings.GraphicEQ != null) && (eqPresetService != null))
+                    eqPresetService.ConfigType = configType;
+                if (eqPresetService2 != null)
+                    eqPresetService2.ConfigType = configType;
+            }
             foreach (ProfileSettings setting in Settings)
             {
                 setting.SetEQPresetService(eqPresetService, eqPresetService2);
@@ -431,7 +439,7 @@ namespace Talrerio.Platform.Profiles
             // Switching settings is driven by category, not exact mode, so two speaker layouts
             // (stereo to 5.1, say) keep the same settings and only a speaker/headphone flip
             // reaches the code below.
-            if (SpeakerConfig.GetSpeakerModeCategory(speakerMode) == SpeakerConfig.GetSpeakerModeCategory(lastSpeakerMode))
+            if (currentProfileSettings != null && SpeakerConfig.GetSpeakerModeCategory(speakerMode) == SpeakerConfig.GetSpeakerModeCategory(lastSpeakerMode))
             {
                 return;
             }
@@ -464,15 +472,16 @@ namespace Talrerio.Platform.Profiles
                 // Find returns null if no Headphones entry exists, and the next line would then
                 // throw; both entries are created by the loading constructor.
                 currentProfileSettings = Settings.Find(p => p.Type == ProfileSettings.ProfileSettingsType.Headphones);
-                if (currentProfileSettings.GraphicEQ != null)
+                if ((currentProfileSettings.GraphicEQ != null) && (EQPresetService != null))
                 {
                     EQPresetService.ConfigType = "Headphone";
                 }
-                EQPresetService2.ConfigType = "Headphone";
+                if (EQPresetService2 != null)
+                    EQPresetService2.ConfigType = "Headphone";
 
                 // With no EQ2 block in these settings, the second preset service's current preset
                 // is pushed again under the new config type, unless SkipSetEQPresetValue is set.
-                if ((currentProfileSettings.GraphicEQ2 == null) && (!SkipSetEQPresetValue))
+                if ((currentProfileSettings.GraphicEQ2 == null) && (!SkipSetEQPresetValue) && (EQPresetService2 != null))
                 {
                     EQPresetService2.SetPreset(EQPresetService2.CurrentPresetId);
                 }
@@ -480,19 +489,20 @@ namespace Talrerio.Platform.Profiles
             else
             {
                 currentProfileSettings = Settings.Find(p => p.Type == ProfileSettings.ProfileSettingsType.Speakers);
-                if (currentProfileSettings.GraphicEQ != null)
+                if ((currentProfileSettings.GraphicEQ != null) && (EQPresetService != null))
                 {
                     EQPresetService.ConfigType = "Speaker";
                 }
-                EQPresetService2.ConfigType = "Speaker";
+                if (EQPresetService2 != null)
+                    EQPresetService2.ConfigType = "Speaker";
 
-                if ((currentProfileSettings.GraphicEQ2 == null) && (!SkipSetEQPresetValue))
+                if ((currentProfileSettings.GraphicEQ2 == null) && (!SkipSetEQPresetValue) && (EQPresetService2 != null))
                 {
                     EQPresetService2.SetPreset(EQPresetService2.CurrentPresetId);
                 }
             }
 
-            if (currentProfileSettings != null)
+            if (currentProfileSettings != null && isListening)
             {
                 currentProfileSettings.ProfileSettingsChangedHandler += ProfileSettingsChangedHandler;
             }
