@@ -534,6 +534,7 @@ namespace Talrerio.Platform.Profiles
             Profile newProfile = ProfileList.Find(p => p.Id == defaultProfileId);
             if (newProfile != null)
             {
+                mCurrentProfile?.Listen(false);
                 mCurrentProfile = newProfile;
                 SwitchCurrentProfile(mCurrentProfile);
                 UserManager.Instance.UserSettingsIO.SetDefaultProfile(device.DeviceName, mCurrentProfile.Id);
