@@ -322,7 +322,17 @@ namespace Talrerio.Platform.Storage.Preset.Common
             get { return feature; }
             set 
             { 
+                if (feature != null)
+                {
+                    feature.EffectParameterValueChangedHanlder -= OnEffectValueChanged;
+                }
+
                 feature = value;
+                if (presetConfig != null)
+                {
+                    SubscribeEffectValueChangeEvent();
+                }
+
                 // Setting the feature recomputes the current preset at once; a null feature leaves
                 // the cached id unchanged and raises no event.
                 OnEffectValueChanged(null);
