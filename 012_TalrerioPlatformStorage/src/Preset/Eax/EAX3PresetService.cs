@@ -335,13 +335,13 @@ namespace Talrerio.Platform.Storage.Preset.Eax
         /// <returns></returns>
         public int GetPresetCountOfCurrentConfigType(PresetType type)
         {
-            // Counts presets of any config type; ConfigType does not filter here.
+            // Counts only presets that have settings for the current ConfigType.
             if (type == PresetType.Factory)
             {
-                return presetConfig.Count(c => c.Type == PresetType.Factory);
+                return presetConfig.Count(c => c.Type == PresetType.Factory && c.Settings.ContainsKey(configType));
             }
 
-            return presetConfig.Count(c => c.Type == PresetType.Custom);
+            return presetConfig.Count(c => c.Type == PresetType.Custom && c.Settings.ContainsKey(configType));
         }
 
         /// <summary>
