@@ -27,8 +27,9 @@ namespace Talrerio.Platform.Storage.Preset.Eq
         {
             ConfigIO file = new ConfigIO(filePath);
             EqPreset config = file.Load<EqPreset>();
-            // Throws when Load returns null, so callers' null checks after FromJson are never
-            // reached with a null.
+            // Returns null when Load returns null, so callers' null checks after FromJson see it.
+            if (config == null)
+                return null;
             config.FilePath = filePath;
             return config;
         }
