@@ -1064,8 +1064,10 @@ namespace Talrerio.Platform.Storage.Preset.Eq
                 return;
             }
 
-            // The sentinel is hidden from listeners. Reading CurrentPresetId here can itself run
-            // the preset match when the id is empty.
+            // The preset is re-matched against the live values on every change, and the sentinel
+            // is hidden from listeners.
+            CurrentPresetId = FindClosestPresetId();
+
             if (CurrentPresetId == INVALID_LAST_EQ_PRESET)
             {
                 CurrentPresetId = "";
