@@ -163,7 +163,11 @@ namespace Talrerio.Platform.Storage.Preset.Eq
                 }
                 else
                 {
-                    this.SwitchCurrentPreset(presetList[0]);//set first preset as current
+                    EqPreset firstPreset = presetList.FirstOrDefault(p => p != preset);
+                    if (firstPreset != null)
+                    {
+                        this.SwitchCurrentPreset(firstPreset);//set first preset as current
+                    }
                 }
             }
             this.removeFromList(preset);
@@ -291,7 +295,7 @@ namespace Talrerio.Platform.Storage.Preset.Eq
                     EqPreset preset = EqPreset.FromJson(file);
 
                     //to fix bug: sw5 have 12db, need to remap 6db to 12db
-                    if (this.MapTo12dB(preset))
+                    if (preset != null && this.MapTo12dB(preset))
                     {
                         this.Save(preset);
                     }
@@ -345,11 +349,11 @@ namespace Talrerio.Platform.Storage.Preset.Eq
                 return;
             }
             // The saved selection for this device wins. Flat is the fallback. If neither exists,
-            // currentPreset stays null and SwitchCurrentPreset throws.
+            // the first preset in the list is used.
             this.currentPreset = this.presetList.Find(p => p.Id == UserManager.Instance.UserSettingsIO.GetSelectedEQPreset(device.DeviceName));      
             if (this.currentPreset == null)
             {
-                this.currentPreset = this.presetList.Find(p => StorageConstants.FlatPresetId.Equals(p.Id));//set flat as current
+                this.currentPreset = this.presetList.Find(p => StorageConstants.FlatPresetId.Equals(p.Id)) ?? this.presetList[0];//set flat as current
             }
            
             this.SwitchCurrentPreset(this.currentPreset);
@@ -648,21 +652,20 @@ namespace Talrerio.Platform.Storage.Preset.Eq
             newPreset.Name = name;
             newPreset.Order = (long)(DateTime.UtcNow - DateTime.MinValue).TotalMilliseconds;
 
-            // Speaker and headphone settings are assumed to be at indices 0 and 1 of Settings. The
-            // lookup by type does not guarantee this. A missing type passes null to
-            // GetEqSettingsFromDevice, which then throws.
+            // Speaker and headphone settings are found by type and written back at their own
+            // positions in Settings. A missing type is skipped.
             EqSettings spSetting = newPreset.Settings.FirstOrDefault(s => s.Type.Equals("Speaker"));
-            spSetting = GetEqSettingsFromDevice(spSetting, spDataFormat);
+            spSetting = spSetting == null ? null : GetEqSettingsFromDevice(spSetting, spDataFormat);
             if (spSetting != null)
             {
-                newPreset.Settings[0] = spSetting;
+                newPreset.Settings[newPreset.Settings.ToList().IndexOf(spSetting)] = spSetting;
             }
             
             EqSettings hpSetting = newPreset.Settings.FirstOrDefault(s => s.Type.Equals("Headphone"));
-            hpSetting = GetEqSettingsFromDevice(hpSetting, hpDataFormat);
+            hpSetting = hpSetting == null ? null : GetEqSettingsFromDevice(hpSetting, hpDataFormat);
             if (hpSetting != null)
             {
-                newPreset.Settings[1] = hpSetting;
+                newPreset.Settings[newPreset.Settings.ToList().IndexOf(hpSetting)] = hpSetting;
             }
             
 
@@ -715,7 +718,11 @@ namespace Talrerio.Platform.Storage.Preset.Eq
                 }
                 else
                 {
-                    this.SwitchCurrentPreset(presetList[0]);//set first preset as current
+                    EqPreset firstPreset = presetList.FirstOrDefault(p => p != preset);
+                    if (firstPreset != null)
+                    {
+                        this.SwitchCurrentPreset(firstPreset);//set first preset as current
+                    }
                 }
             }
             this.removeFromList(preset);
