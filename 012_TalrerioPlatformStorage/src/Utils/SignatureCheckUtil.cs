@@ -16,7 +16,7 @@ namespace Talrerio.Platform.Storage.Utils
 
         /// <summary>
         /// Returns true only when WinVerifyTrust accepts the file, chain building succeeds or fails
-        /// only with tolerated statuses, and the subject contains the expected publisher text. A
+        /// only with tolerated statuses, and the subject names the expected publisher exactly. A
         /// missing file returns false before any native call.
         /// </summary>
         public static bool CheckSignature(string filePath, bool checkRevocationOnline = true)
@@ -80,8 +80,8 @@ namespace Talrerio.Platform.Storage.Utils
                     Logger.Debug("Valid To: " + certificate.GetExpirationDateString());
                     Logger.Debug("Issued By: " + certificate.Issuer);
 
-                    // A substring test, so any subject containing the publisher text matches.
-                    signed = signed && certificate.Subject.Contains("Talrerio Technology");
+                    // The O or CN attribute of the subject must equal the publisher text exactly.
+                    signed = signed && IsExpectedPublisher(certificate);
                 }
                 else
                 {
@@ -108,11 +108,24 @@ namespace Talrerio.Platform.Storage.Utils
 
                     // Reached with signed still true only when every status was tolerated. The
                     // publisher test still applies.
-                    signed = signed && certificate.Subject.Contains("Talrerio Technology");
+                    signed = signed && IsExpectedPublisher(certificate);
                 }
             }
 
             return signed;
+        }
+
+        private static bool IsExpectedPublisher(X509Certificate2 certificate)
+        {
+            string[] parts = certificate.SubjectName.Decode(X500DistinguishedNameFlags.UseNewLines)
+                .Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string rdn in parts)
+            {
+                string part = rdn.Trim();
+                if (part == "O=Talrerio Technology" || part == "CN=Talrerio Technology")
+                    return true;
+            }
+            return false;
         }
 
         /// <summary>
