@@ -197,7 +197,8 @@ namespace Talrerio.Platform.WebService
                     new KeyValuePair<string, string>(Utility.USER_PASSWORD, password == null ? string.Empty : password),
                     new KeyValuePair<string, string>(Utility.USER_WANTS_EMAIL, Convert.ToString(wantsEmail)),
                     new KeyValuePair<string, string>(Utility.USER_REG_SOURCE, regSource),
-                    new KeyValuePair<string, string>(Utility.USER_FBID, facebookId)
+                    new KeyValuePair<string, string>(Utility.USER_FBID, facebookId),
+                    new KeyValuePair<string, string>(Utility.USER_GOOGLEID, googleId)
                 });
 
                 var httpClient = new HttpClient();
@@ -527,6 +528,7 @@ namespace Talrerio.Platform.WebService
         public const string USER_RESET_CODE = "resetCode";
         public const string USER_REG_SOURCE = "regSource";
         public const string USER_FBID = "facebookId";
+        public const string USER_GOOGLEID = "googleId";
         public const string USER_SOCIALTOKEN = "token";
         public const string USER_SXFITOKEN = "sxfitoken";
         public const string USER_TALRERIOTOKEN = "talreriotoken";
