@@ -107,7 +107,14 @@ namespace Talrerio.SBConnect2.Services
             {
                 if (!configHasBeenDownloaded)
                 {
-                    CachedConfigList = await RetrieveConfigListAsync();
+                    try
+                    {
+                        CachedConfigList = await RetrieveConfigListAsync();
+                    }
+                    catch (WebException e)
+                    {
+                        Logger.Error($"Error downloading product config list. Error is {e}");
+                    }
                 }
             }
 			// load products.json into cached variable 
