@@ -127,7 +127,7 @@ namespace Talrerio.SBConnect2.Services
 				string backupFileName = assemblyPath + ".bkp";
 				zipFileName = Path.Combine(extractFoler, deviceName) + ".zip";
 
-				bool packageUpdateRequired = IsPackageUpdateRequired(config, deviceName, assemblyPath);
+				bool packageUpdateRequired = IsPackageUpdateRequired(config, strDeviceName, assemblyPath);
 
 				if (packageUpdateRequired == true)
 				{
@@ -141,8 +141,6 @@ namespace Talrerio.SBConnect2.Services
 					Logger.Info("Update required, attempt to download and install package update");
 					
 					config = await ProductConfigService.Instance.GetProductConfigAsync(deviceName, true);
-					if (File.Exists(assemblyPath))
-						File.Move(assemblyPath, backupFileName);
 
 					bool fileRetrievedOkay = await FileRetriever.RetrieveFile(config.UpdateURL, zipFileName);
 
@@ -153,6 +151,8 @@ namespace Talrerio.SBConnect2.Services
 					if (fileRetrievedOkay & hashValid)
                     {
                         Logger.Info("Download valid, extract package");
+                        if (File.Exists(assemblyPath))
+                            File.Move(assemblyPath, backupFileName);
                         try
                         {
                             ExtractProductPackage(extractFoler, zipFileName);
@@ -371,9 +371,10 @@ namespace Talrerio.SBConnect2.Services
 						FileVersionInfo zipFileInfo = FileVersionInfo.GetVersionInfo(tempFileName);
 						VersionCheckResult zipToInstalledResult = VersionChecker.CheckVersion(existingFileInfo.FileVersion, zipFileInfo.FileVersion);
 
-						replaceExisting = (zipToInstalledResult == VersionCheckResult.InstalledVersionLess);
+						bool replaceFile = (zipToInstalledResult == VersionCheckResult.InstalledVersionLess);
+						replaceExisting |= replaceFile;
 
-						if (replaceExisting)
+						if (replaceFile)
 						{
 							if (File.Exists(filePathToExtractTo))
 								File.Delete(filePathToExtractTo);
