@@ -189,12 +189,15 @@ namespace Talrerio.SBConnect2.ViewModels
 
         private void WaitForDeviceTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            Logger.Debug("WaitForDeviceTimeout");
-            StopWaitForDeviceTimeout();
-            IsWaitingDevice = false;
-            // This removes every .zif file at the top level of the products folder. Subfolders are
-            // not searched.
-            DeleteZifFile();
+            mainThreadDispatcher.InvokeAsync(new Action(() =>
+            {
+                Logger.Debug("WaitForDeviceTimeout");
+                StopWaitForDeviceTimeout();
+                IsWaitingDevice = false;
+                // This removes every .zif file at the top level of the products folder. Subfolders are
+                // not searched.
+                DeleteZifFile();
+            }));
         }
 
         private void PopUpWaitingDialog(object parameters)
@@ -497,10 +500,11 @@ namespace Talrerio.SBConnect2.ViewModels
                     ProductMenuItemList.SubMenuItemsList.Where(x => x.IsSelected).FirstOrDefault());
 
             // If the device already selected, return
-            if (mindex == oindex)
+            if (mindex == oindex || mindex < 0)
                 return;
 
-            ProductMenuItemList.SubMenuItemsList[oindex].IsSelected = false;
+            if (oindex >= 0)
+                ProductMenuItemList.SubMenuItemsList[oindex].IsSelected = false;
             ProductMenuItemList.SubMenuItemsList[mindex].IsSelected = true;
             ProductMenuItemList.ItemName = selectedProductViewModel.DeviceName;
 
