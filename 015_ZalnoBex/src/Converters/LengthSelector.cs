@@ -27,8 +27,8 @@ namespace ZalnoBex.Converters
                 var result = Application.Current.TryFindResource(resourceKeys[1]);
                 if (result != null) return (double)result;
             }
-            // Returns int 0 rather than double 0 when no key or resource applies.
-            return 0;
+            // Returns double 0 when no key or resource applies.
+            return 0d;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
