@@ -74,6 +74,7 @@ namespace ZalnoBex.AE5.ViewModels.Lighting
 
         protected override void OnUILanguageChanged()
         {
+            if (lightingMenuPage == null) return;
             // Close the old page and detach both handlers before replacing it, so events from the
             // discarded page no longer update this view model.
             lightingMenuPage.CloseLighting();
