@@ -284,6 +284,7 @@ namespace ZalnoBex.AE5.ViewModels.Setup
 
             string folderFullPath = GetFolerFullPath(headphoneEqConfigsFolder);
             HeadphoneEqViewModels.Clear();
+            sortedSupportedHeadphoneEqConfigPathList.Clear();
             foreach (string headphoneEq in sortedDiscoveredSupportedHeadphoneEq)
             {
                 // Paths are added in display order, so preset index N on the device matches
@@ -311,6 +312,7 @@ namespace ZalnoBex.AE5.ViewModels.Setup
         private void InitializeSetupSpeakerConfig()
         {
             SpeakerConfigViewModels.Clear();
+            supportedSpeakerConfigs.Clear();
             var supportedConfigs = aggregatedSpeakerConfigFeature.GetSupportedSpeakerConfigs();
             for (int i = 0; i < supportedConfigs.Count; i++)
             {
@@ -735,6 +737,8 @@ namespace ZalnoBex.AE5.ViewModels.Setup
         {
             // The enabled state and the frequency are always sent together, the enabled state
             // first.
+            if (aggregatedBassFeature == null)
+                return;
             aggregatedBassFeature.SetEnabled(isBassEnabled);
             aggregatedBassFeature.SetValue(GetBassXOverFreq(),
                 "XBassCrossOverFrequencyEffectParameterId");
