@@ -111,6 +111,7 @@ namespace ZalnoBex.AE5.ViewModels.Sound
             // Clear first, because this runs again on every endpoint change and would otherwise
             // append duplicate items.
             DACFilterViewModels.Clear();
+            supportedDACFilters.Clear();
 
             var features = aggregatedDACFilterFeature.EnumDACFilter();
 
@@ -148,9 +149,9 @@ namespace ZalnoBex.AE5.ViewModels.Sound
 
         private void RefreshDACFilter()
         {
-            // The device's filter value is stored unchanged as the list index, so a filter's value
-            // and its position in the list are treated as the same number.
-            selectedDACFilterIndex = (int)aggregatedDACFilterFeature.GetDACFilter();
+            // The device's filter value is looked up in supportedDACFilters, so the index is the
+            // filter's position in the list, or -1 when the filter is not listed.
+            selectedDACFilterIndex = supportedDACFilters.IndexOf((DACFilter)aggregatedDACFilterFeature.GetDACFilter());
 
             // The field is set directly so the setter's write-back to the device is not triggered
             // by a device-side refresh.
@@ -209,8 +210,8 @@ namespace ZalnoBex.AE5.ViewModels.Sound
                 return;
             }
 
-            // The index is sent as the filter value, the same mapping RefreshDACFilter reads back.
-            aggregatedDACFilterFeature.SetDACFilter((uint)selectedDACFilterIndex);
+            // The filter at the index is sent, the same mapping RefreshDACFilter reads back.
+            aggregatedDACFilterFeature.SetDACFilter((uint)supportedDACFilters[selectedDACFilterIndex]);
 
             var selectedFilter = supportedDACFilters[selectedDACFilterIndex];
 
@@ -230,6 +231,12 @@ namespace ZalnoBex.AE5.ViewModels.Sound
                 if (InitializeFeatures())
                 {
                     IsPageAvailable = InitializeSetupDACFilter();
+                }
+                else
+                {
+                    DACFilterViewModels.Clear();
+                    supportedDACFilters.Clear();
+                    IsPageAvailable = false;
                 }
 
             }, DispatcherPriority.DataBind);
