@@ -435,11 +435,12 @@ namespace ZalnoBex.AE5.Views.Lighting
       string Textbox = LEDsText.Text;
       if (LEDsText.Text != "")
       {
-        // uint.Parse throws on values above 4294967295. The controller is rebuilt only when the
+        // Text that does not fit in a uint is ignored. The controller is rebuilt only when the
         // count changes, so pressing Enter and then losing focus does the work once.
-        if (df_1.NumberOFLEDs != uint.Parse(LEDsText.Text))
+        uint enteredCount;
+        if (uint.TryParse(LEDsText.Text, out enteredCount) && df_1.NumberOFLEDs != enteredCount)
         {
-          df_1.NumberOFLEDs = uint.Parse(LEDsText.Text);
+          df_1.NumberOFLEDs = enteredCount;
           CalculateNumberOfLEDsForExternal();
           if (hidCtrl_External != null)
           {
