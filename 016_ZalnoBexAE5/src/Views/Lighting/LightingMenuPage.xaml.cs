@@ -440,7 +440,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
         public void ChoosingImageForProfileDepfendOnPattern(int LightingPattern)
         {
-            switch (pattern)
+            switch (LightingPattern)
             {
                 case 1:
                     CurrentProfileImage = ImageCycle;
