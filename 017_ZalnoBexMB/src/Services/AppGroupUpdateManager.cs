@@ -187,6 +187,7 @@ public class AppGroupUpdateManager
                         if (HasUpdate(connServiceUpdateCheck))
                         {
                             connServiceAppUpdateManager?.BeginDownload();
+                            connServiceAppUpdateManager.AppInstallCompletionHandler -= OnAppInstallCompletion;
                             connServiceAppUpdateManager.AppInstallCompletionHandler += OnAppInstallCompletion;
                         }
                         else
@@ -260,11 +261,14 @@ public class AppGroupUpdateManager
 
         private void CloseAndReleaseUpdateDialog()
         {
-            if (UpdateDialog != null)
+            Application.Current.Dispatcher.Invoke(delegate
             {
-                UpdateDialog.Close();
-                UpdateDialog = null;
-            }
+                if (UpdateDialog != null)
+                {
+                    UpdateDialog.Close();
+                    UpdateDialog = null;
+                }
+            });
         }
 
         public UpdateCheckStatus IsApplicationUpdateAvailable()
