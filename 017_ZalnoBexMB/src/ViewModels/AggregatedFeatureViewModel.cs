@@ -223,7 +223,7 @@ namespace ZalnoBex.MB.ViewModels
                 EffectParameterRangeConfig<float> effectCrossDeviceRangeConfig = this.toggleableFeature.GetRangeConfig<float>(this.effectId);
                 realMaximum = effectCrossDeviceRangeConfig.Max;
                 realMinimum = effectCrossDeviceRangeConfig.Min;
-                step = CalculatePercentage((float)effectCrossDeviceRangeConfig.Granularity);
+                step = CalculatePercentage((float)effectCrossDeviceRangeConfig.Granularity + realMinimum);
                 // The field is assigned directly so construction neither raises a change nor marks
                 // a user edit.
                 effectValue = CalculatePercentage((float)this.toggleableFeature.GetValue<float>(this.effectId));
@@ -241,7 +241,7 @@ namespace ZalnoBex.MB.ViewModels
             EffectParameterRangeConfig<float> effectCrossDeviceRangeConfig = this.toggleableFeature.GetRangeConfig<float>(this.effectId);
             realMaximum = effectCrossDeviceRangeConfig.Max;
             realMinimum = effectCrossDeviceRangeConfig.Min;
-            Step = CalculatePercentage((float)effectCrossDeviceRangeConfig.Granularity);
+            Step = CalculatePercentage((float)effectCrossDeviceRangeConfig.Granularity + realMinimum);
             // Device-originated values bypass the Value setter and clear isValueChanged. Otherwise
             // EffectValueAction would write them straight back.
             effectValue = CalculatePercentage((float)this.toggleableFeature.GetValue<float>(this.effectId));
