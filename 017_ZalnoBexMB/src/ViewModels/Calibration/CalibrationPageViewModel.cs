@@ -202,7 +202,7 @@ namespace ZalnoBex.MB.ViewModels.Calibration
             UserManager.Instance.UserSettingsIO.PropertyChanged += OnSettingsChange;
 
             // Only stereo speaker mode makes the page available.
-            IsPageAvailable = speakerConfigFeature.GetSpeakerConfig().SpeakerMode == SpeakerMode.Stereo;
+            IsPageAvailable = speakerConfigFeature?.GetSpeakerConfig().SpeakerMode == SpeakerMode.Stereo;
         }
 
         private void initializeFeature()
@@ -485,7 +485,7 @@ namespace ZalnoBex.MB.ViewModels.Calibration
                 IsPageAvailable = newIsAvailable;
                 var eventType = newIsAvailable ? ProductPageViewModelEventType.PageAvailable : ProductPageViewModelEventType.PageNotAvailable;
                 ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(eventType,
-                    Application.Current.TryFindResource("resClarityUpperCase")));
+                    Application.Current.TryFindResource("resCalibrationTitle")));
             }
         }
     }
