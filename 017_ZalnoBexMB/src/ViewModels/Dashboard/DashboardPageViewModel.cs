@@ -124,6 +124,7 @@ namespace ZalnoBex.MB.ViewModels.Dashboard
                 // Manual unloading keeps the player from being closed when the view unloads, so
                 // the video survives leaving and re-entering the page.
                 mediaElement.UnloadedBehavior = System.Windows.Controls.MediaState.Manual;
+                mediaElement.MediaEnded += OnVideoEnded;
 
                 ClickToNavigatingCommand = new RelayCommand<MouseButtonEventArgs>(Navigating);
                 LoadedCommand = new ZalnoBex.UI.Framework.ViewModels.RelayCommand(OnLoadCompleted);
