@@ -136,8 +136,12 @@ namespace ZalnoBex.MB.ViewModels.Equalizer
 
                     Logger.Info(string.Format("presetService {0} setPreset {1}", presetService, presetIds[index]));
                     presetService?.SetPreset(presetIds[index]);
+                    var previousIndex = presetNames.IndexOf(selectedEqPreset);
                     selectedEqPreset = value;
-                    previousSelectedPresets.Push(selectedEqPreset);
+                    if (previousIndex >= 0)
+                    {
+                        previousSelectedPresets.Push(presetIds[previousIndex]);
+                    }
                     Icon = FindIcon(value);
                     RaisePropertyChanged(() => Icon);
                     RaisePropertyChanged(() => SelectedEqPreset);
