@@ -136,6 +136,10 @@ namespace ZalnoBex.MB.ViewModels.Equalizer
         protected override void OnUILanguageChanged()
         {
             // Names are rebuilt in id order, so the selection is looked up again by id.
+            if (presetIds == null)
+            {
+                return;
+            }
             GetPresetNames();
             InitializeCurrentPreset();
 
@@ -159,8 +163,15 @@ namespace ZalnoBex.MB.ViewModels.Equalizer
         {
             if (previousSelectedPresets.Count != 0)
             {
-                string name = previousSelectedPresets.Pop();
-                presetService?.SetPreset(name);
+                previousSelectedPresets.Pop();
+                if (previousSelectedPresets.Count != 0)
+                {
+                    int index = presetNames.IndexOf(previousSelectedPresets.Peek());
+                    if (index >= 0)
+                    {
+                        presetService?.SetPreset(presetIds[index]);
+                    }
+                }
             }
             RevertCommand.RaiseCanExecuteChanged();
         }
