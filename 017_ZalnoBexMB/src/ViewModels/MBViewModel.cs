@@ -177,8 +177,8 @@ namespace ZalnoBex.MB.ViewModels
                 menuItemToPageDict[soundMenuItem] = soundPage;
                 menuItemToPageDict[voiceMenuItem] = voicePage;
 
-                // Items are added in the same order as menuItemList, so later inserts by index
-                // line up with it.
+                // Items are added in the same order as menuItemList; later inserts place sound
+                // after dashboard and voice after sound.
                 if (dashboardPage.IsPageAvailable)
                 {
                     MenuItemViewModels.Add(dashboardMenuItem);
@@ -379,7 +379,7 @@ namespace ZalnoBex.MB.ViewModels
                 if (viewModelEvent.EventType == ProductPageViewModelEventType.Available)
                 {
                     if (!MenuItemViewModels.Contains(soundMenuItem))
-                        MenuItemViewModels.Insert(menuItemList.IndexOf(soundMenuItem.TitleKey), soundMenuItem);
+                        MenuItemViewModels.Insert(MenuItemViewModels.Contains(dashboardMenuItem) ? 1 : 0, soundMenuItem);
                 }
                 else
                 {
@@ -429,12 +429,12 @@ namespace ZalnoBex.MB.ViewModels
                 {
                     if (!MenuItemViewModels.Contains(voiceMenuItem))
                     {
-                        // Without sound, voice goes to the front of the list. With sound, it takes
-                        // its menuItemList index of 2, after dashboard and sound.
+                        // Without sound, voice goes to the front of the list. With sound, it goes
+                        // directly after sound.
                         if (!MenuItemViewModels.Contains(soundMenuItem))
                             MenuItemViewModels.Insert(0, voiceMenuItem);
                         else
-                            MenuItemViewModels.Insert(menuItemList.IndexOf(voiceMenuItem.TitleKey), voiceMenuItem);
+                            MenuItemViewModels.Insert(MenuItemViewModels.IndexOf(soundMenuItem) + 1, voiceMenuItem);
                     }
                 }
                 else
