@@ -229,9 +229,15 @@ namespace ZalnoBex.MB.ViewModels.Settings
             {
                 RefreshDistUnitViewModel();
             }
-            // Subscribes to a static dispatcher with no matching unsubscribe in this class, so the
-            // handler keeps this instance reachable.
+            // Subscribes to a static dispatcher; OnDestroy unsubscribes, so a destroyed page is
+            // not kept reachable by the handler.
             SimpleEventDispatcher.Handler += HandleSimpleEvent;
+        }
+
+        public override void OnDestroy()
+        {
+            SimpleEventDispatcher.Handler -= HandleSimpleEvent;
+            base.OnDestroy();
         }
 
         private void HandleSimpleEvent(SimpleEventType simpleEventType, object parameters)
