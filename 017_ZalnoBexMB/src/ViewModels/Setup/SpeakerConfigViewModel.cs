@@ -171,10 +171,12 @@ namespace ZalnoBex.MB.ViewModels.Setup
             {
                 aggregatedSpeakerEqFeature.InitializePresetFiles(sortedSupportedHeadphoneEqConfigPathList);
             }
-            catch
+            catch (Exception e)
             {
+                Logger.Warn($"Exception occurred when initializing headphone eq preset files, exception is {e}");
                 // Dropping the feature here makes IsHeadphoneEqSupported false, so the page treats
                 // headphone presets as unavailable.
+                aggregatedSpeakerEqFeature.SpeakerEqChangedHandler -= OnSpeakerEqChanged;
                 aggregatedSpeakerEqFeature = null;
                 return;
             }
@@ -468,6 +470,10 @@ namespace ZalnoBex.MB.ViewModels.Setup
 
         void UpdateBassXOverFreq()
         {
+            if (aggregatedBassFeature == null)
+            {
+                return;
+            }
             // The enabled state is sent before the crossover value, every time either one changes.
             aggregatedBassFeature.SetEnabled(isBassEnabled);
             aggregatedBassFeature.SetValue(GetBassXOverFreq(), "XBassCrossOverFrequencyEffectParameterId");
