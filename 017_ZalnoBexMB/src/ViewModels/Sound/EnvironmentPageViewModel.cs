@@ -51,7 +51,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
                     // preset takes effect audibly.
                     if (isEnabled == false)
                     {
-                        reverbFeature.SetEnabled(true);
+                        reverbFeature?.SetEnabled(true);
                     }
                     presetService?.SetPreset(PresetIdNamesForDisplay[index].Id);
                     // The preset is sent to the device before the local selection changes; the
@@ -222,6 +222,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
                 presetService.Feature = eaxFeature;
                 AggregatedFeature selectedReverbFeature =
                     deviceEndpointSelectionService.GetAggregatedFeature(device, "EAXEnvironmentFeatureId");
+                reverbFeature = selectedReverbFeature;
                 // A new reverb view model replaces the old one, so bindings refresh through the
                 // property change raised below.
                 ReverbFeatureViewModel = new AggregatedLongFeatureViewModel(selectedReverbFeature,
