@@ -96,6 +96,15 @@ namespace ZalnoBex.MB.ViewModels.Sound
             {
                 var r3d = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "Reality3DFeatureId", Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.Render);
                 Boolean isPageAvailable = r3d != null;
+                AggregatedReality3DFeature newFeature = r3d as AggregatedReality3DFeature;
+                if (newFeature != null)
+                {
+                    this.reality3DFeature = newFeature;
+                    this.isEnabled = newFeature.IsEnabled();
+                    this.RaisePropertyChanged(() => this.IsEnabled);
+                    this.mode = newFeature.GetMode();
+                    this.RaisePropertyChanged(() => this.Mode);
+                }
                 // A page event is raised only when availability actually changes, so repeated
                 // endpoint events with no change raise none.
                 if (this.IsPageAvailable == isPageAvailable)
