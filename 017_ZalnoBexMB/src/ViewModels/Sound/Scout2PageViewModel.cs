@@ -100,7 +100,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
             // the recorded pair. If the recorded pair is both off, a press leaves everything off.
             Scout2ClickToToggleCommand = new RelayCommand((k) =>
             {
-                bool status1 = this.ScoutRadarFeatureViewModel.IsBroadCasting;
+                bool status1 = this.ScoutRadarFeatureViewModel != null && this.ScoutRadarFeatureViewModel.IsBroadCasting;
                 bool status2 = this.ScoutModeViewModel.ScoutFeatureViewModel.IsEnabled;
 
                 if (status1 || status2)
@@ -127,9 +127,12 @@ namespace ZalnoBex.MB.ViewModels.Sound
                 }
                 else
                 {
-                    // Assigned directly rather than guarded, because the remembered value may be
-                    // either true or false.
-                    this.ScoutRadarFeatureViewModel.IsBroadCasting = lastScoutRadarEnabled;
+                    // Assigned directly rather than guarded on the value, because the remembered
+                    // value may be either true or false.
+                    if (this.ScoutRadarFeatureViewModel != null)
+                    {
+                        this.ScoutRadarFeatureViewModel.IsBroadCasting = lastScoutRadarEnabled;
+                    }
                     if (lastScoutModeEnabled)
                     {
                         this.ScoutModeViewModel.EnableScoutModeCommand.Execute(null);
@@ -323,6 +326,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
             {
                 if (IsPageAvailable == false && args.EventType == ProductPageViewModelEventType.PageAdded)
                 {
+                    IsPageAvailable = true;
                     var eventType = ProductPageViewModelEventType.PageAdded;
                     this.ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(eventType, "resScout2Title"));
                 }
