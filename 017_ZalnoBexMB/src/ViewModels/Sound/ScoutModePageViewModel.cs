@@ -54,6 +54,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
                         // UpdateHotKey registers whatever is in newHotKeyGesture, so the parsed
                         // gesture must be placed there first.
                         newHotKeyGesture = gesture;
+                        HotKeyStr = hotkeyStr;
                         UpdateHotKey();
                         break;
                     }
@@ -575,6 +576,8 @@ namespace ZalnoBex.MB.ViewModels.Sound
         private void OnHotKeyPressed(HotKey key)
         {
             // The hotkey toggles the feature relative to its current state.
+            if (scoutFeatureViewModel == null)
+                return;
             SetScoutModeState(!scoutFeatureViewModel.IsEnabled);
         }
 
@@ -631,11 +634,13 @@ namespace ZalnoBex.MB.ViewModels.Sound
             HotKeyStr = string.Empty;
 
             // Registration is only removed when a shortcut had been applied from this page;
-            // currentHotKeyStr itself is left unchanged.
+            // currentHotKeyStr and the saved setting are then cleared as well.
             if (!string.IsNullOrEmpty(currentHotKeyStr))
             {
                 HotKeyService.Instance.DeleteHotKey(deviceScoutModeId);
                 ScoutHotKey = null;
+                currentHotKeyStr = string.Empty;
+                UserManager.Instance.UserSettingsIO.UpdateHotkey(device.DeviceName, "ScoutFeatureId", string.Empty);
             }
 
             ClearPressedKeysAndModifiers();
