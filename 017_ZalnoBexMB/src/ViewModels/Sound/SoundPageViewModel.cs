@@ -57,7 +57,10 @@ namespace ZalnoBex.MB.ViewModels.Sound
         protected virtual void InitProfileManager(Device device)
         {
             this.profileManager = Talrerio.Platform.Profiles.ProfileManagerPool.Instance.GetProfileManager(device);
-            this.profileManager.ActiveProfileChangedHandler += this.ActiveProfileChangedHandler;
+            if (this.profileManager != null)
+            {
+                this.profileManager.ActiveProfileChangedHandler += this.ActiveProfileChangedHandler;
+            }
             // With no profile manager, the null id goes to GetResourceString with an empty
             // default.
             this.CurrentProfile = Utility.GetResourceString(this.profileManager?.GetActiveProfileId(), "");
