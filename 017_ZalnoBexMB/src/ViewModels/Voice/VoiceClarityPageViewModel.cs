@@ -339,6 +339,7 @@ namespace ZalnoBex.MB.ViewModels.Voice
         protected void GetMasterOnOffState(object paras)
         {
             this.isMasterOnOffEnabled = masterOnOffFeature.IsEnabled();
+            RaisePropertyChanged(() => IsEnabled);
         }
 
         private void GetNoiseReductionState(object paras)
