@@ -52,7 +52,7 @@ namespace ZalnoBex.SBConV1
             // Colour stops of each wave column; step n animates from stop n to stop n + 1.
             System.Windows.Media.Color[][] waveColors = new System.Windows.Media.Color[][]
             {
-                new System.Windows.Media.Color[] { Ctemp0, Ctemp0, Ctemp, Ctemp1, Ctemp1, Ctemp_, Ctemp2, Ctemp2, Ctemp_0, Ctemp3, Ctemp3, Ctemp_1, Ctemp4, Ctemp4, Ctemp_2, Ctemp5, Ctemp5, Ctemp_3, Ctemp5, Ctemp5, Ctemp5, Ctemp5 },
+                new System.Windows.Media.Color[] { Ctemp0, Ctemp0, Ctemp, Ctemp1, Ctemp1, Ctemp_, Ctemp2, Ctemp2, Ctemp_0, Ctemp3, Ctemp3, Ctemp_1, Ctemp4, Ctemp4, Ctemp_2, Ctemp5, Ctemp5, Ctemp_3, Ctemp6, Ctemp6, Ctemp6, _Ctemp6Ctemp },
                 new System.Windows.Media.Color[] { _Ctemp6Ctemp, Ctemp0, Ctemp0, Ctemp, Ctemp1, Ctemp1, Ctemp_, Ctemp2, Ctemp2, Ctemp_0, Ctemp3, Ctemp3, Ctemp_1, Ctemp4, Ctemp4, Ctemp_2, Ctemp5, Ctemp5, Ctemp_3, Ctemp6, Ctemp6, Ctemp6 },
                 new System.Windows.Media.Color[] { Ctemp6, _Ctemp6Ctemp, Ctemp0, Ctemp0, Ctemp, Ctemp1, Ctemp1, Ctemp_, Ctemp2, Ctemp2, Ctemp_0, Ctemp3, Ctemp3, Ctemp_1, Ctemp4, Ctemp4, Ctemp_2, Ctemp5, Ctemp5, Ctemp_3, Ctemp6, Ctemp6 },
                 new System.Windows.Media.Color[] { Ctemp6, Ctemp6, _Ctemp6Ctemp, Ctemp0, Ctemp0, Ctemp, Ctemp1, Ctemp1, Ctemp_, Ctemp2, Ctemp2, Ctemp_0, Ctemp3, Ctemp3, Ctemp_1, Ctemp4, Ctemp4, Ctemp_2, Ctemp5, Ctemp5, Ctemp_3, Ctemp6 },
@@ -175,7 +175,8 @@ namespace ZalnoBex.SBConV1
                             }
                         }
                     }
-                    // Attached once per started column on each call.
+                    // Attached once per started column; an earlier attachment is removed first.
+                    this.storyBoardsWLRB[wave].Completed -= new System.EventHandler(this.storyBoardWLRB_Completed);
                     this.storyBoardsWLRB[wave].Completed += new System.EventHandler(this.storyBoardWLRB_Completed);
                 }
             }
