@@ -221,7 +221,7 @@ public partial class KeyboardLightingMenuPage : UserControl, System.ComponentMod
                         UInt32 timingBlink = 0;
                         if (hidCtrl.GetGlobalLEDTimeByPatternForKeyboard(true, CTLED_Pattern.eCTLPBlink, ref timingBlink))
                         {
-                            APresetInfo.SpeedPulsate = timingBlink;
+                            APresetInfo.SpeedBlink = timingBlink;
 
                         }
                     }
