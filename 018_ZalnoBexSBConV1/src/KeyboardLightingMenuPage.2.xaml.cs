@@ -362,14 +362,15 @@ namespace ZalnoBex.SBConV1
                 return;
             }
 
-            // The try wraps the whole loop, so one file that throws (a bad number or a missing
-            // attribute) ends the scan; presets added before it stay in AList and the error is
-            // swallowed.
+            // Each file is read inside its own try, so one file that throws (a bad number or a
+            // missing attribute) is skipped with its error swallowed, and the scan goes on.
             try
             {
                 string[] fileArray = Directory.GetFiles(APresetFolder);
                 for (int i = 0; i < fileArray.Length; i++)
                 {
+                    try
+                    {
                     if (System.IO.Path.GetExtension(fileArray[i]).ToLower() == ".xml")
                     {
                         LEDPresetInfo AInfo = new LEDPresetInfo(1, 8);
@@ -408,6 +409,10 @@ namespace ZalnoBex.SBConV1
                             AList.Add(AInfo);
                             LoadingCount++;
                         }
+                    }
+                    }
+                    catch
+                    {
                     }
                 }
             }
@@ -565,7 +570,7 @@ namespace ZalnoBex.SBConV1
                     {
                         // Only layer 0 colours are loaded. The group attribute indexes LEDColors
                         // directly, so a group outside the array or a missing attribute throws,
-                        // and through LoadPresetList that stops the whole scan.
+                        // and LoadPresetList then skips this file.
                         string strLayer = colorChild.Attributes[strXMLLayer].Value;
                         if (strLayer == "0")
                         {
