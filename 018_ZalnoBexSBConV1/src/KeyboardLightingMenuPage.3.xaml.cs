@@ -284,6 +284,12 @@ namespace ZalnoBex.SBConV1
 
             listBox1.SelectedIndex = cachedProfileIndex;
 
+            if (cachedProfileIndex < 0)
+            {
+                Mouse.OverrideCursor = tmpcur;
+                return;
+            }
+
 
 
 
