@@ -243,6 +243,7 @@ namespace ZalnoBex.SBConV1
                 Storyboard.SetTargetProperty(sb, ppSolidColurBrushProp);
 
                 this.storyBoard_Cosmic.Begin(path, true);
+                this.storyBoard_Cosmic.Completed -= new EventHandler(storyBoardCosmic_Completed);
                 this.storyBoard_Cosmic.Completed += new EventHandler(storyBoardCosmic_Completed);
             }
         }
