@@ -473,14 +473,13 @@ namespace ZalnoBex.SBConV1
             //for check background color
             foreach (var personalLed in device.IndividualLED)
             {
-                // The loop stops at the matching key, so only entries enumerated before it are
-                // cleared and entries after it keep their current Enabled. If no key matches,
-                // every entry is cleared. An unknown motionIndex changes no UI below, but still
-                // updates the flags.
+                // Only the matching key is enabled and every other entry is cleared. If no key
+                // matches, every entry is cleared. An unknown motionIndex changes no UI below, but
+                // still updates the flags.
                 if (personalLed.Key == motionIndex)
                 {
                     personalLed.Value.Enabled = true;
-                    break;
+                    continue;
                 }
                 else
                 {
@@ -538,7 +537,7 @@ namespace ZalnoBex.SBConV1
                         linePath.Visibility = Visibility.Visible;
                         gridDirection.Visibility = Visibility.Collapsed;
                     }
-                    // Tag is overwritten with the string "SOLO" here, and WavePattern's Tag with
+                    // Tag is overwritten with the string "SOLO" here, and PulsatePattern's Tag with
                     // "PULSATE" below. selectmotion puts integers back.
                     SoloPattern.Tag = motionIndex;
                     break;
@@ -561,7 +560,7 @@ namespace ZalnoBex.SBConV1
                     System.Windows.Shapes.Path linePath1 = (System.Windows.Shapes.Path)this.FindName("linPath");
                     linePath1.Visibility = Visibility.Collapsed;
                     gridDirection.Visibility = Visibility.Collapsed;
-                    WavePattern.Tag = motionIndex;
+                    PulsatePattern.Tag = motionIndex;
                     break;
                 case "DEFAULT":
                     IndivFollowGlobalPattern.IsChecked = true;
@@ -595,13 +594,14 @@ namespace ZalnoBex.SBConV1
             RadioButton A = sender as RadioButton;
             foreach (var personalLed in device.IndividualLED)
             {
-                // The return sits inside the loop, so for "SOLO" only the first IndividualLED
-                // entry is enabled and the rest keep their flags. With an empty IndividualLED the
-                // loop body never runs. "SOLO" then falls to the switch, which has no case for it,
-                // so only UpdateDeviceUI runs.
+                // The return sits inside the loop, so for "SOLO" the flags are all set on the
+                // first pass: SOLO is enabled and the rest are cleared. With an empty IndividualLED
+                // the loop body never runs. "SOLO" then falls to the switch, which has no case for
+                // it, so only UpdateDeviceUI runs.
                 if (A.Tag.ToString() == "SOLO")
                 {
-                    personalLed.Value.Enabled = true;
+                    foreach (var led in device.IndividualLED)
+                        led.Value.Enabled = led.Key == "SOLO";
                     tbIndivPulsate.Foreground =
                         new SolidColorBrush(Color.FromArgb(255, 255, 255, 255));
                     IndivSoloPatternTxt.Foreground =
@@ -628,8 +628,7 @@ namespace ZalnoBex.SBConV1
                 else if (A.Tag.ToString() == "PULSATE")
                 {
                     // Every entry is switched on here, but selectmotion1("PULSATE") below sets the
-                    // flags again. It enables PULSATE and clears only the entries enumerated
-                    // before it.
+                    // flags again. It enables PULSATE and clears the other entries.
                     personalLed.Value.Enabled = true;
                 }
                 else if (A.Tag.ToString() == "DEFAULT")
@@ -1821,13 +1820,16 @@ namespace ZalnoBex.SBConV1
                             {
                                 if (device.CurrentLEDPreset.Value.DeviceType != EffectDevice.Keyboard)
                                 {
-                                    // device.LogoColorChart must be set on this path. A null
+                                    // Skipped when device.LogoColorChart is not set. A null
                                     // colour leaves the logo frames with their previous fill.
-                                    Default.LogoValuewx = device.LogoColorChart.Color;
-                                    if (Default.LogoValuewx != null)
-                                        L_DN_CTKEYBOARD_LEDIndex_Logo_Frame.Fill = new SolidColorBrush(ZalnoBex.SBConV1.KeyboardLightingMenuPage.ConvertToColorFromHex(Default.LogoValuewx));
-                                    if (Default.LogoValuewx != null)
-                                        DN_CTKEYBOARD_LEDIndex_Logo_Frame.Fill = new SolidColorBrush(ZalnoBex.SBConV1.KeyboardLightingMenuPage.ConvertToColorFromHex(Default.LogoValuewx));
+                                    if (device.LogoColorChart != null)
+                                    {
+                                        Default.LogoValuewx = device.LogoColorChart.Color;
+                                        if (Default.LogoValuewx != null)
+                                            L_DN_CTKEYBOARD_LEDIndex_Logo_Frame.Fill = new SolidColorBrush(ZalnoBex.SBConV1.KeyboardLightingMenuPage.ConvertToColorFromHex(Default.LogoValuewx));
+                                        if (Default.LogoValuewx != null)
+                                            DN_CTKEYBOARD_LEDIndex_Logo_Frame.Fill = new SolidColorBrush(ZalnoBex.SBConV1.KeyboardLightingMenuPage.ConvertToColorFromHex(Default.LogoValuewx));
+                                    }
 
 
                                 }
