@@ -2750,7 +2750,7 @@ namespace ZalnoBex.SBConV1
 
           if (cutString.ToLower() == CurrentSlotProfileName.ToLower())
           {
-            profilename = compareValue;
+            profilename = listLEDProfiles[i].DisplayName;
             checkingbool = true;
             if (listBoxSW.Items.Count > 0 && listBoxSW.Items.Count > i)
             {
