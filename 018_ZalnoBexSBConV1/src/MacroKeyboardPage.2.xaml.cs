@@ -368,9 +368,9 @@ namespace ZalnoBex.SBConV1
                         byte[] macroBuffer = hidCtrl.GetMacroBuffer((uint)KeySelected);
                         string strMacroName = this.macrosMgr.GetMacroName(macroBuffer);
                         // This is null when no .mac file in the folder carries this name, which
-                        // leaves the combo box empty. Two files with the same name make
-                        // SingleOrDefault throw.
-                        MacRecords macrec = MacrosList.SingleOrDefault(r => r.recName == strMacroName);
+                        // leaves the combo box empty. Of two files with the same name, the
+                        // first is used.
+                        MacRecords macrec = MacrosList.FirstOrDefault(r => r.recName == strMacroName);
                         
                         CTMacroMgr.CTMACROMGRCFGEXECUTIONTYPE cfgExecType = macrosMgr.GetExecutionMode(macroBuffer);
                         // The device stores one less than the number of plays, so a stored 2 shows
