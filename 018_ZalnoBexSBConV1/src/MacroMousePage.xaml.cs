@@ -1065,9 +1065,9 @@ namespace ZalnoBex.SBConV1
                         // Get the user recordings path from combo box
                         bManualSelection = false;
                         // Recordings are matched by name only. No match gives null and an index of
-                        // -1, which leaves the combo empty. Two recordings with the same name make
-                        // SingleOrDefault throw.
-                        MacRecords recording = MacrosList.SingleOrDefault(r => r.recName == strMacroName);
+                        // -1, which leaves the combo empty. Two recordings with the same name
+                        // select the first of them.
+                        MacRecords recording = MacrosList.FirstOrDefault(r => r.recName == strMacroName);
                         comboxMacroList.SelectedItem = recording;
                         iCurrMacro = MacrosList.IndexOf(recording);
                         CTMacroMgr.CTMACROMGRCFGEXECUTIONTYPE macroExecMode = macrosMgr.GetExecutionMode(aucMacroBuffer);
