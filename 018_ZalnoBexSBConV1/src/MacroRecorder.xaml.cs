@@ -181,7 +181,11 @@ namespace ZalnoBex.SBConV1
             // it, so the name editor does not take focus as recording starts.
             if (!bAuto)
             {
-                (listBoxMacros.ItemContainerGenerator.ContainerFromIndex(0) as ListBoxItem).Loaded += MacroListBoxItem_Loaded;
+                ListBoxItem newMacroItem = listBoxMacros.ItemContainerGenerator.ContainerFromIndex(0) as ListBoxItem;
+                if (newMacroItem != null)
+                    newMacroItem.Loaded += MacroListBoxItem_Loaded;
+                else
+                    listBoxMacros.ItemContainerGenerator.StatusChanged += ItemContainerGenerator_StatusChanged;
             }
 
             // Needed because selecting the new entry at index 0 hits the missing-file return in
@@ -892,10 +896,15 @@ namespace ZalnoBex.SBConV1
             {
                 // The row is placed at the selected index without a delay row. It then opens in
                 // edit mode, and committing the edit rebuilds the list through RefreshRecorder.
+                // InsertStep puts the new event at the selected event's index, so the row carries
+                // that index.
                 RECStepsList.Insert(selectedRECStep, new RECStep(insertAfterEventIdx, eHookType, insertKeyIdx, 0, eAction, 0x3126, "en-US"));
 
                 listBoxRECSteps.SelectedIndex = selectedRECStep;
-                (listBoxRECSteps.ItemContainerGenerator.ContainerFromIndex(selectedRECStep) as ListBoxItem).Loaded += RECStepBoxItem_Loaded;
+                listBoxRECSteps.UpdateLayout();
+                ListBoxItem insertedItem = listBoxRECSteps.ItemContainerGenerator.ContainerFromIndex(selectedRECStep) as ListBoxItem;
+                if (insertedItem != null)
+                    insertedItem.Loaded += RECStepBoxItem_Loaded;
             }
         }
 
