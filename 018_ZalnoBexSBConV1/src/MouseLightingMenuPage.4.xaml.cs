@@ -301,6 +301,10 @@ namespace ZalnoBex.SBConV1
             {
                 return;
             }
+            if (listBoxProfile.SelectedIndex < 0)
+            {
+                return;
+            }
             Cursor ocsr = Cursor;
             Mouse.OverrideCursor = Cursors.Wait;
 
