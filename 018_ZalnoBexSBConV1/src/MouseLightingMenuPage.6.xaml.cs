@@ -257,8 +257,8 @@ namespace ZalnoBex.SBConV1
                 this.UnregisterName(myAnimatedBrushName2);
 
             this.RegisterName(myAnimatedBrushName2, myBrush2);
-            // Begins with the Ctemp60 to Ctemp0 blend, step 20 of the reference cycle, and ends
-            // with Ctemp6 to Ctemp60.
+            // Begins with the Ctemp6 to Ctemp60 blend, step 19 of the reference cycle, and ends
+            // with the hold on Ctemp6. It is two steps behind myBrush00.
             ColorAnimation ColorAnimation10_11 = new ColorAnimation(Ctemp60, Ctemp0, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation11_11 = new ColorAnimation(Ctemp0, Ctemp0, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation12_a = new ColorAnimation(Ctemp0, Ctemp01, TimeSpan.FromMilliseconds(time));
@@ -283,11 +283,11 @@ namespace ZalnoBex.SBConV1
 
             ColorAnimation ColorAnimation70_7 = new ColorAnimation(Ctemp6, Ctemp6, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation71_7 = new ColorAnimation(Ctemp6, Ctemp60, TimeSpan.FromMilliseconds(time));
-            WaveRepeatFuntion(storyboard1, ColorAnimation10_11, ColorAnimation11_11, ColorAnimation12_a, ColorAnimation13_a,
-                ColorAnimation20_12, ColorAnimation21_12, ColorAnimation22_12, ColorAnimation30_1, ColorAnimation31_b,
-                ColorAnimation32_1, ColorAnimation40_11, ColorAnimation41_1, ColorAnimation42_6, ColorAnimation50_6,
-                ColorAnimation51_6, ColorAnimation52_7, ColorAnimation60_7, ColorAnimation61_7, ColorAnimation62_7,
-                ColorAnimation70_7, ColorAnimation71_7, time, myAnimatedBrushName2);
+            WaveRepeatFuntion(storyboard1, ColorAnimation71_7, ColorAnimation10_11, ColorAnimation11_11, ColorAnimation12_a,
+                ColorAnimation13_a, ColorAnimation20_12, ColorAnimation21_12, ColorAnimation22_12, ColorAnimation30_1,
+                ColorAnimation31_b, ColorAnimation32_1, ColorAnimation40_11, ColorAnimation41_1, ColorAnimation42_6,
+                ColorAnimation50_6, ColorAnimation51_6, ColorAnimation52_7, ColorAnimation60_7, ColorAnimation61_7,
+                ColorAnimation62_7, ColorAnimation70_7, time, myAnimatedBrushName2);
 
             SolidColorBrush myBrush3 = new SolidColorBrush();
             if (nPattern == CTHIDRpALibrary.CTLED_PatternDirection.Right)
