@@ -32,7 +32,7 @@ namespace ZalnoBex.SBConV1.ViewModels.AvengerDashboard
         protected Profile selectedOverallProfile = null;
         private AvengerSWProfile fakeProfile;
         private AvengerFWProfile fakeFWProfile;
-        public bool isFWProfileAvailable = false;
+        public bool isFWProfileAvailable { get; set; } = false;
         private HIDControl hidCtrl;
         private bool bFW;
         /// <summary>
@@ -262,7 +262,7 @@ namespace ZalnoBex.SBConV1.ViewModels.AvengerDashboard
 
                         if ((value as AvengerFWProfile).LEDProfileIndex == etLEDProfileIDs.TalrerioSoundBlasterConnectOff)
                         {
-                            LightingMenuPage pgLight = LightingPageViewModel.GetLightingMenuPage();
+                            LightingMenuPage pgLight = LightingPageViewModel?.GetLightingMenuPage();
                             pgLight?.SetLEDOnOFF(false, false);
                         }
 
