@@ -144,7 +144,8 @@ namespace ZalnoBex.SBConV1.ViewModels.Dashboard
 
         private void OnLoadCompleted(object sender, EventArgs args)
         {
-            UpdateVideoPath();
+            if (selectedProfile != null)
+                UpdateVideoPath();
         }
 
         /// <summary>
