@@ -117,9 +117,8 @@ namespace ZalnoBex.SBConV1.ViewModels
         }
 
         /// <summary>
-        /// The order of this list defines the menu order. The page event handlers use a key's index
-        /// here as the insert position when an item becomes available again, e.g. "resLighting"
-        /// gives index 3.
+        /// The order of this list defines the menu order. When an item becomes available again, the
+        /// page event handlers insert it after the shown items that come before it here.
         /// </summary>
         protected List<string> menuItemList = new List<string> { "resDashboardTitle", "resSound", "resVoice", "resLighting", "resStrPerformance", "resStrMacros", "resSetup", "resSettings", "resLogin" };
         private bool bAudio = false;
@@ -389,7 +388,7 @@ namespace ZalnoBex.SBConV1.ViewModels
             if (featurePageList.PageGeneral || featurePageList.PageDevice || featurePageList.PageAccess)
             {
                 settingsPage = new ViewModels.SubPage.SettingsPageViewModel(device, hidCtrl, featurePageList, this);
-                if (hidCtrl.NeedFWUpdate())
+                if (null != hidCtrl && hidCtrl.NeedFWUpdate())
                 {
                     // When a firmware update is due, the settings item shows a "1" notification
                     // bubble.
@@ -431,6 +430,7 @@ namespace ZalnoBex.SBConV1.ViewModels
             }
 
             // Register confirm dialog...
+            Messenger.Default.Unregister<ShowConfirmDialogArgs>(this);
             Messenger.Default.Register<ShowConfirmDialogArgs>(this, new Action<ShowConfirmDialogArgs>((ShowConfirmDialogArgs m) =>
             {
                 ShowMessageBox(m);
@@ -602,9 +602,9 @@ namespace ZalnoBex.SBConV1.ViewModels
                 {
                     if (!MenuItemViewModels.Contains(soundMenuItem))
                     {
-                        // The item goes back at its position in menuItemList, e.g. "resSound" has
-                        // index 1 and so sits right after the dashboard.
-                        MenuItemViewModels.Insert(menuItemList.IndexOf(soundMenuItem.TitleKey), soundMenuItem);
+                        // The item goes back in menuItemList order, e.g. "resSound" sits right
+                        // after the dashboard, or first without it.
+                        MenuItemViewModels.Insert(GetMenuInsertIndex(soundMenuItem.TitleKey), soundMenuItem);
                     }
                 }
                 else
@@ -700,7 +700,7 @@ namespace ZalnoBex.SBConV1.ViewModels
                 {
                     if (!MenuItemViewModels.Contains(lightingMenuItem))
                     {
-                        MenuItemViewModels.Insert(menuItemList.IndexOf(lightingMenuItem.TitleKey), lightingMenuItem);
+                        MenuItemViewModels.Insert(GetMenuInsertIndex(lightingMenuItem.TitleKey), lightingMenuItem);
                     }
                 }
                 else
@@ -741,7 +741,7 @@ namespace ZalnoBex.SBConV1.ViewModels
                 {
                     if (!MenuItemViewModels.Contains(performanceMenuItem))
                     {
-                        MenuItemViewModels.Insert(menuItemList.IndexOf(performanceMenuItem.TitleKey), performanceMenuItem);
+                        MenuItemViewModels.Insert(GetMenuInsertIndex(performanceMenuItem.TitleKey), performanceMenuItem);
                     }
                 }
                 else
@@ -782,7 +782,7 @@ namespace ZalnoBex.SBConV1.ViewModels
                 {
                     if (!MenuItemViewModels.Contains(macrosMenuItem))
                     {
-                        MenuItemViewModels.Insert(menuItemList.IndexOf(macrosMenuItem.TitleKey), macrosMenuItem);
+                        MenuItemViewModels.Insert(GetMenuInsertIndex(macrosMenuItem.TitleKey), macrosMenuItem);
                     }
                 }
                 else
@@ -809,6 +809,12 @@ namespace ZalnoBex.SBConV1.ViewModels
                     CurrentPage = menuItemToPageDict[CurrentMenuItemViewModel];
                 }
             }, System.Windows.Threading.DispatcherPriority.DataBind);
+        }
+
+        private int GetMenuInsertIndex(string titleKey)
+        {
+            int order = menuItemList.IndexOf(titleKey);
+            return MenuItemViewModels.Count(m => menuItemList.IndexOf(m.TitleKey) < order);
         }
 
         private void ShowMessageBox(ShowConfirmDialogArgs args)
@@ -1008,6 +1014,10 @@ namespace ZalnoBex.SBConV1.ViewModels
             Mouse.OverrideCursor = Cursors.Wait;
             ReleaseDeviceControls();
             CleanupAllPages();
+            // The old pages are released and their entries dropped, so navigation finds only
+            // the rebuilt items.
+            OnDestroy();
+            menuItemToPageDict.Clear();
             InitDeviceControls();
             Initialize();
             Mouse.OverrideCursor = null;
