@@ -12,6 +12,7 @@ namespace ZalnoBex.UI.Framework.CMDDialogs
     {
         public EqPageDialog()
         {
+            InitializeComponent();
         }
 
         /// <summary>
