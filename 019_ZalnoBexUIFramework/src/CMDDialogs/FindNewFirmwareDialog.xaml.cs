@@ -9,6 +9,7 @@ namespace ZalnoBex.UI.Framework.CMDDialogs
     {
         public FindNewFirmwareDialog()
         {
+            InitializeComponent();
         }
 
         private void DragWindow(object sender, System.Windows.Input.MouseButtonEventArgs e)
