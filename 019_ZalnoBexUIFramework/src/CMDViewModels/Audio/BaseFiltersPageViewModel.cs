@@ -196,8 +196,8 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
         protected override void OnUILanguageChanged()
         {
 
-            FiltersName.Clear();
-            FilterItems.Clear();
+            FiltersName = new List<string>();
+            FilterItems = new List<FilterItemViewModel>();
             // Rebuilds in supportedDACFilters order, so the existing SelectedDACFilterIndex still
             // points at the same filter.
             for(int i =0;i< supportedDACFilters.Count;i++)
@@ -205,6 +205,9 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
                 String resourceName = DACFilterToIDDict[(uint)supportedDACFilters[i]];
                 InitFilterNamesAndImages(resourceName);
             }
+            RaisePropertyChanged(() => this.FiltersName);
+            RaisePropertyChanged(() => this.FilterItems);
+            RaisePropertyChanged(() => this.SelectedDACFilterIndex);
         }
 
         protected override void OnSelectedEndpointsChanged(DeviceEvent deviceEvent)
