@@ -70,8 +70,8 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
                 return;
 
             // The channel, speaker-image and wave-image lists are filled only when the speaker
-            // mode is Headphone. In any other mode the lists are cleared and left empty.
-            checkSpeakerModeExternal = (speakerConfig.SpeakerMode == SpeakerMode.Headphone);
+            // mode is not Headphone. In Headphone mode the lists are cleared and left empty.
+            checkSpeakerModeExternal = (speakerConfig.SpeakerMode != SpeakerMode.Headphone);
             RaisePropertyChanged(() => CheckSpeakerModeExternal);
 
             List<int> talrerioChannels = ChannelUtils.ConvertMsChannelMaskToTalrerioChannels(speakerConfig.SpeakerChannelMask);
