@@ -1120,8 +1120,12 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
 
         protected virtual void UpdateBassXOverFreq()
         {
-            // Enable state and crossover are always written together. This requires the bass
-            // feature to exist.
+            // Enable state and crossover are always written together. Nothing is written when the
+            // device has no bass feature.
+            if (aggregatedBassFeature == null)
+            {
+                return;
+            }
             aggregatedBassFeature.SetEnabled(isBassEnabled);
             aggregatedBassFeature.SetValue<float>(GetBassXOverFreq(), "XBassCrossOverFrequencyEffectParameterId");
         }
