@@ -160,21 +160,27 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Decoder
 
         private void GetModeChecked()
         {
-            // Only the flag for the current mode is set and the other two are left as they are. An
+            // Only the flag for the current mode is set and the other two are cleared. An
             // unlisted mode changes nothing.
             switch(GetDynamicRangeMode())
             {
                 case FentetiaDigitalMode.eFentetiaDigitalModeLineOut:
                     // The field bypasses the setter, so the change is announced explicitly, even
                     // when the flag was already true.
+                    IsNormalChecked = false;
+                    IsNightChecked = false;
                     isFullChecked = true;
                     RaisePropertyChanged(() => IsFullChecked);
                     break;
                 case FentetiaDigitalMode.eFentetiaDigitalModeHeadphone:
+                    IsNormalChecked = false;
+                    IsFullChecked = false;
                     isNightChecked = true;
                     RaisePropertyChanged(() => IsNightChecked);
                     break;
                 case FentetiaDigitalMode.eFentetiaDigitalModeRfMod:
+                    IsFullChecked = false;
+                    IsNightChecked = false;
                     isNormalChecked = true;
                     RaisePropertyChanged(() => IsNormalChecked);
                     break;
