@@ -401,7 +401,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
             }
 
             ControlViewModel.PreAmpViewModel.Minimum = Math.Max(ControlViewModel.PreAmpViewModel.Minimum, min);
-            ControlViewModel.PreAmpViewModel.Maximum = Math.Max(ControlViewModel.PreAmpViewModel.Maximum, max);
+            ControlViewModel.PreAmpViewModel.Maximum = Math.Min(ControlViewModel.PreAmpViewModel.Maximum, max);
             ControlViewModel.PreAmpViewModel.Step = 0.1f;
 
             // Subscribed last, so no event arrives before the bands are clamped.
@@ -415,6 +415,10 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
             // presetIds stays index-aligned with presetIdNamePair.
             presetIdNamePair = eqProfileManager?.GetAllProfiles();
             presetList = eqProfileManager?.GetProfileList()?.Cast<EqProfile>().ToList();
+            if (eqProfileManager == null)
+            {
+                return;
+            }
 
             if (presetIdNamePair != null)
             {
@@ -422,7 +426,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
                 GetPresetNames();
             }
 
-            // Runs even when the manager returned nothing. The stored HP/SP ids are then resolved
+            // Without a manager nothing more is done. Otherwise the stored HP/SP ids are resolved
             // against the current list.
             InitHPSPSelectedPreset();
         }
