@@ -222,12 +222,12 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.GameVoice
         {
             var changedEvent = (IPropertyChangedEvent)parameters;
             var value = changedEvent?.GetValue();
-            if (value != null && value is uint)
+            if (value != null && value is uint && "StereoDirectParameterId" == changedEvent.GetEffectParameterId())
             {
                 uint param = (uint)value;
-                // Here any nonzero value counts as direct, and a missing or non-uint value is
-                // re-read from the device.
-                isDirect = param != 0;
+                // Only the bit with value 32 counts as direct, and a missing or non-uint value, or
+                // a change of another parameter, is re-read from the device.
+                isDirect = (param & 32u) != 0;
             }
             else
             {
