@@ -314,6 +314,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
                     switch ((sender as AggregatedFeatureViewModel).FeatureId)
                     {
                         case "CMSSSurroundFeatureId":
+                        case "ImmersionFeatureId":
                             EffectViewModels[0].LastEnabled = EffectViewModels[0].IsEnabled;
                             UserManager.Instance.GetProductSettings(device.DeviceName)?.SetLastAEEnabled(EffectViewModels[0].FeatureId, EffectViewModels[0].LastEnabled);
                             break;
@@ -388,7 +389,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
                 // Entries with no FeatureId are skipped.
                 if (effectViewModel.FeatureId != null)
                 {
-                    if (UserManager.Instance.GetProductSettings(device.DeviceName).IsLastAEStateExist(effectViewModel.FeatureId))
+                    if (UserManager.Instance.GetProductSettings(device.DeviceName)?.IsLastAEStateExist(effectViewModel.FeatureId) == true)
                     {
                         effectViewModel.LastEnabled = UserManager.Instance.GetProductSettings(device.DeviceName).GetLastAEEnabled(effectViewModel.FeatureId);
 
@@ -407,7 +408,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
             }
             if (SmartVolumeViewModel != null && SmartVolumeViewModel.FeatureId != null)
             {
-                if (UserManager.Instance.GetProductSettings(device.DeviceName).IsLastAEStateExist(SmartVolumeViewModel.FeatureId))
+                if (UserManager.Instance.GetProductSettings(device.DeviceName)?.IsLastAEStateExist(SmartVolumeViewModel.FeatureId) == true)
                 {
                     SmartVolumeViewModel.LastEnabled = UserManager.Instance.GetProductSettings(device.DeviceName).GetLastAEEnabled(SmartVolumeViewModel.FeatureId);
                 }
