@@ -401,8 +401,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.ScoutMode
 
             // The pending gesture is reset after registering, so a second Register call without
             // new input does nothing.
-            this.newHotKeyGesture.Modifiers = ModifierKeys.None;
-            this.newHotKeyGesture.Key = Keys.None;
+            this.newHotKeyGesture = new HotKeyGesture(Keys.None, ModifierKeys.None);
             // hotKeyStr is the text shown on screen; it becomes the saved value only here.
             currentHotKeyStr = hotKeyStr;
             UserManager.Instance.GetProductSettings(this.device.DeviceName)?.SetHotKey("ScoutFeatureId", hotKeyStr);
@@ -464,6 +463,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.ScoutMode
                         else
                         {
                             this.newHotKeyGesture = hotKeyGesture;
+                            HotKeyStr = hotkey;
                             this.UpdateHotKey();
                         }
 
