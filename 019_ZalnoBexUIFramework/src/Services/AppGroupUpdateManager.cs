@@ -237,6 +237,7 @@ namespace ZalnoBex.UI.Framework.Services
                         this.connServiceAppUpdateManager?.BeginDownload();
                         // The completion handler is attached when the connection service download
                         // starts. Its install completion is what starts the main app install.
+                        this.connServiceAppUpdateManager.InstallCompletionHandler -= OnAppInstallCompletion;
                         this.connServiceAppUpdateManager.InstallCompletionHandler += OnAppInstallCompletion;
                     }
                     else
@@ -309,11 +310,14 @@ namespace ZalnoBex.UI.Framework.Services
 
         private void CloseAndReleaseUpdateDialog()
         {
-            if (UpdateDialog != null)
+            Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                UpdateDialog.Close();
-                UpdateDialog = null;
-            }
+                if (UpdateDialog != null)
+                {
+                    UpdateDialog.Close();
+                    UpdateDialog = null;
+                }
+            }));
         }
 
         /// <summary>
