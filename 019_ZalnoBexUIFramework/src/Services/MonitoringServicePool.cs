@@ -33,6 +33,8 @@ namespace ZalnoBex.UI.Framework.Services
         /// </summary>
         private IEncoderLibrary encoderLibrary;
         private string outEndpointId;
+        // key is input endpoint id, value is the output endpoint id monitoring was started against.
+        private Dictionary<string, string> inToOutEndpointIdDict = new Dictionary<string, string>();
 
         public static MonitoringServicePool Instance
         {
@@ -180,9 +182,13 @@ namespace ZalnoBex.UI.Framework.Services
             {
                 return;
             }
-            // Remembered for StopMonitoring, which always stops against the most recently started
-            // output endpoint.
+            // Remembered for StopMonitoring, which stops against the output endpoint started for
+            // this input endpoint.
             outEndpointId = outEndpoint.DeviceEndpointId;
+            if (inEndpointId != null)
+            {
+                this.inToOutEndpointIdDict[inEndpointId] = outEndpointId;
+            }
             this.encoderLibrary.StartGlobalMonitorAudioInputEndpointEx2(inEndpointId, outEndpointId, 0xFFFFFFFF, 0xFFFFFFFF, CTAUDOUTPUTMONITORINGFLAG.CTAUDOUTPUTMONITORINGFLAG_Default, encoding, collection, IntPtr.Zero, volume);
 
         }
@@ -196,7 +202,12 @@ namespace ZalnoBex.UI.Framework.Services
             }
 
             string inEndpointId = endpointId;
-            this.encoderLibrary.StopGlobalMonitorAudioInputEndpointEx(inEndpointId, this.outEndpointId, IntPtr.Zero);
+            string stopOutEndpointId;
+            if (inEndpointId == null || !this.inToOutEndpointIdDict.TryGetValue(inEndpointId, out stopOutEndpointId))
+            {
+                stopOutEndpointId = this.outEndpointId;
+            }
+            this.encoderLibrary.StopGlobalMonitorAudioInputEndpointEx(inEndpointId, stopOutEndpointId, IntPtr.Zero);
         }
 
         private void StopAllMonitoring()
