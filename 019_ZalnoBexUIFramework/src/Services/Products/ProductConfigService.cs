@@ -382,6 +382,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
             ProductConfigCollection productConfigs = await CheckAndRetrieveProductConfigAsync();
             // Entries without a view model class path are not listed. productConfigs can be null
             // here after a download has already happened.
+            if (productConfigs?.Configs == null) return new List<string>();
             return productConfigs.Configs.Where(p => p.DeviceViewModelClassPath != null).Select(p => p.DeviceName).ToList();
         }
 
@@ -389,6 +390,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
         {
             ProductConfigCollection productConfigs = await CheckAndRetrieveProductConfigAsync();
             // Beta-flagged entries are included even when they have no view model class path.
+            if (productConfigs?.Configs == null) return new List<string>();
             return productConfigs.Configs.Where(p => p.DeviceViewModelClassPath != null || p.AllowBeta).Select(p => p.DeviceName).ToList();
         }
     }
