@@ -162,7 +162,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                 string backupFileName = assemblyPath + ".bkp";
                 zipFileName = Path.Combine(extractFoler, deviceName) + ".zip";
 
-                string currentProductVersion = GetCurrentProductVersion(deviceName, assemblyPath);
+                string currentProductVersion = GetCurrentProductVersion(strDeviceName, assemblyPath);
                 bool hasUpdate = IsPackageUpdateAvailable(config, currentProductVersion);
                 if (hasUpdate) {
                     Logger.Info(string.Format("Update available, check version constraints, App version: {0}",
@@ -199,11 +199,6 @@ namespace ZalnoBex.UI.Framework.Services.Products
                     // The config is fetched online again so that the download URL and hash belong
                     // to the same latest entry before anything on disk is touched.
                     config = await ConfigService.GetProductConfigAsync(deviceName, forceDownload: true);
-                    // The current module is moved aside first so the rollback below can restore it
-                    // if download or extraction fails.
-                    if (FileUtil.FileExists(assemblyPath)) {
-                        FileUtil.FileMove(assemblyPath, backupFileName);
-                    }
 
                     bool result = await FileRetriever.RetrieveFile(config.UpdateURL, zipFileName);
                     bool retrieveSuccess = result;
@@ -213,6 +208,12 @@ namespace ZalnoBex.UI.Framework.Services.Products
                     bool extractSuccess = false;
                     if (retrieveSuccess && validationSuccess) {
                         Logger.Info("Download valid, extract package");
+                        // The current module is moved aside only now, so a failed download or
+                        // validation leaves it in place. The rollback below restores it if
+                        // extraction fails.
+                        if (FileUtil.FileExists(assemblyPath)) {
+                            FileUtil.FileMove(assemblyPath, backupFileName);
+                        }
                         try {
                             ZipExtractor.ExtractProductPackage(extractFoler, zipFileName);
                             GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Install", strDeviceName, 0L);
