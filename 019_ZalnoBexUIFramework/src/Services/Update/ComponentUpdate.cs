@@ -269,6 +269,7 @@ namespace ZalnoBex.UI.Framework.Services.Update
             {
                 //The G3 updater executable that we send out is .exe file, it will not send out IFirmwareUpdate.UpdateFirmware, otherwise it will be call failed;
                 Logger.Info(string.Format("Sending firmware returns {0}", ex));
+                firmwareFeature.EffectParameterValueChangedHanlder -= FirmwareFeature_EffectParameterValueChangedHanlder;
                 SimpleEventDispatcher.Fire(SimpleEventType.WaitForDeviceEvent, string.Empty);
                 GoogleAnalyticsTracker.Instance.SendEvent("Usage", "Firmware Update", newVersion, 0);
             }
@@ -652,6 +653,8 @@ namespace ZalnoBex.UI.Framework.Services.Update
                 }
                 else if (firmwareComparison == VersionCheckResult.CurrentHigher)
                 {
+                    if (latestAppVersionHistory?.FwCompatibility == null)
+                        return result;
                     string fwVersionInLatestAppSession = GetComponentVersionInSession(deviceName, latestAppVersionHistory.FwCompatibility);
                     var appLatestFirmwareComparison = VersionChecker.CheckVersion(componentVersion, fwVersionInLatestAppSession);
                     if (appLatestFirmwareComparison == VersionCheckResult.CurrentHigher)
@@ -705,6 +708,8 @@ namespace ZalnoBex.UI.Framework.Services.Update
                 }
                 else if (drComparison == VersionCheckResult.CurrentHigher)
                 {
+                    if (latestAppVersionHistory?.DrvCompatibility == null)
+                        return result;
                     string drVersionInLatestAppSession = GetComponentVersionInSession(deviceName, latestAppVersionHistory.DrvCompatibility);
                     var appLatestDriverComparison = VersionChecker.CheckVersion(componentVersion, drVersionInLatestAppSession);
                     if (appLatestDriverComparison == VersionCheckResult.CurrentHigher)
