@@ -74,7 +74,15 @@ namespace ZalnoBex.UI.Framework.Services
             {
                 Thread thread = new Thread(() =>
                 {
-                    softwareUpdateCtrl.Download(null, DownloadedFilePath, null, OnDownloadProgressCallback, out DownloadedFilename);
+                    try
+                    {
+                        softwareUpdateCtrl.Download(null, DownloadedFilePath, null, OnDownloadProgressCallback, out DownloadedFilename);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Warn(ex);
+                        Updating = false;
+                    }
                 });
                 Updating = true;
                 thread.Start();
