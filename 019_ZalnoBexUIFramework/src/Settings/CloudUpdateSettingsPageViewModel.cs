@@ -55,12 +55,12 @@ namespace ZalnoBex.UI.Framework.Settings
         }
 
         /// <summary>
-        /// Looks up a tab whose content is this container type, so the dot is only set if such a
-        /// nested tab was added; otherwise only the event is forwarded.
+        /// Looks up the tab whose content is a device settings page, so the dot is set on the
+        /// device tab; the event is always forwarded.
         /// </summary>
         private void OnFirmwareUpdateChecked(bool updateAvailable)
         {
-            var tabItem = Tabs.FirstOrDefault(t => t.Content is CloudUpdateSettingsPageViewModel);
+            var tabItem = Tabs.FirstOrDefault(t => t.Content is CloudUpdateDeviceSettingsPageViewModel);
             if (tabItem != null) tabItem.DotVisibility = updateAvailable ? Visibility.Visible : Visibility.Hidden;
 
             UpdateAvailableHandler?.Invoke(updateAvailable);
