@@ -297,9 +297,19 @@ namespace ZalnoBex.UI.Framework.UserControls
         protected void UpdateProgressBarParas()
         {
             Step = Math.Max(1, Step);
-            CalculateProgressAndValueAngles();
+            CalculateFullArcAngle();
             angleOffset = 90 - SymmetryOpenAngle;
+            CalculateProgressAndValueAngles();
+            if (allowedWheelMarkerPositions != null)
+            {
+                Point center = new Point(ActualWidth / 2, ActualHeight / 2);
+                allowedWheelMarkerPositions = CreateCirclePath(center, Math.Min(center.X, center.Y) * 1.08);
+            }
             OnValueChanged(Value, Value);
+            if (allowedWheelMarkerPositions != null)
+            {
+                SetWheelMarkerPosition(CurrentAngle);
+            }
         }
 
         private void CalculateFullArcAngle()
@@ -618,7 +628,7 @@ namespace ZalnoBex.UI.Framework.UserControls
        
            
             // If the dragging is still ongoing - keep the dragging active till its in the proper area
-            if ((CurrentAngle < upperGapSize) && (angleIndex > loweGapSize))
+            if ((CurrentAngle + angleOffset < upperGapSize) && (angleIndex > loweGapSize))
             {   // Need to adjust this so the angle doesn't flip across the 0 degree angle, prevents jerky transitioning
                 // Past the midpoint of the gap the drag is ended, and the marker is pinned to the
                 // start of the arc.
@@ -628,7 +638,7 @@ namespace ZalnoBex.UI.Framework.UserControls
                 }
                 angleIndex = 0;
             }
-            else if ((CurrentAngle > loweGapSize) && (angleIndex < upperGapSize))
+            else if ((CurrentAngle + angleOffset > loweGapSize) && (angleIndex < upperGapSize))
             {   // Need to adjust this so the angle doesn't flip across the 0 degree angle, prevents jerky transitioning
                 if (angleIndex > upperGapHalf)
                 { // Still dragging, prevent the 0 angle hand flipping
@@ -780,6 +790,8 @@ namespace ZalnoBex.UI.Framework.UserControls
         /// </summary>
         protected override void OnValueChanged(double oldValue, double newValue)
         {
+            base.OnValueChanged(oldValue, newValue);
+
             // ensure it's in the correct range
             if (newValue < Minimum)
             {
