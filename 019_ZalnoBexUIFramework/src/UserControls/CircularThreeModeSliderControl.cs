@@ -141,7 +141,7 @@ namespace ZalnoBex.UI.Framework.UserControls
                 ControlValue = midModeMaximum;
                 if (newValue > midModeMaximum + endModeLength)
                 {
-                    ControlValue = midModeMinimum;
+                    ControlValue = midModeMaximum;
                     this.Value = this.Maximum;
                     if (ControlMode != 1)
                     {
