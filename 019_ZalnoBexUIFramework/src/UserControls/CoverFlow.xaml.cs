@@ -45,7 +45,7 @@ namespace ZalnoBex.UI.Framework.UserControls
         private static void ProfileListPropertyChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs arg)
         {
             var win = sender as CoverFlow;
-            if (win != null && win.SelectedProfile != null)
+            if (win != null && win.ProfileList != null && win.SelectedProfile != null)
             {
                 // Matches by Id, so the selected profile is found even when the new list holds a
                 // different instance with that Id. If none matches, IndexOf(null) yields -1, which
@@ -352,7 +352,7 @@ namespace ZalnoBex.UI.Framework.UserControls
 
             // The index is -1 when SelectedProfile is null or not in the list. CurrentMidIndex and
             // the background are then left as they were.
-            SelectedProfileIndex = this.ProfileList.IndexOf(this.SelectedProfile);
+            SelectedProfileIndex = this.SelectedProfile == null ? -1 : this.ProfileList.IndexOf(this.ProfileList.Where(p => p.Id == this.SelectedProfile.Id).FirstOrDefault());
 
             if (SelectedProfileIndex > -1 && SelectedProfileIndex < TotalItems)
             {
