@@ -639,7 +639,10 @@ namespace ZalnoBex.UI.Framework.UserControls
                     
                     // Each changed band sends its own command, so one stroke can produce up to ten
                     // device updates.
-                    contxt.BandViewModels[index].EffectValueCommand?.Execute(null);
+                    if (contxt != null && contxt.BandViewModels.Count > index)
+                    {
+                        contxt.BandViewModels[index].EffectValueCommand?.Execute(null);
+                    }
                 }
             }
             // retVal is never set to true in this method, so the caller always redraws the smooth
@@ -751,7 +754,7 @@ namespace ZalnoBex.UI.Framework.UserControls
             var value = BandSliderList.IndexOf((Slider)sender);
             // The index check skips senders that are not band sliders and view models with fewer
             // bands.
-            if (value != -1 && dataContext.BandViewModels.Count > value)
+            if (value != -1 && dataContext != null && dataContext.BandViewModels.Count > value)
             {
                 dataContext.BandViewModels[value].EffectValueCommand?.Execute(null);
             }
@@ -842,7 +845,7 @@ namespace ZalnoBex.UI.Framework.UserControls
                 e.Key == Key.Right)
             {
                 var dataContext = DataContext as EqControlViewModel;
-                dataContext.PreAmpViewModel.EffectValueCommand?.Execute(null);
+                dataContext?.PreAmpViewModel.EffectValueCommand?.Execute(null);
             }
         }
 
