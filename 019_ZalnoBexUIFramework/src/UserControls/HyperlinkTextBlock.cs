@@ -58,8 +58,19 @@ namespace ZalnoBex.UI.Framework.UserControls
         {
             TextBlock box = (TextBlock)source;
 
-            // The original Text is consumed into Inlines, so a later change to HyperlinkText still
-            // finds the text.
+            // The original Text is consumed into Inlines, so a later change to HyperlinkText
+            // relabels the existing link.
+            foreach (Inline inline in box.Inlines)
+            {
+                Hyperlink existing = inline as Hyperlink;
+                if (existing != null)
+                {
+                    existing.Inlines.Clear();
+                    existing.Inlines.Add(new Run((string)e.NewValue));
+                    return;
+                }
+            }
+
             if (box.Text.Length == 0)
                 return;
 
