@@ -196,16 +196,21 @@ namespace ZalnoBex.UI.Framework.UserControls
 
 		private void StartTimer(TimeSpan timeout)
 		{
+			CancellationToken timerToken = token;
 			timer = Task.Factory.StartNew(delegate
 			{
 				try
 				{
 					WaitForSuccessOrTimeout(timeout);
+					timerToken.ThrowIfCancellationRequested();
 					// Unchecking goes through the dispatcher, so OnUnchecked and EndVoiceControl
 					// run on the UI thread.
 					mainThreadDispatcher.BeginInvoke(new Action(delegate
 					{
-						base.IsChecked = false;
+						if (!timerToken.IsCancellationRequested)
+						{
+							base.IsChecked = false;
+						}
 					}), DispatcherPriority.Input);
 				}
 				catch (OperationCanceledException)
