@@ -213,7 +213,7 @@ namespace ZalnoBex.UI.Framework.ViewModels
                 EffectParameterRangeConfig<float> config = toggleableFeature.GetRangeConfig<float>(effectId);
                 realMaximum = config.Max;
                 realMinimum = config.Min;
-                step = CalculatePercentage(config.Granularity);
+                step = (int)((Maximum - Minimum) / (realMaximum - realMinimum) * config.Granularity + 0.5);
                 effectValue = CalculatePercentage(toggleableFeature.GetValue<float>(effectId));
                 toggleableFeature.EffectParameterValueChangedHanlder += OnEffectValueChanged;
 
@@ -235,7 +235,7 @@ namespace ZalnoBex.UI.Framework.ViewModels
             EffectParameterRangeConfig<float> config = toggleableFeature.GetRangeConfig<float>(effectId);
             realMaximum = config.Max;
             realMinimum = config.Min;
-            Step = CalculatePercentage(config.Granularity);
+            Step = (int)((Maximum - Minimum) / (realMaximum - realMinimum) * config.Granularity + 0.5);
             // Writes the backing field instead of Value, so a device-side update does not mark the
             // value as user-changed. Clearing the flag keeps a pending EffectValueAction from
             // sending the device its own value back.
