@@ -156,7 +156,7 @@ namespace ZalnoBex.UI.Framework.ViewModels
             speakerEqs.Sort((a, b) =>
             {
                 var compare = a.Order.CompareTo(b.Order);
-                return compare != 0 ? compare : a.DisplayName.CompareTo(b.DisplayName);
+                return compare != 0 ? compare : string.Compare(a.DisplayName, b.DisplayName);
             });
         }
 
