@@ -177,8 +177,8 @@ namespace ZalnoBex.UI.Framework.ViewModels
             // The detector reports the program path as the id; matching ignores case. With no
             // match, null is passed as the profile id.
             AppDetectItemViewModel matched = appDetectItems.FirstOrDefault(p => string.Equals(p.AppPath, id, StringComparison.OrdinalIgnoreCase));
-            // This throws if the matched row has no selected profile.
-            profileManager.SetActiveProfileId(matched?.SelectedProfile.Id);
+            // If the matched row has no selected profile, null is passed as well.
+            profileManager.SetActiveProfileId(matched?.SelectedProfile?.Id);
         }
 
         /// <summary>
