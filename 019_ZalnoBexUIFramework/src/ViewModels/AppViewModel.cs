@@ -439,7 +439,7 @@ namespace ZalnoBex.UI.Framework.ViewModels
                         if (DeviceViewModels.Any(vm => vm.DeviceName == device.DeviceName))
                         {
                             Logger.Info("DeviceViewModels already contains the device: " + device.DeviceName + ". No need to add");
-                            return;
+                            continue;
                         }
 
                         Logger.Info("View model loaded successfully. Show product page.");
@@ -897,7 +897,7 @@ namespace ZalnoBex.UI.Framework.ViewModels
 
             // Runs only once availability comes back; a report that the network went away leaves
             // the watch in place and waits for the next change.
-            NetworkChange.NetworkAvailabilityChanged -= OnNetworkChanged;
+            NetworkConnectionService.Instance.NetworkAvailabilityChanged -= OnNetworkChanged;
 
             // the app seems to think a network is available when this is called. However the internet access doesn't resume immediatelly.
             do
