@@ -49,6 +49,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Equalizer
                     // The preset id is saved for the device before it is applied, so it is
                     // restored on the next start.
                     Talrerio.Platform.Storage.UserManager.Instance.UserSettingsIO.SetSelectedMicEq(device.DeviceName, presetIds[index]);
+                    string previousPresetId = presetService?.CurrentPresetId;
                     presetService?.SetPreset(presetIds[index]);
                     selectedEqPreset = value;
 
@@ -57,7 +58,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Equalizer
                        selectedEqPreset, 0L);
 
                     // Add to previous selectcted preset queue for rversion
-                    previousSelectedPresets.Push(selectedEqPreset);
+                    previousSelectedPresets.Push(previousPresetId);
 
                     RaisePropertyChanged(() => SelectedEqPreset);
                     RevertCommand.RaiseCanExecuteChanged();
