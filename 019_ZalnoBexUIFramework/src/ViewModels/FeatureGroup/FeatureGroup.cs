@@ -462,9 +462,14 @@ namespace ZalnoBex.UI.Framework.ViewModels.FeatureGroup
                 int index = i;
                 FeatureToggledDelegate featureHandler = (x) =>
                 {
-                    if (FeatureWithReactions[index].CurrentState != FeatureWithReactions[index].AggregatedFeature.IsEnabled())
+                    bool currentState = FeatureWithReactions[index].AggregatedFeature.IsEnabled();
+                    if (FeatureWithReactions[index].CurrentState != currentState)
                     {
-                        SetActive(index);
+                        if (currentState)
+                        {
+                            SetActive(index);
+                        }
+                        FeatureWithReactions[index].CurrentState = currentState;
                     }
                 };
                 aggregatedFeatures[i].FeatureToggledHandler += featureHandler;
