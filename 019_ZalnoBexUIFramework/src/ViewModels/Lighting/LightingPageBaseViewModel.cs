@@ -340,7 +340,8 @@ namespace ZalnoBex.UI.Framework.ViewModels.Lighting
             profileManager?.SetActiveProfileId(profileId);
             // Control visibility follows the newly active profile's motion before the controls are
             // refreshed from its settings.
-            UpdateControlsVisibility(Motion.Type, new Pattern((Pattern.Type)Motion.Type));
+            Pattern.Type motionType = Motion?.Type ?? AvailableMotions.First().Type;
+            UpdateControlsVisibility(motionType, new Pattern(motionType));
             NotifyControls();
             RaisePropertyChanged(() => SelectedProfile);
         }
@@ -622,8 +623,14 @@ namespace ZalnoBex.UI.Framework.ViewModels.Lighting
         {
             // Both handlers are removed so the manager and device, which may outlive the page, no
             // longer call into it.
-            profileManager.ProfileListChangedHandler -= ProfileListChangedHandler;
-            lightingDevice.DeviceUnitStateChangedHandler -= OnDeviceUnitStateChanged;
+            if (profileManager != null)
+            {
+                profileManager.ProfileListChangedHandler -= ProfileListChangedHandler;
+            }
+            if (lightingDevice != null)
+            {
+                lightingDevice.DeviceUnitStateChangedHandler -= OnDeviceUnitStateChanged;
+            }
         }
 
         private void MouseDown(object e)
