@@ -309,6 +309,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Login
                     this.InfoPages.LoginPageNavigatingEventHandler += this.OnLoginPageNavigatingEventHandler;
                     this.InfoPages.RefreshUserName += this.RefreshUserName;
                     this.InfoPagesTabItem = new TabItem("resInfoLowerCase", this.InfoPages);
+                    this.TabItemMapper["resInfoLowerCase"] = this.InfoPagesTabItem;
                     this.InfoPages.UpdatePage();
                     this.InfoPagesTabItem.Header = userName.ToUpper();
                     this.Tabs.Add(this.InfoPagesTabItem);
