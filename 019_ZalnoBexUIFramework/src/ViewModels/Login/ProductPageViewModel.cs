@@ -217,9 +217,9 @@ namespace ZalnoBex.UI.Framework.ViewModels.Login
                         }
                        
                         // For devices not in SWProductsName the first endpoint's name replaces the
-                        // mapped full name; an empty endpoint list would throw here.
+                        // mapped full name; an empty endpoint list keeps the mapped name.
                         var result = SWProductsName.Contains(device.DeviceName);
-                        if (device.DeviceEndpoints != null && !result)
+                        if (device.DeviceEndpoints != null && device.DeviceEndpoints.Any() && !result)
                         {
                             product.ProductName = device.DeviceEndpoints[0].DeviceEndpointName;
                         }
@@ -425,7 +425,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Login
         {
             // Devices without endpoints, or any failure reading the feature, yield an empty serial
             // number.
-            if(dev.DeviceEndpoints.Any()) {
+            if(dev.DeviceEndpoints != null && dev.DeviceEndpoints.Any()) {
                 try
                 {
                     firmwareFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeatureAsync(dev, "FirmwareFeatureId", Talrerio.Platform.CoreAudio.Enumerations.EDataFlow.eRender);
