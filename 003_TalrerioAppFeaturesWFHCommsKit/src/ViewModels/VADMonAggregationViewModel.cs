@@ -149,54 +149,59 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
         public async Task UpdateVADMonitoringAsync(List<IDevice> devices)
         {
             await mutex.WaitAsync();
-            Logger.Info("UpdateVADMonitoring");
+            try
+            {
+                Logger.Info("UpdateVADMonitoring");
             
-            this.devices = devices;
+                this.devices = devices;
 
-            var endpoints = devices.SelectMany(d => d.DeviceEndpoints.Where(ep => ep.IsFeatureSupported("VoiceActivityDetectionV2FeatureId") == FeatureSupportState.NotSupported)).ToList();
+                var endpoints = devices.SelectMany(d => d.DeviceEndpoints.Where(ep => ep.IsFeatureSupported("VoiceActivityDetectionV2FeatureId") == FeatureSupportState.NotSupported)).ToList();
 
-            // Endpoints are matched by DeviceEndpointId. Ids in the dictionary but no longer
-            // offered are dropped. New endpoints are added only while the registry setting is on,
-            // so a switched-off setting shrinks the set but never grows it.
-            var leftDevice = VADMonInfoList.Where(p => !endpoints.Any(e => e.DeviceInformation.DeviceEndpointId == p.Key)).Select(p => p.Key).ToList();
-            var joinDevice = endpoints.Where(p => !VADMonInfoList.ContainsKey(p.DeviceInformation.DeviceEndpointId)).ToList();
+                // Endpoints are matched by DeviceEndpointId. Ids in the dictionary but no longer
+                // offered are dropped. New endpoints are added only while the registry setting is on,
+                // so a switched-off setting shrinks the set but never grows it.
+                var leftDevice = VADMonInfoList.Where(p => !endpoints.Any(e => e.DeviceInformation.DeviceEndpointId == p.Key)).Select(p => p.Key).ToList();
+                var joinDevice = endpoints.Where(p => !VADMonInfoList.ContainsKey(p.DeviceInformation.DeviceEndpointId)).ToList();
 
-            foreach (var endpoint in leftDevice)
-            {
-                if (VADMonInfoList.TryGetValue(endpoint, out VADMonInfo vadinfo))
+                foreach (var endpoint in leftDevice)
                 {
-                    var mixerFeature = vadinfo.MixerFeature;
-                    if (mixerFeature != null)
+                    if (VADMonInfoList.TryGetValue(endpoint, out VADMonInfo vadinfo))
                     {
-                        mixerFeature.FeatureToggledHandler -= OnMuteChanged;
-                    }
+                        var mixerFeature = vadinfo.MixerFeature;
+                        if (mixerFeature != null)
+                        {
+                            mixerFeature.FeatureToggledHandler -= OnMuteChanged;
+                        }
 
-                    Logger.Info("VADMon removing " + endpoint);
-                    VADMonInfoList.Remove(endpoint);
+                        Logger.Info("VADMon removing " + endpoint);
+                        VADMonInfoList.Remove(endpoint);
+                    }
+                }
+
+                if (GetVADState())
+                {
+                    foreach (var endpoint in joinDevice)
+                    {
+                        var mixerFeature = endpoint.GetFeature("MixerFeatureId") as IToggleFeature;
+                        bool isMuted = false;
+                        if (mixerFeature != null)
+                        {
+                            isMuted = !await mixerFeature.IsEnabledAsync();
+                            mixerFeature.FeatureToggledHandler += OnMuteChanged;
+                        }
+
+
+                        CTVADMon.Instance.OpenSlave(endpoint.DeviceInformation.DeviceEndpointId);
+                        var VADStatus = CTVADMon.Instance.GetVADStatus(endpoint.DeviceInformation.DeviceEndpointId);
+                        Logger.Info("VADMon adding " + endpoint.DeviceInformation.DeviceEndpointId);
+                        VADMonInfoList.Add(endpoint.DeviceInformation.DeviceEndpointId, new VADMonInfo() { VADStatus = VADStatus, IsMuted = isMuted, MixerFeature = mixerFeature });
+                    }
                 }
             }
-
-            if (GetVADState())
+            finally
             {
-                foreach (var endpoint in joinDevice)
-                {
-                    var mixerFeature = endpoint.GetFeature("MixerFeatureId") as IToggleFeature;
-                    bool isMuted = false;
-                    if (mixerFeature != null)
-                    {
-                        isMuted = !await mixerFeature.IsEnabledAsync();
-                        mixerFeature.FeatureToggledHandler += OnMuteChanged;
-                    }
-
-
-                    CTVADMon.Instance.OpenSlave(endpoint.DeviceInformation.DeviceEndpointId);
-                    var VADStatus = CTVADMon.Instance.GetVADStatus(endpoint.DeviceInformation.DeviceEndpointId);
-                    Logger.Info("VADMon adding " + endpoint.DeviceInformation.DeviceEndpointId);
-                    VADMonInfoList.Add(endpoint.DeviceInformation.DeviceEndpointId, new VADMonInfo() { VADStatus = VADStatus, IsMuted = isMuted, MixerFeature = mixerFeature });
-                }
+                mutex.Release();
             }
-
-            mutex.Release();
             // The aggregate is recomputed after the removals as well, so a device leaving changes
             // the shown state even when nothing joins.
             UpdateVADMonState();
