@@ -84,8 +84,11 @@ namespace Talrerio.Platform.Communication.Connection.SocketConn
             allDone.Set();
             try
             {
-                _connectionHandlers.ForEach(handler => handler.CloseConnection());
-                _connectionHandlers.Clear();
+                lock (_connectionHandlers)
+                {
+                    _connectionHandlers.ForEach(handler => handler.CloseConnection());
+                    _connectionHandlers.Clear();
+                }
             }
             catch (Exception e)
             {
