@@ -153,6 +153,16 @@ namespace Talrerio.Platform.Communication.Tests
         }
 
         [Fact]
+        public void ByteThatIsNotUtf8LeavesTheNextFrameWhole()
+        {
+            var framer = new DelimiterMessageFramer();
+            framer.Append(new byte[] { 0xFF });
+            framer.Append(Encoding.UTF8.GetBytes("<EOF>5:Stop<EOF>"));
+            Assert.Equal(6, framer.ExtractLastFrame().Length);
+            Assert.Equal("5:Stop<EOF>", Encoding.UTF8.GetString(framer.ExtractLastFrame()));
+        }
+
+        [Fact]
         public void UnmarshallersRefuseMalformedText()
         {
             var unmarshaller = new ScoutRadarMessageUnmarshaller();
