@@ -220,6 +220,19 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
         });
 
         [Fact]
+        public Task StartingAgainWithTheSameDevicesKeepsMonitoring() => WithVADMon(async library =>
+        {
+            var device = new Device { Endpoints = { new Endpoint { DeviceEndpointId = "mic", Mixer = new Mixer { Enabled = true } } } };
+            var vm = new VADMonAggregationViewModel { registryUtil = new Switch { On = true } };
+            await vm.StartVADMonitoringAsync(new List<IDevice> { device });
+            // As a registry change while monitoring is on starts it again with the same devices.
+            await vm.StartVADMonitoringAsync(new List<IDevice> { device });
+            library.Notify(true, (uint)MonStatus.Unmute, 0.5f, library.Ids["mic"]);
+            Assert.Equal(EVADMicMode.Speaking, vm.VADMonState);
+            await vm.StopVADMonitoring();
+        });
+
+        [Fact]
         public Task MuteOfAnEndpointReachesTheMonitorThroughItsMixerFeature() => WithVADMon(async library =>
         {
             var mic = new DeviceEndpoint { DeviceEndpointId = "{0.0.1.00000000}.{" + Guid.NewGuid() + "}", DataFlow = EDataFlow.eCapture };
