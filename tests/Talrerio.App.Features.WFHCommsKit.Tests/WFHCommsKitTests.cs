@@ -386,6 +386,52 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
         }
 
         [Fact]
+        public void FirstSwitchIntoAdvancedModeTurnsAutoAdjustOff()
+        {
+            var engine = new SoundCoreStandIn();
+            var autoEnable = EngineParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_AutoEnable);
+            engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_Enable, new _stParamValue { paramType = _etParamType.eParamType_Bool });
+            engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_Temp_Level, new _stParamValue { paramType = _etParamType.eParamType_Float });
+            engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_AutoEnable,
+                new _stParamValue { paramType = _etParamType.eParamType_Bool, paramVal = new _utParamValue { boolVal = 1 } });
+            var device = NewHeadset(engine, new Dictionary<_etFeature, string> { { NoiseReduction, "NoiseReductionFeatureId" } });
+            // With a profile of the user's own selected, opening saves no advanced profile.
+            var manager = ProfileManagerPool<WFHEnvironmentSettings>.Instance.GetProfileManager(device).Result;
+            manager.SaveAsNewProfileAsync("Meeting").Wait();
+            manager.SelectProfileAsync(manager.GetProfileList().Single(p => p.Name == "Meeting").Id).Wait();
+            var group = new WFHCommsKitFeatureGroupViewModel(device, "WFHCommsKitFeatureGroupId");
+            group.AddSubFeature(new NoiseReductionCommsKitFeatureViewModel(device,
+                DeviceEndpointSelectionService.Instance.GetFeature(device, "NoiseReductionFeatureId", EDataFlow.eCapture)));
+            group.OnViewInitialized().Wait();
+            RunQueuedCallbacks();
+
+            group.IsAdvancedMode = true;
+            group.ToggleAdvancedModeCommand.Execute(null);
+            RunQueuedCallbacks();
+            engine.GetParamValue(autoEnable, out var value);
+            Assert.Equal(0u, (uint)value.paramVal.boolVal);
+        }
+
+        [Fact]
+        public void OpeningThePageInBasicModeKeepsTheSelectedProfile()
+        {
+            var engine = new SoundCoreStandIn();
+            engine.AddParam(NoiseReduction, (uint)ATVIPNoiseReduction.eATVIPNoiseReduction_Enable, new _stParamValue { paramType = _etParamType.eParamType_Bool });
+            var device = NewHeadset(engine, new Dictionary<_etFeature, string> { { NoiseReduction, "NoiseReductionFeatureId" } });
+            var manager = ProfileManagerPool<WFHEnvironmentSettings>.Instance.GetProfileManager(device).Result;
+            manager.SaveAsNewProfileAsync("Meeting").Wait();
+            manager.SaveAsNewProfileAsync("Call").Wait();
+            // One that is not first in the list.
+            var selected = manager.GetProfileList().Skip(1).First(p => p.Name != "AdvancedModeProfile").Id;
+            manager.SelectProfileAsync(selected).Wait();
+            RunQueuedCallbacks();
+
+            new WFHCommsKitFeatureGroupViewModel(device, "WFHCommsKitFeatureGroupId").OnViewInitialized().Wait();
+            RunQueuedCallbacks();
+            Assert.Equal(selected, manager.GetSelectedProfileId());
+        }
+
+        [Fact]
         public void VoiceActivitySettingsReachTheEngineAndEachModeKeepsItsOwn()
         {
             const _etFeature Vad = _etFeature.eFeature_Effects_VIP_VoiceActivityDetection;
