@@ -123,8 +123,8 @@ namespace Talrerio.Platform.Devices.Selections
             }
 
             List<DeviceEndpoint> selecteDeviceEndpoints = GetUserSelections(device, dataFlow);
-            selecteDeviceEndpoints = selecteDeviceEndpoints.Where(ep => ep.IsFeatureSupported(featureId) == FeatureSupportState.Supported).ToList();
-            if (selecteDeviceEndpoints.Count == 0)
+            selecteDeviceEndpoints = selecteDeviceEndpoints?.Where(ep => ep.IsFeatureSupported(featureId) == FeatureSupportState.Supported).ToList();
+            if (selecteDeviceEndpoints == null || selecteDeviceEndpoints.Count == 0)
             {
                 return null;
             }
@@ -143,8 +143,8 @@ namespace Talrerio.Platform.Devices.Selections
             }
 
             List<DeviceEndpoint> selecteDeviceEndpoints = GetUserSelections(device, dataFlow);
-            selecteDeviceEndpoints = selecteDeviceEndpoints.Where(ep => ep.IsFeatureSupported(featureId) == FeatureSupportState.Supported).ToList();
-            if (selecteDeviceEndpoints.Count == 0)
+            selecteDeviceEndpoints = selecteDeviceEndpoints?.Where(ep => ep.IsFeatureSupported(featureId) == FeatureSupportState.Supported).ToList();
+            if (selecteDeviceEndpoints == null || selecteDeviceEndpoints.Count == 0)
             {
                 return null;
             }
