@@ -55,6 +55,19 @@ namespace Talrerio.Platform.Devices.Tests
             Assert.DoesNotContain(manager.DiscoveredDeviceEndpoints, ep => ep.DeviceEndpointId == endpoints[2].Id);
         }
 
+        [Fact]
+        public void EndpointNameWithoutClosingBracketIsStillAdded()
+        {
+            var endpoint = new Endpoint("{0.0.0.00000000}.{ae5-speakers}", EDataFlow.eRender, "Speakers (Sound Blaster AE-5", EndpointFormFactor.Speakers, AE5);
+            DeviceManager manager = Manager(new[] { endpoint }, new SoundCoreStandIn());
+
+            typeof(DeviceManager).GetMethod("HandleAdding", Private).Invoke(manager, new object[] { endpoint.Id });
+
+            var added = Assert.Single(Assert.Single(manager.DiscoveredDevices).DeviceEndpoints);
+            Assert.Equal("Speakers", added.DeviceEndpointFriendlyNameShort);
+            Assert.Equal("Sound Blaster AE-5", added.AdapterFriendlyName);
+        }
+
         /// <summary>A manager as its constructor and Refresh leave it, over the given endpoints.</summary>
         private static DeviceManager Manager(Endpoint[] endpoints, SoundCoreStandIn engine)
         {
