@@ -124,6 +124,16 @@ namespace Talrerio.Platform.Devices.Tests
         }
 
         [Fact]
+        public void DeviceWithoutEndpointListHasNoAggregatedFeature()
+        {
+            var device = new Device(null, new DefaultDeviceEndpointGrouper());
+            var service = (DeviceEndpointSelectionService)FormatterServices.GetUninitializedObject(typeof(DeviceEndpointSelectionService));
+
+            Assert.Null(service.GetAggregatedFeature(device, "SVMFeatureId", EDataFlow.eAll));
+            Assert.Null(service.GetAggregatedSpeakerEqFeature(device));
+        }
+
+        [Fact]
         public void ToggleEventNamesItsFeatureUntilDisposed()
         {
             var render = DemoEndpoint(EDataFlow.eRender, "SVMFeatureId");
