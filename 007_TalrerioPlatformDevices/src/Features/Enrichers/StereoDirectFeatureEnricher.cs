@@ -18,10 +18,10 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
 			if (propStoreRepo != null && cdcRepo != null)
 			{
 				#region init ApoCDCStereoDirectFeature
-				// The toggle key uses the endpoint's own type while the parameter key is forced to
-				// Apo, so the two can differ.
+				// The toggle key and the parameter key are both looked up as Apo, so the two
+				// resolve to the same entry.
 				ApoCDCStereoDirectFeature apoCDCStereoDirectFeature = new ApoCDCStereoDirectFeature(target.DeviceEndpoint, cdcRepo, propStoreRepo, "StereoDirectFeatureId",
-					target.DeviceRepo.GetKey("StereoDirectParameterId", target.DeviceEndpoint.DeviceEndpointType, DeviceRepositoryKeyType.Feature), false);
+					target.DeviceRepo.GetKey("StereoDirectParameterId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature), false);
 
 				var rangeConfig = new EffectParameterRangeConfig<uint>(0, 1, 1, 0);
 				// Even in the combined branch the parameter binds to the target repository, not to
@@ -40,7 +40,7 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
 				// The fallback runs for any missing repository, including a null target
 				// repository, which then fails at GetKey.
 				StereoDirectFeature simpleStereoDirectFeature = new StereoDirectFeature(target.DeviceEndpoint, target.DeviceRepo, "StereoDirectFeatureId",
-					target.DeviceRepo.GetKey("StereoDirectParameterId", target.DeviceEndpoint.DeviceEndpointType, DeviceRepositoryKeyType.Feature), false);
+					target.DeviceRepo.GetKey("StereoDirectParameterId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature), false);
 
 				var rangeConfig = new EffectParameterRangeConfig<uint>(0, 1, 1, 0);
 				simpleStereoDirectFeature.AddEffectParameter(new BasicNonIndexedEffectParameter(target.DeviceEndpoint, target.DeviceRepo, typeof(uint), "StereoDirectParameterId",
