@@ -12,9 +12,9 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
 	{
 		public override IFeature EnrichUndetermined(FeatureEnrichTarget target, string featureId)
 		{
-			// The feature key uses the endpoint's own type, while the parameter key below is
-			// always looked up as Apo.
-			var hgainFeature = new HeadphoneGainFeature(target.DeviceEndpoint, target.DeviceRepo, "HeadphoneGainFeatureId", target.DeviceRepo.GetKey("HeadphoneGainParameterId", target.DeviceEndpoint.DeviceEndpointType, DeviceRepositoryKeyType.Feature), false);
+			// The feature key and the parameter key below are both looked up as Apo, so the two
+			// resolve to the same entry.
+			var hgainFeature = new HeadphoneGainFeature(target.DeviceEndpoint, target.DeviceRepo, "HeadphoneGainFeatureId", target.DeviceRepo.GetKey("HeadphoneGainParameterId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature), false);
 
 			// Gain is a 0..1 step 1 value defaulting to 0, so only two levels exist.
 			var rangeConfig = new EffectParameterRangeConfig<uint>(0, (1), 1, 0);
