@@ -260,6 +260,7 @@ namespace Talrerio.Platform.HIDMgr
                             nRet = HIDCtrl.RetrieveLedV2ColourFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwNumColourLayerIndex, ptrColour, dwFlags);
 
                             ledColourInLedGroup = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(ptrColour, typeof(CTHIDRpALibrary.CTColour));
+                            Marshal.FreeHGlobal(ptrColour);
                             if (this.CBKeyboardPerKeyInfo != null)
                             {
                                 this.CBKeyboardPerKeyInfo((CTHIDRpALibrary.CTKEYBOARD_LEDIndex)dwLEDIDFromColourStructure, patternLed, ledColourInLedGroup, settingGet.dwPeriodicTimeInMilliseconds);
@@ -552,6 +553,7 @@ namespace Talrerio.Platform.HIDMgr
                         nRet = HIDCtrl.RetrieveLedV2ColourFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwNumColourLayerIndex, ptrColour, dwFlags);
 
                         ledColourInLedGroup = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(ptrColour, typeof(CTHIDRpALibrary.CTColour));
+                        Marshal.FreeHGlobal(ptrColour);
                         if (this.CBMousePerKeyInfo != null)
                         {
                             this.CBMousePerKeyInfo((CTMOUSE_LEDIndex)dwLEDIDFromColourStructure, patternLed, ledColourInLedGroup, settingGet.dwPeriodicTimeInMilliseconds);
@@ -840,6 +842,7 @@ namespace Talrerio.Platform.HIDMgr
 
                             nRet = HIDCtrl.RetrieveLedV2ColourFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwNumColourLayerIndex, ptrColour, dwFlags);
                             ledColourInLedGroup = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(ptrColour, typeof(CTHIDRpALibrary.CTColour));
+                            Marshal.FreeHGlobal(ptrColour);
 
                             // The single-colour case writes slot 0 and reports one group and one
                             // layer. The other two cases go through SaveColor, which sets 8 groups
