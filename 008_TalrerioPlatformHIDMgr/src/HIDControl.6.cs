@@ -518,6 +518,7 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(exc1.Message);
             }
+            Marshal.FreeHGlobal(ptrDeviceFactoryReset);
         }
     }
 }
