@@ -202,6 +202,7 @@ namespace Talrerio.Platform.HIDMgr
                 if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, intPtr, dwFlags_) != HRes.S_OK)
                 {
                     HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+                    Marshal.FreeHGlobal(intPtr);
                     nMainID = uint.MaxValue;
                     nSubID = uint.MaxValue;
                     return false;
@@ -215,6 +216,8 @@ namespace Talrerio.Platform.HIDMgr
                 return false;
             }
             originalColor = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(intPtr, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
+            HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+            Marshal.FreeHGlobal(intPtr);
             nProfileMainID = originalColor.dwProfileIDMain;
             nProfileSubID = originalColor.dwProfileIDSub;
             nMainID = nProfileMainID;
@@ -243,6 +246,7 @@ namespace Talrerio.Platform.HIDMgr
                 if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, intPtr, dwFlags_) != HRes.S_OK)
                 {
                     HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+                    Marshal.FreeHGlobal(intPtr);
                     return false;
                 }
             }
@@ -252,6 +256,8 @@ namespace Talrerio.Platform.HIDMgr
                 return false;
             }
             originalColor = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(intPtr, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
+            HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+            Marshal.FreeHGlobal(intPtr);
             // Only state 1 counts as on. Any other value is reported as off.
             ALightingOn = (originalColor.dwMasterLedState == 1);
             bKeyboardOnOffAvailable = true;
@@ -276,6 +282,7 @@ namespace Talrerio.Platform.HIDMgr
                 if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_GetLedV2Settings, intPtr, dwFlags_) != HRes.S_OK)
                 {
                     HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+                    Marshal.FreeHGlobal(intPtr);
                     return false;
                 }
             }
@@ -285,6 +292,8 @@ namespace Talrerio.Platform.HIDMgr
                 return false;
             }
             originalColor = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(intPtr, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
+            HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+            Marshal.FreeHGlobal(intPtr);
             bGlobalPatternMode = originalColor.fGlobalPatternMode;
             AIsGlobal = bGlobalPatternMode;
             return true;
@@ -317,6 +326,7 @@ namespace Talrerio.Platform.HIDMgr
             if (num != HRes.S_OK)
             {
                 HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+                Marshal.FreeHGlobal(intPtr);
                 return false;
             }
             originalColor = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(intPtr, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
@@ -327,6 +337,7 @@ namespace Talrerio.Platform.HIDMgr
             if (activeKBPattern == (CTLED_Pattern)1000u || activeKBPattern == (CTLED_Pattern)1001u)
             {
                 HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+                Marshal.FreeHGlobal(intPtr);
                 return true;
             }
             // Any running simulation is stopped before the cached colours are overwritten.
@@ -348,6 +359,8 @@ namespace Talrerio.Platform.HIDMgr
             originalColor.patternLed = activeKBPattern;
             // The second read gets its own block and colour structure, built from the structure
             // returned by the first read.
+            HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+            Marshal.FreeHGlobal(intPtr);
             intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(originalColor));
             Marshal.StructureToPtr(originalColor, intPtr, fDeleteOld: false);
             num = HIDCtrl.InitialiseLedV2ColourStructure(intPtr + 76, dwFlags_);
@@ -383,6 +396,7 @@ namespace Talrerio.Platform.HIDMgr
                             Marshal.StructureToPtr(originalColor2, intPtr2, fDeleteOld: false);
                             num = HIDCtrl.RetrieveLedV2ColourFromColourStructure(intPtr + 76, num2, num3, intPtr2, dwFlags_);
                             originalColor2 = (CTColour)Marshal.PtrToStructure(intPtr2, typeof(CTColour));
+                            Marshal.FreeHGlobal(intPtr2);
                             // Colours are cached in three ways. One group with one layer fills the
                             // solo slot and is reported per key. One group with several layers is
                             // saved by layer index, and several groups with one layer are saved by
@@ -422,6 +436,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(ex2.Message);
                 return false;
             }
+            Marshal.FreeHGlobal(intPtr);
             if (num == HRes.S_OK)
             {
                 return true;
@@ -455,6 +470,7 @@ namespace Talrerio.Platform.HIDMgr
             if (num != HRes.S_OK)
             {
                 HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+                Marshal.FreeHGlobal(intPtr);
                 return false;
             }
             originalColor = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(intPtr, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
@@ -470,6 +486,8 @@ namespace Talrerio.Platform.HIDMgr
             originalColor.fIgnorePatternDirectionFlag = false;
             originalColor.fIgnoreColour = false;
             originalColor.patternLed = originalColor.activeGlobalLedPattern;
+            HIDCtrl.ReleaseLedV2ColourStructure(intPtr + 76, dwFlags_);
+            Marshal.FreeHGlobal(intPtr);
             intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(originalColor));
             Marshal.StructureToPtr(originalColor, intPtr, fDeleteOld: false);
             num = HIDCtrl.InitialiseLedV2ColourStructure(intPtr + 76, dwFlags_);
@@ -499,6 +517,7 @@ namespace Talrerio.Platform.HIDMgr
                             Marshal.StructureToPtr(originalColor2, intPtr2, fDeleteOld: false);
                             num = HIDCtrl.RetrieveLedV2ColourFromColourStructure(intPtr + 76, num2, num3, intPtr2, dwFlags_);
                             originalColor2 = (CTColour)Marshal.PtrToStructure(intPtr2, typeof(CTColour));
+                            Marshal.FreeHGlobal(intPtr2);
                             // The preset's group and layer counts are set here only for the
                             // single-colour shape. SaveColor sets them for the other shapes.
                             if (pdwNumLedGroup_ == 1 && pdwNumColourLayer_ == 1)
@@ -532,6 +551,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(ex2.Message);
                 return false;
             }
+            Marshal.FreeHGlobal(intPtr);
             if (num == HRes.S_OK)
             {
                 return true;
@@ -578,6 +598,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(ex.Message);
                 return false;
             }
+            Marshal.FreeHGlobal(intPtr);
             if (num == HRes.S_OK)
             {
                 return true;
@@ -621,6 +642,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(ex.Message);
                 return false;
             }
+            Marshal.FreeHGlobal(intPtr);
             if (num == HRes.S_OK)
             {
                 return true;
