@@ -148,6 +148,7 @@ namespace Talrerio.Platform.HIDMgr
                                                                 dwFlags
                                                                 );
                                 tempCTColour[j] = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(dwPtrStructure, typeof(CTHIDRpALibrary.CTColour));
+                                Marshal.FreeHGlobal(dwPtrStructure);
                             }
 
                             // Speed and period are not passed for the X logo, only the colours.
@@ -168,6 +169,7 @@ namespace Talrerio.Platform.HIDMgr
                                                                     );
 
                                 Colour_V2 = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(dwPtrStructure, typeof(CTHIDRpALibrary.CTColour));
+                                Marshal.FreeHGlobal(dwPtrStructure);
 
                                 // The callback fires once per colour layer. All layers of a group
                                 // go to the same LED ID, and the period comes from the settings
@@ -197,6 +199,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
 
+            Marshal.FreeHGlobal(dwTalrerioLedV2StsBuffer);
             // The result depends on the last driver call, usually the final colour retrieve, so an
             // earlier failure inside the loop can still end in true.
             if (m_hResult == HRes.S_OK)
@@ -339,6 +342,7 @@ namespace Talrerio.Platform.HIDMgr
                                                                     );
 
                                 Colour_V2 = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(dwPtrStructure, typeof(CTHIDRpALibrary.CTColour));
+                                Marshal.FreeHGlobal(dwPtrStructure);
 
                                 // UI simulation fires once per layer. The returned colour list
                                 // still gets only one entry per group.
@@ -383,6 +387,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
 
+            Marshal.FreeHGlobal(dwTalrerioLedV2StsBuffer);
             // The outcome reflects only the most recent driver call in the loop.
             if (m_hResult == HRes.S_OK)
             {
@@ -484,6 +489,8 @@ namespace Talrerio.Platform.HIDMgr
                     // The second pass needs a fresh block holding the modified settings. From here
                     // on, dwTalrerioLedV2StsBuffer points at the new block, and the colour
                     // structure is initialised inside it at the same +76 offset.
+                    HIDCtrl.ReleaseLedV2ColourStructure(dwTalrerioLedV2StsBuffer + 76, dwFlags);
+                    Marshal.FreeHGlobal(dwTalrerioLedV2StsBuffer);
                     dwTalrerioLedV2StsBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(GetLedV2SettingsParam));
                     Marshal.StructureToPtr(GetLedV2SettingsParam, dwTalrerioLedV2StsBuffer, false);
 
@@ -517,6 +524,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
 
+            Marshal.FreeHGlobal(dwTalrerioLedV2StsBuffer);
             if (m_hResult == HRes.S_OK)
             {
                 return true;
@@ -572,12 +580,14 @@ namespace Talrerio.Platform.HIDMgr
                                                       ref uNumOfLEDGroup, // Num LED Groups
                                                       dwFlags
                                                       );
+                HIDCtrl.ReleaseLedV2ColourStructure(dwTalrerioLedV2StsBuffer + 76, dwFlags);
             }
             else
             {
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
 
+            Marshal.FreeHGlobal(dwTalrerioLedV2StsBuffer);
             if (m_hResult == HRes.S_OK)
             {
                 return true;
@@ -674,6 +684,7 @@ namespace Talrerio.Platform.HIDMgr
                                                 dwFlags
                                                 );
                             Colour = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(dwPtrStructure, typeof(CTHIDRpALibrary.CTColour));
+                            Marshal.FreeHGlobal(dwPtrStructure);
                             // Groups 0 to 7 each have their own Group* fields. A group number
                             // above 7 is read but discarded.
                             switch (uLEDGroup)
@@ -837,6 +848,7 @@ namespace Talrerio.Platform.HIDMgr
                                                 dwFlags
                                                 );
                             Colour = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(dwPtrStructure, typeof(CTHIDRpALibrary.CTColour));
+                            Marshal.FreeHGlobal(dwPtrStructure);
                             
                             // Only groups 0 to 6 are stored for the personal read. Group 7 and
                             // above are read and then dropped.
@@ -943,6 +955,10 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(ex.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(dwProfileCopy);
+            }
         }
 
         /// <summary>
@@ -974,6 +990,10 @@ namespace Talrerio.Platform.HIDMgr
             {
                 Util.PrintDebug(ex.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(dwProfileSwap);
             }
         }
 
