@@ -480,6 +480,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(@exp.Message);
                 return NumLED;// handle exception
             }
+            Marshal.FreeHGlobal(pDeviceCtrlColour);
             return NumLED;
         }
 
