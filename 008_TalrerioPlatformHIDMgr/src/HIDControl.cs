@@ -795,6 +795,7 @@ namespace Talrerio.Platform.HIDMgr
         {
             CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternDirection GetCtrl = new CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternDirection();
 
+            GetCtrl.dwIndexSlotProfile = (uint)GetCurrentLEDActiveSlot();
             GetCtrl.dwTarget = 0;
             GetCtrl.patternLed_ = AName;
 
@@ -864,7 +865,8 @@ namespace Talrerio.Platform.HIDMgr
         {
             CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternDirection SetCtrl = new CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternDirection();
 
-            // The slot index stays 0 here. To address a specific slot, use SetLEDPatternDirection.
+            // The active slot is used here. To address a specific slot, use SetLEDPatternDirection.
+            SetCtrl.dwIndexSlotProfile = (uint)GetCurrentLEDActiveSlot();
             SetCtrl.dwTarget = 0;
             SetCtrl.patternLed_ = AName;
             SetCtrl.flagLedPatternDirection = DirectionFlag;
