@@ -125,8 +125,8 @@ namespace Talrerio.Platform.HIDMgr.HIDDeviceUnits
         #region Public Functions
 
         /// <summary>
-        /// ReleaseComObject does nothing unless initialization completed, so calling Close twice is
-        /// harmless.
+        /// ReleaseComObject does nothing unless initialization completed or the interface is still
+        /// held, so calling Close twice is harmless.
         /// </summary>
         public void Close()
         {
@@ -275,7 +275,7 @@ namespace Talrerio.Platform.HIDMgr.HIDDeviceUnits
                     {
                         InitializeHIDCtrl(vId, pId, DeviceSerialNumber);
                         // Set only after InitializeHIDCtrl returns without throwing;
-                        // ReleaseComObject acts only while this is true.
+                        // ReleaseComObject acts while this is true or the interface is held.
                         bHasInitialized = true;
                     }
                     catch (Exception ex)
@@ -299,7 +299,7 @@ namespace Talrerio.Platform.HIDMgr.HIDDeviceUnits
             // Teardown order is unregister callback, Close, Shutdown, release pointer, then free
             // unused libraries. The native component holds no callback into this unit once the
             // device is closed.
-            if (bHasInitialized)
+            if (bHasInitialized || Ptr_Interface != IntPtr.Zero)
             {
                 if (Ptr_Interface != IntPtr.Zero)
                 {
