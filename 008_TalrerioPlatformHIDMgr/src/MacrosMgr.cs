@@ -131,14 +131,13 @@ namespace Talrerio.Platform.HIDMgr
         }
         IntPtr lparamUserData = IntPtr.Zero;
         /// <summary>
-        /// Teardown runs only after InitializeMacroMgrCtrl has got as far as registering the
-        /// callback. An instance whose initialization failed earlier keeps its interface pointer
-        /// until the process exits.
+        /// Teardown runs once InitializeMacroMgrCtrl has got as far as registering the callback, or
+        /// while the interface pointer is still held after an earlier failure.
         /// </summary>
         private void ReleaseComObject()
         {
             Util.PrintDebug("Release COM: " + Guid_CCTMacroMgr.ToString());
-            if (bHasInitialized)
+            if (bHasInitialized || Ptr_InterfaceForCTMacroMgr != IntPtr.Zero)
             {
                 if (Ptr_InterfaceForCTMacroMgr != IntPtr.Zero)
                 {
