@@ -431,7 +431,11 @@ namespace Talrerio.Platform.Lighting
             {
                 // Every command is delayed by 100 ms before it is sent to the device.
                 Thread.Sleep(100);
-                ICTLedMgr.ExecuteCommand(cmd, IntPtr.Zero, 0);
+                if (!HResult.SUCCEEDED(ICTLedMgr.ExecuteCommand(cmd, IntPtr.Zero, 0)))
+                {
+                    Logger.Error($"ExecuteCommand {cmd} failed");
+                    return false;
+                }
                 return true;
             }
             catch (Exception e)
@@ -483,7 +487,11 @@ namespace Talrerio.Platform.Lighting
 
             try
             {
-                ICTLedMgr.PrepareLedInfo(cmd, ptr, 0);
+                if (!HResult.SUCCEEDED(ICTLedMgr.PrepareLedInfo(cmd, ptr, 0)))
+                {
+                    Logger.Error($"PrepareLedInfo {cmd} failed");
+                    return false;
+                }
                 param = (T)Marshal.PtrToStructure(ptr, typeof(T));
                 return true;
             }
