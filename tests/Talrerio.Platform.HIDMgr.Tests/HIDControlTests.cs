@@ -39,5 +39,22 @@ namespace Talrerio.Platform.HIDMgr.Tests
             Assert.Equal(new byte[] { 200, 10, 30, 7 }, new[] { hid.GroupRed, hid.GroupGreen, hid.GroupBlue, hid.GroupRed3 });
 
         }
+
+        [Fact]
+        public void ActivePatternTimingGoesToTheActiveSlot()
+        {
+            var hid = new Board();
+            hid.SetCurrentLEDActiveSlot(2);
+            Assert.True(hid.SetCurrentActiveLEDPatternTiming(CTLED_Pattern.WAVE, 300));
+            uint timing = 0;
+            Assert.True(hid.GetCurrentActiveLEDPatternTiming(CTLED_Pattern.WAVE, ref timing));
+            Assert.Equal(300u, timing);
+
+            // Slot 0 keeps its own timing.
+            hid.SetCurrentLEDActiveSlot(0);
+            timing = 0;
+            hid.GetCurrentActiveLEDPatternTiming(CTLED_Pattern.WAVE, ref timing);
+            Assert.Equal(0u, timing);
+        }
     }
 }
