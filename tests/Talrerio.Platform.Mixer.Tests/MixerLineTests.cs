@@ -110,6 +110,10 @@ namespace Talrerio.Platform.Mixer.Tests
             Assert.Equal(40f, lines[0].GetLevel(), 3);
             Assert.Equal(new[] { false, true }, events);
             line.ReleaseMonitoringLines();
+
+            // Asked for again after the release, the lines are opened afresh.
+            Assert.Equal("Line In", line.GetMonitoringLines()[0].GetConnectorName());
+            line.ReleaseMonitoringLines();
         }
     }
 }
