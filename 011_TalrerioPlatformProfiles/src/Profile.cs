@@ -648,9 +648,9 @@ namespace Talrerio.Platform.Profiles
         #region Validation
 
         /// <summary>
-        /// The list is swapped without running validation, and listeners stay attached to the
-        /// previous currentProfileSettings. Selection here uses the exact Headphone mode instead of
-        /// the category.
+        /// The list is swapped without running validation; a listening profile moves its
+        /// listeners to the new currentProfileSettings. Selection here uses the exact Headphone
+        /// mode instead of the category.
         /// </summary>
         public void ImportProfileSettings(List<ProfileSettings> newSettings)
         {
@@ -662,6 +662,9 @@ namespace Talrerio.Platform.Profiles
                 settings.SetEQPresetService(EQPresetService, EQPresetService2);
             }
 
+            bool wasListening = isListening;
+            if (wasListening)
+                Listen(false);
             Settings = newSettings;
 
             if (GetSpeakerMode() == SpeakerMode.Headphone)
@@ -672,6 +675,8 @@ namespace Talrerio.Platform.Profiles
             {
                 currentProfileSettings = Settings.Find(p => p.Type == ProfileSettings.ProfileSettingsType.Speakers);
             }
+            if (wasListening)
+                Listen(true);
         }
 
         /// <summary>
