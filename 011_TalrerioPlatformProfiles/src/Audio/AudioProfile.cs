@@ -170,6 +170,9 @@ namespace Talrerio.Platform.Profiles.Audio
             if (newSettings == null || newSettings.Count != Settings.Count)
                 return;
 
+            bool wasListening = isListening;
+            if (wasListening)
+                Listen(false);
             Settings = newSettings;
 
             // Stereo selects the headphones block here. SelectCurrentProfileSettings selects
@@ -182,6 +185,8 @@ namespace Talrerio.Platform.Profiles.Audio
             {
                 currentProfileSettings = Settings.Find((p) => p.Type == AudioProfileSettings.OutputType.Speakers);
             }
+            if (wasListening)
+                Listen(true);
         }
         #endregion
 
