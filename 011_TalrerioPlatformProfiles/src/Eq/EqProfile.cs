@@ -413,7 +413,7 @@ namespace Talrerio.Platform.Profiles.Eq
 
             WaitG6DeviceUpdate();
 
-            if (currentProfileSettings != null)
+            if (isListening && currentProfileSettings != null)
             {
                 currentProfileSettings.ProfileSettingsChangedHandler += ProfileSettingsChangedHandler;
             }
