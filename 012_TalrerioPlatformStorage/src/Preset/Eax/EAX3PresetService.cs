@@ -64,8 +64,8 @@ namespace Talrerio.Platform.Storage.Preset.Eax
                 presetConfig.AddRange(userConfig.Presets);
             }
 
-            // presetConfig is never null at this point. The subscription still only happens if a
-            // feature was given before loading, and the batch-update constructor sets none.
+            // presetConfig is never null at this point. Without a feature yet, the Feature setter
+            // subscribes later.
             if (presetConfig != null)
             {
                 SubscribeEffectValueChangeEvent();
@@ -410,7 +410,17 @@ namespace Talrerio.Platform.Storage.Preset.Eax
             }
             set
             {
+                if (feature != null)
+                {
+                    feature.EffectParameterValueChangedHanlder -= OnEffectValueChanged;
+                }
+
                 feature = value;
+                if (presetConfig != null)
+                {
+                    SubscribeEffectValueChangeEvent();
+                }
+
                 // Assigning a feature re-matches at once. A null feature leaves the current id as
                 // it is and raises no event.
                 OnEffectValueChanged(null);
