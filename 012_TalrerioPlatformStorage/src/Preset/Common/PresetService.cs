@@ -259,11 +259,11 @@ namespace Talrerio.Platform.Storage.Preset.Common
         {
             if (type == PresetType.Factory)
             {
-                return presetConfig.Count(c => c.Type == PresetType.Factory);
+                return presetConfig.Count(c => c.Type == PresetType.Factory && c.Settings.ContainsKey(configType));
             }
-            // Any type other than Factory is counted as Custom; presets of every config type are
-            // included.
-            return presetConfig.Count(c => c.Type == PresetType.Custom);
+            // Any type other than Factory is counted as Custom; only presets of the current config
+            // type are included.
+            return presetConfig.Count(c => c.Type == PresetType.Custom && c.Settings.ContainsKey(configType));
         }
 
         /// <summary>
