@@ -129,6 +129,35 @@ namespace Talrerio.Platform.Storage.Tests
             Assert.Empty(new EqPresetService2(device, locator).GetPresets(PresetType.Custom));
         }
 
+        /// <summary>An EqPresetService2 over a factory folder holding the given files.</summary>
+        static EqPresetService2 NewEq2(params string[] nameAndContent)
+        {
+            var device = TestEnv.NewDevice();
+            var locator = new TempFolderLocator();
+            string factoryFolder = Path.Combine(locator.GetProductFolder(device.DeviceName), @"Presets\EQ");
+            Directory.CreateDirectory(factoryFolder);
+            for (int i = 0; i < nameAndContent.Length; i += 2)
+                File.WriteAllText(Path.Combine(factoryFolder, nameAndContent[i]), nameAndContent[i + 1]);
+            return new EqPresetService2(device, locator);
+        }
+
+        static string Eq2Preset(string id) => JsonConvert.SerializeObject(new Preset.Eq.EqPreset
+        {
+            Version = Preset.Eq.EqPreset.VERSION, Id = id, Name = id, Type = PresetType.Factory, Settings = new List<EqSettings>()
+        });
+
+        [Fact]
+        public void EqPresetService2SkipsAnEmptyPresetFile()
+        {
+            Assert.Equal("Flat", NewEq2("Flat.json", Eq2Preset(StorageConstants.FlatPresetId), "Empty.json", "").CurrentPresetId);
+        }
+
+        [Fact]
+        public void EqPresetService2WithoutFlatOrSelectionStartsFromTheFirstPreset()
+        {
+            Assert.Equal("Rock", NewEq2("Rock.json", Eq2Preset("Rock")).CurrentPresetId);
+        }
+
         [Fact]
         public void Eax3PresetServiceStoresUnmatchedValuesAndRefusesDuplicateNames()
         {
