@@ -130,6 +130,30 @@ namespace Talrerio.Platform.Profiles.Tests
         }
 
         [Fact]
+        public void AudioProfileManagerStartsWithoutAFactoryProfile()
+        {
+            var device = new Device(null, null) { DeviceName = "Dev" + Guid.NewGuid().ToString("N") };
+            Assert.Empty(new Audio.AudioProfileManager(device, new TempFolderLocator(), new FileIO()).GetProfileList());
+        }
+
+        [Fact]
+        public void LightingProfileOfAnOlderVersionIsUpgradedInPlaceAndListedOnce()
+        {
+            var device = new Device(null, null) { DeviceName = "Dev" + Guid.NewGuid().ToString("N") };
+            var locator = new TempFolderLocator();
+            string userFolder = Path.Combine(locator.GetUserProductFolder(device.DeviceName), "Profiles", "Lighting");
+            Directory.CreateDirectory(userFolder);
+            File.WriteAllText(Path.Combine(userFolder, "Old.json"), JsonConvert.SerializeObject(new
+            {
+                Type = LightingProfile.ProfileType.User, Version = "1.0", Name = "Old", Id = "126", SubId = "63", Settings = new object[0]
+            }));
+
+            var upgraded = new Lighting.JsonOnly.ProfileManager(device, locator).GetProfileList().Single();
+            Assert.Equal(LightingProfile.VERSION, upgraded.Version);
+            Assert.Single(Directory.GetFiles(userFolder));
+        }
+
+        [Fact]
         public void LightingProfileSavedOverAFactoryOneIsReloadedAndDeletingItBringsTheFactoryOneBack()
         {
             // This device saves over factory profiles of the same name.
