@@ -76,6 +76,19 @@ namespace Talrerio.Platform.Storage.Tests
         }
 
         [Fact]
+        public void EqPresetServiceFollowsBandsChangedOnTheDevice()
+        {
+            var feature = new FakeFeature();
+            var service = LoadEq(TestEnv.NewDevice(), feature, WriteEqFactory(SectionIds.SpeakerEq));
+            service.SetPreset("Rock");
+
+            for (int i = 0; i < Flat.Length; i++)
+                feature.SetValue(Flat[i], EqEffect, i);
+            feature.RaiseValueChanged();
+            Assert.Equal("Flat", service.CurrentPresetId);
+        }
+
+        [Fact]
         public void MicEqPresetServiceUsesTheMicEffectAndItsOwnSelection()
         {
             var device = TestEnv.NewDevice();

@@ -70,6 +70,8 @@ namespace Talrerio.Platform.Storage.Tests
         public event EffectParameterValueChangedDelegate EffectParameterValueChangedHanlder;
         public event FeatureToggledDelegate FeatureToggledHandler;
 #pragma warning restore 67
+        /// <summary>Tells the listeners that a value changed on the device.</summary>
+        public void RaiseValueChanged() => EffectParameterValueChangedHanlder?.Invoke(null);
     }
 
     /// <summary>Product folders below the test's temp folder.</summary>
