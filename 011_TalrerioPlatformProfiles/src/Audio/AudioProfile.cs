@@ -453,7 +453,7 @@ namespace Talrerio.Platform.Profiles.Audio
                 lastSpeakerConfig = currentConfig;
 
             // The same category means the same block, so nothing is switched or committed.
-            if (SpeakerConfig.GetSpeakerModeCategory(speakerMode) == SpeakerConfig.GetSpeakerModeCategory(lastSpeakerMode))
+            if (currentProfileSettings != null && SpeakerConfig.GetSpeakerModeCategory(speakerMode) == SpeakerConfig.GetSpeakerModeCategory(lastSpeakerMode))
                 return;
 
             lastSpeakerMode = speakerMode;
