@@ -386,7 +386,7 @@ namespace Talrerio.Platform.Profiles.Eq
 
             // Switching happens only across categories. A change between two modes in the same
             // category keeps the active entry and pushes nothing.
-            if (currCat == lastCat) return;
+            if (currentProfileSettings != null && currCat == lastCat) return;
 
             lastSpeakerMode = curSpeakerMode;
 
