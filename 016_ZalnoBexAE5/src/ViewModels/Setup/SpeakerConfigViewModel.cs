@@ -300,8 +300,10 @@ namespace ZalnoBex.AE5.ViewModels.Setup
                 // IsHeadphoneEqSupported becomes false.
                 aggregatedSpeakerEqFeature.InitializePresetFiles(sortedSupportedHeadphoneEqConfigPathList);
             }
-            catch
+            catch (Exception e)
             {
+                Logger.Warn($"Exception occurred when initializing headphone eq preset files, exception is {e}");
+                aggregatedSpeakerEqFeature.SpeakerEqChangedHandler -= OnSpeakerEqChanged;
                 aggregatedSpeakerEqFeature = null;
                 return;
             }
