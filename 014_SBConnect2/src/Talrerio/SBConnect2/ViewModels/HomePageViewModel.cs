@@ -479,7 +479,8 @@ namespace Talrerio.SBConnect2.ViewModels
             if (DeviceViewModels[mindex].MenuItemsVM != null)
             {
                 selectedProductViewModel = DeviceViewModels[mindex];
-                ProductMenuItemList.SubMenuItemsList[oindex].IsSelected = false;
+                if (oindex >= 0)
+                    ProductMenuItemList.SubMenuItemsList[oindex].IsSelected = false;
                 ProductMenuItemList.SubMenuItemsList[mindex].IsSelected = true;
                 ProductMenuItemList.ItemName = selectedProductViewModel.DeviceName;
             }
