@@ -84,7 +84,10 @@ namespace ZalnoBex.MB.ViewModels.Voice
         protected virtual void InitProfileManager(Device device)
         {
             profileManager = ProfileManagerPool.Instance.GetProfileManager(device);
-            profileManager.ActiveProfileChangedHandler += ActiveProfileChangedHandler;
+            if (profileManager != null)
+            {
+                profileManager.ActiveProfileChangedHandler += ActiveProfileChangedHandler;
+            }
 
             // Shows the localized name of the active profile id.
             CurrentProfile = Utility.GetResourceString(profileManager?.GetActiveProfileId());
