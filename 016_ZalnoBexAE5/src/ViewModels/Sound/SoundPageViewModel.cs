@@ -54,7 +54,10 @@ namespace ZalnoBex.AE5.ViewModels.Sound
             profileManager = ProfileManagerPool.Instance.GetProfileManager(device);
 
             //No Map ProfileId, but just use a resource Prefix to get Name.
-            profileManager.ActiveProfileChangedHandler += ActiveProfileChangedHandler;
+            if (profileManager != null)
+            {
+                profileManager.ActiveProfileChangedHandler += ActiveProfileChangedHandler;
+            }
             CurrentProfile = Utility.GetResourceString(profileManager?.GetActiveProfileId());
         }
 
