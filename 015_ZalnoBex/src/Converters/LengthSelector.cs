@@ -14,7 +14,7 @@ namespace ZalnoBex.Converters
         {
             // Expects parameter as: TrueResourceKey | FalseResourceKey or just TrueResourceKey
             var resourceKeys = (parameter as string)?.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-            if (resourceKeys == null || resourceKeys.Length == 0) return 0;
+            if (resourceKeys == null || resourceKeys.Length == 0) return 0d;
 
             // Return true-result or false-result
             if ((bool)value)
