@@ -1,6 +1,8 @@
 using System.IO;
+using System.Net;
 using System.Threading.Tasks;
 using Talrerio.Platform.Network;
+using Talrerio.SBConnect2.DeviceLibrary;
 using Talrerio.SBConnect2.Services;
 using Xunit;
 using ZalnoBex.UI.Framework.Utils;
@@ -51,6 +53,31 @@ namespace ZalnoBex.Tests
             finally
             {
                 File.Delete(saved);
+            }
+        }
+
+        [Fact]
+        public async Task PackageFailingValidation_LeavesTheInstalledLibraryInPlace()
+        {
+            // An older library (file version 0.9) is installed; the package that comes down is no match for the hash.
+            string folder = DeploymentUtils.GetProductFolder("SBX2Offline");
+            string library = new FileInfo(folder + "\\Talrerio.SBConnect2.SBX2Offline.dll").FullName;
+            Directory.CreateDirectory(folder);
+            File.Copy(typeof(ProductConfigServiceTests).Assembly.Location, library, true);
+            byte[] older = File.ReadAllBytes(library);
+            ProductConfigService.Instance.FileRetriever = new ListRetriever("");
+            ProductPackageManager.Instance.FileRetriever = new ListRetriever("not a package");
+            var config = new ProductViewModelConfig("SBX2Offline", "Talrerio.SBConnect2.SBX2Offline", "1.0.0.0", "Talrerio.SBConnect2.SBX2Offline.ViewModels.SBX2OfflineViewModel", "", "");
+            try
+            {
+                await Assert.ThrowsAsync<WebException>(() => ProductPackageManager.Instance.CheckAndUpdateProductPackage(config));
+                Assert.Equal(older, File.ReadAllBytes(library));
+            }
+            finally
+            {
+                File.Delete(library);
+                File.Delete(library + ".bkp");
+                Directory.Delete(folder, true);
             }
         }
     }
