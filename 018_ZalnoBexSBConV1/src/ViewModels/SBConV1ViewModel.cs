@@ -650,15 +650,15 @@ namespace ZalnoBex.SBConV1.ViewModels
                 {
                     if (!MenuItemViewModels.Contains(voiceMenuItem))
                     {
-                        // Without a sound item, voice goes first. Otherwise it goes at its
-                        // menuItemList position (index 2).
+                        // Without a sound item, voice goes first. Otherwise it goes after the
+                        // items shown that come before it in menuItemList.
                         if (!MenuItemViewModels.Contains(soundMenuItem))
                         {
                             MenuItemViewModels.Insert(0, voiceMenuItem);
                         }
                         else
                         {
-                            MenuItemViewModels.Insert(menuItemList.IndexOf(voiceMenuItem.TitleKey), voiceMenuItem);
+                            MenuItemViewModels.Insert(GetMenuInsertIndex(voiceMenuItem.TitleKey), voiceMenuItem);
                         }
                     }
                 }
