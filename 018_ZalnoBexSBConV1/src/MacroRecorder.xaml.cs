@@ -170,7 +170,7 @@ namespace ZalnoBex.SBConV1
                 ++i;
                 strNewMacroName = "Macro" + i.ToString();
                 strFullMacPath = System.IO.Path.Combine(MacrosPath, string.Format("{0}{1}", strNewMacroName, ".mac"));
-            } while (File.Exists(strFullMacPath) || MacrosList.SingleOrDefault(r => r.recName == strNewMacroName) != null);
+            } while (File.Exists(strFullMacPath) || MacrosList.FirstOrDefault(r => r.recName == strNewMacroName) != null);
 
             // New entries go to the top, so index 0 is the one just added.
             MacrosList.Insert(0, new MacRecords(strNewMacroName, strFullMacPath));                            
