@@ -833,8 +833,8 @@ namespace ZalnoBex.SBConV1
     /// Reads every .xml preset in a folder into AList, skipping preset id "11". Only the first
     /// Personal preset found is kept; later duplicates are deleted from disk. With auto-save, even
     /// the first one is deleted and not added. Directory.GetFiles returns files in no set order, so
-    /// which Personal preset survives depends on that order. Any exception ends the scan silently
-    /// and keeps the entries added so far.
+    /// which Personal preset survives depends on that order. A file that throws is skipped
+    /// silently and the scan goes on.
     /// </summary>
     public void LoadPresetList(string APresetFolder, List<LEDPresetInfo> AList, Boolean IsFactory)
     {
@@ -849,6 +849,8 @@ namespace ZalnoBex.SBConV1
 
           for (int i = 0; i < fFileEntries.Length; i++)
           {
+            try
+            {
             if (System.IO.Path.GetExtension(fFileEntries[i]).ToLower() == ".xml")
             {
               LEDPresetInfo info = new LEDPresetInfo(1, 8);
@@ -897,6 +899,10 @@ namespace ZalnoBex.SBConV1
                   LoadingCount++;
                 }
               }
+            }
+            }
+            catch
+            {
             }
           }
         }
