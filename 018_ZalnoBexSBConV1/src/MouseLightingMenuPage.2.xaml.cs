@@ -184,8 +184,8 @@ namespace ZalnoBex.SBConV1
 
         /// <summary>
         /// A missing folder returns without touching AList. Only files with an .xml extension, in
-        /// any case, are parsed, and presets whose PresetID is "11" are not listed. Any exception
-        /// silently ends the scan, and the presets already added stay in AList.
+        /// any case, are parsed, and presets whose PresetID is "11" are not listed. A file that
+        /// throws is skipped silently and the scan goes on.
         /// </summary>
         public void LoadPresetList(string APresetFolder, List<LEDPresetInfo> AList, bool IsFactory)
         {
@@ -198,6 +198,8 @@ namespace ZalnoBex.SBConV1
 
                 for (int idx = 0; idx < profRefs.Length; idx++)
                 {
+                    try
+                    {
                     string ext = System.IO.Path.GetExtension(profRefs[idx]);
 
                     if (ext.ToLower() == ".xml")
@@ -221,7 +223,7 @@ namespace ZalnoBex.SBConV1
                             if (tProfile.PresetID == MalcolmUtil.String_UserCreatedProfileID && !string.IsNullOrEmpty(tProfile.SubPresetID))
                             {
                                 // Non-numeric sub-ID text makes Convert.ToUInt32 throw, and the
-                                // catch below then ends the scan for the whole folder.
+                                // catch below then skips this file.
                                 uint ID = Convert.ToUInt32(tProfile.SubPresetID);
                                 if (nSmallestSubID >= ID)
                                 {
@@ -233,6 +235,10 @@ namespace ZalnoBex.SBConV1
                             LoadingCount++;
 
                         }
+                    }
+                    }
+                    catch (Exception)
+                    {
                     }
                 }
             }
