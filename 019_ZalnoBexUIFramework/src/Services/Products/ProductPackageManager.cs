@@ -328,7 +328,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                 // requirement applies unless the firmware is older than the component version.
                 bool isUpdtReqd = VersionChecker.CheckVersion(firmwareVersion, firmwareComponentReqVer) != VersionCheckResult.ExpectedHigher;
                 if (isUpdtReqd) {
-                    string currentProductVersion = GetCurrentProductVersion(device.DeviceName, assemblyPath);
+                    string currentProductVersion = GetCurrentProductVersion(IsSBConV1(device.DeviceName) ? "SBConV1" : device.DeviceName, assemblyPath);
                     if (VersionChecker.CheckVersion(currentProductVersion, config.FirmwareVersionRequirement.MinProductVersion) == VersionCheckResult.ExpectedHigher) {
                         return true;
                     }
