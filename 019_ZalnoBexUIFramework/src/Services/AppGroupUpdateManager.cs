@@ -210,7 +210,7 @@ namespace ZalnoBex.UI.Framework.Services
                 }
                 else if (status == CCTSoftwareUpdate.DownloadStatus.STS_ErrorExit)
                 {
-                    Utility.ShowMessageBox(Utility.GetLocalizedValue<string>("resStrMsgFailToDownloadUpdate"), null, MessageBoxButton.OK);
+                    Application.Current.Dispatcher.Invoke(new Action(() => Utility.ShowMessageBox(Utility.GetLocalizedValue<string>("resStrMsgFailToDownloadUpdate"), null, MessageBoxButton.OK)));
                     CloseAndReleaseUpdateDialog();
                 }
                 else
