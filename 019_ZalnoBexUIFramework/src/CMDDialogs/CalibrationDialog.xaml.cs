@@ -10,6 +10,7 @@ namespace ZalnoBex.UI.Framework.CMDDialogs
     {
         public CalibrationDialog()
         {
+            InitializeComponent();
         }
 
         private void gridTitle_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
