@@ -10,6 +10,7 @@ namespace ZalnoBex.UI.Framework.CMDDialogs
     {
         public FiltersMessageBox()
         {
+            InitializeComponent();
         }
 
         private void gridTitle_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
