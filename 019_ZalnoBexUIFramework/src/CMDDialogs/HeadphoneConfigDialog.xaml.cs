@@ -10,6 +10,7 @@ namespace ZalnoBex.UI.Framework.CMDDialogs
     {
         public HeadphoneConfigDialog()
         {
+            InitializeComponent();
         }
 
         private void gridTitle_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
