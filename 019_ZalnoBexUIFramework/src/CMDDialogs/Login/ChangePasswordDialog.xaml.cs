@@ -6,6 +6,7 @@ namespace ZalnoBex.UI.Framework.CMDDialogs.Login
     {
         public ChangePasswordDialog()
         {
+            InitializeComponent();
         }
 
         private void DragWindow(object sender, System.Windows.Input.MouseButtonEventArgs e)
