@@ -10,6 +10,7 @@ namespace ZalnoBex.UI.Framework.CMDDialogs.Login
     {
         public EditProfileDialog()
         {
+            InitializeComponent();
         }
 
         private void gridTitle_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
