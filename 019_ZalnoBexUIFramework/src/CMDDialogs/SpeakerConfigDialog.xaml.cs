@@ -13,6 +13,7 @@ namespace ZalnoBex.UI.Framework.CMDDialogs
     {
         public SpeakerConfigDialog()
         {
+            InitializeComponent();
         }
 
         /// <summary>
