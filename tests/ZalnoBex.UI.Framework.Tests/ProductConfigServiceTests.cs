@@ -165,6 +165,16 @@ namespace ZalnoBex.UI.Framework.Tests
         }
 
         [Fact]
+        public async Task GetSupportedProducts_WithoutAnyListGivesNone()
+        {
+            var service = Configure();
+            typeof(ProductConfigService).GetProperty("CachedConfigList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, null);
+            service.FileRetriever = new TextFileRetriever("{ not json");
+
+            Assert.Empty(await service.GetSupportedProducts());
+        }
+
+        [Fact]
         public void Configure_IsRequiredBeforeUse()
         {
             ProductConfigService.Instance.Configure(null);
