@@ -769,7 +769,7 @@ namespace ZalnoBex.UI.Framework.UserControls
             {
                 var dataContext = DataContext as EqControlViewModel;
                 var value = BandSliderList.IndexOf((Slider)sender);
-                if (value != -1 && dataContext.BandViewModels.Count > value)
+                if (value != -1 && dataContext != null && dataContext.BandViewModels.Count > value)
                 {
                     dataContext.BandViewModels[value].EffectValueCommand?.Execute(null);
                 }
