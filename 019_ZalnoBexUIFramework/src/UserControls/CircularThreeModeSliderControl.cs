@@ -101,6 +101,9 @@ namespace ZalnoBex.UI.Framework.UserControls
         }
         protected override void OnValueChanged(double oldValue, double newValue)
         {
+            // The base method is skipped, so the slider's ValueChanged event is raised here.
+            RaiseEvent(new RoutedPropertyChangedEventArgs<double>(oldValue, newValue, ValueChangedEvent));
+
             // Until a limit change has been seen, the current limits are taken as the mid range
             // and widened here.
             if(false == IsMaxInitialized)
