@@ -175,9 +175,8 @@ namespace Talrerio.Platform.Profiles.Audio
                 Listen(false);
             Settings = newSettings;
 
-            // Stereo selects the headphones block here. SelectCurrentProfileSettings selects
-            // headphones for the Stereo category as well.
-            if (GetSpeakerMode() == SpeakerMode.Stereo)
+            // The block is chosen by category, as in SelectCurrentProfileSettings.
+            if (SpeakerConfig.GetSpeakerModeCategory(GetSpeakerMode()) == SpeakerModeCat.Multi)
             {
                 currentProfileSettings = Settings.Find((p) => p.Type == AudioProfileSettings.OutputType.Headphones);
             }
@@ -481,9 +480,9 @@ namespace Talrerio.Platform.Profiles.Audio
                 Logger.Debug("currentProfileSettings is null");
             }
 
-            // Stereo-category layouts use the headphones block; Multi and any other category use
+            // Multi-category layouts use the headphones block; Stereo and any other category use
             // the speakers block.
-            if (SpeakerConfig.GetSpeakerModeCategory(speakerMode) == SpeakerModeCat.Stereo)
+            if (SpeakerConfig.GetSpeakerModeCategory(speakerMode) == SpeakerModeCat.Multi)
             {
                 currentProfileSettings = Settings.Find((p) => p.Type == AudioProfileSettings.OutputType.Headphones);                
             }
