@@ -39,7 +39,7 @@ namespace Talrerio.SXFiConnect.Converters
                     }
                 }
             }
-            return 0;
+            return 0d;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
