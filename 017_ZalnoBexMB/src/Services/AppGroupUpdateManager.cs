@@ -159,7 +159,7 @@ public class AppGroupUpdateManager
                         break;
 
                     case CCTSoftwareUpdate.DownloadStatus.DownloadFailed:
-                        Utility.ShowMessageBox(Utility.GetResourceString("resStrMsgFailToDownloadUpdate", ""), "Sound Blaster Connect 2", MessageBoxButton.OK);
+                        Application.Current.Dispatcher.Invoke(new Action(() => Utility.ShowMessageBox(Utility.GetResourceString("resStrMsgFailToDownloadUpdate", ""), "Sound Blaster Connect 2", MessageBoxButton.OK)));
                         CloseAndReleaseUpdateDialog();
                         break;
 
