@@ -123,14 +123,17 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
         /// </summary>
         protected override void OnUILanguageChanged()
         {
-            this.FiltersName.Clear();
-            this.FilterItems.Clear();
+            this.FiltersName = new List<string>();
+            this.FilterItems = new List<FilterItemViewModel>();
 
             for (int i = 0; i < supportedDACFilters.Count; i++)
             {
                 var currentString = DACFilterToIDDict[(uint)supportedDACFilters[i]];
                 this.InitFilterNamesAndImages(currentString);
             }
+            RaisePropertyChanged(() => this.FiltersName);
+            RaisePropertyChanged(() => this.FilterItems);
+            RaisePropertyChanged(() => this.SelectedDACFilterIndex);
         }
 
         // validate whether the newly selected index is valid
