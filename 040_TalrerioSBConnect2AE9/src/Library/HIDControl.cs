@@ -813,8 +813,9 @@ namespace Talrerio.SBConnect2.AE9.Library
         public bool GetCurrentActiveLEDPatternTiming(CTHIDRpALibrary.CTLED_Pattern AName, ref UInt32 Timing)
         {
             CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternTiming GetLEDPatternTimer = new CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternTiming();
-            // Target 0 is written into the request before the call, and the device reads the
-            // pattern from the same buffer.
+            // Target 0 and the active slot are written into the request before the call, and the
+            // device reads the pattern from the same buffer.
+            GetLEDPatternTimer.dwIndexSlotProfile = (uint)GetCurrentLEDActiveSlot();
             GetLEDPatternTimer.dwTarget = 0;
             GetLEDPatternTimer.patternLed_ = AName;
             IntPtr pGetLEDPatternTimer = Marshal.AllocHGlobal(Marshal.SizeOf(GetLEDPatternTimer));
@@ -841,6 +842,7 @@ namespace Talrerio.SBConnect2.AE9.Library
         public bool SetCurrentActiveLEDPatternTiming(CTHIDRpALibrary.CTLED_Pattern AName, UInt32 Timing)
         {
             CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternTiming SetLEDPatternTimer = new CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternTiming();
+            SetLEDPatternTimer.dwIndexSlotProfile = (uint)GetCurrentLEDActiveSlot();
             SetLEDPatternTimer.dwTarget = 0;
             SetLEDPatternTimer.patternLed_ = AName;
             SetLEDPatternTimer.dwPeriodicTimeInMilliseconds = Timing;
@@ -864,6 +866,7 @@ namespace Talrerio.SBConnect2.AE9.Library
         public bool GetCurrentActiveLEDPatternDirectionFlag(CTHIDRpALibrary.CTLED_Pattern AName, ref UInt32 DirectionFlag, ref UInt32 Direction)
         {
             CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternDirection GetLEDPatternTiming = new CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternDirection();
+            GetLEDPatternTiming.dwIndexSlotProfile = (uint)GetCurrentLEDActiveSlot();
             GetLEDPatternTiming.dwTarget = 0;
             GetLEDPatternTiming.patternLed_ = AName;
             IntPtr pGetLEDPatternTiming = Marshal.AllocHGlobal(Marshal.SizeOf(GetLEDPatternTiming));
@@ -893,6 +896,7 @@ namespace Talrerio.SBConnect2.AE9.Library
         public bool SetCurrentActiveLEDPatternDirection(CTHIDRpALibrary.CTLED_Pattern AName, CTHIDRpALibrary.CTLED_PatternDirectionFlag DirectionFlag, CTHIDRpALibrary.CTLED_PatternDirection Direction)
         {
             CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternDirection SetLEDPatternTiming = new CTHIDRpALibrary.CTHIDDEVICECONTROL_TalrerioLedPatternDirection();
+            SetLEDPatternTiming.dwIndexSlotProfile = (uint)GetCurrentLEDActiveSlot();
             SetLEDPatternTiming.dwTarget = 0;
             SetLEDPatternTiming.patternLed_ = AName;
             SetLEDPatternTiming.flagLedPatternDirection = DirectionFlag;
