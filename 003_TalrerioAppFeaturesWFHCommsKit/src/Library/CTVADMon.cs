@@ -137,35 +137,20 @@ namespace Talrerio.App.Features.WFHCommsKit.Library
                     // fired.
                     int newVADMonNotificationId = masterNotificationId++;
 
-                    if (CTVADMonLibrary.RegisterNotification(handle, VADMonNotifyProc, newVADMonNotificationId) == CTError.STATUS_SUCCESS)
+                    // When registration fails the monitor is kept with id -1; it never receives
+                    // events but is still closed later.
+                    int notificationId = CTVADMonLibrary.RegisterNotification(handle, VADMonNotifyProc, newVADMonNotificationId) == CTError.STATUS_SUCCESS
+                        ? newVADMonNotificationId : -1;
+                    lock (listLock)
                     {
-                        lock (listLock)
+                        CTVADMonSetList.Add(new CTVADMonSet()
                         {
-                            CTVADMonSetList.Add(new CTVADMonSet()
-                            {
-                                CaptureEndpointId = captureEndptId,
-                                RenderEndpointId = renderEndptId,
-                                Handle = handle,
-                                NotificationFunction = VADMonNotifyProc,
-                                NotificationId = newVADMonNotificationId
-                            });
-                        }
-                    }
-                    else
-                    {
-                        // When registration fails the monitor is kept with id -1; it never
-                        // receives events but is still closed later.
-                        lock (listLock)
-                        {
-                            CTVADMonSetList.Add(new CTVADMonSet()
-                            {
-                                CaptureEndpointId = captureEndptId,
-                                RenderEndpointId = renderEndptId,
-                                Handle = handle,
-                                NotificationFunction = VADMonNotifyProc,
-                                NotificationId = -1
-                            });
-                        }
+                            CaptureEndpointId = captureEndptId,
+                            RenderEndpointId = renderEndptId,
+                            Handle = handle,
+                            NotificationFunction = VADMonNotifyProc,
+                            NotificationId = notificationId
+                        });
                     }
                 }
             }
