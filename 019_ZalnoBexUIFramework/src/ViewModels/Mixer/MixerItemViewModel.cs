@@ -198,10 +198,10 @@ namespace ZalnoBex.UI.Framework.ViewModels.Mixer
 
         public void SetMixerLine(IMixerLine line, Boolean showBalance)
         {
-            // The line is attached before ShowBalance is changed, so balance items are built using
-            // the previous ShowBalance value.
-            Line = line;
+            // ShowBalance is changed before the line is attached, so balance items are built using
+            // the new ShowBalance value.
             ShowBalance = showBalance;
+            Line = line;
         }
 
         private void UpdateMasterVolume(IMixerLine newline)
@@ -224,8 +224,8 @@ namespace ZalnoBex.UI.Framework.ViewModels.Mixer
 
                 if (showBalance == true)
                 {
-                    // Items are appended and never cleared, so attaching a second line adds a
-                    // second set of balance items.
+                    // Items from a previously attached line are cleared before the new set is added.
+                    BalanceViewModels.Clear();
                     for (uint position = 0; position < line.GetChannelCount(); position++)
                     {
                         var item = new MixerBalanceItemViewModel(line, position);
