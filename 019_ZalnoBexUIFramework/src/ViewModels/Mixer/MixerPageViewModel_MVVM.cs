@@ -359,14 +359,14 @@ namespace ZalnoBex.UI.Framework.ViewModels.Mixer
         }
 
         /// <summary>
-        /// Reapplies localised names by position, which assumes MultiplexInputViewModels still
-        /// matches multiplexInputs index for index.
+        /// Reapplies localised names by position. The items may have been cleared while
+        /// multiplexInputs is kept, so only positions present in both lists are renamed.
         /// </summary>
         protected override void OnUILanguageChanged()
         {
             if (MultiplexInputViewModels != null && multiplexInputs!=null)
             {
-                for (int index = 0; index < multiplexInputs.Count; index++)
+                for (int index = 0; index < multiplexInputs.Count && index < MultiplexInputViewModels.Count; index++)
                 {
                     string multiplexInputDiaplayName = Utility.GetLocalizedValue<string>(MultiplexInputDisplayPrefix + multiplexInputToResDict[multiplexInputs[index]]);
                     MultiplexInputViewModels[index].Name = multiplexInputDiaplayName;
