@@ -63,6 +63,8 @@ namespace ZalnoBex.UI.Framework.ViewModels
             {
                 vm.OnDestroy();
             }
+
+            base.OnDestroy();
         }
 
         public virtual TabItem SelectedTab
