@@ -145,8 +145,8 @@ namespace ZalnoBex.UI.Framework.Views.Lighting.ColorPicker
             // Distance from the centre is the saturation, capped at 1; dx=0.6, dy=0.8 gives 1.0.
             sqrtsum = Math.Min(1.0, sqrtsum);
 
-            var cosinus = sqrtsum > 0 ? dx*(1.0/sqrtsum) : dx;
-            var sinus = sqrtsum > 0 ? dy*(1.0/sqrtsum) : dy;
+            var cosinus = originalsqrtsum > 0 ? dx*(1.0/originalsqrtsum) : dx;
+            var sinus = originalsqrtsum > 0 ? dy*(1.0/originalsqrtsum) : dy;
 
             // Acos only yields 0..180°, so points above the centre are mapped into 180..360°;
             // dx=dy=-0.5 gives 135°, then 225°.
