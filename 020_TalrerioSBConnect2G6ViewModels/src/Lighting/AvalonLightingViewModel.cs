@@ -556,7 +556,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
             var color = pColor ?? SelectedColor;
 
             // no updates to device/state required
-            if (motion.Equals(base.Motion?.Type) && color.Equals(SelectedColor)
+            if (motion.Equals(base.Motion?.Type) && color.Equals(((LightingParams)SelectedProfile.Settings[0]).ColorGroups?.FirstOrDefault()?.ColorLayers?.FirstOrDefault()?.Color)
                 && speed.Equals(((LightingParams)SelectedProfile.Settings[0]).Speed))
                 return;
 
