@@ -81,7 +81,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Voice
             // thread that built this object, at DataBind priority.
             mainThreadDispatcher.BeginInvoke(new Action(() =>
             {
-                bool pageAvailable = Tabs.Count > 0;
+                bool pageAvailable = AddTabs() > 0;
                 // FEATURE_AVAILABLE or FEATURE_UNAVAILABLE is raised only when availability flips, not on every event.
                 if (IsPageAvailable != pageAvailable)
                 {
