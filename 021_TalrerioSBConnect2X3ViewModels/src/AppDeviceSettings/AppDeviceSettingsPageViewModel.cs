@@ -34,9 +34,12 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
         {
             set
             {
-                // Throws NullReferenceException when the page was built with isShowDeviceSettings
-                // false, since deviceSettingsViewModel is then never created.
-                deviceSettingsViewModel.EncoderPageViewModel = value;
+                // Ignored when the page was built with isShowDeviceSettings false, since
+                // deviceSettingsViewModel is then never created.
+                if (deviceSettingsViewModel != null)
+                {
+                    deviceSettingsViewModel.EncoderPageViewModel = value;
+                }
             }
         }
 
@@ -126,9 +129,9 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
             // threads touch Tabs and bindings on the UI thread.
             mainThreadDispatcher.BeginInvoke(new Action(() =>
             {
-                // Availability is recomputed from the current tab count only; AddTabs is not rerun
-                // here, so tabs added or removed elsewhere decide the result.
-                bool newPageAvailable = (Tabs.Count > 0);
+                // Tabs are rebuilt from the child pages' current availability, and the new tab
+                // count decides the result.
+                bool newPageAvailable = (AddTabs() > 0);
                 if (IsPageAvailable != newPageAvailable)
                 {
                     IsPageAvailable = newPageAvailable;
