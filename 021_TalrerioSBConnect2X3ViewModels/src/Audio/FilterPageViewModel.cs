@@ -53,6 +53,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
         {
             this.FiltersName.Clear();
             this.FilterItems.Clear();
+            supportedDACFilters.Clear();
             //Fetch List of supported DACfilters  
 
             var RetListDACFilter = aggregatedDACFilterFeature.EnumerateList<ushort>("DACFilterEnumerableFeatureId"); 
