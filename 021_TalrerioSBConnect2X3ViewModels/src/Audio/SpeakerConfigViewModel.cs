@@ -553,12 +553,12 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
                 speakerConfigMask = this.aggregatedSpeakerConfigFeature.GetPhysicalSpeakerConfig();
             }
 
-            // Nothing is saved yet but the device reports a config, so the device's logical mask
-            // is used. In speaker mode a saved mask that differs from the device gives way to the
-            // device.
+            // Nothing is saved yet but the device reports a config, so the mask read from the
+            // device is used. In speaker mode a saved mask that differs from the device gives way
+            // to the device.
             if (speakerChannelMask == uint.MaxValue && speakerConfigMask != uint.MaxValue)
             {
-                speakerChannelMask = this.aggregatedSpeakerConfigFeature.GetSpeakerConfig().SpeakerChannelMask;
+                speakerChannelMask = speakerConfigMask;
             }
             else if (this.isSpeakerMode && speakerChannelMask != speakerConfigMask)
             {
