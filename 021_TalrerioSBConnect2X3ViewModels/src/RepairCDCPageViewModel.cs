@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
 using ZalnoBex.UI.Framework.Utils;
@@ -51,7 +52,15 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // elevation prompt.
             process.StartInfo.Verb = "runas";
 
-            process.Start();
+            try
+            {
+                process.Start();
+            }
+            catch (Win32Exception)
+            {
+                // The elevation prompt was declined or the process could not be started.
+                return;
+            }
             // RepairDone fires after a fixed one-second pause, without waiting for cmd to exit.
             Thread.Sleep(1000);
             RepairDone?.Invoke();
