@@ -123,7 +123,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Voice
         {
             mainThreadDispatcher.BeginInvoke(new Action(() =>
             {
-                bool isAvailable = Tabs.Count > 0;
+                bool isAvailable = AddTabs() > 0;
 
                 if (IsPageAvailable != isAvailable)
                 {
