@@ -192,6 +192,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             }
 
             var config = supportedSpeakerConfigs.FirstOrDefault(c => c.SpeakerChannelMask == spkChannelMask);
+            if (config == null)
+                return config;
             uint fullRangeSpkMask = config.SpeakerChannelMask;
             // Additional physical layouts, and 5.1 DTS outside direct mode, go to the device as a
             // logical 5.1 DTS config plus the real physical mask. The full-range mask is then
@@ -242,7 +244,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             }
 
             var config = supportedHeadphoneConfigs.FirstOrDefault(c => c.SpeakerChannelMask == channelMask);
-            uint fullRangeSpkMask = config.SpeakerChannelMask;
+            uint fullRangeSpkMask = config?.SpeakerChannelMask ?? channelMask;
 
             // This checks the mask the user chose rather than config's mask, so a choice missing
             // from the headphone list still reaches this branch.
@@ -252,6 +254,10 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 aggregatedSpeakerConfigFeature.SetSpeakerConfig(new SpeakerConfig(SpeakerMode.Headphone, SpeakerConfigConstants.SpeakerConfig51ChannelMask));
                 aggregatedSpeakerConfigFeature.SetPhysicalSpeakerConfig(channelMask);
                 fullRangeSpkMask = SpeakerConfigConstants.SpeakerConfig51ChannelMask;
+            }
+            else if (config == null)
+            {
+                return config;
             }
             else if (isDirect)
             {
@@ -413,6 +419,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 return;
 
             EQFeature.FeatureToggledHandler += OnEqStateChanged;
+            isEqOn = EQFeature.IsEnabled();
+            UpdateDeviceState(LastSelectedIndex);
         }
 
         private void OnValueChanged(object param)
@@ -666,7 +674,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
 
         protected void SelectedHeadphoneOutputChanged()
         {
-            aggregatedHeadphoneOutputFeature.SetEnabled(isHPLineOut);
+            aggregatedHeadphoneOutputFeature?.SetEnabled(isHPLineOut);
         }
 
         private void SetFullRangeSpeakerMask(uint channelMask)
