@@ -574,7 +574,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 {
                     if (!MenuItemViewModels.Contains(voiceMenuItem))
                     {
-                        MenuItemViewModels.Insert(menuItemList.IndexOf(voiceMenuItem.TitleKey), voiceMenuItem);
+                        MenuItemViewModels.Insert(Math.Min(menuItemList.IndexOf(voiceMenuItem.TitleKey), MenuItemViewModels.Count), voiceMenuItem);
                         MenuItemViewModelList = MenuItemViewModels.OrderBy(p => p.Index).ToList();
                         SortMenuItems();
                     }
@@ -751,7 +751,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 {
                     if (!this.MenuItemViewModels.Contains(scoutMenuItem))
                     {
-                        this.MenuItemViewModels.Insert(menuItemList.IndexOf(scoutMenuItem.TitleKey), scoutMenuItem);
+                        this.MenuItemViewModels.Insert(Math.Min(menuItemList.IndexOf(scoutMenuItem.TitleKey), this.MenuItemViewModels.Count), scoutMenuItem);
                         MenuItemViewModelList = MenuItemViewModels.OrderBy(p => p.Index).ToList();
                         SortMenuItems();
                     }
