@@ -149,11 +149,11 @@ namespace Talrerio.SuperXFi.CloudSDK.Client
         public async Task<FirmwareData> GetFirmwareData(string loginToken, string productId, string firmwareVersion, string releaseNotes, string requestVerCode, string isAdmin)
         {
             var firmwareListWithRequestedFirmware = await FirmwareManagement.EnumFirmwares(loginToken, productId, firmwareVersion, releaseNotes, requestVerCode, isAdmin);
-            if (firmwareListWithRequestedFirmware != null && firmwareListWithRequestedFirmware.Firmwares.Count > 0)
+            if (firmwareListWithRequestedFirmware != null && firmwareListWithRequestedFirmware.Firmwares != null && firmwareListWithRequestedFirmware.Firmwares.Count > 0)
             {
                 return await FirmwareManagement.GetFirmwareData(loginToken, firmwareListWithRequestedFirmware.Firmwares.FirstOrDefault().Id);
             }
-            if (firmwareListWithRequestedFirmware != null && firmwareListWithRequestedFirmware.RequestFirmwares.Count > 0)
+            if (firmwareListWithRequestedFirmware != null && firmwareListWithRequestedFirmware.RequestFirmwares != null && firmwareListWithRequestedFirmware.RequestFirmwares.Count > 0)
             {
                 return await FirmwareManagement.GetFirmwareData(loginToken, firmwareListWithRequestedFirmware.RequestFirmwares.FirstOrDefault().Id);
             }
