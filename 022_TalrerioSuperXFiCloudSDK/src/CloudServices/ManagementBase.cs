@@ -305,7 +305,7 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
 					}
 					throw new CloudSDKRequestException($"Request entity too large: (ResponseStatus {(int)response.ResponseStatus}:{response.ResponseStatus}) (StatusCode {(int)response.StatusCode}:{response.StatusCode})", response.StatusCode);
 				}
-				else if (response.StatusCode < HttpStatusCode.OK || response.StatusCode > HttpStatusCode.Accepted)
+				else if (response.StatusCode < HttpStatusCode.OK || response.StatusCode >= HttpStatusCode.MultipleChoices)
 				{
 					if (DEBUG_LOG_LEVEL != 0)
 					{
