@@ -313,10 +313,11 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
 
             await websocket.ConnectAsync(new Uri(wsUrl), cancellationToken);
 
-            // This one 1024-byte buffer is reused for every receive. Only a receive that ends a
-            // message is decoded, and only the bytes of that receive, so a text message longer
-            // than the buffer is not rebuilt from its fragments.
+            // This one 1024-byte buffer is reused for every receive. The bytes of each receive are
+            // collected until the message ends, so a text message longer than the buffer is
+            // rebuilt from its fragments before it is decoded.
             var buffer = new ArraySegment<byte>(new byte[1024]);
+            var messageBytes = new List<byte>();
 
             // The lambda is async void, so the thread finishes at its first incomplete await and
             // the loop resumes wherever that await completes. Every exception is caught inside the
@@ -330,9 +331,15 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
                     while (!websocket.CloseStatus.HasValue || websocket.CloseStatus.Value == WebSocketCloseStatus.Empty)
                     {
                         var webSocketResult = await websocket.ReceiveAsync(buffer, cancellationToken);
+                        messageBytes.AddRange(buffer.Array.Skip(buffer.Offset).Take(webSocketResult.Count));
+                        var messageData = messageBytes.ToArray();
+                        if (webSocketResult.EndOfMessage)
+                        {
+                            messageBytes.Clear();
+                        }
                         if (webSocketResult.EndOfMessage && webSocketResult.MessageType == WebSocketMessageType.Text)
                         {
-                            var jsonString = Encoding.UTF8.GetString(buffer.Array, buffer.Offset, webSocketResult.Count);
+                            var jsonString = Encoding.UTF8.GetString(messageData);
                             var deserializer = new RestSharp.Serialization.Json.JsonDeserializer();
                             var response = new RestResponse { Content = jsonString };
 
