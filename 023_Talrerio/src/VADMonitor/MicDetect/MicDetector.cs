@@ -213,7 +213,7 @@ namespace Talrerio.VADMonitor.MicDetect {
             if (mmDevice.GetId(out endpointId) == HRes.S_OK) {
                 if (mmDevice.OpenPropertyStore((uint)StorageAccessMode.Read, out propertyStore) == HRes.S_OK) {
                     string endpointName = (string)GetPropertyValue(propertyStore, PropertyKey.DeviceNamePropKey);
-                    uint formFactor = (uint)GetPropertyValue(propertyStore, PropertyKey.EndpointFormFactorPropKey);
+                    uint? formFactor = GetPropertyValue(propertyStore, PropertyKey.EndpointFormFactorPropKey) as uint?;
                     if (formFactor == (uint)EEndpointFormFactor.Microphone) {
                         string apoClsidStr = (string)GetPropertyValue(propertyStore, PropertyKey.APODefinitionCapturePropKey);
                         if (apoClsidStr != null) {
