@@ -326,9 +326,13 @@ namespace Talrerio.SXFiConnect.ViewModels.Login
 
             }
 
-            // The setter raises no change notification, so the page needs another way to see the
-            // new collection.
-            Products = new ObservableCollection<Product>(productList);
+            // The setter raises no change notification, so the existing collection is refilled in
+            // place and its change events update the bound page.
+            products.Clear();
+            foreach (Product p in productList)
+            {
+                products.Add(p);
+            }
 
         }//End of GetProductList()
 
