@@ -34,7 +34,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels
                 // One device granularity unit expressed in slider units: a slider of 0 to 100 over
                 // a device range of 0 to 200 with granularity 1 gives 0.5.
                 this.step = (this.Maximum - this.Minimum) / (float)(this.realMaximum - this.realMinimum) * config.Granularity;
-                this.effectValue =(int) this.CalculatePercentage(this.toggleableFeature.GetValue<long>(this.effectId));
+                this.effectValue =(int) System.Math.Round(this.CalculatePercentage(this.toggleableFeature.GetValue<long>(this.effectId)));
                 // Device-side changes arrive through OnEffectValueChanged and refresh the slider.
                 this.toggleableFeature.EffectParameterValueChangedHanlder += this.OnEffectValueChanged;
                 this.EffectValueCommand = new ZalnoBex.UI.Framework.ViewModels.RelayCommand(this.EffectValueAction);
@@ -49,7 +49,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels
             this.realMaximum = config.Max;
             this.realMinimum = config.Min;
             this.Step = (this.Maximum - this.Minimum) / (float)(this.realMaximum - this.realMinimum) * config.Granularity;
-            this.Value = (int)this.CalculatePercentage(this.toggleableFeature.GetValue<long>(this.effectId));
+            this.Value = (int)System.Math.Round(this.CalculatePercentage(this.toggleableFeature.GetValue<long>(this.effectId)));
         } 
 
         /// <summary>
@@ -62,8 +62,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels
 
         private long CalculateValue(int percent)
         {            
-            // Converts a percent back into the device range, offset by realMinimum.
-            return (this.realMaximum - this.realMinimum) / (this.Maximum - this.Minimum) * percent + this.realMinimum;
+            // Converts a percent back into the nearest device value, offset by realMinimum.
+            return (long)System.Math.Round((double)(this.realMaximum - this.realMinimum) * percent / (this.Maximum - this.Minimum)) + this.realMinimum;
         }
 
         protected override void EffectValueAction(object parameters)
