@@ -338,8 +338,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Dashboard
                Style = Utility.GetResource("SXStyle_ContextMenu", default(Style))
            };
 
-           MenuItem delmenu = new MenuItem();
-           MenuItem revertmenu = new MenuItem();
+           MenuItem delmenu = new MenuItem { DataContext = profile };
+           MenuItem revertmenu = new MenuItem { DataContext = profile };
 
            delmenu.Style = Utility.GetResource("SXStyle_MenuItem", default(Style));
            revertmenu.Style = Utility.GetResource("SXStyle_MenuItem", default(Style));
