@@ -27,8 +27,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
         private List<IdNamePair> presetIdNamePair;
         private string selectedEqPreset;
         /// <summary>
-        /// Undo history of names the user selected. Revert pops an entry and hands it to SetPreset
-        /// as an id, so this only round-trips when a preset's localized name equals its id.
+        /// Undo history of preset ids that user selections replaced. Revert pops an entry and hands
+        /// it to SetPreset.
         /// </summary>
         private Stack<string> previousSelectedPresets = new Stack<string>();
         private IPresetService presetService;
@@ -54,14 +54,19 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
                     }
 
 
+                    int previousIdx = presetNames.IndexOf(this.selectedEqPreset);
+
                     this.presetService?.SetPreset(presetIds[idx]);
 
                     this.selectedEqPreset = value;
 
                     GoogleAnalyticsTracker.Instance.SendEvent("MicEQ", "Preset Selection", this.selectedEqPreset, 0);
-                    // Only user selections are pushed. Changes reported by the service go through
+                    // Only user selections push the id they replace. Changes reported by the service go through
                     // OnPresetChanged, which sets the field directly and never grows the stack.
-                    this.previousSelectedPresets.Push(this.selectedEqPreset);
+                    if (previousIdx >= 0)
+                    {
+                        this.previousSelectedPresets.Push(this.presetIds[previousIdx]);
+                    }
 
                     this.RaisePropertyChanged<String>(() => this.SelectedEqPreset);
                     // The stack may have just become non-empty, so the Revert button must re-query
