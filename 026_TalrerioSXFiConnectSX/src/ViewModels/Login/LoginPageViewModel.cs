@@ -186,6 +186,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 InfoPages.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
                 InfoPages.RefreshUserName += RefreshUserName;
                 InfoPagesTabItem = new TabItem("resInfoLowerCase", InfoPages);
+                TabItemMapper["resInfoLowerCase"] = InfoPagesTabItem;
                 InfoPages.UpdatePage();
                 InfoPagesTabItem.Header = userName.ToUpper();
                 Tabs.Add(InfoPagesTabItem);
