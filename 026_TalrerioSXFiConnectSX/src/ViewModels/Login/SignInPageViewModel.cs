@@ -118,6 +118,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                         UserManager.Instance.RegistrationInfo.UpdateLoginWay(false);
 
                         //Get user ID from cloud
+                        await this.GetUserIDAsync();
                         this.InitializeUserIDTracking();
 
                         // The last argument is the event value: 1 on success, 0 on failure.
@@ -265,8 +266,6 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
         private void InitializeUserIDTracking()
         {
 
-            this.GetUserID();
-
             string SessionID = null;
             // No session ID is supplied, so only the user ID identifies the tracked user.
             var UsrCfg = new GoogleAnalyticsTracker.TrackerConfig(this.userID, SessionID);
@@ -284,6 +283,11 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
         }
 
         private async void GetUserID()
+        {
+            await this.GetUserIDAsync();
+        }
+
+        private async Task GetUserIDAsync()
         {
             //Restore access token and retrieve user informations with access token
             TalrerioAccount.Instance.Token = UserManager.Instance.RegistrationInfo.GetAccessToken();
