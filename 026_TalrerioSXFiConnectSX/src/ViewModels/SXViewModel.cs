@@ -237,9 +237,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels
             }
 
             bool needUpdateCurrMenuItem = false;
-            // Throws if nothing is currently selected, since CurrentMenuItemViewModel would be
-            // null.
-            if (CurrentMenuItemViewModel.Key == loginMenuItem.Key)
+            // Nothing to restore when no menu item is currently selected.
+            if (CurrentMenuItemViewModel != null && CurrentMenuItemViewModel.Key == loginMenuItem.Key)
             {
                 CurrentMenuItemViewModel = null;
                 needUpdateCurrMenuItem = true;
