@@ -163,6 +163,7 @@ namespace Talrerio.SXFiConnect.SX.Views.Lighting.ColorPicker
             Image.Opacity = val;
             changedInternally = true;
             SetValue(CircularColorPicker.ColorProperty, col);
+            changedInternally = false;
             // A point outside the radius is scaled onto the rim: with realMag 2 the offset is
             // halved.
             x = (x2 / Math.Max(realMag, 1) * size) + size;
@@ -254,6 +255,7 @@ namespace Talrerio.SXFiConnect.SX.Views.Lighting.ColorPicker
                 if (Saturation != value)
                 {
                     SetValue(CircularColorPicker.SaturationProperty, value);
+                    MoveToHueSaturation();
                     UpdateWithHSV();
                 }
             }
@@ -270,9 +272,17 @@ namespace Talrerio.SXFiConnect.SX.Views.Lighting.ColorPicker
                 if (Hue != value)
                 {
                     SetValue(CircularColorPicker.HueProperty, value);
+                    MoveToHueSaturation();
                     UpdateWithHSV();
                 }
             }
+        }
+
+        private void MoveToHueSaturation()
+        {
+            double size = Height / 2;
+            x = (Math.Cos(DegreeToRadian(Hue)) * Saturation * size) + size;
+            y = (Math.Sin(DegreeToRadian(Hue)) * Saturation * size) + size;
         }
 
 
