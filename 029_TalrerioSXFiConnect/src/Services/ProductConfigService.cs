@@ -153,7 +153,7 @@ namespace Talrerio.SXFiConnect.Services
                     return null;                    
                 }
             }
-            return CachedConfigList.Configs.FirstOrDefault(config => config.DeviceName.Equals(deviceName));
+            return CachedConfigList?.Configs.FirstOrDefault(config => config.DeviceName.Equals(deviceName));
         }
 
         private ProductConfigCollection GetOfflineConfigList()
