@@ -88,9 +88,8 @@ namespace Talrerio.SXFiConnect.Services
                             originalFileVersionInfo.FileVersion,
                             extractedFileVersionInfo.FileVersion);
 
-                        // The flag is reassigned for every existing DLL, so the last DLL compared
-                        // decides the value that is returned.
-                        overwriteAll = checkResult == VersionCheckResult.NEW;
+                        // The flag stays set once the package holds a newer copy of any existing DLL.
+                        overwriteAll = overwriteAll || checkResult == VersionCheckResult.NEW;
 
                         if (overwriteAll)
                         {
@@ -247,7 +246,7 @@ namespace Talrerio.SXFiConnect.Services
                 string extractFoler = new FileInfo($"{productsFolder}").FullName;
                 string backupFileName = $"{assemblyPath }.bkp";
                 zipFileName = $"{Path.Combine(extractFoler, deviceName)}.zip";
-                var isUpdateRequired = IsPackageUpdateRequired(config, deviceName, assemblyPath);
+                var isUpdateRequired = IsPackageUpdateRequired(config, strDeviceName, assemblyPath);
                 if (isUpdateRequired)
                 {
                     Logger.Info($"Update required, check app version {Assembly.GetExecutingAssembly().GetName().Version}");
@@ -269,13 +268,6 @@ namespace Talrerio.SXFiConnect.Services
                     // list. This only downloads if no download has happened yet this session.
                     config = await ProductConfigService.Instance.GetProductConfigAsync(deviceName, true);
 
-                    if (File.Exists(assemblyPath))
-                    {
-                        // The current DLL is moved to a ".bkp" file so it can be put back if
-                        // extraction fails.
-                        File.Move(assemblyPath, backupFileName);
-                    }
-
                     var download = await FileRetriever.RetrieveFile(config.UpdateURL, zipFileName);
                     // A package is extracted only when the download succeeded and the hash matches
                     // the config.
@@ -284,6 +276,16 @@ namespace Talrerio.SXFiConnect.Services
                     if (download && hashMatch)
                     {
                         Logger.Info("Download valid, extract package");
+                        if (File.Exists(assemblyPath))
+                        {
+                            if (File.Exists(backupFileName))
+                            {
+                                File.Delete(backupFileName);
+                            }
+                            // The current DLL is moved to a ".bkp" file so it can be put back if
+                            // extraction fails.
+                            File.Move(assemblyPath, backupFileName);
+                        }
                         try
                         {
                             ExtractProductPackage(extractFoler, zipFileName);
