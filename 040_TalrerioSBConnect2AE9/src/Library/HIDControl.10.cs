@@ -443,6 +443,10 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(ex.Message);
             }
+            finally
+            {
+                Marshal.FreeHGlobal(unmanagedPointer);
+            }
             return fResultOK;
         }
 
