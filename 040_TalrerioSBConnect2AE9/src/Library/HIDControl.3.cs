@@ -304,6 +304,8 @@ namespace Talrerio.SBConnect2.AE9.Library
 
             }
 
+            Marshal.FreeHGlobal(pPtr);
+
             // If the allocation failed, ret is still E_FAIL and the method returns false.
             return (ret == HRes.S_OK);
             
@@ -501,6 +503,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
             }
 
+            Marshal.FreeHGlobal(pPtr);
             return (ret == HRes.S_OK);
             
         }
@@ -712,6 +715,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
             }
 
+            Marshal.FreeHGlobal(pPtr);
             return (ret == HRes.S_OK);
             
         }
