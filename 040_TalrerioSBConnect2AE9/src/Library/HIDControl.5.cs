@@ -106,7 +106,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                     // The array is rebuilt for every group, but only row i is filled and read, so
                     // the other rows stay zeroed.
-                    CTHIDRpALibrary.CTColour[,] ledColours = new CTHIDRpALibrary.CTColour[nNumGroupedBtnIDsTotal, nNumColourLayers];
+                    CTHIDRpALibrary.CTColour[,] ledColours = new CTHIDRpALibrary.CTColour[nNumGroupedBtnIDsTotal, Math.Max(nNumColourLayers, 7)];
 
                     // With no colour list, the stored KBSolo or KBGroup0 fields give the colour.
                     // One layer uses the solo colour and 2 to 7 layers use the seven group
@@ -198,13 +198,18 @@ namespace Talrerio.SBConnect2.AE9.Library
                         APatternList[i],
                         (UInt32)nNumColourLayers, pArray_LedColourLayer, dwFlagsForNow);
 
+                    Marshal.FreeHGlobal(pArray_LedGrouping);
+                    pArray_LedGrouping = IntPtr.Zero;
+                    Marshal.FreeHGlobal(pArray_LedColourLayer);
+                    pArray_LedColourLayer = IntPtr.Zero;
+
                     // A failure stops the loop, so groups after it are never filled and the
                     // settings are not sent.
                     if (hResult != HRes.S_OK)
                         break;
                 }
 
-                // Only the buffers from the last loop pass are released here.
+                // Each loop pass releases its own buffers, so these calls release nothing further.
                 Marshal.FreeHGlobal(pArray_LedGrouping);
                 Marshal.FreeHGlobal(pArray_LedColourLayer);
 
@@ -220,6 +225,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                 HIDCtrl.DeallocateLedGroupingPatternAndColour(pStruct + 76, dwFlagsForNow);
             }
 
+            Marshal.FreeHGlobal(pStruct);
             return (hResult == HRes.S_OK);
         }
 
@@ -267,6 +273,8 @@ namespace Talrerio.SBConnect2.AE9.Library
             // The native call writes into the unmanaged copy, so the struct must be read back
             // before any field is used.
             getLedSettings = (CTHIDRpALibrary.GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(pStruct, typeof(CTHIDRpALibrary.GETGENERALCONTROLPARAM_GetLedV2Settings));
+            HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+            Marshal.FreeHGlobal(pStruct);
             nProfileMainID = getLedSettings.dwProfileIDMain;
             nProfileSubID = getLedSettings.dwProfileIDSub;
             nMainID = nProfileMainID;
@@ -316,6 +324,8 @@ namespace Talrerio.SBConnect2.AE9.Library
 
             getLedSettings = (CTHIDRpALibrary.GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(pStruct, typeof(CTHIDRpALibrary.GETGENERALCONTROLPARAM_GetLedV2Settings));
             ALightingOn = (getLedSettings.dwMasterLedState == (UInt32)CTHIDRpALibrary.CTMASTER_LED_State.CTMASTER_LED_State_On);
+            HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+            Marshal.FreeHGlobal(pStruct);
 
             bKeyboardOnOffAvailable = true;
 
@@ -359,6 +369,8 @@ namespace Talrerio.SBConnect2.AE9.Library
 
             getLedSettings = (CTHIDRpALibrary.GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(pStruct, typeof(CTHIDRpALibrary.GETGENERALCONTROLPARAM_GetLedV2Settings));
             bGlobalPatternMode = getLedSettings.fGlobalPatternMode;
+            HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+            Marshal.FreeHGlobal(pStruct);
             AIsGlobal = bGlobalPatternMode;
             return true;
         }
@@ -427,6 +439,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             getLedSettings.fIgnorePatternDirectionFlag = false;
             getLedSettings.fIgnoreColour = false;
             getLedSettings.patternLed = this.activeKBPattern;
+
+            HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+            Marshal.FreeHGlobal(pStruct);
 
             // The settings are marshalled into a new block, because the second request carries the
             // updated fields.
@@ -513,14 +528,15 @@ namespace Talrerio.SBConnect2.AE9.Library
                             }
 
                         }
+                        Marshal.FreeHGlobal(pStruct1);
                     }
-
-                    HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
                 }
                 else
                 {
                     Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
                 }
+                HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                Marshal.FreeHGlobal(pStruct);
 
             }
             catch (Exception ex)
@@ -594,6 +610,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             getLedSettings.fIgnorePatternDirectionFlag = false;
             getLedSettings.fIgnoreColour = false;
             getLedSettings.patternLed = activeKBPattern;
+
+            HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+            Marshal.FreeHGlobal(pStruct);
 
             pStruct = Marshal.AllocHGlobal(Marshal.SizeOf(getLedSettings));
             Marshal.StructureToPtr(getLedSettings, pStruct, false);
@@ -670,14 +689,15 @@ namespace Talrerio.SBConnect2.AE9.Library
                             }
 
                         }
+                        Marshal.FreeHGlobal(pStruct1);
                     }
-
-                    HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
                 }
                 else
                 {
                     Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
                 }
+                HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                Marshal.FreeHGlobal(pStruct);
 
             }
             catch (Exception ex)
