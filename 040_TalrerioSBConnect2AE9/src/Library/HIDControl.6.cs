@@ -49,7 +49,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             }
 
             // On failure the colour structure set up above is released before returning. On
-            // success it is released only after the second pass.
+            // success it is released before the second block replaces this one.
             if (result != HRes.S_OK)
             {
                 //release the ColourStructure
@@ -85,6 +85,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 // return the speed, direction and colours of that pattern.
                 LedSetting.patternLed = LedSetting.activeGlobalLedPattern;
 
+                HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, reserved);
+                Marshal.FreeHGlobal(LedSettingsPtr);
                 LedSettingsPtr = Marshal.AllocHGlobal(Marshal.SizeOf(LedSetting));
                 Marshal.StructureToPtr(LedSetting, LedSettingsPtr, false);
 
@@ -268,6 +270,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 // Requests the settings of the pattern found in the first pass.
                 LedSetting.patternLed = LedSetting.activeGlobalLedPattern;
 
+                HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, ResetReserved);
+                Marshal.FreeHGlobal(LedSettingsPtr);
                 LedSettingsPtr = Marshal.AllocHGlobal(Marshal.SizeOf(LedSetting));
                 Marshal.StructureToPtr(LedSetting, LedSettingsPtr, false);
 
@@ -341,8 +345,6 @@ namespace Talrerio.SBConnect2.AE9.Library
                             }
                         }
 
-                        //release the ColourStructure
-                        HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, ResetReserved);
                     }
                     else
                     {
@@ -353,6 +355,12 @@ namespace Talrerio.SBConnect2.AE9.Library
                 {
                     Util.PrintDebug(ex.Message);
                     return (false);
+                }
+                finally
+                {
+                    //release the ColourStructure
+                    HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, ResetReserved);
+                    Marshal.FreeHGlobal(LedSettingsPtr);
                 }
             }
 
@@ -844,6 +852,8 @@ namespace Talrerio.SBConnect2.AE9.Library
 
             if (result == HRes.S_OK)
             {
+                LedSetting = (CTHIDRpALibrary.GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(LedSettingsPtr, typeof(CTHIDRpALibrary.GETGENERALCONTROLPARAM_GetLedV2Settings));
+
                 //The number of LED groups
                 UInt32 nNumLEDGroup = 0;
 
@@ -862,8 +872,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                     result = HIDCtrl.RetrieveNumLedV2InGroupFromColourStructure(LedSettingsPtr + 76, lgcount, ref nNumLED, reserved);
 
                     // nLed is shared across the loop. After it finishes, only the ID of the
-                    // group's last LED remains, and that ID is what the callback receives for
-                    // every layer.
+                    // group's last LED remains; each LED's ID is read again when the layers
+                    // are reported.
                     UInt32 nLed = 0;
                     for (UInt32 index = 0; index < nNumLED; index++)
                     {
@@ -891,8 +901,12 @@ namespace Talrerio.SBConnect2.AE9.Library
                         {
                             // The callback is given the timing in milliseconds, while the preset
                             // readers use cycles per minute.
-                            CBKeyboardPerKeyInfo((CTHIDRpALibrary.CTKEYBOARD_LEDIndex)nLed, nGroupPattern, colourLayerHid,
-                                                                        LedSetting.dwPeriodicTimeInMilliseconds);
+                            for (UInt32 index = 0; index < nNumLED; index++)
+                            {
+                                HIDCtrl.RetrieveLedV2IDFromColourStructure(LedSettingsPtr + 76, lgcount, index, ref nLed, reserved);
+                                CBKeyboardPerKeyInfo((CTHIDRpALibrary.CTKEYBOARD_LEDIndex)nLed, nGroupPattern, colourLayerHid,
+                                                                            LedSetting.dwPeriodicTimeInMilliseconds);
+                            }
                         }
                     }
                 }
