@@ -53,12 +53,15 @@ namespace Talrerio.SBConnect2.AE9.Library
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
+                this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+                Marshal.FreeHGlobal(pLedInfo);
                 return false;
             }
-            // Only a successful query reaches the retrievals and the release. Otherwise the
-            // failure is logged and false is returned.
+            // Only a successful query reaches the retrievals. Otherwise the failure is logged and
+            // false is returned.
             if (nRet == HRes.S_OK)
             {
+                pLedV2Settings = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(pLedInfo, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
                 uint nNumLedV2Groups = 0;
                 nRet = this.HIDCtrl.RetrieveNumLedV2GroupsFromColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ref nNumLedV2Groups, ProfileID);
 
@@ -100,6 +103,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                             nRet = this.HIDCtrl.RetrieveLedV2ColourFromColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), nButtonID, z, Col, ProfileID);
 
                             ledColourGet = (CTColour)Marshal.PtrToStructure(Col, typeof(CTColour));
+                            Marshal.FreeHGlobal(Col);
 
                             if (CBKeyboardPerKeyInfo != null)
                             {
@@ -112,16 +116,19 @@ namespace Talrerio.SBConnect2.AE9.Library
                     catch (Exception ex)
                     {
                         Util.PrintDebug(ex.Message);
+                        this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+                        Marshal.FreeHGlobal(pLedInfo);
                         return false;
                     }
                 }
-                //only release when the pointer is from HIDCtrl.InitialiseLedV2ColourStructure
-                this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
             }
             else
             {
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
+            //only release when the pointer is from HIDCtrl.InitialiseLedV2ColourStructure
+            this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+            Marshal.FreeHGlobal(pLedInfo);
 
             // The result reflects only the last library call made: the colour retrieval of the
             // last layer of the last key, or the failed query when the else branch ran.
@@ -171,6 +178,8 @@ namespace Talrerio.SBConnect2.AE9.Library
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
+                this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+                Marshal.FreeHGlobal(pLedInfo);
                 return false;
             }
             if (nRet == HRes.S_OK)
@@ -222,6 +231,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                                 Marshal.StructureToPtr(ledColourGet, Col, false);
                                 nRet = this.HIDCtrl.RetrieveLedV2ColourFromColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), nButtonID, z, Col, ProfileID);
                                 ledColourGet = (CTColour)Marshal.PtrToStructure(Col, typeof(CTColour));
+                                Marshal.FreeHGlobal(Col);
 
                                 // The UI callback runs only when bSimulateOnUI is true and a
                                 // callback is set. The colour list is filled either way.
@@ -250,16 +260,19 @@ namespace Talrerio.SBConnect2.AE9.Library
                     catch (Exception ex)
                     {
                         Util.PrintDebug(ex.Message);
+                        this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+                        Marshal.FreeHGlobal(pLedInfo);
                         return false;
                     }
                 }
-                //only release when the pointer is from HIDCtrl.InitialiseLedV2ColourStructure
-                this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
             }
             else
             {
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
+            //only release when the pointer is from HIDCtrl.InitialiseLedV2ColourStructure
+            this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+            Marshal.FreeHGlobal(pLedInfo);
 
 
             // As in the overload above, only the last library call decides the result, so earlier
@@ -329,6 +342,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                     // The second query asks only for the pattern and periodic time of the pattern
                     // just read, with colour and direction ignored.
                     pLedV2Settings.patternLed = ePattern;
+                    this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+                    Marshal.FreeHGlobal(pLedInfo);
                     // pLedInfo is reassigned to a second block here, so every later call,
                     // including the release below, works on this second block and its own colour
                     // structure, not the first one.
@@ -342,13 +357,14 @@ namespace Talrerio.SBConnect2.AE9.Library
                     // The value is copied as is, with no unit conversion.
                     nTimingBPS = pLedV2Settings.dwPeriodicTimeInCyclesPerMinute;
                 }
-                //only release when the pointer is from HIDCtrl.InitialiseLedV2ColourStructure, not when the pointer from Marshal.AllocHGlobal
-                this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
             }
             else
             {
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
+            //only release when the pointer is from HIDCtrl.InitialiseLedV2ColourStructure, not when the pointer from Marshal.AllocHGlobal
+            this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+            Marshal.FreeHGlobal(pLedInfo);
             // The result comes from the second settings query inside the loop, or from the first
             // query when it failed.
             if (nRet == HRes.S_OK)
@@ -387,6 +403,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 catch (Exception ex)
                 {
                     Util.PrintDebug(ex.Message);
+                    this.HIDCtrl.ReleaseLedColourStructure(getColourInfo, ProfileID);
+                    Marshal.FreeHGlobal(getColourInfo);
                     return false;
                 }
                 if (nRet == HRes.S_OK)
@@ -481,8 +499,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                             }
 
                         }
+                        Marshal.FreeHGlobal(Col);
                     }
                 }
+                this.HIDCtrl.ReleaseLedColourStructure(getColourInfo, ProfileID);
             }
             else
             {
@@ -490,6 +510,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                 // false.
                 nRet = HRes.E_FAIL;
             }
+            Marshal.FreeHGlobal(getColourInfo);
             // With a successful count of zero groups, the method returns true without changing any
             // group field.
             if (nRet == HRes.S_OK)
@@ -532,6 +553,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 catch (Exception ex)
                 {
                     Util.PrintDebug(ex.Message);
+                    this.HIDCtrl.ReleaseLedColourStructure(getColourInfo, ProfileID);
+                    Marshal.FreeHGlobal(getColourInfo);
                     return false;
                 }
                 if (nRet == HRes.S_OK)
@@ -622,13 +645,16 @@ namespace Talrerio.SBConnect2.AE9.Library
                             }
 
                         }
+                        Marshal.FreeHGlobal(Col);
                     }
                 }
+                this.HIDCtrl.ReleaseLedColourStructure(getColourInfo, ProfileID);
             }
             else
             {
                 nRet = HRes.E_FAIL;
             }
+            Marshal.FreeHGlobal(getColourInfo);
             if (nRet == HRes.S_OK)
             {
                 return true;
