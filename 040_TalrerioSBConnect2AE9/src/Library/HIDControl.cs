@@ -741,6 +741,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(e.Message);
             }
+            Marshal.FreeHGlobal(pGetLEDPatternCtrl);
             // If the query fails, this returns the pattern field of the freshly constructed struct
             // rather than a device value.
             return Convert.ToInt32(GetLEDPatternCtrl.patternLed_);
@@ -776,6 +777,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(e.Message);
             }
+            Marshal.FreeHGlobal(pSetLEDPatternCtrl);
 
         }
 
@@ -808,6 +810,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(pGetLEDPatternRter);
+            }
         }
 
         public bool GetCurrentActiveLEDPatternTiming(CTHIDRpALibrary.CTLED_Pattern AName, ref UInt32 Timing)
@@ -837,6 +843,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(pGetLEDPatternTimer);
+            }
         }
 
         public bool SetCurrentActiveLEDPatternTiming(CTHIDRpALibrary.CTLED_Pattern AName, UInt32 Timing)
@@ -860,6 +870,10 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(e.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pSetLEDPatternTimer);
             }
         }
 
@@ -891,6 +905,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                 Util.PrintDebug(e.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(pGetLEDPatternTiming);
+            }
         }
 
         public bool SetCurrentActiveLEDPatternDirection(CTHIDRpALibrary.CTLED_Pattern AName, CTHIDRpALibrary.CTLED_PatternDirectionFlag DirectionFlag, CTHIDRpALibrary.CTLED_PatternDirection Direction)
@@ -915,6 +933,10 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(e.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pSetLEDPatternTiming);
             }
         }
         /// <summary>
