@@ -438,7 +438,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                 var loginMenuItemIsCurrent = false;
                 // Compares by key, because the current item may be a different object with the
                 // same key.
-                if (((HeaderItem)CurrentMenuItemViewModel).Key == ((HeaderItem)loginMenuItem).Key)
+                if (CurrentMenuItemViewModel != null && ((HeaderItem)CurrentMenuItemViewModel).Key == ((HeaderItem)loginMenuItem).Key)
                 {
                     CurrentMenuItemViewModel = null;
                     loginMenuItemIsCurrent = true;
@@ -504,29 +504,30 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
 
         private void UpdateVoiceSettingsPage()
         {
-            if (voicePage != null)
+            var page = voicePage;
+            if (page != null)
             {
                 // A running microphone test is stopped before the pages are rebuilt.
-                if (voicePage.microphoneViewModel.IsVoiceTesting)
+                if (page.microphoneViewModel.IsVoiceTesting)
                 {
-                    voicePage.microphoneViewModel.StopTest();
+                    page.microphoneViewModel.StopTest();
                 }
                 // Detaches before InitPages and attaches again at the end, so the handler is never
                 // attached twice to the same more view model.
-                voicePage.moreViewModel.ProductPageNavigatingEventHandler -= OnPageNavigatingEventHandler;
-                voicePage.InitPages();
+                page.moreViewModel.ProductPageNavigatingEventHandler -= OnPageNavigatingEventHandler;
+                page.InitPages();
             }
             else
             {
-                voicePage = new VoiceSettingsPageViewModel(device);
+                page = voicePage = new VoiceSettingsPageViewModel(device);
             }
             // Menu collections are changed on the dispatcher of the thread that built this view
             // model, because device events can arrive on other threads.
             mainThreadDispatcher.BeginInvoke((Action)(() =>
             {
-                if (!voicePage.IsPageAvailable)
+                if (!page.IsPageAvailable)
                 {
-                    voicePage.CleanUpMultiplexInputViewModels();
+                    page.CleanUpMultiplexInputViewModels();
                     if (MenuItemViewModels.Contains(voiceMenuItem))
                     {
                         voicePage = null;
@@ -539,19 +540,19 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                     // Puts the item back in its position from menuItemList. If that position is
                     // past the end of the list, it is added at the end.
                     MenuItemViewModels.Insert(Math.Min(menuItemList.IndexOf(voiceMenuItem.TitleKey), MenuItemViewModels.Count), voiceMenuItem);
-                    menuItemToPageDict[voiceMenuItem] = voicePage;
+                    menuItemToPageDict[voiceMenuItem] = page;
                 }
                 // If the current menu item was removed, falls back to the first SBX entry. Nothing
                 // changes when there is no SBX entry.
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count>0)
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count>0)
                 {
                     CurrentMenuItemViewModel = SBXMenuItemViewModels[0];
                     CurrentPage = menuItemToPageDict[CurrentMenuItemViewModel];
                 }
             }));
-            // Runs before the queued dispatcher work, so it still sees the voice page even if that
-            // work later clears it.
-            voicePage.moreViewModel.ProductPageNavigatingEventHandler += OnPageNavigatingEventHandler;
+            // Uses the local copy, so it still sees the voice page even if the queued dispatcher
+            // work clears the field first.
+            page.moreViewModel.ProductPageNavigatingEventHandler += OnPageNavigatingEventHandler;
         }
 
         private void UpdateEncoderPage()
@@ -584,7 +585,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                     menuItemToPageDict[encoderMenuItem] = encoderPage;
                 }
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count > 0)
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count > 0)
                 {
                     CurrentMenuItemViewModel = SBXMenuItemViewModels[0];
                     CurrentPage = menuItemToPageDict[CurrentMenuItemViewModel];
