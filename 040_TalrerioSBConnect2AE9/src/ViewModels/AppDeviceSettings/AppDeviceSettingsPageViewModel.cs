@@ -45,6 +45,8 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings
             appSettingsPageViewModel = new CMDCloudUpdateSettingsPageViewModel(device, product);
             appSettingsPageViewModel.Initialize();
             deviceSettingsViewModel = new DeviceSettingsPageViewModel(device, device.DeviceName);
+            appSettingsPageViewModel.UpdateAvailableHandler += SettingsPageViewModel_UpdateAvailableHandler;
+            deviceSettingsViewModel.UpdateAvailableHandler += DeviceSettingsViewModel_UpdateAvailableHandler;
             if (Tabs.Count > 0)
             {
                 SelectedTab = Tabs[0];
@@ -85,7 +87,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings
             // happen on the UI thread.
             mainThreadDispatcher.BeginInvoke(new Action(() =>
             {
-                bool isAvailable = Tabs.Count > 0;
+                bool isAvailable = AddTabs() > 0;
                 if (IsPageAvailable != isAvailable)
                 {
                     IsPageAvailable = isAvailable;
