@@ -244,6 +244,8 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Audio
                 spConfig = allSupportedSpkHpConfigs.FindAll(c => c.SpeakerChannelMask == spConfig.SpeakerChannelMask
                     && (c.SpeakerMode == SpeakerMode.DEVICE_SPEAKER_MODE_DIRECT_SPEAKER_HDR ||
                     c.SpeakerMode == SpeakerMode.DEVICE_SPEAKER_MODE_DIRECT_SPEAKER)).FirstOrDefault();
+                if (spConfig == null)
+                    return;
             }
 
             // Additional physical layouts, and 0x3F outside direct mode, go to the driver as
