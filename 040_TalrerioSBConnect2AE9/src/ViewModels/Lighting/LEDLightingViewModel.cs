@@ -360,7 +360,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
 
         /// <summary>
         /// Connects one controller for the card's own LEDs and one for the external strip. The page
-        /// is marked unavailable, and setup stops, when neither opens. Profiles are loaded before
+        /// is marked unavailable, and setup stops, when either fails to open. Profiles are loaded before
         /// the first device read because UpdateProfileSelection matches against them.
         /// </summary>
         public LEDLightingViewModel(Device device) : base(device)
@@ -394,13 +394,21 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                     hidCtrl_External = Connect_HID(LedInfoFlag_External, UInt32.Parse(CheckTextBox));
                 }
 
-                if (hidCtrl_Internal != null || hidCtrl_External != null)
+                if (hidCtrl_Internal != null && hidCtrl_External != null)
                 {
                     IsPageAvailable = true;
                 }
                 else
                 {
                     IsPageAvailable = false;
+                    if (hidCtrl_Internal != null)
+                    {
+                        hidCtrl_Internal = Disconnect_HID(hidCtrl_Internal);
+                    }
+                    if (hidCtrl_External != null)
+                    {
+                        hidCtrl_External = Disconnect_HID(hidCtrl_External);
+                    }
                     return;
                 }
 
@@ -608,8 +616,9 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         }
 
         /// <summary>
-        /// Releases the controllers once the device has no endpoints. Availability then follows
-        /// whether any endpoints remain.
+        /// Releases the controllers once the device has no endpoints, and reopens them when
+        /// endpoints return. Availability then follows whether endpoints remain and both
+        /// controllers are open.
         /// </summary>
         protected override void OnSelectedEndpointsChanged(DeviceEvent deviceEvent)
         {
@@ -620,9 +629,40 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 {
                     CloseLighting();
                 }
-                IsPageAvailable = device != null && device.DeviceEndpoints != null && device.DeviceEndpoints.Count > 0;
+                else if (hidCtrl_Internal == null && hidCtrl_External == null && ColorSections != null)
+                {
+                    // The first read rebuilds ColorSections, so it runs on the UI thread like the
+                    // constructor's.
+                    Application.Current.Dispatcher.Invoke(ReconnectLighting);
+                }
+                IsPageAvailable = device != null && device.DeviceEndpoints != null && device.DeviceEndpoints.Count > 0
+                    && hidCtrl_Internal != null && hidCtrl_External != null;
                 Logger.Debug("LEDLightingViewModel OnSelectedEndpointsChanged done");
             }
+        }
+
+        private void ReconnectLighting()
+        {
+            hidCtrl_Internal = Connect_HID(LedInfoFlag_Internal, TotalNumLeds_Internal);
+            hidCtrl_External = Connect_HID(LedInfoFlag_External, UInt32.Parse(CheckTextBox));
+            if (hidCtrl_Internal == null || hidCtrl_External == null)
+            {
+                if (hidCtrl_Internal != null)
+                {
+                    hidCtrl_Internal = Disconnect_HID(hidCtrl_Internal);
+                }
+                if (hidCtrl_External != null)
+                {
+                    hidCtrl_External = Disconnect_HID(hidCtrl_External);
+                }
+                return;
+            }
+            hidCtrl_Internal.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
+            hidCtrl_External.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
+            bool tmp = bUpdateUI;
+            bUpdateUI = true;
+            InitializeHIDControls();
+            bUpdateUI = tmp;
         }
 
         public void CheckingOnOFFForBothLED()
@@ -2104,7 +2144,12 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             if (e.Key == Key.Return)
             {
                 uint value = LoadLastSavedExternalLEDCount(device.DeviceName);
-                if ((uint)(UInt32.Parse(CheckTextBox)) != value)
+                uint typed;
+                if (!UInt32.TryParse(CheckTextBox, out typed))
+                {
+                    CheckTextBox = value.ToString();
+                }
+                else if (typed != value)
                 {
                     ChangeNumberofExternalLED();
                 }
@@ -2112,13 +2157,18 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         }
 
         /// <summary>
-        /// Losing focus applies the count the same way as Enter; the text must parse as an unsigned
-        /// integer.
+        /// Losing focus applies the count the same way as Enter; text that does not parse as an
+        /// unsigned integer is replaced by the saved count.
         /// </summary>
         private void text_LostFocus(object parameter)
         {
-            uint currentNum = ((uint)(UInt32.Parse(CheckTextBox)));
+            uint currentNum;
             uint savedNum = LoadLastSavedExternalLEDCount(device.DeviceName);
+            if (!UInt32.TryParse(CheckTextBox, out currentNum))
+            {
+                CheckTextBox = savedNum.ToString();
+                return;
+            }
 
             if (currentNum != savedNum)
             {
@@ -2866,8 +2916,17 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             UInt32 nMainID = 0; UInt32 nSubID = 0;
             hidCtrl_External.GetCurrentKeyboardProfileID(ref nMainID, ref nSubID);
 
+            hidCtrl_External.SetCBFnLEDV2ProfileParam_Unregister(UpdateProfileSelection);
             Disconnect_HID(hidCtrl_External);
             hidCtrl_External = Connect_HID(LedInfoFlag_External, (uint)(UInt32.Parse(CheckTextBox)));
+            if (hidCtrl_External == null)
+            {
+                CloseLighting();
+                IsPageAvailable = false;
+                bUpdateUI = tmp;
+                return;
+            }
+            hidCtrl_External.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
 
             // May be null when the previous profile is no longer in the external list.
             LEDPresetInfo presetInfoExternal = listExternalLEDProfiles.FirstOrDefault(e => e.PresetID == nMainID.ToString()
