@@ -259,7 +259,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Voice
             {
                 // Availability is taken from whether any tabs exist, and the parent is notified
                 // only when it actually flips.
-                bool isPageAvailableCurrently = Tabs.Count > 0;
+                bool isPageAvailableCurrently = AddTabs() > 0;
                 if (IsPageAvailable != isPageAvailableCurrently)
                 {
                     IsPageAvailable = isPageAvailableCurrently;
