@@ -238,9 +238,10 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Login
             // runs before the connection check.
             DateTime? dob = DateTime.Parse(Utility.FormatDateofBirth(selectedMonth, selectedYear, months));
 
-            // The country is always reset to empty here, so the region below is always built from
-            // the converter's result for an empty name.
-            selectedCountry = "";
+            // The selected country, which starts as the stored one, is sent; with none the stored
+            // country or the current region is used.
+            if (string.IsNullOrEmpty(selectedCountry))
+                selectedCountry = StrRegion;
 
             if (NetWorkConnectivity.IsNetWorkConnected())
             {
