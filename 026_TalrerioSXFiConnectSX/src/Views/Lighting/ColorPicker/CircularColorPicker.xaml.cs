@@ -140,13 +140,13 @@ namespace Talrerio.SXFiConnect.SX.Views.Lighting.ColorPicker
                 magnitude = Math.Sqrt(Math.Pow(x2, 2) + Math.Pow(y2, 2));
             }
             double realMag = magnitude;
-            // Saturation is capped at 1 outside the circle, and realMag is kept to pull the marker
-            // back onto the rim.
+            // Saturation is capped at 1 outside the circle, and realMag is kept to find the angle
+            // and to pull the marker back onto the rim.
             magnitude = Math.Min(1, magnitude);
-            // At the exact center, magnitude is 0 and the vector stays (0, 0). Acos then gives 90
+            // At the exact center, realMag is 0 and the vector stays (0, 0). Acos then gives 90
             // degrees, but saturation is 0 there anyway.
-            double xn = magnitude > 0 ? x2 * (1 / magnitude) : x2;
-            double yn = magnitude > 0 ? y2 * (1 / magnitude) : y2;
+            double xn = realMag > 0 ? x2 * (1 / realMag) : x2;
+            double yn = realMag > 0 ? y2 * (1 / realMag) : y2;
             double angle = RadianToDegree(Math.Acos(xn));
             // Acos covers only 0 to 180, so points above the center (negative screen y) are
             // reflected: xn -0.707, yn -0.707 goes from 135 to 225 degrees.
