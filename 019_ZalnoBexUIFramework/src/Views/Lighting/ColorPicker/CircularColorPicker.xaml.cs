@@ -249,6 +249,7 @@ namespace ZalnoBex.UI.Framework.Views.Lighting.ColorPicker
                 if (Saturation != value)
                 {
                     SetValue(SaturationProperty, value);
+                    MoveToHueSaturation();
                     UpdateWithHSV(false);
                 }
             }
@@ -262,9 +263,17 @@ namespace ZalnoBex.UI.Framework.Views.Lighting.ColorPicker
                 if (Hue != value)
                 {
                     SetValue(HueProperty, value);
+                    MoveToHueSaturation();
                     UpdateWithHSV(false);
                 }
             }
+        }
+
+        private void MoveToHueSaturation()
+        {
+            var c = Height/2.0;
+            x = Math.Cos(DegreeToRadian(Hue)) * Saturation * c + c;
+            y = Math.Sin(DegreeToRadian(Hue)) * Saturation * c + c;
         }
 
         private static void PropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
