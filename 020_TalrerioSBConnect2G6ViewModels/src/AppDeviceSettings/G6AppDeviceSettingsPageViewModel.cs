@@ -103,7 +103,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.AppDeviceSettings
         {
             this.mainThreadDispatcher.BeginInvoke(new Action(() =>
             {
-                bool isPageAvailable = (this.Tabs.Count > 0);
+                bool isPageAvailable = (AddTabs() > 0);
 
                 if (this.IsPageAvailable != isPageAvailable)
                 {
