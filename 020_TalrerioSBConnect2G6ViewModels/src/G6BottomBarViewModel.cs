@@ -209,6 +209,8 @@ namespace Talrerio.SBConnect2.G6.ViewModels
                 spkChannelMask = 3;
             }
             var speakerConfig = supportedSpeakerConfigs.FirstOrDefault(c => c.SpeakerChannelMask == spkChannelMask);
+            if (speakerConfig == null)
+                return;
             aggregatedSpeakerConfigFeature.SetSpeakerConfig(speakerConfig);
         }
 
@@ -227,6 +229,8 @@ namespace Talrerio.SBConnect2.G6.ViewModels
                 spkChannelMask = 3;
             }
             var speakerConfig = supportedSpeakerConfigs.FirstOrDefault(c => c.SpeakerChannelMask == spkChannelMask);
+            if (speakerConfig == null)
+                return;
             aggregatedSpeakerConfigFeature.SetSpeakerConfig(speakerConfig);
         }
 
