@@ -106,6 +106,14 @@ namespace Talrerio.SXFiConnect.Tests
         }
 
         [Fact]
+        public async Task GetProductConfigAsync_BrokenDownloadAndNoSavedList_GivesNull()
+        {
+            service.FileRetriever = new TextFileRetriever("{ not json");
+
+            Assert.Null(await service.GetProductConfigAsync("Dev1"));
+        }
+
+        [Fact]
         public async Task GetProductConfigAsync_RefreshesAListOlderThanTheUpdateCycle()
         {
             Save(List(DateTime.Now.AddDays(-ProductConfigService.DAYS_UPDATE_CYCLE - 1), Entry("Dev1", "2.1")));
