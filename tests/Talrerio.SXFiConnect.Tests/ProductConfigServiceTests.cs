@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Talrerio.Platform.Network;
 using Talrerio.SXFiConnect.DeviceLibrary;
@@ -24,6 +26,19 @@ namespace Talrerio.SXFiConnect.Tests
             Uris.Add(uri);
             if (text == null) throw new WebException("offline");
             File.WriteAllText(fileDest, text);
+            return Task.FromResult(true);
+        }
+    }
+
+    /// <summary>Writes fixed bytes as the downloaded file.</summary>
+    public class BytesFileRetriever : IFileRetriever
+    {
+        private readonly byte[] bytes;
+        public BytesFileRetriever(byte[] bytes) { this.bytes = bytes; }
+
+        public Task<bool> RetrieveFile(string uri, string fileDest)
+        {
+            File.WriteAllBytes(fileDest, bytes);
             return Task.FromResult(true);
         }
     }
@@ -168,6 +183,66 @@ namespace Talrerio.SXFiConnect.Tests
             Assert.Contains("Validation failed", ex.Message);
             Assert.Equal(new[] { "http://127.0.0.1/SXFiTestDev.zip" }, retriever.Uris);
             Assert.False(File.Exists(Path.Combine(DeploymentUtils.GetProductsFolder(), "SXFiTestDev.zip")));
+        }
+    }
+
+    /// <summary>
+    /// Updating an installed module that is older than the listed one. This assembly, copied to the
+    /// module's path, stands for the installed module (file version 0.9).
+    /// </summary>
+    [Collection("ProductConfigService")]
+    public class ProductPackageUpdateTests : IDisposable
+    {
+        private readonly string module = new FileInfo(DeploymentUtils.GetProductFolder("SXFiTestDev") + "\\SXFiTestDev.dll").FullName;
+        private readonly ProductViewModelConfig config = new ProductViewModelConfig("SXFiTestDev", "SXFiTestDev", "1.0.0.0", "SXFiTestDev.VM", "http://127.0.0.1/p.zip", "00");
+
+        public ProductPackageUpdateTests()
+        {
+            ProductConfigServiceTests.Reset();
+            Directory.CreateDirectory(DeploymentUtils.GetProductsFolder());
+            File.Copy(typeof(ProductPackageUpdateTests).Assembly.Location, module, true);
+        }
+
+        public void Dispose()
+        {
+            ProductConfigServiceTests.Reset();
+            File.Delete(module);
+            File.Delete(module + ".bkp");
+        }
+
+        private static void ListModule(string hash) =>
+            ProductConfigService.Instance.FileRetriever = new TextFileRetriever(ProductConfigServiceTests.List(DateTime.Now, ProductConfigServiceTests.Entry("SXFiTestDev", "1.0.0.0").Replace("ab cd", hash)));
+
+        [Fact]
+        public async Task CheckAndUpdateProductPackage_PackageFailingValidation_LeavesTheInstalledModuleInPlace()
+        {
+            byte[] installed = File.ReadAllBytes(module);
+            ListModule("ab cd");
+            ProductPackageManager.Instance.FileRetriever = new TextFileRetriever("not the package");
+
+            await Assert.ThrowsAsync<WebException>(() => ProductPackageManager.Instance.CheckAndUpdateProductPackage(config));
+
+            Assert.Equal(installed, File.ReadAllBytes(module));
+        }
+
+        [Fact]
+        public async Task CheckAndUpdateProductPackage_BackupLeftByAnEarlierUpdate_DoesNotBlockTheNext()
+        {
+            // An earlier update that had to wait for a restart left its backup behind.
+            File.WriteAllText(module + ".bkp", "earlier module");
+            var package = new MemoryStream();
+            using (var zip = new ZipArchive(package, ZipArchiveMode.Create, true))
+            using (var writer = new StreamWriter(zip.CreateEntry(module.Substring(new FileInfo(DeploymentUtils.GetProductsFolder()).FullName.Length + 1)).Open()))
+            {
+                writer.Write("new module");
+            }
+            ListModule(BitConverter.ToString(MD5.Create().ComputeHash(package.ToArray())).Replace("-", " "));
+            ProductPackageManager.Instance.FileRetriever = new BytesFileRetriever(package.ToArray());
+
+            Assert.True(await ProductPackageManager.Instance.CheckAndUpdateProductPackage(config));
+
+            Assert.Equal("new module", File.ReadAllText(module));
+            Assert.False(File.Exists(module + ".bkp"));
         }
     }
 }
