@@ -212,6 +212,9 @@ namespace ZalnoBex.UI.Framework.Services.Products
                         // validation leaves it in place. The rollback below restores it if
                         // extraction fails.
                         if (FileUtil.FileExists(assemblyPath)) {
+                            if (FileUtil.FileExists(backupFileName)) {
+                                FileUtil.FileDelete(backupFileName);
+                            }
                             FileUtil.FileMove(assemblyPath, backupFileName);
                         }
                         try {
