@@ -4,6 +4,7 @@ using System.Net;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using RestSharp;
 using SuperXFiCloudServer;
 using Talrerio.SuperXFi.CloudSDK;
 using Talrerio.SuperXFi.CloudSDK.Client;
@@ -47,6 +48,12 @@ namespace Talrerio.SuperXFi.CloudSDK.Tests
             Assert.Equal(HttpStatusCode.Unauthorized, wrong.StatusCode);
             var twice = await Assert.ThrowsAsync<CloudSDKRequestException>(SignUp);
             Assert.Equal(HttpStatusCode.Conflict, twice.StatusCode);
+        }
+
+        [Fact]
+        public void NoContentIsASuccess()
+        {
+            new ManagementBase("app-1", false, 0).ThrowIfError(new RestResponse { ResponseStatus = ResponseStatus.Completed, StatusCode = HttpStatusCode.NoContent });
         }
 
         [Fact]
