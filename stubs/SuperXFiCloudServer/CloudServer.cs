@@ -1,12 +1,14 @@
 // Stand-in for the SuperXFi cloud service, which cannot be had: a small HttpListener server on
 // 127.0.0.1 answering the paths the SDK's CloudServices call, from the data it is given.
 // Started by itself (SuperXFiCloudServer.exe <port>) it begins with no users: sign up with POST /v1/users.
+// Its QR login websocket (the "qrlogin" url) sends each client the QrLoginMessages, then closes.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -24,6 +26,7 @@ namespace SuperXFiCloudServer
     public class CloudServer : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
+        readonly TcpListener qrLogin = new TcpListener(IPAddress.Loopback, 0);
         readonly Dictionary<string, string> passwords = new Dictionary<string, string>(), tokens = new Dictionary<string, string>();
         readonly Dictionary<string, Dictionary<string, JObject>> userAppData = new Dictionary<string, Dictionary<string, JObject>>();
 
@@ -39,6 +42,9 @@ namespace SuperXFiCloudServer
         /// <summary>Binary downloads by path below the gateway, e.g. "firmwares/{id}" or "headphones/hpid/{id}/{comp}/{type}".</summary>
         public readonly Dictionary<string, Blob> Files = new Dictionary<string, Blob>();
         public long MaxAppDataSize = 65536;
+        /// <summary>Text messages the QR login websocket sends each client before it closes.</summary>
+        public readonly List<string> QrLoginMessages = new List<string>();
+        public string QrLoginUrl { get; }
 
         public CloudServer(string appId) : this(0, appId) { }
 
@@ -54,9 +60,46 @@ namespace SuperXFiCloudServer
             listener.Start();
             BaseUrl = $"http://127.0.0.1:{port}/v1";
             new Thread(Serve) { IsBackground = true }.Start();
+            qrLogin.Start();
+            QrLoginUrl = $"ws://127.0.0.1:{((IPEndPoint)qrLogin.LocalEndpoint).Port}/qrlogin";
+            new Thread(ServeQrLogin) { IsBackground = true }.Start();
         }
 
-        public void Dispose() => listener.Close();
+        public void Dispose()
+        {
+            listener.Close();
+            qrLogin.Stop();
+        }
+
+        /// <summary>The websocket handshake and frames written by hand, as Mono's HttpListener has no websockets.</summary>
+        void ServeQrLogin()
+        {
+            while (true)
+            {
+                TcpClient client;
+                try { client = qrLogin.AcceptTcpClient(); } catch { return; }
+                using (client)
+                using (var stream = client.GetStream())
+                {
+                    string line, key = null;
+                    var reader = new StreamReader(stream, Encoding.ASCII);
+                    while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                        if (line.StartsWith("Sec-WebSocket-Key:", StringComparison.OrdinalIgnoreCase)) key = line.Substring(18).Trim();
+                    var accept = Convert.ToBase64String(SHA1.Create().ComputeHash(Encoding.ASCII.GetBytes(key + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+                    var reply = new List<byte>(Encoding.ASCII.GetBytes($"HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: {accept}\r\n\r\n"));
+                    foreach (var data in QrLoginMessages.ToList().Select(Encoding.UTF8.GetBytes))
+                    {
+                        // one unmasked text frame each, with a 16-bit length from 126 bytes on
+                        reply.AddRange(data.Length < 126 ? new byte[] { 0x81, (byte)data.Length } : new byte[] { 0x81, 126, (byte)(data.Length >> 8), (byte)data.Length });
+                        reply.AddRange(data);
+                    }
+                    reply.AddRange(new byte[] { 0x88, 2, 0x03, 0xE8 }); // close, 1000
+                    stream.Write(reply.ToArray(), 0, reply.Count);
+                    client.ReceiveTimeout = 2000;
+                    try { stream.Read(new byte[256], 0, 256); } catch (IOException) { } // the client's close
+                }
+            }
+        }
 
         void Serve()
         {
@@ -129,7 +172,7 @@ namespace SuperXFiCloudServer
             }
             if (At("POST", "/users/verifyEmail") || At("POST", "/users/password/reset")) return id != null && Users.ContainsKey(id) ? 200 : 404;
             if (At("GET", "/users/isexist")) return Results(new { isExist = Users.ContainsKey(q["email"] ?? q["phone"] ?? "") });
-            if (At("GET", "/urls/base")) return Results(new { urls = new { resource = BaseUrl, analytics = BaseUrl } });
+            if (At("GET", "/urls/base")) return Results(new { urls = new { resource = BaseUrl, analytics = BaseUrl, qrlogin = QrLoginUrl } });
             if (At("GET", "/productjsons")) return Files.TryGetValue("productjsons", out var pj) ? (object)pj : 404;
 
             // everything below is for a signed-in user

@@ -57,6 +57,18 @@ namespace Talrerio.SuperXFi.CloudSDK.Tests
         }
 
         [Fact]
+        public async Task QRLoginTakesAnAuthResultLongerThanTheReceiveBuffer()
+        {
+            var token = new string('t', 2000);
+            server.QrLoginMessages.Add(new JObject { ["x-auth"] = token }.ToString());
+            var result = new TaskCompletionSource<string>();
+
+            await cloud.LoginQRCode(qr => { }, (status, auth) => result.TrySetResult(status + " " + auth));
+
+            Assert.Equal(QRLoginResult.Success + " " + token, await result.Task);
+        }
+
+        [Fact]
         public async Task FirmwareListAndDownload()
         {
             var token = await SignUp();
