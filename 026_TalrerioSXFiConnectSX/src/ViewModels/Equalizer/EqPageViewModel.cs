@@ -103,16 +103,19 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Equalizer
 
                     Logger.Info($"presetService {presetService} setPreset {presetIds[index]}");
                     string pid = presetIds[index];
+                    int previousIndex = presetNames.IndexOf(selectedEqPreset);
                     presetService?.SetPreset(pid);
                     // The backing field is written without notification here; PresetInfo is raised
                     // together with Icon and SelectedEqPreset once the selection is fully updated.
                     presetInfo = presetIdNamePair.Find(e => e.Id.Equals(pid));
                     PresetType presetType = presetInfo?.Type ?? PresetType.Factory;
                     selectedEqPreset = value;
-                    // Each accepted selection is pushed, and Revert pops the newest entry. The
-                    // first pop therefore returns the preset that is already current, and earlier
-                    // ones come only on later pops.
-                    previousSelectedPresets.Push(selectedEqPreset);
+                    // Each accepted selection pushes the id of the preset it replaced, and Revert
+                    // pops the newest entry.
+                    if (previousIndex >= 0)
+                    {
+                        previousSelectedPresets.Push(presetIds[previousIndex]);
+                    }
 
                     Icon = FindIcon(pid);
 
