@@ -244,7 +244,7 @@ namespace ZalnoBex.MB.ViewModels
             bool bIsCurrentMenuLoginItem = false;
             // If login was selected, the selection is cleared before the item is removed and then
             // moved to the new item at the end.
-            if (CurrentMenuItemViewModel.Key == loginMenuItem.Key)
+            if (CurrentMenuItemViewModel != null && CurrentMenuItemViewModel.Key == loginMenuItem.Key)
             {
                 CurrentMenuItemViewModel = null;
                 bIsCurrentMenuLoginItem = true;
