@@ -478,7 +478,7 @@ namespace ZalnoBex.SBConV1.ViewModels
             }
 
             bool needUpdateCurrentItem = false;
-            if (CurrentMenuItemViewModel.Key == loginMenuItem.Key)
+            if (CurrentMenuItemViewModel != null && CurrentMenuItemViewModel.Key == loginMenuItem.Key)
             {
                 // Avoid trigger CurrentPage change event
                 CurrentMenuItemViewModel = null;
