@@ -40,7 +40,7 @@ namespace ZalnoBex.MB.ViewModels
                 // Converts one device granularity unit into percent. Example: range 0..200 with
                 // Granularity 1 gives 100/200*1 = 0.5.
                 step = (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * effectCrossDeviceRangeConfig.Granularity;
-                effectValue = (int)CalculatePercentage((long)this.toggleableFeature.GetValue<long>(this.effectId));
+                effectValue = (int)Math.Round(CalculatePercentage((long)this.toggleableFeature.GetValue<long>(this.effectId)));
                 this.toggleableFeature.EffectParameterValueChangedHanlder += OnEffectValueChanged;
 
                 EffectValueCommand = new RelayCommand(EffectValueAction);
@@ -54,21 +54,21 @@ namespace ZalnoBex.MB.ViewModels
             realMinimum = effectCrossDeviceRangeConfig.Min;
             Step = (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * effectCrossDeviceRangeConfig.Granularity;
 
-            Value = (int)CalculatePercentage((long)this.toggleableFeature.GetValue<long>(this.effectId));
+            Value = (int)Math.Round(CalculatePercentage((long)this.toggleableFeature.GetValue<long>(this.effectId)));
         }
 
         protected float CalculatePercentage(long value)
         {
-            // No rounding is applied, and callers cast to int, which truncates. Example: range
-            // 0..200 and value 101 give 50.5, which becomes 50.
+            // No rounding is applied here; callers round to the nearest percent. Example: range
+            // 0..200 and value 101 give 50.5, which becomes 50 (to even).
             return (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * (value - realMinimum);
         }
 
         private long CalculateValue(int percent)
         {
-            // Multiplies before dividing so integer division loses less. Example: range 0..200 at
-            // 50% gives 200*50/100+0 = 100.
-            return (realMaximum - realMinimum) * percent / (Maximum - Minimum) + realMinimum;
+            // Rounds to the nearest device value. Example: range 0..3 at 33% gives 0.99, which
+            // becomes 1.
+            return (long)Math.Round((double)(realMaximum - realMinimum) * percent / (Maximum - Minimum)) + realMinimum;
         }
 
         /// <summary>
