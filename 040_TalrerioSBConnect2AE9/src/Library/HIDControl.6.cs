@@ -54,6 +54,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 //release the ColourStructure
                 HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, reserved);
+                Marshal.FreeHGlobal(LedSettingsPtr);
                 return (false);
             }
             else
@@ -144,6 +145,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                                 result = HIDCtrl.RetrieveLedV2ColourFromColourStructure(LedSettingsPtr + 76, lgcount, ccount, colourLayerHidPtr, reserved);
 
                                 colourLayerHid = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(colourLayerHidPtr, typeof(CTHIDRpALibrary.CTColour));
+                                Marshal.FreeHGlobal(colourLayerHidPtr);
 
                                 // Save Color
                                 if ((nNumLEDGroup == 1) && (nNumLayers == 1))
@@ -170,9 +172,6 @@ namespace Talrerio.SBConnect2.AE9.Library
                                 }
                             }
                         }
-
-                        //release the ColourStructure
-                        HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, reserved);
                     }
                     else
                     {
@@ -183,6 +182,12 @@ namespace Talrerio.SBConnect2.AE9.Library
                 {
                     Util.PrintDebug(ex.Message);
                     return (false);
+                }
+                finally
+                {
+                    //release the ColourStructure
+                    HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, reserved);
+                    Marshal.FreeHGlobal(LedSettingsPtr);
                 }
             }
 
@@ -246,6 +251,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 //release the ColourStructure
                 HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, ResetReserved);
+                Marshal.FreeHGlobal(LedSettingsPtr);
                 return (false);
             }
             else
@@ -320,6 +326,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                                 result = HIDCtrl.RetrieveLedV2ColourFromColourStructure(LedSettingsPtr + 76, lgcount, ccount, colourLayerHidPtr, ResetReserved);
 
                                 colourLayerHid = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(colourLayerHidPtr, typeof(CTHIDRpALibrary.CTColour));
+                                Marshal.FreeHGlobal(colourLayerHidPtr);
 
                                 // Save Color
                                 if ((nNumLEDGroup == 1) && (nNumLayers == 1))
@@ -344,7 +351,6 @@ namespace Talrerio.SBConnect2.AE9.Library
                                 }
                             }
                         }
-
                     }
                     else
                     {
@@ -427,6 +433,10 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(ex.Message);
                 return (false);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(LedSettingsPtr);
             }
 
             if (result == HRes.S_OK)
@@ -894,6 +904,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                         result = HIDCtrl.RetrieveLedV2ColourFromColourStructure(LedSettingsPtr + 76, lgcount, ccount, colourLayerHidPtr, reserved);
 
                         colourLayerHid = (CTHIDRpALibrary.CTColour)Marshal.PtrToStructure(colourLayerHidPtr, typeof(CTHIDRpALibrary.CTColour));
+                        Marshal.FreeHGlobal(colourLayerHidPtr);
 
                         // Save Color
                         //Call data back from HIDControl
@@ -910,14 +921,14 @@ namespace Talrerio.SBConnect2.AE9.Library
                         }
                     }
                 }
-
-                //release the ColourStructure
-                HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, reserved);
             }
             else
             {
                 Util.PrintDebug("GETGENERALCONTROL_Msg_GetLedV2Settings FAILED.");
             }
+            //release the ColourStructure
+            HIDCtrl.ReleaseLedV2ColourStructure(LedSettingsPtr + 76, reserved);
+            Marshal.FreeHGlobal(LedSettingsPtr);
 
             if (result == HRes.S_OK)
             {
