@@ -257,6 +257,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                                                     pStruct, dwFlagsForNow) != HRes.S_OK)
                 {
                     HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                    Marshal.FreeHGlobal(pStruct);
                     nMainID = UInt32.MaxValue;
                     nSubID = UInt32.MaxValue;
                     return false;
@@ -313,6 +314,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                                                     pStruct, dwFlagsForNow) != HRes.S_OK)
                 {
                     HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                    Marshal.FreeHGlobal(pStruct);
                     return false;
                 }
             }
@@ -358,6 +360,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                                                     pStruct, dwFlagsForNow) != HRes.S_OK)
                 {
                     HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                    Marshal.FreeHGlobal(pStruct);
                     return false;
                 }
             }
@@ -412,6 +415,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             if (hResult != HRes.S_OK)
             {
                 HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                Marshal.FreeHGlobal(pStruct);
                 return false;
             }
 
@@ -423,6 +427,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             if ((this.activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.CTLED_Pattern_Breath) || (this.activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.CTLED_Pattern_Spectrum))
             {
                 HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                Marshal.FreeHGlobal(pStruct);
                 return true;
             }
 
@@ -585,6 +590,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             if (hResult != HRes.S_OK)
             {
                 HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                Marshal.FreeHGlobal(pStruct);
                 return false;
             }
 
@@ -596,6 +602,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             if ((activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.CTLED_Pattern_Breath) || (activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.CTLED_Pattern_Spectrum))
             {
                 HIDCtrl.ReleaseLedV2ColourStructure(pStruct + 76, dwFlagsForNow);
+                Marshal.FreeHGlobal(pStruct);
                 return true;
             }
 
