@@ -315,6 +315,8 @@ namespace Talrerio.SBConnect2.AE9.Library
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
+                this.HIDCtrl.ReleaseLedV2ColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ProfileID);
+                Marshal.FreeHGlobal(pLedInfo);
                 return false;
             }
             if (nRet == HRes.S_OK)
@@ -698,6 +700,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                 Util.PrintDebug(ex.Message);
                 return false;
             }
+            finally
+            {
+                Marshal.FreeHGlobal(pColourInfo);
+            }
             return true;
         }
         //To move the profile referred by <SourceA> ID to <SourceB> ID and the profile referred by <SourceB> ID is moved to <SourceA> ID for preset case.
@@ -726,6 +732,10 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(ex.Message);
                 return false;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pColourInfo);
             }
             return true;
         }
