@@ -312,6 +312,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                         catch (Exception ex)
                         {
                             HIDCtrl.DeallocateLedGroupingPatternAndColour(pParam, dwFlagForFillupLedGroupingPatternAndColour);
+                            Marshal.FreeHGlobal(pParam);
                             Util.PrintDebug(ex.Message);
                             return false;
                         }
@@ -320,6 +321,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                     HIDCtrl.DeallocateLedGroupingPatternAndColour(pParam, dwFlagForFillupLedGroupingPatternAndColour);
 
                 }
+                Marshal.FreeHGlobal(pParam);
 
                 if (dwFlags == HRes.S_OK)
                 {
@@ -389,7 +391,9 @@ namespace Talrerio.SBConnect2.AE9.Library
                         NumLEDGroup = retrieveNumLedGroups;
       
                     }
+                    HIDCtrl.ReleaseLedColourStructure(pParam, dwFlagForGetDeviceControlParamOnLedGrouping);
                 }
+                Marshal.FreeHGlobal(pParam);
                 
                 // On failure this hands back the cached value, which is 0 unless an earlier
                 // retrieval stored one. The return value, not this output, tells the caller
@@ -494,6 +498,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                     HIDCtrl.DeallocateLedGroupingPatternAndColour(pParam, dwFlagForFillupLedGroupingPatternAndColour);
                     
                 }
+                Marshal.FreeHGlobal(pParam);
                
             }
             else
