@@ -176,6 +176,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 HIDCtrl.DeallocateLedGroupingPatternAndColour(pParam + 76, nReservedW);
             }
 
+            Marshal.FreeHGlobal(pParam);
+
             // Returns false when the grouping buffer could not be allocated, because nStatus then
             // keeps its initial E_FAIL. Otherwise it returns whether every group fill and the
             // final send succeeded.
@@ -306,6 +308,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 }
                 HIDCtrl.DeallocateLedGroupingPatternAndColour(pParam + 76, nReservedW);
             }
+
+            Marshal.FreeHGlobal(pParam);
 
             return (nStatus == HRes.S_OK);
         }
@@ -465,6 +469,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                 // The grouping buffer is released after the send, whatever its outcome.
                 HIDCtrl.DeallocateLedGroupingPatternAndColour(pParam + 76, nReservedW);
             }
+
+            Marshal.FreeHGlobal(pParam);
 
             return (nStatus == HRes.S_OK);
         }
