@@ -469,7 +469,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             IntPtr unmanagedPointer = Marshal.AllocHGlobal(Marshal.SizeOf(HIDGeneralControlSetData));
             Marshal.StructureToPtr(HIDGeneralControlSetData, unmanagedPointer, false);
             UInt32 dwSz = 0;
-            return (setGeneralControlParam(unmanagedPointer, dwSz)==HRes.S_OK);
+            bool fResultOK = (setGeneralControlParam(unmanagedPointer, dwSz)==HRes.S_OK);
+            Marshal.FreeHGlobal(unmanagedPointer);
+            return fResultOK;
         }
 
         /// <summary>
