@@ -65,7 +65,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
             Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
             uint Skip = 0u;
-            return setGeneralControlParam(intPtr, Skip) == HRes.S_OK;
+            uint nRet = setGeneralControlParam(intPtr, Skip);
+            Marshal.FreeHGlobal(intPtr);
+            return nRet == HRes.S_OK;
         }
 
         /// <summary>
@@ -85,7 +87,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
             Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
             uint Skip = 0u;
-            return setGeneralControlParam(intPtr, Skip) == HRes.S_OK;
+            uint nRet = setGeneralControlParam(intPtr, Skip);
+            Marshal.FreeHGlobal(intPtr);
+            return nRet == HRes.S_OK;
         }
 
         /// <summary>
@@ -120,7 +124,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
             Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
             uint Skip = 0u;
-            if (setGeneralControlParam(intPtr, Skip) == HRes.S_OK)
+            uint nRet = setGeneralControlParam(intPtr, Skip);
+            Marshal.FreeHGlobal(intPtr);
+            if (nRet == HRes.S_OK)
             {
                 // The cached timing follows the device only when both timing and pattern were
                 // applied and the pattern is the active one. Any other success leaves
@@ -165,7 +171,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
             Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
             uint Skip = 0u;
-            if (setGeneralControlParam(intPtr, Skip) == HRes.S_OK)
+            uint nRet = setGeneralControlParam(intPtr, Skip);
+            Marshal.FreeHGlobal(intPtr);
+            if (nRet == HRes.S_OK)
             {
                 if (!TimeTF && !PatternTF && APattern == activeKBPattern)
                 {
@@ -211,7 +219,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
             Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
             uint Skip = 0u;
-            if (setGeneralControlParam(intPtr, Skip) == HRes.S_OK)
+            uint nRet = setGeneralControlParam(intPtr, Skip);
+            Marshal.FreeHGlobal(intPtr);
+            if (nRet == HRes.S_OK)
             {
                 if (!TimeTF && !PatternTF && APattern == activeKBPattern)
                 {
