@@ -218,6 +218,7 @@ namespace Talrerio.Platform.HIDMgr
                 #endregion
 
             }
+            Marshal.FreeHGlobal(pLedSetV2Data);
             if (nResult == HRes.S_OK)
                 return true;
             else
@@ -386,6 +387,7 @@ namespace Talrerio.Platform.HIDMgr
                 #endregion
 
             }
+            Marshal.FreeHGlobal(pLedSetV2Data);
             if (nResult == HRes.S_OK)
                 return true;
             else
@@ -608,6 +610,7 @@ namespace Talrerio.Platform.HIDMgr
                 #endregion
 
             }
+            Marshal.FreeHGlobal(pLedSetV2Data);
             if (nResult == HRes.S_OK)
                 return true;
             else
@@ -818,16 +821,13 @@ namespace Talrerio.Platform.HIDMgr
                     // for every key.
                     nResult = HIDCtrl.FillupLedV2GroupingPatternAndColour(pLedSetV2Data + 76, (uint)i, (uint)LedGroupingArray[i, 0],
                                                                          pArray_LedGrouping, APatternList[i], nLedColourLayerNumber, pArray_LedColourLayer, nOutputParam);
+                    Marshal.FreeHGlobal(pArray_LedGrouping);
+                    Marshal.FreeHGlobal(pArray_LedColourLayer);
                     if (nResult != HRes.S_OK)
                         break;
 
 
                 }
-                #region De-Allocate memory
-                // Frees the buffers from the last loop pass, once, after the loop.
-                Marshal.FreeHGlobal(pArray_LedGrouping);
-                Marshal.FreeHGlobal(pArray_LedColourLayer);
-                #endregion
                 // Nothing is sent to the device unless every key was filled successfully.
                 if (nResult == HRes.S_OK)
                 {
@@ -841,6 +841,7 @@ namespace Talrerio.Platform.HIDMgr
 
 
             }
+            Marshal.FreeHGlobal(pLedSetV2Data);
             if (nResult == HRes.S_OK)
                 return true;
             else
