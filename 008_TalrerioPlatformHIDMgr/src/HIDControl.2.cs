@@ -389,12 +389,14 @@ namespace Talrerio.Platform.HIDMgr
                             // The native grouping data is released here because the return skips
                             // the normal release below.
                             HIDCtrl.DeallocateLedGroupingPatternAndColour(pDeviceCtrlColour, 0);
+                            Marshal.FreeHGlobal(pDeviceCtrlColour);
                             Util.PrintDebug(@exp.Message);
                             return false;// handle exception
                         }
                     }
                     HIDCtrl.DeallocateLedGroupingPatternAndColour(pDeviceCtrlColour, 0);
                 }
+                Marshal.FreeHGlobal(pDeviceCtrlColour);
                 return bRes == HRes.S_OK ? true : false;
             }
             else return false;
@@ -657,6 +659,7 @@ namespace Talrerio.Platform.HIDMgr
                     }
                     HIDCtrl.DeallocateLedGroupingPatternAndColour(pDeviceCtrlColour, dwAdaptorId);
                 }
+                Marshal.FreeHGlobal(pDeviceCtrlColour);
             }
             return bRes == HRes.S_OK ? true : false;
         }
