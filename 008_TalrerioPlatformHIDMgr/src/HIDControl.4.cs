@@ -135,6 +135,7 @@ namespace Talrerio.Platform.HIDMgr
             }
             else
             {
+                settingGet = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(ptrParam, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
                 UInt32 dwTotalNumLedGroupsFromColourStructure = 0;
                 nRet = HIDCtrl.RetrieveNumLedV2GroupsFromColourStructure((IntPtr)((Int64)ptrParam + 76), ref dwTotalNumLedGroupsFromColourStructure, dwFlags);
 
@@ -151,9 +152,8 @@ namespace Talrerio.Platform.HIDMgr
                     UInt32 dwTotalLedsInLedGroup = 0;
                     nRet = HIDCtrl.RetrieveNumLedV2InGroupFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, ref dwTotalLedsInLedGroup, dwFlags);
                     UInt32 dwLEDIDFromColourStructure = 0;
-                    // Only the last LED ID in the group survives this loop. It is the ID passed to
-                    // the callback below, so every colour layer of the group is reported against
-                    // that single ID.
+                    // Only the last LED ID in the group survives this loop; each LED's ID is read
+                    // again when the layers are reported.
                     for (UInt32 dwLedIndexInLedGroup = 0; dwLedIndexInLedGroup < dwTotalLedsInLedGroup; dwLedIndexInLedGroup++)
                     {
                         nRet = HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDFromColourStructure, dwFlags);
@@ -174,9 +174,11 @@ namespace Talrerio.Platform.HIDMgr
                         Marshal.FreeHGlobal(ptrColour);
                          if (this.CBKeyboardPerKeyInfo != null)
                          {
-                             // The period passed here is the one in the managed copy taken before
-                             // the Get call. It is never refreshed from ptrParam in this method.
-                             this.CBKeyboardPerKeyInfo((CTHIDRpALibrary.CTKEYBOARD_LEDIndex)dwLEDIDFromColourStructure, patternLed, ledColourInLedGroup, settingGet.dwPeriodicTimeInMilliseconds);
+                             for (UInt32 dwLedIndexInLedGroup = 0; dwLedIndexInLedGroup < dwTotalLedsInLedGroup; dwLedIndexInLedGroup++)
+                             {
+                                 HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDFromColourStructure, dwFlags);
+                                 this.CBKeyboardPerKeyInfo((CTHIDRpALibrary.CTKEYBOARD_LEDIndex)dwLEDIDFromColourStructure, patternLed, ledColourInLedGroup, settingGet.dwPeriodicTimeInMilliseconds);
+                             }
                          }
                     }
                 }
@@ -229,6 +231,7 @@ namespace Talrerio.Platform.HIDMgr
             }
             else
             {
+                settingGet = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(ptrParam, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
                 UInt32 dwTotalNumLedGroupsFromColourStructure = 0;
                 nRet = HIDCtrl.RetrieveNumLedV2GroupsFromColourStructure((IntPtr)((Int64)ptrParam + 76), ref dwTotalNumLedGroupsFromColourStructure, dwFlags);
                 for (int nIndex = 0; nIndex < nCount; nIndex++)
@@ -329,6 +332,7 @@ namespace Talrerio.Platform.HIDMgr
             }
             else
             {
+                settingGet = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(ptrParam, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
                 UInt32 dwTotalNumLedGroupsFromColourStructure = 0;
                 nRet = HIDCtrl.RetrieveNumLedV2GroupsFromColourStructure((IntPtr)((Int64)ptrParam + 76), ref dwTotalNumLedGroupsFromColourStructure, dwFlags);
                 for (int nIndex = 0; nIndex < nCount; nIndex++)
@@ -525,6 +529,7 @@ namespace Talrerio.Platform.HIDMgr
 
             if (nRet == HRes.S_OK)
             {
+                settingGet = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(ptrParam, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
                 UInt32 dwTotalNumLedGroupsFromColourStructure = 0;
                 nRet = HIDCtrl.RetrieveNumLedV2GroupsFromColourStructure((IntPtr)((Int64)ptrParam + 76), ref dwTotalNumLedGroupsFromColourStructure, dwFlags);
 
@@ -556,7 +561,11 @@ namespace Talrerio.Platform.HIDMgr
                         Marshal.FreeHGlobal(ptrColour);
                         if (this.CBMousePerKeyInfo != null)
                         {
-                            this.CBMousePerKeyInfo((CTMOUSE_LEDIndex)dwLEDIDFromColourStructure, patternLed, ledColourInLedGroup, settingGet.dwPeriodicTimeInMilliseconds);
+                            for (UInt32 dwLedIndexInLedGroup = 0; dwLedIndexInLedGroup < dwTotalLedsInLedGroup; dwLedIndexInLedGroup++)
+                            {
+                                HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDFromColourStructure, dwFlags);
+                                this.CBMousePerKeyInfo((CTMOUSE_LEDIndex)dwLEDIDFromColourStructure, patternLed, ledColourInLedGroup, settingGet.dwPeriodicTimeInMilliseconds);
+                            }
                         }
                     }
                 }
