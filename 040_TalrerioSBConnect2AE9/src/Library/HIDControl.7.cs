@@ -184,6 +184,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             }
             if (nRet == HRes.S_OK)
             {
+                pLedV2Settings = (GETGENERALCONTROLPARAM_GetLedV2Settings)Marshal.PtrToStructure(pLedInfo, typeof(GETGENERALCONTROLPARAM_GetLedV2Settings));
                 uint nNumLedV2Groups = 0;
 
                 nRet = this.HIDCtrl.RetrieveNumLedV2GroupsFromColourStructure(pLedInfo + (int)Marshal.OffsetOf(typeof(GETGENERALCONTROLPARAM_GetLedV2Settings), "PtrLedV2"), ref nNumLedV2Groups, ProfileID);
