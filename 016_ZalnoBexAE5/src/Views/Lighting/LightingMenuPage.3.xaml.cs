@@ -455,7 +455,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             // The callback is registered again on the new controller before the count is saved and
             // the strip is turned on.
             hidCtrl_External = Connect_HID(LedInfoFlag_External, df_1.NumberOFLEDs);
-            hidCtrl_External.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
+            hidCtrl_External?.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
             SaveExternalLEDCount(device.DeviceName, df_1.NumberOFLEDs);
             SetLEDOnOFF_External(true);
           }
@@ -479,7 +479,7 @@ namespace ZalnoBex.AE5.Views.Lighting
         if (hidCtrl_External == null)
         {
           hidCtrl_External = Connect_HID(LedInfoFlag_External, df_1.NumberOFLEDs);
-          hidCtrl_External.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
+          hidCtrl_External?.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
           SaveExternalLEDCount(device.DeviceName, df_1.NumberOFLEDs);
           SetLEDOnOFF_External(true);
         }
