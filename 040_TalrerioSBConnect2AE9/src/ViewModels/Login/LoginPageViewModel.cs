@@ -117,6 +117,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Login
                     InfoPages.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
                     InfoPages.RefreshUserName += RefreshUserName;
                     InfoPagesTabItem = new TabItem("resInfoLowerCase", InfoPages);
+                    TabItemMapper["resInfoLowerCase"] = InfoPagesTabItem;
                     InfoPages.UpdatePage();
                     InfoPagesTabItem.Header = userName;
                     Tabs.Add(InfoPagesTabItem);
