@@ -412,6 +412,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Login
 					InfoPages.LoginPageNavigatingEventHandler += OnLoginPageNavigatingEventHandler;
 					InfoPages.RefreshUserName += RefreshUserName;
 					InfoPagesTabItem = new TabItem("resInfoLowerCase", InfoPages);
+					TabItemMapper["resInfoLowerCase"] = InfoPagesTabItem;
 					InfoPages.UpdatePage();
 					InfoPagesTabItem.Header = userName;
 					base.Tabs.Add(InfoPagesTabItem);
