@@ -461,7 +461,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             bool isCurrentPage = false;
             // If login was showing, the selection is cleared first so that reselecting the new
             // item is a real change and the page is shown again.
-            if (CurrentMenuItemViewModel.Key == loginMenuItem.Key)
+            if (CurrentMenuItemViewModel != null && CurrentMenuItemViewModel.Key == loginMenuItem.Key)
             {
                 CurrentMenuItemViewModel = null;
                 isCurrentPage = true;
