@@ -579,9 +579,9 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                         SortMenuItems();
                     }
                 }
-                // When the shown item has left the main menu, the first SBX item is selected, else
+                // When the shown item is in no menu any more, the first SBX item is selected, else
                 // the first main item. If both lists are empty, the selection is left as it is.
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -635,7 +635,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                     }
                 }
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -678,7 +678,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -719,9 +719,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                // This checks only the SBX group, so a selected main-menu item is also replaced by
-                // the first SBX item.
-                if (!SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                // An item still shown in any menu stays selected.
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -762,7 +761,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -802,7 +801,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                if (!SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -844,7 +843,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                if (!SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
