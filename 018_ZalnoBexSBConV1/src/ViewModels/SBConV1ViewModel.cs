@@ -615,6 +615,11 @@ namespace ZalnoBex.SBConV1.ViewModels
                     }
                 }
 
+                // A bottom item (settings, login) was not touched and stays selected.
+                if (BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                {
+                    return;
+                }
                 // If the current item was removed, the first remaining item is selected. If the
                 // menu is empty, the selection is left as it was.
                 if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
@@ -670,6 +675,11 @@ namespace ZalnoBex.SBConV1.ViewModels
                     }
                 }
 
+                // A bottom item (settings, login) was not touched and stays selected.
+                if (BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                {
+                    return;
+                }
                 if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (MenuItemViewModels.Count > 0)
@@ -711,6 +721,11 @@ namespace ZalnoBex.SBConV1.ViewModels
                     }
                 }
 
+                // A bottom item (settings, login) was not touched and stays selected.
+                if (BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                {
+                    return;
+                }
                 if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (MenuItemViewModels.Count > 0)
@@ -752,6 +767,11 @@ namespace ZalnoBex.SBConV1.ViewModels
                     }
                 }
 
+                // A bottom item (settings, login) was not touched and stays selected.
+                if (BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                {
+                    return;
+                }
                 if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (MenuItemViewModels.Count > 0)
@@ -793,6 +813,11 @@ namespace ZalnoBex.SBConV1.ViewModels
                     }
                 }
 
+                // A bottom item (settings, login) was not touched and stays selected.
+                if (BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                {
+                    return;
+                }
                 if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
                     if (MenuItemViewModels.Count > 0)
