@@ -389,6 +389,8 @@ namespace ZalnoBex.MB.ViewModels
                     }
                 }
 
+                // A bottom item (settings, setup, login) was not touched and stays selected.
+                if (BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel)) return;
                 // retrieve the page in case the page has been removed, not be displayed.
                 if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
@@ -404,7 +406,7 @@ namespace ZalnoBex.MB.ViewModels
                 {
                     // Clearing first turns the next assignment into a real change, so bindings
                     // refresh even when item 0 was already current. As a result, any availability
-                    // change sends the user back to the first item.
+                    // change sends a user on the top menu back to the first item.
                     CurrentMenuItemViewModel = null;
                     CurrentPage = null;
 
@@ -445,6 +447,8 @@ namespace ZalnoBex.MB.ViewModels
                     }
                 }
 
+                // A bottom item (settings, setup, login) was not touched and stays selected.
+                if (BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel)) return;
                 // retrieve the page in case the page has been removed, not be displayed.
                 if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel))
                 {
