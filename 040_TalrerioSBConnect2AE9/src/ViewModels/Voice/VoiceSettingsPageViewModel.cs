@@ -282,12 +282,12 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Voice
         }
 
         /// <summary>
-        /// Relabels existing items in place. This relies on the item list having the same order and
-        /// count as multiplexInputs.
+        /// Relabels existing items in place, in the order of multiplexInputs; the item list is empty
+        /// after a clean-up while multiplexInputs is kept.
         /// </summary>
         protected override void OnUILanguageChanged()
         {
-            for (int i = 0; i < multiplexInputs.Count; i++)
+            for (int i = 0; i < multiplexInputs.Count && i < MultiplexInputViewModels.Count; i++)
             {
                 string name = Utility.GetLocalizedValue<string>($"{MultiplexInputDisplayPrefix}{multiplexInputToResDict[multiplexInputs[i]]}");
                 MultiplexInputViewModels[i].Name = name;
