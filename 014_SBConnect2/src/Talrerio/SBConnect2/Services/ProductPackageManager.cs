@@ -152,7 +152,11 @@ namespace Talrerio.SBConnect2.Services
                     {
                         Logger.Info("Download valid, extract package");
                         if (File.Exists(assemblyPath))
+                        {
+                            if (File.Exists(backupFileName))
+                                File.Delete(backupFileName);
                             File.Move(assemblyPath, backupFileName);
+                        }
                         try
                         {
                             ExtractProductPackage(extractFoler, zipFileName);
