@@ -166,9 +166,9 @@ namespace Talrerio.Platform.Devices.Models
         {
             try
             {
-                deviceEndpoint.EndpointFormFactor = (EndpointFormFactor) (uint) PropStoreHelper.GetPropertyValue(
+                deviceEndpoint.EndpointFormFactor = (EndpointFormFactor) ((uint?) PropStoreHelper.GetPropertyValue(
                                                         propStore,
-                                                        PropStoreHelper.EndpointFormFactorPropKey);
+                                                        PropStoreHelper.EndpointFormFactorPropKey) ?? (uint) EndpointFormFactor.UnknownFormFactor);
             }
             catch (PropertyNotFoundException e)
             {
