@@ -68,6 +68,19 @@ namespace Talrerio.Platform.Devices.Tests
             Assert.Equal("Sound Blaster AE-5", added.AdapterFriendlyName);
         }
 
+        [Fact]
+        public void EndpointWithoutFormFactorValueIsAddedAsUnknownFormFactor()
+        {
+            var endpoint = new Endpoint("{0.0.0.00000000}.{ae5-speakers}", EDataFlow.eRender, "Speakers (Sound Blaster AE-5)", EndpointFormFactor.Speakers, AE5);
+            endpoint.properties.Remove(PropStoreHelper.EndpointFormFactorPropKey.ToString());
+            DeviceManager manager = Manager(new[] { endpoint }, new SoundCoreStandIn());
+
+            typeof(DeviceManager).GetMethod("HandleAdding", Private).Invoke(manager, new object[] { endpoint.Id });
+
+            var added = Assert.Single(Assert.Single(manager.DiscoveredDevices).DeviceEndpoints);
+            Assert.Equal(EndpointFormFactor.UnknownFormFactor, added.EndpointFormFactor);
+        }
+
         /// <summary>A manager as its constructor and Refresh leave it, over the given endpoints.</summary>
         private static DeviceManager Manager(Endpoint[] endpoints, SoundCoreStandIn engine)
         {
@@ -99,7 +112,7 @@ namespace Talrerio.Platform.Devices.Tests
         private class Endpoint : IMMDevice, IMMEndpoint, IPropertyStore
         {
             private readonly EDataFlow dataFlow;
-            private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+            internal readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
             public string Id { get; }
 
