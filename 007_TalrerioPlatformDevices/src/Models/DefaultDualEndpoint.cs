@@ -58,7 +58,7 @@ namespace Talrerio.Platform.Devices.Models
                         {
                             if (MMDeviceUtils.IsSuccess(hresult = device.OpenPropertyStore(0, out propStore)))
                             {
-                                var formFactor = (EndpointFormFactor)(uint) PropStoreHelper.GetPropertyValue(
+                                var formFactor = (EndpointFormFactor?)(uint?) PropStoreHelper.GetPropertyValue(
                                     propStore,
                                     PropStoreHelper.EndpointFormFactorPropKey);
                                 var hardwareInfo = (string) PropStoreHelper.GetPropertyValue(propStore,
