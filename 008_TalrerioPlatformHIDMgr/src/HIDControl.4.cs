@@ -151,12 +151,12 @@ namespace Talrerio.Platform.HIDMgr
 
                     UInt32 dwTotalLedsInLedGroup = 0;
                     nRet = HIDCtrl.RetrieveNumLedV2InGroupFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, ref dwTotalLedsInLedGroup, dwFlags);
-                    UInt32 dwLEDIDFromColourStructure = 0;
-                    // Only the last LED ID in the group survives this loop; each LED's ID is read
-                    // again when the layers are reported.
+                    // Every LED's ID is kept, so each colour layer is reported for every LED of
+                    // the group.
+                    UInt32[] dwLEDIDsFromColourStructure = new UInt32[dwTotalLedsInLedGroup];
                     for (UInt32 dwLedIndexInLedGroup = 0; dwLedIndexInLedGroup < dwTotalLedsInLedGroup; dwLedIndexInLedGroup++)
                     {
-                        nRet = HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDFromColourStructure, dwFlags);
+                        nRet = HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDsFromColourStructure[dwLedIndexInLedGroup], dwFlags);
                     }
                     UInt32 dwNumColourLayers = 0;
                     nRet = HIDCtrl.RetrieveNumLedV2ColourLayersFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, ref dwNumColourLayers, dwFlags);
@@ -174,9 +174,8 @@ namespace Talrerio.Platform.HIDMgr
                         Marshal.FreeHGlobal(ptrColour);
                          if (this.CBKeyboardPerKeyInfo != null)
                          {
-                             for (UInt32 dwLedIndexInLedGroup = 0; dwLedIndexInLedGroup < dwTotalLedsInLedGroup; dwLedIndexInLedGroup++)
+                             foreach (UInt32 dwLEDIDFromColourStructure in dwLEDIDsFromColourStructure)
                              {
-                                 HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDFromColourStructure, dwFlags);
                                  this.CBKeyboardPerKeyInfo((CTHIDRpALibrary.CTKEYBOARD_LEDIndex)dwLEDIDFromColourStructure, patternLed, ledColourInLedGroup, settingGet.dwPeriodicTimeInMilliseconds);
                              }
                          }
@@ -541,10 +540,10 @@ namespace Talrerio.Platform.HIDMgr
 
                     UInt32 dwTotalLedsInLedGroup = 0;
                     nRet = HIDCtrl.RetrieveNumLedV2InGroupFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, ref dwTotalLedsInLedGroup, dwFlags);
-                    UInt32 dwLEDIDFromColourStructure = 0;
+                    UInt32[] dwLEDIDsFromColourStructure = new UInt32[dwTotalLedsInLedGroup];
                     for (UInt32 dwLedIndexInLedGroup = 0; dwLedIndexInLedGroup < dwTotalLedsInLedGroup; dwLedIndexInLedGroup++)
                     {
-                        nRet = HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDFromColourStructure, dwFlags);
+                        nRet = HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDsFromColourStructure[dwLedIndexInLedGroup], dwFlags);
                     }
 
                     UInt32 dwNumColourLayers = 0;
@@ -561,9 +560,8 @@ namespace Talrerio.Platform.HIDMgr
                         Marshal.FreeHGlobal(ptrColour);
                         if (this.CBMousePerKeyInfo != null)
                         {
-                            for (UInt32 dwLedIndexInLedGroup = 0; dwLedIndexInLedGroup < dwTotalLedsInLedGroup; dwLedIndexInLedGroup++)
+                            foreach (UInt32 dwLEDIDFromColourStructure in dwLEDIDsFromColourStructure)
                             {
-                                HIDCtrl.RetrieveLedV2IDFromColourStructure((IntPtr)((Int64)ptrParam + 76), dwLedGroupIndex, dwLedIndexInLedGroup, ref dwLEDIDFromColourStructure, dwFlags);
                                 this.CBMousePerKeyInfo((CTMOUSE_LEDIndex)dwLEDIDFromColourStructure, patternLed, ledColourInLedGroup, settingGet.dwPeriodicTimeInMilliseconds);
                             }
                         }

@@ -881,13 +881,12 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                     result = HIDCtrl.RetrieveNumLedV2InGroupFromColourStructure(LedSettingsPtr + 76, lgcount, ref nNumLED, reserved);
 
-                    // nLed is shared across the loop. After it finishes, only the ID of the
-                    // group's last LED remains; each LED's ID is read again when the layers
-                    // are reported.
-                    UInt32 nLed = 0;
+                    // Every LED's ID is kept, so each colour layer is reported for every LED of
+                    // the group.
+                    UInt32[] ledIds = new UInt32[nNumLED];
                     for (UInt32 index = 0; index < nNumLED; index++)
                     {
-                        result = HIDCtrl.RetrieveLedV2IDFromColourStructure(LedSettingsPtr + 76, lgcount, index, ref nLed, reserved);
+                        result = HIDCtrl.RetrieveLedV2IDFromColourStructure(LedSettingsPtr + 76, lgcount, index, ref ledIds[index], reserved);
                     }
 
                     //The number of colour layers from a given LED group
@@ -912,9 +911,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                         {
                             // The callback is given the timing in milliseconds, while the preset
                             // readers use cycles per minute.
-                            for (UInt32 index = 0; index < nNumLED; index++)
+                            foreach (UInt32 nLed in ledIds)
                             {
-                                HIDCtrl.RetrieveLedV2IDFromColourStructure(LedSettingsPtr + 76, lgcount, index, ref nLed, reserved);
                                 CBKeyboardPerKeyInfo((CTHIDRpALibrary.CTKEYBOARD_LEDIndex)nLed, nGroupPattern, colourLayerHid,
                                                                             LedSetting.dwPeriodicTimeInMilliseconds);
                             }
