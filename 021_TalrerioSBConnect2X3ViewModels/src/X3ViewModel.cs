@@ -581,7 +581,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
                 // When the shown item is in no menu any more, the first SBX item is selected, else
                 // the first main item. If both lists are empty, the selection is left as it is.
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!IsInAnyMenu(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -635,7 +635,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                     }
                 }
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!IsInAnyMenu(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -678,7 +678,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!IsInAnyMenu(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -720,7 +720,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
 
 
                 // An item still shown in any menu stays selected.
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!IsInAnyMenu(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -761,7 +761,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!IsInAnyMenu(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -801,7 +801,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!IsInAnyMenu(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {
@@ -843,7 +843,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
                 }
 
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel))
+                if (!IsInAnyMenu(CurrentMenuItemViewModel))
                 {
                     if (this.SBXMenuItemViewModels.Count > 0)
                     {

@@ -157,6 +157,12 @@ namespace ZalnoBex.UI.Framework.ViewModels
         public virtual ObservableCollection<ProductMenuItemViewModel> SBXMenuItemViewModels => lazySBXMenuItems.Value;
 
         /// <summary>
+        /// Whether the item is still shown in the top, SBX or bottom menu.
+        /// </summary>
+        protected bool IsInAnyMenu(ProductMenuItemViewModel item) =>
+            MenuItemViewModels.Contains(item) || SBXMenuItemViewModels.Contains(item) || BottomMenuItemViewModels.Contains(item);
+
+        /// <summary>
         /// Gets and sets the Current Menu Item.
         /// This property changes according to the selection of NavigationProductMenuItemControl.
         /// </summary>

@@ -544,7 +544,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                 }
                 // If the current menu item was removed, falls back to the first SBX entry. Nothing
                 // changes when there is no SBX entry.
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count>0)
+                if (!IsInAnyMenu(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count>0)
                 {
                     CurrentMenuItemViewModel = SBXMenuItemViewModels[0];
                     CurrentPage = menuItemToPageDict[CurrentMenuItemViewModel];
@@ -585,7 +585,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                     menuItemToPageDict[encoderMenuItem] = encoderPage;
                 }
 
-                if (!MenuItemViewModels.Contains(CurrentMenuItemViewModel) && !SBXMenuItemViewModels.Contains(CurrentMenuItemViewModel) && !BottomMenuItemViewModels.Contains(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count > 0)
+                if (!IsInAnyMenu(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count > 0)
                 {
                     CurrentMenuItemViewModel = SBXMenuItemViewModels[0];
                     CurrentPage = menuItemToPageDict[CurrentMenuItemViewModel];
