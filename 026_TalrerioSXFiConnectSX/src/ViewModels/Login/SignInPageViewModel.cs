@@ -118,7 +118,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                         UserManager.Instance.RegistrationInfo.UpdateLoginWay(false);
 
                         //Get user ID from cloud
-                        await this.GetUserIDAsync();
+                        await this.GetUserID();
                         this.InitializeUserIDTracking();
 
                         // The last argument is the event value: 1 on success, 0 on failure.
@@ -282,12 +282,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             GoogleAnalyticsTracker.Instance.StartTracking();
         }
 
-        private async void GetUserID()
-        {
-            await this.GetUserIDAsync();
-        }
-
-        private async Task GetUserIDAsync()
+        private async Task GetUserID()
         {
             //Restore access token and retrieve user informations with access token
             TalrerioAccount.Instance.Token = UserManager.Instance.RegistrationInfo.GetAccessToken();
