@@ -401,14 +401,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 else
                 {
                     IsPageAvailable = false;
-                    if (hidCtrl_Internal != null)
-                    {
-                        hidCtrl_Internal = Disconnect_HID(hidCtrl_Internal);
-                    }
-                    if (hidCtrl_External != null)
-                    {
-                        hidCtrl_External = Disconnect_HID(hidCtrl_External);
-                    }
+                    DisconnectOpenedControllers();
                     return;
                 }
 
@@ -647,14 +640,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             hidCtrl_External = Connect_HID(LedInfoFlag_External, UInt32.Parse(CheckTextBox));
             if (hidCtrl_Internal == null || hidCtrl_External == null)
             {
-                if (hidCtrl_Internal != null)
-                {
-                    hidCtrl_Internal = Disconnect_HID(hidCtrl_Internal);
-                }
-                if (hidCtrl_External != null)
-                {
-                    hidCtrl_External = Disconnect_HID(hidCtrl_External);
-                }
+                DisconnectOpenedControllers();
                 return;
             }
             hidCtrl_Internal.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
@@ -663,6 +649,21 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             bUpdateUI = true;
             InitializeHIDControls();
             bUpdateUI = tmp;
+        }
+
+        /// <summary>
+        /// Closes whichever controller opened when the other one failed to.
+        /// </summary>
+        private void DisconnectOpenedControllers()
+        {
+            if (hidCtrl_Internal != null)
+            {
+                hidCtrl_Internal = Disconnect_HID(hidCtrl_Internal);
+            }
+            if (hidCtrl_External != null)
+            {
+                hidCtrl_External = Disconnect_HID(hidCtrl_External);
+            }
         }
 
         public void CheckingOnOFFForBothLED()
