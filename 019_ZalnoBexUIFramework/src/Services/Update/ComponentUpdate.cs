@@ -685,7 +685,7 @@ namespace ZalnoBex.UI.Framework.Services.Update
                             return CompatibleUpdateResult.UpdateApp;
                         }
                     }
-                    return CompatibleUpdateResult.UpdateApp;//bug 94164
+                    return CompatibleUpdateResult.UpdateApp;
                 }
                 else // app doesn't know about the firmware version that's currently running
                 {
@@ -740,7 +740,7 @@ namespace ZalnoBex.UI.Framework.Services.Update
                             return CompatibleUpdateResult.UpdateApp;
                         }
                     }
-                    return CompatibleUpdateResult.UpdateApp; //Bug 94164
+                    return CompatibleUpdateResult.UpdateApp;
                 }
                 else
                 {
@@ -870,7 +870,6 @@ namespace ZalnoBex.UI.Framework.Services.Update
             newVersion = GetPureVersionString(newVersion);
 
             List<ComponentVersionHistory> comparedList = new List<ComponentVersionHistory>();
-            //Bug 94164
             if (currentVersion.Equals(string.Empty) && !string.IsNullOrEmpty(newVersion))
             {
                 comparedList = history.VersionHistory
