@@ -65,9 +65,9 @@ namespace ZalnoBex.UI.Framework.UserControls
                     StartingColor = selectedColor,
                     Owner = Application.Current.MainWindow
                 };
-                bool? flag = colorPickerDialog.ShowDialog();
+                bool? dialogResult = colorPickerDialog.ShowDialog();
                 // Only a confirmed choice replaces Color.
-                if (flag.HasValue && flag.Value)
+                if (dialogResult.HasValue && dialogResult.Value)
                 {
                     Color = colorPickerDialog.SelectedColor;
                 }

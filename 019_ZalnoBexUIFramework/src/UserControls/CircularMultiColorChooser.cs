@@ -49,25 +49,25 @@ namespace ZalnoBex.UI.Framework.UserControls
                 // The parameter must be the click's MouseButtonEventArgs whose Source is a Path;
                 // the Path's Tag holds the index into SelectedColors.
                 var path = (Path)((MouseButtonEventArgs)param).Source;
-                int num = Convert.ToInt32(path.Tag);
-                Color startingColor = this.SelectedColors[num];
+                int colorIndex = Convert.ToInt32(path.Tag);
+                Color startingColor = this.SelectedColors[colorIndex];
                 ColorPickerDialog colorPickerDialog = new ColorPickerDialog
                 {
                     StartingColor = startingColor,
                     Owner = Application.Current.MainWindow
                 };
                 // A null or false result leaves the colours untouched and skips Command.
-                bool? flag = colorPickerDialog.ShowDialog();
-                if (flag.HasValue && flag.Value)
+                bool? dialogResult = colorPickerDialog.ShowDialog();
+                if (dialogResult.HasValue && dialogResult.Value)
                 {
                     // Replacing an element through the ObservableCollection indexer raises
                     // CollectionChanged for bound views.
-                    this.SelectedColors[num] = colorPickerDialog.SelectedColor;
+                    this.SelectedColors[colorIndex] = colorPickerDialog.SelectedColor;
                     this.SelectedColors = this.SelectedColors;
                 // Runs only after a confirmed choice and passes the control, the index and the new
                 // colour.
                 if (Command != null)
-                    Command.Execute(new MultiColorChooserEventArgs(this, num, colorPickerDialog.SelectedColor));
+                    Command.Execute(new MultiColorChooserEventArgs(this, colorIndex, colorPickerDialog.SelectedColor));
             }
             }
 
