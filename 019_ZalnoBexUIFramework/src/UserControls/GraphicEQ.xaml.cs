@@ -85,8 +85,8 @@ namespace ZalnoBex.UI.Framework.UserControls
         /// </summary>
         private static void OnChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            bool flag = (bool)e.NewValue;
-            if (flag == true && d is GraphicEQ eq)
+            bool isChanged = (bool)e.NewValue;
+            if (isChanged == true && d is GraphicEQ eq)
             {
                 eq.UpdateEqualizerCanvas();
             }
@@ -106,10 +106,10 @@ namespace ZalnoBex.UI.Framework.UserControls
         /// </summary>
         private static void NonActiveCurveVisibleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var flag = (bool)e.NewValue;
+            var hidesNonActiveCurve = (bool)e.NewValue;
             if (d is GraphicEQ eq)
             {
-                eq.inkcvsNonActiveBands.Visibility = flag ? Visibility.Hidden : Visibility.Visible;
+                eq.inkcvsNonActiveBands.Visibility = hidesNonActiveCurve ? Visibility.Hidden : Visibility.Visible;
             }
         }
         public GraphicEQ()
