@@ -617,31 +617,31 @@ namespace ZalnoBex.UI.Framework.UserControls
             }
             UpdateArrayAFromArrayB(bandPoints, bandPoints.Length, points, points.Count);
 
-            var contxt = DataContext as EqControlViewModel;
+            var dataContext = DataContext as EqControlViewModel;
             for (var index = 0; index < bandPoints.Length; index++)
             {
                 // Bands the stroke did not cross keep their current values.
                 if (!Double.IsNaN(bandPoints[index].Y))
                 {
-                    var val = GetBandValue(bandPoints[index].Y - inkCanvasOffsetY, bandRange, canvasHeight) + EQBandMinValue;
+                    var bandValue = GetBandValue(bandPoints[index].Y - inkCanvasOffsetY, bandRange, canvasHeight) + EQBandMinValue;
                     
 
                     // A stroke can extend into the inset margins, so the result is clamped to the
                     // slider range.
-                    if (val < EQBandMinValue)
-                        val = EQBandMinValue;
+                    if (bandValue < EQBandMinValue)
+                        bandValue = EQBandMinValue;
 
-                    if (val > EQBandMaxValue)
-                        val = EQBandMaxValue;
+                    if (bandValue > EQBandMaxValue)
+                        bandValue = EQBandMaxValue;
 
-                    CurrentBandValueList[index] = val;
-                    BandSliderList[index].Value = val;
+                    CurrentBandValueList[index] = bandValue;
+                    BandSliderList[index].Value = bandValue;
                     
                     // Each changed band sends its own command, so one stroke can produce up to ten
                     // device updates.
-                    if (contxt != null && contxt.BandViewModels.Count > index)
+                    if (dataContext != null && dataContext.BandViewModels.Count > index)
                     {
-                        contxt.BandViewModels[index].EffectValueCommand?.Execute(null);
+                        dataContext.BandViewModels[index].EffectValueCommand?.Execute(null);
                     }
                 }
             }
@@ -751,12 +751,12 @@ namespace ZalnoBex.UI.Framework.UserControls
         {
             Logger.Debug("DragCompleted");
             var dataContext = DataContext as EqControlViewModel;
-            var value = BandSliderList.IndexOf((Slider)sender);
+            var bandIndex = BandSliderList.IndexOf((Slider)sender);
             // The index check skips senders that are not band sliders and view models with fewer
             // bands.
-            if (value != -1 && dataContext != null && dataContext.BandViewModels.Count > value)
+            if (bandIndex != -1 && dataContext != null && dataContext.BandViewModels.Count > bandIndex)
             {
-                dataContext.BandViewModels[value].EffectValueCommand?.Execute(null);
+                dataContext.BandViewModels[bandIndex].EffectValueCommand?.Execute(null);
             }
         }
 
@@ -768,10 +768,10 @@ namespace ZalnoBex.UI.Framework.UserControls
                 e.Key == Key.Right)
             {
                 var dataContext = DataContext as EqControlViewModel;
-                var value = BandSliderList.IndexOf((Slider)sender);
-                if (value != -1 && dataContext != null && dataContext.BandViewModels.Count > value)
+                var bandIndex = BandSliderList.IndexOf((Slider)sender);
+                if (bandIndex != -1 && dataContext != null && dataContext.BandViewModels.Count > bandIndex)
                 {
-                    dataContext.BandViewModels[value].EffectValueCommand?.Execute(null);
+                    dataContext.BandViewModels[bandIndex].EffectValueCommand?.Execute(null);
                 }
             }
         }
@@ -785,10 +785,10 @@ namespace ZalnoBex.UI.Framework.UserControls
                 return;
             }
 
-            var value = BandSliderList.IndexOf((Slider)sender);
-            if (value != -1 && dataContext.BandViewModels.Count > value)
+            var bandIndex = BandSliderList.IndexOf((Slider)sender);
+            if (bandIndex != -1 && dataContext.BandViewModels.Count > bandIndex)
             {
-                dataContext.BandViewModels[value].EffectValueCommand?.Execute(null);
+                dataContext.BandViewModels[bandIndex].EffectValueCommand?.Execute(null);
             }
         }
 
@@ -950,12 +950,12 @@ namespace ZalnoBex.UI.Framework.UserControls
             // Step 1: calculate the canvas information
             var viewModel = DataContext as EqControlViewModel;
             var points = new Point[12];  // 2 for the start and end points
-            var cur_bandValues = new double[BandCount];
+            var nonActiveBandValues = new double[BandCount];
             // NonActiveBands must hold at least BandCount items, and at least 10, because indices
             // 0 to 9 are read below.
             for(var index = 0; index < BandCount; index++)
             {
-                cur_bandValues[index] = viewModel.NonActiveBands[index].Value;
+                nonActiveBandValues[index] = viewModel.NonActiveBands[index].Value;
             }
             var canvasWidth = inkcvsBands.ActualWidth;
             var canvasHeight = inkcvsBands.ActualHeight - (inkCanvasOffsetY * 2);
@@ -963,17 +963,17 @@ namespace ZalnoBex.UI.Framework.UserControls
 
             // Step 2: calculate the points of EQ control
             points[0].X = 0;  // EQ display's start X
-            points[0].Y = GetPositionCanvasY(cur_bandValues[0] - EQBandMinValue, bandRange, canvasHeight) + inkCanvasOffsetY;
+            points[0].Y = GetPositionCanvasY(nonActiveBandValues[0] - EQBandMinValue, bandRange, canvasHeight) + inkCanvasOffsetY;
             points[1].X = canvasWidth * (30 - 10) / 598; 
             points[1].Y = points[0].Y;
             points[10].X = canvasWidth * (588 - 10) / 598; 
-            points[10].Y = GetPositionCanvasY(cur_bandValues[9] - EQBandMinValue, bandRange, canvasHeight) + inkCanvasOffsetY;
+            points[10].Y = GetPositionCanvasY(nonActiveBandValues[9] - EQBandMinValue, bandRange, canvasHeight) + inkCanvasOffsetY;
             points[11].X = canvasWidth;  // EQ drawing's end of X
             points[11].Y = points[10].Y;
             for (int index = 1; index < 9; index++)
             {
                 points[index + 1].X = canvasWidth * (20 + (62 * index)) / 598;
-                points[index + 1].Y = GetPositionCanvasY(cur_bandValues[index] - EQBandMinValue, bandRange, canvasHeight) + inkCanvasOffsetY;
+                points[index + 1].Y = GetPositionCanvasY(nonActiveBandValues[index] - EQBandMinValue, bandRange, canvasHeight) + inkCanvasOffsetY;
             }
 
             return points;
