@@ -145,16 +145,16 @@ namespace ZalnoBex.UI.Framework.Utils
             // method; the try below only guards the property read.
             var searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_ComputerSystem");
 
-            foreach (var qObj in searcher.Get())
+            foreach (var result in searcher.Get())
             {
-                var obj = qObj as ManagementObject;
+                var computerSystem = result as ManagementObject;
                 try
                 {
-                    if (obj != null)
+                    if (computerSystem != null)
                     {
                         // A missing Model value throws on ToString; the catch skips to the next
                         // result.
-                        return obj.GetPropertyValue("Model").ToString();
+                        return computerSystem.GetPropertyValue("Model").ToString();
                     }
                 }
                 catch { }
