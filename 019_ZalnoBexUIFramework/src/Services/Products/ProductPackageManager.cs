@@ -106,9 +106,9 @@ namespace ZalnoBex.UI.Framework.Services.Products
                     }
                     catch (TargetInvocationException ex) {
                         if (ex.InnerException != null && ex.InnerException is VersionMismatchException) {
-                            VersionMismatchException ex1 = (VersionMismatchException)ex.InnerException;
-                            Logger.Error(string.Format("Module version doesn't match: {0}", ex1));
-                            throw ex1;
+                            VersionMismatchException mismatchException = (VersionMismatchException)ex.InnerException;
+                            Logger.Error(string.Format("Module version doesn't match: {0}", mismatchException));
+                            throw mismatchException;
                         }
                         else {
                             Logger.Error(string.Format("Unknown Error initializing ProductViewModel, returning null, exception is {0}, stacktrace is {1}", ex, ex.StackTrace));
@@ -139,30 +139,30 @@ namespace ZalnoBex.UI.Framework.Services.Products
             string zipFileName = string.Empty;
             try {
                 Logger.Info("Attempt to load library for device " + deviceName);
-                string strDeviceName = deviceName;
+                string productDeviceName = deviceName;
                 // Several device names share one installed module, so the folder and analytics
                 // label use the shared "SBConV1" name. The zip and .upd file names still use the
                 // real device name.
                 if (IsSBConV1(deviceName)) {
-                    strDeviceName = "SBConV1";
+                    productDeviceName = "SBConV1";
                     Logger.Info("Device is a SBConV1 device");
                 }
                 // The module assembly is read from the per-device folder, but packages are
                 // extracted into the products root. The extractor is expected to place files into
                 // the device folder below it.
-                string oldProductFolder = DeploymentUtils.GetProductFolder(strDeviceName);
+                string oldProductFolder = DeploymentUtils.GetProductFolder(productDeviceName);
                 string productFolder = DeploymentUtils.GetProductsFolder();
                 if (!FileUtil.DirectoryExists(productFolder)) {
                     FileUtil.DirectoryCreate(productFolder);
                 }
 
                 string assemblyPath = new FileInfo(oldProductFolder + @"\" + config.DeviceAssemblyName + ".dll").FullName;
-                string extractFoler = new FileInfo(productFolder).FullName;
+                string extractFolder = new FileInfo(productFolder).FullName;
 
                 string backupFileName = assemblyPath + ".bkp";
-                zipFileName = Path.Combine(extractFoler, deviceName) + ".zip";
+                zipFileName = Path.Combine(extractFolder, deviceName) + ".zip";
 
-                string currentProductVersion = GetCurrentProductVersion(strDeviceName, assemblyPath);
+                string currentProductVersion = GetCurrentProductVersion(productDeviceName, assemblyPath);
                 bool hasUpdate = IsPackageUpdateAvailable(config, currentProductVersion);
                 if (hasUpdate) {
                     Logger.Info(string.Format("Update available, check version constraints, App version: {0}",
@@ -218,15 +218,15 @@ namespace ZalnoBex.UI.Framework.Services.Products
                             FileUtil.FileMove(assemblyPath, backupFileName);
                         }
                         try {
-                            ZipExtractor.ExtractProductPackage(extractFoler, zipFileName);
-                            GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Install", strDeviceName, 0L);
+                            ZipExtractor.ExtractProductPackage(extractFolder, zipFileName);
+                            GoogleAnalyticsTracker.Instance.SendEvent("Device Package", "Install", productDeviceName, 0L);
                             extractSuccess = true;
                         }
                         catch (UpdateExistingLibraryFailedException ex) {
                             Logger.Error("FAILURE: Installing product view model library for device " + deviceName + " failed, update after app restart");
                             // This is an absolute path. Path.Combine returns it unchanged when it
                             // is passed as the second argument below.
-                            string updateFile = Path.Combine(extractFoler, deviceName) + ".upd";
+                            string updateFile = Path.Combine(extractFolder, deviceName) + ".upd";
                             // An existing .upd file for this device is left as it is rather than
                             // overwritten.
                             if (!FileUtil.FileExists(updateFile)) {
