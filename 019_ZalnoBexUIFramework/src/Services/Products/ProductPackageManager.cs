@@ -101,8 +101,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                 if (continueProcess) {
                     try {
                         Logger.Info("Package found, load package.");
-                        ProductViewModel result = await LoadProductLibrary(device, config);
-                        return result;
+                        return await LoadProductLibrary(device, config);
                     }
                     catch (TargetInvocationException ex) {
                         if (ex.InnerException != null && ex.InnerException is VersionMismatchException) {
@@ -200,8 +199,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                     // to the same latest entry before anything on disk is touched.
                     config = await ConfigService.GetProductConfigAsync(deviceName, forceDownload: true);
 
-                    bool result = await FileRetriever.RetrieveFile(config.UpdateURL, zipFileName);
-                    bool retrieveSuccess = result;
+                    bool retrieveSuccess = await FileRetriever.RetrieveFile(config.UpdateURL, zipFileName);
                     // This is an exact, case-sensitive string compare. The component and
                     // application paths upper-case the expected hash first; this path does not.
                     bool validationSuccess = FileUtil.HashFromFile(zipFileName).Equals(config.Hash);
@@ -445,8 +443,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                     // An existing file here is returned without validating it again.
                     if (!FileUtil.FileExists(outputFile)) {
                         try {
-                            bool result = await FileRetriever.RetrieveFile(updateUrl, outputFile);
-                            ret = result;
+                            ret = await FileRetriever.RetrieveFile(updateUrl, outputFile);
                             var fileInfo = new FileInfo(outputFile);
                             if (fileInfo.Length == 0 &&
                                 FileUtil.FileExists(outputFile)) {
@@ -482,8 +479,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                     bool ret = true;
                     if (!FileUtil.FileExists(outputFile)) {
                         try {
-                            bool result = await FileRetriever.RetrieveFile(updateUrl, outputFile);
-                            ret = result;
+                            ret = await FileRetriever.RetrieveFile(updateUrl, outputFile);
                             var fileInfo = new FileInfo(outputFile);
                             if (fileInfo.Length == 0 &&
                                 FileUtil.FileExists(outputFile)) {
@@ -588,8 +584,7 @@ namespace ZalnoBex.UI.Framework.Services.Products
                 }
 
                 if (!string.IsNullOrEmpty(webFileURL)) {
-                    long ret = await FileUtil.GetWebFileSizeAsync(webFileURL);
-                    return ret;
+                    return await FileUtil.GetWebFileSizeAsync(webFileURL);
                 }
             }
             return 0;
