@@ -423,7 +423,7 @@ namespace ZalnoBex.UI.Framework.Settings
         private async void ShowLegalNotice(object obj)
         {
             try {
-                var text = string.Empty;
+                var legalNoticeText = string.Empty;
                 var legalFiles = GetProductLegalNoticeFiles();
                 if (legalFiles != null)
                 {
@@ -434,13 +434,13 @@ namespace ZalnoBex.UI.Framework.Settings
                             using (var stream = System.IO.File.OpenRead(legalFile))
                             {
                                 var reader = new System.IO.StreamReader(stream);
-                                text += (await reader.ReadToEndAsync());
+                                legalNoticeText += (await reader.ReadToEndAsync());
                                 // Blank lines separate the contents of consecutive files.
-                                text += "\n\n";
+                                legalNoticeText += "\n\n";
                             }
                         }
                     }
-                    Utility.ShowMessageBox(text, Utility.GetLocalizedValue<string>("resLegalNotice"));
+                    Utility.ShowMessageBox(legalNoticeText, Utility.GetLocalizedValue<string>("resLegalNotice"));
                 }
             }
             catch (Exception ex)
@@ -494,8 +494,8 @@ namespace ZalnoBex.UI.Framework.Settings
         private void RefreshDistUnitViewModel()
         {
             DistanceUnitViewModels.Clear();
-            var list = DistanceUnitViewModel.GetDistUnitViewModels();
-            list.ForEach(vm => DistanceUnitViewModels.Add(vm));
+            var unitViewModels = DistanceUnitViewModel.GetDistUnitViewModels();
+            unitViewModels.ForEach(vm => DistanceUnitViewModels.Add(vm));
 
             RefreshSelectedDistanceUnit();
         }
