@@ -408,34 +408,34 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
 
             if (selected.Type.Equals(ProfileType.FACTORY))
             {
-                System.Windows.Controls.MenuItem menu1 = new System.Windows.Controls.MenuItem();
-                menu1.Header = Utility.GetLocalizedValue("resRevert");
-                menu1.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
-                menu1.Click += RevertProfile;
-                cmenu.Items.Add(menu1);
+                System.Windows.Controls.MenuItem revertMenuItem = new System.Windows.Controls.MenuItem();
+                revertMenuItem.Header = Utility.GetLocalizedValue("resRevert");
+                revertMenuItem.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
+                revertMenuItem.Click += RevertProfile;
+                cmenu.Items.Add(revertMenuItem);
 
             }
             else if (selected.Type.Equals(ProfileType.CUSTOM))
             {
-                System.Windows.Controls.MenuItem menu1 = new System.Windows.Controls.MenuItem();
-                menu1.Header = Utility.GetLocalizedValue("resStrDelete");
-                menu1.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
-                menu1.Click += DeleteProfile;
-                cmenu.Items.Add(menu1);
+                System.Windows.Controls.MenuItem deleteMenuItem = new System.Windows.Controls.MenuItem();
+                deleteMenuItem.Header = Utility.GetLocalizedValue("resStrDelete");
+                deleteMenuItem.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
+                deleteMenuItem.Click += DeleteProfile;
+                cmenu.Items.Add(deleteMenuItem);
 
-                System.Windows.Controls.MenuItem menu2 = new System.Windows.Controls.MenuItem();
-                menu2.Header = Utility.GetLocalizedValue("resStrRename");
-                menu2.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
-                menu2.Click += RenameProfile;
-                cmenu.Items.Add(menu2);
+                System.Windows.Controls.MenuItem renameMenuItem = new System.Windows.Controls.MenuItem();
+                renameMenuItem.Header = Utility.GetLocalizedValue("resStrRename");
+                renameMenuItem.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
+                renameMenuItem.Click += RenameProfile;
+                cmenu.Items.Add(renameMenuItem);
 
             }
 
-            System.Windows.Controls.MenuItem menu4 = new System.Windows.Controls.MenuItem();
-            menu4.Header = Utility.GetLocalizedValue("resStrExPortProfile");
-            menu4.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
-            menu4.Click += ExportProfile;
-            cmenu.Items.Add(menu4);
+            System.Windows.Controls.MenuItem exportMenuItem = new System.Windows.Controls.MenuItem();
+            exportMenuItem.Header = Utility.GetLocalizedValue("resStrExPortProfile");
+            exportMenuItem.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
+            exportMenuItem.Click += ExportProfile;
+            cmenu.Items.Add(exportMenuItem);
 
 
             cmenu.IsOpen = true;
@@ -628,17 +628,17 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
 
             cmenu.Style = Utility.GetResource<Style>("SBC2Style_ContextMenu");
 
-            System.Windows.Controls.MenuItem menu1 = new System.Windows.Controls.MenuItem();
-            menu1.Header = Utility.GetLocalizedValue("resStrAddNew");
-            menu1.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
-            menu1.Click += CreatNewProfile;
-            cmenu.Items.Add(menu1);
+            System.Windows.Controls.MenuItem addNewMenuItem = new System.Windows.Controls.MenuItem();
+            addNewMenuItem.Header = Utility.GetLocalizedValue("resStrAddNew");
+            addNewMenuItem.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
+            addNewMenuItem.Click += CreatNewProfile;
+            cmenu.Items.Add(addNewMenuItem);
 
-            System.Windows.Controls.MenuItem menu2 = new System.Windows.Controls.MenuItem();
-            menu2.Header = Utility.GetLocalizedValue("resStrImport");
-            menu2.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
-            menu2.Click += ImportProfile;
-            cmenu.Items.Add(menu2);
+            System.Windows.Controls.MenuItem importMenuItem = new System.Windows.Controls.MenuItem();
+            importMenuItem.Header = Utility.GetLocalizedValue("resStrImport");
+            importMenuItem.Style = Utility.GetResource<Style>("SBC2Style_MenuItem");
+            importMenuItem.Click += ImportProfile;
+            cmenu.Items.Add(importMenuItem);
             cmenu.IsOpen = true;
         }
 
