@@ -476,17 +476,17 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
             int profileNameIndex = 0;
             do
             {
-                string temp = profileName;
+                string candidateName = profileName;
 
                 if (profileNameIndex > 0)
                 {
-                    temp = profileName + " " + profileNameIndex;
+                    candidateName = profileName + " " + profileNameIndex;
                 }
 
                 profileExist = false;
-                foreach (AudioProfile iter in ProfileList)
+                foreach (AudioProfile profile in ProfileList)
                 {
-                    if (iter.Name.ToLower() == temp.ToLower() && iter.Type != ProfileType.FACTORY)
+                    if (profile.Name.ToLower() == candidateName.ToLower() && profile.Type != ProfileType.FACTORY)
                     {
                         profileExist = true;
                         profileNameIndex++;
@@ -495,7 +495,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
                 }
 
                 if (!profileExist)
-                    profileName = temp;
+                    profileName = candidateName;
 
             } while (profileExist);
         }
