@@ -796,14 +796,14 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
 
         private void RefreshDeleteButtonStatus()
         {
-            bool temp = false;
+            bool isDeletable = false;
             if (presetIdNamePair != null)
             {
                 // Delete is enabled only for presets that are neither built-in nor unknown.
-                temp = selectedPreset.Type != ProfileType.Default && selectedPreset.Type != ProfileType.Unknown;
+                isDeletable = selectedPreset.Type != ProfileType.Default && selectedPreset.Type != ProfileType.Unknown;
             }
 
-            IsDeleteButtonEnabled = temp;
+            IsDeleteButtonEnabled = isDeletable;
             RaisePropertyChanged(() => IsDeleteButtonEnabled);
             IsMoreOptionButtonEnabled = true;
             RaisePropertyChanged(() => IsMoreOptionButtonEnabled);
@@ -1146,8 +1146,8 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
                             // Overriding requires an existing preset with the same name. First
                             // throws if there is none, which the catch below turns into the
                             // failure message.
-                            var OldProfile = presetList.First(p => p.Name == profile.Name);
-                            string message = string.Format(Utility.GetLocalizedValue<string>("resReplaceProfileWarning"), OldProfile.Name);
+                            var oldProfile = presetList.First(p => p.Name == profile.Name);
+                            string message = string.Format(Utility.GetLocalizedValue<string>("resReplaceProfileWarning"), oldProfile.Name);
                             if (Utility.ShowMessageBoxWithSpecificBtn(message, Utility.GetLocalizedValue<string>("resReplace"), Utility.GetLocalizedValue<string>("resReplaceProfileTitle")) != MessageBoxResult.Cancel)
                             {
                                 eqProfileManager.ReplaceExistProfile(profile);
