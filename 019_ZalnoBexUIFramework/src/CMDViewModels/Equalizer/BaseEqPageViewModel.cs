@@ -1088,8 +1088,8 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
         {
             SaveFileDialog saveDialog = new SaveFileDialog();
             saveDialog.Title = Utility.GetLocalizedValue<string>("resStrExPortProfile");
-            saveDialog.DefaultExt = ".json";
-            saveDialog.Filter = "Json files (*.json)|*.json";
+            saveDialog.DefaultExt = Constants.DEFAULTFILEEXT;
+            saveDialog.Filter = Constants.FILEFILTER;
             saveDialog.RestoreDirectory = true;
             saveDialog.FileName = selectedPreset.Name;
 
@@ -1112,8 +1112,8 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
         {
             OpenFileDialog openDialog = new OpenFileDialog();
             openDialog.Title = Utility.GetLocalizedValue<string>("resStrImport");
-            openDialog.DefaultExt = ".json";
-            openDialog.Filter = "Json files (*.json)|*.json";
+            openDialog.DefaultExt = Constants.DEFAULTFILEEXT;
+            openDialog.Filter = Constants.FILEFILTER;
             openDialog.RestoreDirectory = true;
             if (openDialog.ShowDialog() == true)
             {

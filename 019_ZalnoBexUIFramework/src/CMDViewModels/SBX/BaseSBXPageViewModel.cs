@@ -646,8 +646,8 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
         {
             SaveFileDialog fileDialog = new SaveFileDialog();
             fileDialog.Title = Utility.GetLocalizedValue("resStrExPortProfile");
-            fileDialog.DefaultExt = ".json";
-            fileDialog.Filter = "Json files (*.json)|*.json";
+            fileDialog.DefaultExt = Constants.DEFAULTFILEEXT;
+            fileDialog.Filter = Constants.FILEFILTER;
             fileDialog.RestoreDirectory = true;
             fileDialog.FileName = selectedProfile.Name;
 
@@ -673,8 +673,8 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.SBX
         {
             OpenFileDialog fileDialog = new OpenFileDialog();
             fileDialog.Title = Utility.GetLocalizedValue("resStrImport");
-            fileDialog.DefaultExt = ".json";
-            fileDialog.Filter = "Json files (*.json)|*.json";
+            fileDialog.DefaultExt = Constants.DEFAULTFILEEXT;
+            fileDialog.Filter = Constants.FILEFILTER;
             fileDialog.RestoreDirectory = true;
 
             var result = fileDialog.ShowDialog();
