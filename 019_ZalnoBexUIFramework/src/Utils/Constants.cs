@@ -175,20 +175,20 @@ namespace ZalnoBex.UI.Framework.Utils
         public static readonly string ProductsConfigUrlSetting = ConfigurationManager.AppSettings["ProductsConfigUrl"];
 
         /// <summary>
-        /// The file name and address here repeat PRODUCTCONFIGFILE_SBCON and
-        /// PRODUCTCONFIGFILE_URL_SBCON; keep both in step.
+        /// The file name and default address are PRODUCTCONFIGFILE_SBCON and
+        /// PRODUCTCONFIGFILE_URL_SBCON.
         /// </summary>
         public static readonly AppProductInfo PRODUCTINFO_SBCON = new AppProductInfo("Sound Blaster Connect 2",
-            "Products.json",
-            ProductsConfigUrlSetting ?? "https://s3-ap-southeast-1.amazonaws.com/sbconnect/windows/v2.0/product/Products.json");
+            PRODUCTCONFIGFILE_SBCON,
+            ProductsConfigUrlSetting ?? PRODUCTCONFIGFILE_URL_SBCON);
 
         public static readonly AppProductInfo PRODUCTINFO_SBCMD = new AppProductInfo("Sound Blaster Command",
-            "SBCDProducts.json",
-            ProductsConfigUrlSetting ?? "http://files.vendor.example/vendor/bin/apps/swureleases/win/sbcommand/release/SBCDProducts.json");
+            PRODUCTCONFIGFILE_SBCMD,
+            ProductsConfigUrlSetting ?? PRODUCTCONFIGFILE_URL_SBCMD);
 
         public static readonly AppProductInfo PRODUCTINFO_SXFI = new AppProductInfo("SXFi Control",
-             "SXFiProducts.json",
-             ProductsConfigUrlSetting ?? "http://sxficonnect.vendor.example/windows/v1.0/product/Products.json");
+             PRODUCTCONFIGFILE_SXFI,
+             ProductsConfigUrlSetting ?? PRODUCTCONFIGFILE_URL_SXFI);
 
         /// <summary>
         /// Every product in ProductToDriverType appears here, together with the SBX2Offline
@@ -251,8 +251,8 @@ namespace ZalnoBex.UI.Framework.Utils
         /// type before use.
         /// </summary>
         public static readonly ReleaseNotes RELEASENOTES_SBCMD = new ReleaseNotes("Sound Blaster Command",
-            "sbcommand_winRELEASETYPE.json",
-            "https://files.vendor.example/vendor/res/apps/swfwcompatibility/windows/sbcommand/en-US/sbcommand_winRELEASETYPE.json");
+            PRODUCTRELEASENOTES_SBCMD,
+            PRODUCTRELEASENOTES_URL_SBCMD);
 
         /// <summary>
         /// Languages with no entry here have no server code; Chinese maps to script codes rather
