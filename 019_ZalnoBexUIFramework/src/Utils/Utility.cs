@@ -104,10 +104,6 @@ namespace ZalnoBex.UI.Framework.Utils
                 .ShowMessageBoxWithSpecificBtn(text, approveButtonText, caption, button, denyButtonText, forceShowClose);
         }
 
-        /// <summary>
-        /// Asks for a new or changed profile/preset name; a name already used by another entry of the
-        /// given lists is refused with a message and asked again. Returns false when cancelled.
-        /// </summary>
         public static MessageBoxResult ShowSpecialMessageBox(string text1, string text2, string caption, MessageBoxButton button)
         {
             return new CustomMessageBox { Owner = Application.Current?.MainWindow }.ShowSpecialDialogWith(text1, text2, caption, button);
@@ -137,6 +133,10 @@ namespace ZalnoBex.UI.Framework.Utils
             return GetRegionList().Select(r => r.EnglishName).Distinct().OrderBy(n => n).ToList();
         }
 
+        /// <summary>
+        /// Asks for a new or changed profile/preset name; a name already used by another entry of the
+        /// given lists is refused with a message and asked again. Returns false when cancelled.
+        /// </summary>
         public static bool CreateRenameProfilePreset(bool isProfile, string titleKey, string messageKey, ref string name,
             List<AudioProfile> audioProfiles, List<IdNamePair> presets, List<LEDPresetInfo> ledProfiles, List<LightingProfile> profiles = null)
         {
