@@ -411,9 +411,9 @@ namespace ZalnoBex.UI.Framework.UserControls
             // Values this control writes to match CurrentMidIndex are skipped here.
             if (imageSlider.Value != CurrentMidIndex)
             {
-                var oldtValue = (int)e.OldValue;
-                var newValur = (int)e.NewValue;
-                var difference = newValur - oldtValue;              
+                var oldValue = (int)e.OldValue;
+                var newValue = (int)e.NewValue;
+                var difference = newValue - oldValue;              
 
                 if (dragStarted == true)
                 {
