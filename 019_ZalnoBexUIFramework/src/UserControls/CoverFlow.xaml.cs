@@ -525,7 +525,7 @@ namespace ZalnoBex.UI.Framework.UserControls
             border.PreviewMouseDown += (sender, e) =>
             {
                 Mouse.Capture(this);
-                ChangeSelectedProfile((int)index);
+                ChangeSelectedProfile(index);
                 e.Handled = true;
                 Mouse.Capture(null);
             };
@@ -607,7 +607,7 @@ namespace ZalnoBex.UI.Framework.UserControls
             offsetX = 0;
             if (Math.Abs(tempIndex) <= 2)
             {
-                offsetX = (double)tempIndex * MidModelDistance;
+                offsetX = tempIndex * MidModelDistance;
                 if (tempIndex == 2)
                 {
                     offsetX = 4.8;

@@ -293,7 +293,7 @@ namespace ZalnoBex.UI.Framework.UserControls
 			{
 				// hasVoiceBack is set on the UI thread and read by the worker loop, so the loop
 				// only ends after this queued action has run.
-				VoiceRecognitionEventArgs recognitionArgs = (object)args as VoiceRecognitionEventArgs;
+				VoiceRecognitionEventArgs recognitionArgs = args as VoiceRecognitionEventArgs;
 				hasVoiceBack = true;
 				// Periods are removed and the text is trimmed, e.g. "Play music." becomes "Play
 				// music".
