@@ -1,5 +1,5 @@
 // Fields and InitializeComponent of KeyboardLightingMenuPage: the named elements that
-// KeyboardLightingMenuPage.10.xaml.cs connects (a few are declared in .5) and a few more. Of the
+// KeyboardLightingMenuPage.Connect.xaml.cs connects (a few are declared in .KeyEffects) and a few more. Of the
 // page's .xaml only the BAML is used (see the csproj), so these and Connect are not generated twice.
 using System;
 using System.CodeDom.Compiler;
