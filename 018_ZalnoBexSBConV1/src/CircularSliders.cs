@@ -47,13 +47,13 @@ namespace ZalnoBex.SBConV1
 
         public CircularSliderControlSPeed()
         {
-            var text = new StackPanel { HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center };
-            text.Children.Add(valueBlock);
-            text.Children.Add(unitBlock);
+            var textPanel = new StackPanel { HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center };
+            textPanel.Children.Add(valueBlock);
+            textPanel.Children.Add(unitBlock);
             var grid = new Grid();
             grid.Children.Add(dial);
             grid.Children.Add(EllipseMarker);
-            grid.Children.Add(text);
+            grid.Children.Add(textPanel);
             Content = grid;
             dial.ValueChanged += (s, e) => ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<int>((int)Math.Round(e.OldValue), (int)Math.Round(e.NewValue)));
             dial.Command = new RelayCommand<object>(a => ValueChangeCompleted?.Invoke(this, EventArgs.Empty));
