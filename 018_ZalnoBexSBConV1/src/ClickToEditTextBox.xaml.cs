@@ -42,14 +42,14 @@ namespace ZalnoBex.SBConV1
 
         private void texbox_LostFocus(object sender, RoutedEventArgs e)
         {
-            string text = this.texbox.Text.Trim();
+            string newText = this.texbox.Text.Trim();
             if (this.DigitalInput)
             {
-                text = text.Replace(" ", "");
+                newText = newText.Replace(" ", "");
             }
             // In digit mode the inner spaces are removed before the empty check. "1 2" commits as
             // "12", and a box holding only spaces stays open.
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(newText))
             {
                 //restore text box focus
                 this.Dispatcher.BeginInvoke(new System.Action(() =>
@@ -62,9 +62,9 @@ namespace ZalnoBex.SBConV1
             this.texbox.Visibility = Visibility.Collapsed;
             // The args are built before Text is assigned so that they carry the previous value as
             // the old value.
-            RoutedPropertyChangedEventArgs<string> e2 = new RoutedPropertyChangedEventArgs<string>(this.Text, text);
-            this.Text = text;
-            this.ValueChanged(this, e2);
+            RoutedPropertyChangedEventArgs<string> changedArgs = new RoutedPropertyChangedEventArgs<string>(this.Text, newText);
+            this.Text = newText;
+            this.ValueChanged(this, changedArgs);
         }
 
         private void texblk_MouseDown(object sender, MouseButtonEventArgs e)
