@@ -98,8 +98,7 @@ namespace ZalnoBex.SBConV1
                 key = e.SystemKey;
             }
 
-            String text = MacrosUtil.GetCharFromVirtualKey(key, 0, "");
-            this.texbox.Text = text;
+            this.texbox.Text = MacrosUtil.GetCharFromVirtualKey(key, 0, "");
         }
 
         private void texbox_LostFocus(object sender, RoutedEventArgs e)
@@ -110,9 +109,9 @@ namespace ZalnoBex.SBConV1
             // An empty display text raises no change.
             if (!string.IsNullOrEmpty(this.texblk.Text))
             {
-                uint num = (uint)MacrosUtil.GetKeyIndexFromDisplayChar(this.texblk.Text, 0u, "");
-                RoutedPropertyChangedEventArgs<uint> e2 = new RoutedPropertyChangedEventArgs<uint>(this.EventID, num);
-                this.EventIDChanged(this, e2);
+                uint keyIndex = (uint)MacrosUtil.GetKeyIndexFromDisplayChar(this.texblk.Text, 0u, "");
+                RoutedPropertyChangedEventArgs<uint> changedArgs = new RoutedPropertyChangedEventArgs<uint>(this.EventID, keyIndex);
+                this.EventIDChanged(this, changedArgs);
             }
         }
 
@@ -138,48 +137,48 @@ namespace ZalnoBex.SBConV1
                 return;
             }
 
-            uint num = (uint)combox.SelectedIndex;
+            uint buttonIndex = (uint)combox.SelectedIndex;
             // This is the reverse of the shift applied when the list opens. For example, index 5
             // maps to ID 7.
             if (combox.SelectedIndex >= 5)
             {
-                num = num + 2;
+                buttonIndex = buttonIndex + 2;
             }
 
-            this.texblk.Text = MacrosUtil.GetButtonNameFromIndex((CTHIDRpALibrary.CTMOUSE_ButtonIndex)(int)num);
+            this.texblk.Text = MacrosUtil.GetButtonNameFromIndex((CTHIDRpALibrary.CTMOUSE_ButtonIndex)(int)buttonIndex);
             this.texblk.Visibility = Visibility.Visible;
             this.combox.Visibility = Visibility.Collapsed;
 
-            RoutedPropertyChangedEventArgs<uint> e2 = new RoutedPropertyChangedEventArgs<uint>(EventID, num);
-            this.EventIDChanged(this, e2);
+            RoutedPropertyChangedEventArgs<uint> changedArgs = new RoutedPropertyChangedEventArgs<uint>(EventID, buttonIndex);
+            this.EventIDChanged(this, changedArgs);
         }
 
         private void close_comboxMouseButton(object sender, EventArgs e)
         {
-            uint num = (uint)combox.SelectedIndex;
+            uint buttonIndex = (uint)combox.SelectedIndex;
             if (combox.SelectedIndex >= 5)
             {
-                num = num + 2;
+                buttonIndex = buttonIndex + 2;
             }
 
-            this.texblk.Text = MacrosUtil.GetButtonNameFromIndex((CTHIDRpALibrary.CTMOUSE_ButtonIndex)(int)num);
+            this.texblk.Text = MacrosUtil.GetButtonNameFromIndex((CTHIDRpALibrary.CTMOUSE_ButtonIndex)(int)buttonIndex);
             this.texblk.Visibility = Visibility.Visible;
             this.combox.Visibility = Visibility.Collapsed;
 
-            RoutedPropertyChangedEventArgs<uint> e2 = new RoutedPropertyChangedEventArgs<uint>(EventID, num);
-            this.EventIDChanged(this, e2);
+            RoutedPropertyChangedEventArgs<uint> changedArgs = new RoutedPropertyChangedEventArgs<uint>(EventID, buttonIndex);
+            this.EventIDChanged(this, changedArgs);
         }
 
         private void combox_LostFocus(object sender, RoutedEventArgs e)
         {
-            uint num = (uint)combox.SelectedIndex;
+            uint buttonIndex = (uint)combox.SelectedIndex;
             if (combox.SelectedIndex >= 5)
             {
-                num = num + 2;
+                buttonIndex = buttonIndex + 2;
             }
 
             // This restores the label from the current selection but raises no EventIDChanged.
-            this.texblk.Text = MacrosUtil.GetButtonNameFromIndex((CTHIDRpALibrary.CTMOUSE_ButtonIndex)(int)num);
+            this.texblk.Text = MacrosUtil.GetButtonNameFromIndex((CTHIDRpALibrary.CTMOUSE_ButtonIndex)(int)buttonIndex);
             this.combox.Visibility = Visibility.Collapsed;
             this.texblk.Visibility = Visibility.Visible;
         }
