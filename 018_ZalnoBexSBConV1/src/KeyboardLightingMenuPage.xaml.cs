@@ -591,14 +591,14 @@ namespace ZalnoBex.SBConV1
         {
             // Handles the per-key radio buttons, whose Tag is "SOLO", "PULSATE" or "DEFAULT".
             // sender must be a RadioButton with a Tag.
-            RadioButton A = sender as RadioButton;
+            RadioButton radioButton = sender as RadioButton;
             foreach (var personalLed in device.IndividualLED)
             {
                 // The return sits inside the loop, so for "SOLO" the flags are all set on the
                 // first pass: SOLO is enabled and the rest are cleared. With an empty IndividualLED
                 // the loop body never runs. "SOLO" then falls to the switch, which has no case for
                 // it, so only UpdateDeviceUI runs.
-                if (A.Tag.ToString() == "SOLO")
+                if (radioButton.Tag.ToString() == "SOLO")
                 {
                     foreach (var led in device.IndividualLED)
                         led.Value.Enabled = led.Key == "SOLO";
@@ -625,13 +625,13 @@ namespace ZalnoBex.SBConV1
                     UpdateDeviceUI();
                     return;
                 }
-                else if (A.Tag.ToString() == "PULSATE")
+                else if (radioButton.Tag.ToString() == "PULSATE")
                 {
                     // Every entry is switched on here, but selectmotion1("PULSATE") below sets the
                     // flags again. It enables PULSATE and clears the other entries.
                     personalLed.Value.Enabled = true;
                 }
-                else if (A.Tag.ToString() == "DEFAULT")
+                else if (radioButton.Tag.ToString() == "DEFAULT")
                 {
                     // Every entry is cleared here; selectmotion1("DEFAULT") below then enables
                     // DEFAULT again.
@@ -639,7 +639,7 @@ namespace ZalnoBex.SBConV1
                 }
 
             }
-            switch (A.Tag.ToString())
+            switch (radioButton.Tag.ToString())
             {
                 case "PULSATE":
                     tbIndivPulsate.Foreground =
@@ -1785,20 +1785,20 @@ namespace ZalnoBex.SBConV1
                 // listBox is bound to tasks, so added items are Task instances.
                 Task item = e.AddedItems[0] as Task;
 
-                string i = item.Position;
+                string position = item.Position;
                 if (device.CurrentLEDPreset.HasValue)
                 {
                     // The Where is deferred, so Convert.ToUInt32 on the row's Position runs only
-                    // when ledpe is enumerated below. Because of that, a "Test" row is never
+                    // when matchingProfiles is enumerated below. Because of that, a "Test" row is never
                     // converted. Any other Position that is not a plain unsigned number throws at
                     // that enumeration (FormatException, or OverflowException for a negative
                     // number). A null Position converts to 0.
-                    IEnumerable<LEDPresetInfo> ledpe = listDeviceLEDProfiles.Where(LEDPresetInfo => LEDPresetInfo.Key == Convert.ToUInt32((i)));
-                    if (i != "Test")
+                    IEnumerable<LEDPresetInfo> matchingProfiles = listDeviceLEDProfiles.Where(profile => profile.Key == Convert.ToUInt32((position)));
+                    if (position != "Test")
                     {
-                        foreach (var item1 in ledpe)
+                        foreach (var profile in matchingProfiles)
                         {
-                            Ledsetup(item1);
+                            Ledsetup(profile);
                         }
                     }
                     if (sender is ListBox && device.CurrentLEDPreset != null)
@@ -1856,12 +1856,12 @@ namespace ZalnoBex.SBConV1
                 }
             }
         }
-        private void Ledsetup(LEDPresetInfo item1)
+        private void Ledsetup(LEDPresetInfo profile)
         {
             // CurrentLEDPreset must hold a preset when this is called.
             double Brightness = device.CurrentLEDPreset.Value.Brightness;
             String ColorChart = device.CurrentLEDPreset.Value.ColorChart.Value;
-            device.SetLEDPreset(item1.Key, true);
+            device.SetLEDPreset(profile.Key, true);
             // Brightness and the colour-chart value are read before SetLEDPreset and written back
             // after it, so they carry over the preset switch. BootOnLoad runs in between, before
             // the write-back, so it does not see the restored values.
