@@ -3389,10 +3389,10 @@ namespace ZalnoBex.SBConV1
       }
       hidCtrl.CopyLEDProfile(5, nSlotNum);
 
-      string Name = "";
-      if (hidCtrl.GetTalrerioLedSlotProfileName(5, ref Name))
+      string profileName = "";
+      if (hidCtrl.GetTalrerioLedSlotProfileName(5, ref profileName))
       {
-        Util.PrintDebug("InstallToFirmware, GetTalrerioLedSlotProfileName = " + Name.ToString());
+        Util.PrintDebug("InstallToFirmware, GetTalrerioLedSlotProfileName = " + profileName.ToString());
       }
       else
       {
@@ -3403,16 +3403,16 @@ namespace ZalnoBex.SBConV1
       tak1.DeleteMyItemDepentOnNumber(nTempID);
       uint APattern = hidCtrl.GetCurrentActiveLEDPattern();
       ChoosingImageForProfileDepfendOnPattern(APattern);
-      string str = "";
+      string displayName = "";
       if (bAlwaysTranslate)
       {
-        str = MalcolmUtil.GetTranslatedUIString(Name);
+        displayName = MalcolmUtil.GetTranslatedUIString(profileName);
       }
       else
       {
-        str = Name;
+        displayName = profileName;
       }
-      tak1.AddMyItemDepentOnNumber(nTempID, str, CurrentProfileImage);
+      tak1.AddMyItemDepentOnNumber(nTempID, displayName, CurrentProfileImage);
     }
     public void ChoosingImageForProfileDepfendOnPattern(UInt32 LightingPattern)
     {
