@@ -146,9 +146,9 @@ namespace ZalnoBex.SBConV1
         /// </summary>
         public void SimulatePulsateAllKeySevenColor()
         {
-            int temp = 1000;
+            int beatMS = 1000;
             if (hidCtrl.activeKBTimingBPM > 0)
-                temp = (int)(60000 / hidCtrl.activeKBTimingBPM);
+                beatMS = (int)(60000 / hidCtrl.activeKBTimingBPM);
             SolidColorBrush brushColor = new SolidColorBrush();
             string brushName = "PulsateAllKeys_Brush";
 
@@ -164,20 +164,20 @@ namespace ZalnoBex.SBConV1
             // next colour starts one beat later, so every beat begins from transparent. At 100 BPM
             // the seven fades start at 0, 600, 1200, … 3600 ms, and the cycle ends at 4200 ms
             // before repeating.
-            System.Windows.Media.Animation.ColorAnimation Color0 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha0, hidCtrl.KBGroup0Red0, hidCtrl.KBGroup0Green0, hidCtrl.KBGroup0Blue0), new Duration(TimeSpan.FromMilliseconds(temp)));
+            System.Windows.Media.Animation.ColorAnimation Color0 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha0, hidCtrl.KBGroup0Red0, hidCtrl.KBGroup0Green0, hidCtrl.KBGroup0Blue0), new Duration(TimeSpan.FromMilliseconds(beatMS)));
             Color0.BeginTime = TimeSpan.FromMilliseconds(0);
-            System.Windows.Media.Animation.ColorAnimation Color1 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha1, hidCtrl.KBGroup0Red1, hidCtrl.KBGroup0Green1, hidCtrl.KBGroup0Blue1), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color1.BeginTime = TimeSpan.FromMilliseconds(temp);
-            System.Windows.Media.Animation.ColorAnimation Color2 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha2, hidCtrl.KBGroup0Red2, hidCtrl.KBGroup0Green2, hidCtrl.KBGroup0Blue2), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color2.BeginTime = TimeSpan.FromMilliseconds(temp * 2);
-            System.Windows.Media.Animation.ColorAnimation Color3 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha3, hidCtrl.KBGroup0Red3, hidCtrl.KBGroup0Green3, hidCtrl.KBGroup0Blue3), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color3.BeginTime = TimeSpan.FromMilliseconds(temp * 3);
-            System.Windows.Media.Animation.ColorAnimation Color4 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha4, hidCtrl.KBGroup0Red4, hidCtrl.KBGroup0Green4, hidCtrl.KBGroup0Blue4), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color4.BeginTime = TimeSpan.FromMilliseconds(temp * 4);
-            System.Windows.Media.Animation.ColorAnimation Color5 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha5, hidCtrl.KBGroup0Red5, hidCtrl.KBGroup0Green5, hidCtrl.KBGroup0Blue5), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color5.BeginTime = TimeSpan.FromMilliseconds(temp * 5);
-            System.Windows.Media.Animation.ColorAnimation Color6 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha6, hidCtrl.KBGroup0Red6, hidCtrl.KBGroup0Green6, hidCtrl.KBGroup0Blue6), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color6.BeginTime = TimeSpan.FromMilliseconds(temp * 6);
+            System.Windows.Media.Animation.ColorAnimation Color1 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha1, hidCtrl.KBGroup0Red1, hidCtrl.KBGroup0Green1, hidCtrl.KBGroup0Blue1), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color1.BeginTime = TimeSpan.FromMilliseconds(beatMS);
+            System.Windows.Media.Animation.ColorAnimation Color2 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha2, hidCtrl.KBGroup0Red2, hidCtrl.KBGroup0Green2, hidCtrl.KBGroup0Blue2), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color2.BeginTime = TimeSpan.FromMilliseconds(beatMS * 2);
+            System.Windows.Media.Animation.ColorAnimation Color3 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha3, hidCtrl.KBGroup0Red3, hidCtrl.KBGroup0Green3, hidCtrl.KBGroup0Blue3), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color3.BeginTime = TimeSpan.FromMilliseconds(beatMS * 3);
+            System.Windows.Media.Animation.ColorAnimation Color4 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha4, hidCtrl.KBGroup0Red4, hidCtrl.KBGroup0Green4, hidCtrl.KBGroup0Blue4), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color4.BeginTime = TimeSpan.FromMilliseconds(beatMS * 4);
+            System.Windows.Media.Animation.ColorAnimation Color5 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha5, hidCtrl.KBGroup0Red5, hidCtrl.KBGroup0Green5, hidCtrl.KBGroup0Blue5), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color5.BeginTime = TimeSpan.FromMilliseconds(beatMS * 5);
+            System.Windows.Media.Animation.ColorAnimation Color6 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(hidCtrl.KBGroup0Alpha6, hidCtrl.KBGroup0Red6, hidCtrl.KBGroup0Green6, hidCtrl.KBGroup0Blue6), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color6.BeginTime = TimeSpan.FromMilliseconds(beatMS * 6);
             System.Windows.Media.Animation.Storyboard sdStoryboard = new System.Windows.Media.Animation.Storyboard();
             sdStoryboard.RepeatBehavior = System.Windows.Media.Animation.RepeatBehavior.Forever;
             sdStoryboard.Children.Add(Color0);
@@ -206,10 +206,10 @@ namespace ZalnoBex.SBConV1
             // 10. Values with no matching element are skipped. Any element found under such a name
             // must be a Path, or the cast throws.
             int ledCount = 11;
-            for (int iTemp = 0; iTemp < ledCount; iTemp++)
+            for (int ledValue = 0; ledValue < ledCount; ledValue++)
             {
-                CTMOUSE_LEDIndex TempLEDIndex = (CTMOUSE_LEDIndex)iTemp;
-                System.Windows.Shapes.Path shape_LED = (System.Windows.Shapes.Path)this.FindName("B_" + TempLEDIndex.ToString());
+                CTMOUSE_LEDIndex ledIndex = (CTMOUSE_LEDIndex)ledValue;
+                System.Windows.Shapes.Path shape_LED = (System.Windows.Shapes.Path)this.FindName("B_" + ledIndex.ToString());
 
                 if (shape_LED != null)
                 {
@@ -218,10 +218,10 @@ namespace ZalnoBex.SBConV1
                     shape_LED.Fill = brushColor;
                 }
             }
-            for (int iTemp = 0; iTemp < ledCount; iTemp++)
+            for (int ledValue = 0; ledValue < ledCount; ledValue++)
             {
-                CTMOUSE_LEDIndex TempLEDIndex = (CTMOUSE_LEDIndex)iTemp;
-                System.Windows.Shapes.Path shape_LED = (System.Windows.Shapes.Path)this.FindName("B_" + TempLEDIndex.ToString());
+                CTMOUSE_LEDIndex ledIndex = (CTMOUSE_LEDIndex)ledValue;
+                System.Windows.Shapes.Path shape_LED = (System.Windows.Shapes.Path)this.FindName("B_" + ledIndex.ToString());
 
                 if (shape_LED != null)
                 {
@@ -249,9 +249,9 @@ namespace ZalnoBex.SBConV1
         /// </summary>
         public void SimulateXLogoPulsate(CTColour[] colors)
         {
-            int temp = 1000;
+            int beatMS = 1000;
             if (hidCtrl.activeKBTimingBPM > 0)
-                temp = (int)(60000 / hidCtrl.activeKBTimingBPM);
+                beatMS = (int)(60000 / hidCtrl.activeKBTimingBPM);
             SolidColorBrush brushColor = new SolidColorBrush();
             // This name differs from the all-keys brush. Registering it therefore leaves the brush
             // the zones are animating registered.
@@ -270,20 +270,20 @@ namespace ZalnoBex.SBConV1
             System.Windows.Media.Animation.ColorAnimation Color5;
             System.Windows.Media.Animation.ColorAnimation Color6;
 
-            Color0 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[0].bAlpha, colors[0].bRed, colors[0].bGreen, colors[0].bBlue), new Duration(TimeSpan.FromMilliseconds(temp)));
+            Color0 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[0].bAlpha, colors[0].bRed, colors[0].bGreen, colors[0].bBlue), new Duration(TimeSpan.FromMilliseconds(beatMS)));
             Color0.BeginTime = TimeSpan.FromMilliseconds(0);
-            Color1 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[1].bAlpha, colors[1].bRed, colors[1].bGreen, colors[1].bBlue), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color1.BeginTime = TimeSpan.FromMilliseconds(temp);
-            Color2 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[2].bAlpha, colors[2].bRed, colors[2].bGreen, colors[2].bBlue), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color2.BeginTime = TimeSpan.FromMilliseconds(temp * 2);
-            Color3 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[3].bAlpha, colors[3].bRed, colors[3].bGreen, colors[3].bBlue), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color3.BeginTime = TimeSpan.FromMilliseconds(temp * 3);
-            Color4 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[4].bAlpha, colors[4].bRed, colors[4].bGreen, colors[4].bBlue), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color4.BeginTime = TimeSpan.FromMilliseconds(temp * 4);
-            Color5 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[5].bAlpha, colors[5].bRed, colors[5].bGreen, colors[5].bBlue), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color5.BeginTime = TimeSpan.FromMilliseconds(temp * 5);
-            Color6 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[6].bAlpha, colors[6].bRed, colors[6].bGreen, colors[6].bBlue), new Duration(TimeSpan.FromMilliseconds(temp)));
-            Color6.BeginTime = TimeSpan.FromMilliseconds(temp * 6);
+            Color1 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[1].bAlpha, colors[1].bRed, colors[1].bGreen, colors[1].bBlue), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color1.BeginTime = TimeSpan.FromMilliseconds(beatMS);
+            Color2 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[2].bAlpha, colors[2].bRed, colors[2].bGreen, colors[2].bBlue), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color2.BeginTime = TimeSpan.FromMilliseconds(beatMS * 2);
+            Color3 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[3].bAlpha, colors[3].bRed, colors[3].bGreen, colors[3].bBlue), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color3.BeginTime = TimeSpan.FromMilliseconds(beatMS * 3);
+            Color4 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[4].bAlpha, colors[4].bRed, colors[4].bGreen, colors[4].bBlue), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color4.BeginTime = TimeSpan.FromMilliseconds(beatMS * 4);
+            Color5 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[5].bAlpha, colors[5].bRed, colors[5].bGreen, colors[5].bBlue), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color5.BeginTime = TimeSpan.FromMilliseconds(beatMS * 5);
+            Color6 = new System.Windows.Media.Animation.ColorAnimation(Colors.Transparent, Color.FromArgb(colors[6].bAlpha, colors[6].bRed, colors[6].bGreen, colors[6].bBlue), new Duration(TimeSpan.FromMilliseconds(beatMS)));
+            Color6.BeginTime = TimeSpan.FromMilliseconds(beatMS * 6);
 
             System.Windows.Media.Animation.Storyboard sdStoryboard = new System.Windows.Media.Animation.Storyboard();
             sdStoryboard.RepeatBehavior = System.Windows.Media.Animation.RepeatBehavior.Forever;
@@ -350,8 +350,8 @@ namespace ZalnoBex.SBConV1
         private void click_VB(object sender, MouseButtonEventArgs e)
         {
 
-            // Nothing is reset while the zone option is 0.
-            if ((int)GetKeyZoneOptionFromUI() == 0)
+            // Nothing is reset while the zone option is Invalid.
+            if (GetKeyZoneOptionFromUI() == LEDZonesType.Invalid)
             {
                 return;
             }
@@ -383,9 +383,9 @@ namespace ZalnoBex.SBConV1
             // UnSelectLED runs while the list is being enumerated, so it must not add to or remove
             // from SelectedLEDList. The foreach enumerator of a standard collection throws if it
             // does. The list is emptied in one step after the loop.
-            foreach (var t in SelectedLEDList)
+            foreach (var selectedLED in SelectedLEDList)
             {
-                UnSelectLED(t);
+                UnSelectLED(selectedLED);
             }
             SelectedLEDList.Clear();
         }
