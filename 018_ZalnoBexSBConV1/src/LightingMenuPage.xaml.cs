@@ -166,7 +166,7 @@ namespace ZalnoBex.SBConV1
     private uint currentpersonalSpeed;
     private string CurrentPersonalImage;
     private uint Personalpattern;
-    private string temp;
+    private string personalProfileName;
     private LightingProfileNameValue profileData = new LightingProfileNameValue();
     private string profiletempName = "";
 
@@ -3095,7 +3095,7 @@ namespace ZalnoBex.SBConV1
         return;
       }
 
-      temp = "Personal";
+      personalProfileName = "Personal";
 
       if (PersonalProfileExit)
       {
@@ -3114,7 +3114,7 @@ namespace ZalnoBex.SBConV1
         string path = GetAvatarImageWithPattern(pattern);
         tak.ImagePath = path;
         tak.LightingDeleteButtonVisibility = Visibility.Collapsed;
-        tasks = tak.AddPersonalItem(temp, tak.ImagePath, tak.LightingDeleteButtonVisibility);
+        tasks = tak.AddPersonalItem(personalProfileName, tak.ImagePath, tak.LightingDeleteButtonVisibility);
 
         //INSERTING NEW Personal Datatolistbox
         listBoxSW.ItemsSource = tasks;
@@ -3139,7 +3139,7 @@ namespace ZalnoBex.SBConV1
             }
           }
 
-          hidCtrl.SetTalrerioLedSlotProfileName((UInt32)iSlot, temp);
+          hidCtrl.SetTalrerioLedSlotProfileName((UInt32)iSlot, personalProfileName);
         }
       }
 
