@@ -2852,7 +2852,7 @@ namespace ZalnoBex.SBConV1
           bFirstClick = 1;
           NotificationOn = true;
           bUpdateUI = true;
-          this.SldAuroraSpeed.Value1 = (int)Timing;
+          this.SldAuroraSpeed.Value1 = Timing;
           this.SldAuroraSpeed.ValueText = "" + Timing;
           break;
 
@@ -2868,7 +2868,7 @@ namespace ZalnoBex.SBConV1
           bFirstClick = 1;
           NotificationOn = true;
           bUpdateUI = true;
-          this.SldAuroraSpeed.Value1 = (int)Timing;
+          this.SldAuroraSpeed.Value1 = Timing;
           this.SldAuroraSpeed.ValueText = "" + Timing;
           break;
 
@@ -2878,7 +2878,7 @@ namespace ZalnoBex.SBConV1
           bFirstClick = 1;
           NotificationOn = true;
           bUpdateUI = true;
-          this.SldAuroraSpeed.Value1 = (int)Timing;
+          this.SldAuroraSpeed.Value1 = Timing;
           this.SldAuroraSpeed.ValueText = "" + Timing;
           break;
 
@@ -2888,7 +2888,7 @@ namespace ZalnoBex.SBConV1
           bFirstClick = 1;
           NotificationOn = true;
           bUpdateUI = true;
-          this.SldAuroraSpeed.Value1 = (int)Timing;
+          this.SldAuroraSpeed.Value1 = Timing;
           this.SldAuroraSpeed.ValueText = "" + Timing;
           break;
 
@@ -2898,7 +2898,7 @@ namespace ZalnoBex.SBConV1
           bFirstClick = 1;
           NotificationOn = true;
           bUpdateUI = true;
-          this.SldAuroraSpeed.Value1 = (int)Timing;
+          this.SldAuroraSpeed.Value1 = Timing;
           this.SldAuroraSpeed.ValueText = "" + Timing;
           break;
 
@@ -2908,7 +2908,7 @@ namespace ZalnoBex.SBConV1
           bFirstClick = 1;
           NotificationOn = true;
           bUpdateUI = true;
-          this.SldAuroraSpeed.Value1 = (int)Timing;
+          this.SldAuroraSpeed.Value1 = Timing;
           this.SldAuroraSpeed.ValueText = "" + Timing;
           break;
 
