@@ -441,7 +441,7 @@ namespace ZalnoBex.SBConV1
                     userValue = MAX_REC_DELAY;
                 }
                 
-                macrosMgr.SetDelay(CTMacroMgr.CTMACROMGRCFGDELAYTYPE.CTMACROMGRCFGDELAYTYPE_CONSTANT, (UInt32)userValue);
+                macrosMgr.SetDelay(CTMacroMgr.CTMACROMGRCFGDELAYTYPE.CTMACROMGRCFGDELAYTYPE_CONSTANT, userValue);
             }
             else
             {
@@ -475,7 +475,7 @@ namespace ZalnoBex.SBConV1
                 userValue = MAX_REC_DELAY;
             }
             
-            macrosMgr.SetDelay(CTMacroMgr.CTMACROMGRCFGDELAYTYPE.CTMACROMGRCFGDELAYTYPE_CONSTANT, (UInt32)userValue);
+            macrosMgr.SetDelay(CTMacroMgr.CTMACROMGRCFGDELAYTYPE.CTMACROMGRCFGDELAYTYPE_CONSTANT, userValue);
         }
 
         // enter key
