@@ -1030,7 +1030,7 @@ namespace ZalnoBex.SBConV1
                 return nSubID;
             }
 
-            int nCurrentSubID = 255;
+            int nCurrentSubID = (int)nMaxSubID;
             bool bFoundSubID = false;
             List<uint> CustomSubIDs = new List<uint>();
             //listLEDProfiles is from top to bottom ( from new save profile to old), start from bottom helps save time & simple

@@ -882,7 +882,7 @@ namespace ZalnoBex.SBConV1
                 return nResult;
             }
 
-            int index = 255;
+            int index = (int)nMaxSubID;
             Boolean bFound = false;
 
             List<uint> CustomSubIDs = new List<uint>();
