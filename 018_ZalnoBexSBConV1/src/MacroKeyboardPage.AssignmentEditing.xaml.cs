@@ -822,18 +822,18 @@ namespace ZalnoBex.SBConV1
             try
             {
                 byte[] abRecordingBuffer = hidCtrl.GetMacroBuffer((uint)KeySelected);
-                string str = MalcolmUtil.GetResourceString("resStrMacroRecording") + ": " + macrosMgr.GetMacroName(abRecordingBuffer);
+                string assignmentText = MalcolmUtil.GetResourceString("resStrMacroRecording") + ": " + macrosMgr.GetMacroName(abRecordingBuffer);
 
                 KeyAssignment strAss = new KeyAssignment(KeySelected,
                     MacrosUtil.GetKeyboardCharFromKeyIndex(KeySelected, uiPID)
-                    , str);
+                    , assignmentText);
 
                 if (!keyAssList.Contains(strAss))
                 {
                     KeyAssignment ksa = keyAssList.SingleOrDefault(r => r.keyIndex == KeySelected);
                     if (ksa != null)
                     {
-                        ksa.keyAssignment = str;
+                        ksa.keyAssignment = assignmentText;
                     }
                     else
                     {
@@ -842,7 +842,7 @@ namespace ZalnoBex.SBConV1
 
                     Path path = (Path)this.FindName("B_" + strLangPrefix + KeySelected.ToString());
                     path.Fill = this.FindResource("KeyAssigned") as SolidColorBrush;
-                    path.ToolTip = str;
+                    path.ToolTip = assignmentText;
                 }
 
                 // The execution mode follows the "forever" radio button. The loop count is clamped
