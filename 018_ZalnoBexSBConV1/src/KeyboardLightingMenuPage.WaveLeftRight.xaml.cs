@@ -12,11 +12,11 @@ namespace ZalnoBex.SBConV1
         /// </summary>
         public void WaveLeftRightBouncing(System.Windows.Media.Color Ctemp0, System.Windows.Media.Color Ctemp1, System.Windows.Media.Color Ctemp2, System.Windows.Media.Color Ctemp3, System.Windows.Media.Color Ctemp4, System.Windows.Media.Color Ctemp5, System.Windows.Media.Color Ctemp6, int time, CTHIDRpALibrary.CTLED_PatternDirection nPattern)
         {
-            for (int i2 = 0; i2 < this.storyBoardsWLRB.Length; i2++)
+            for (int i = 0; i < this.storyBoardsWLRB.Length; i++)
             {
                 // Storyboards are reused across calls, so their old animations are cleared first.
                 // Otherwise each call would add another set of animations.
-                this.storyBoardsWLRB[i2].Children.Clear();
+                this.storyBoardsWLRB[i].Children.Clear();
             }
             System.Windows.Media.Color Ctemp;
             Ctemp = this.CreateMidColor(Ctemp0, Ctemp1);
