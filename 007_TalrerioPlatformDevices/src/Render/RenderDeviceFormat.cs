@@ -75,12 +75,12 @@ namespace Talrerio.Platform.Devices.Render
         /// Pins the boxed value, reads its bytes as a T, then unpins. The returned struct does not
         /// alias the box.
         /// </summary>
-        private static T CopyStruct<T>(ref object s1)
+        private static T CopyStruct<T>(ref object boxed)
         {
-            GCHandle h1 = GCHandle.Alloc(s1, GCHandleType.Pinned);
-            T s2 = (T)Marshal.PtrToStructure(h1.AddrOfPinnedObject(), typeof(T));
-            h1.Free();
-            return s2;
+            GCHandle pin = GCHandle.Alloc(boxed, GCHandleType.Pinned);
+            T copy = (T)Marshal.PtrToStructure(pin.AddrOfPinnedObject(), typeof(T));
+            pin.Free();
+            return copy;
         }
     }
 }
