@@ -126,10 +126,9 @@ namespace Talrerio.Platform.Devices.PropStore
         public static object GetPropertyValue(IPropertyStore propertyStore, PROPERTYKEY propertyKey)
         {
             object propertyValue = null;
-            PROPVARIANT p1 = new PROPVARIANT();
+            PROPVARIANT propVariant = new PROPVARIANT();
             // get the value from the store
-            int hresult = 0;
-            hresult = propertyStore.GetValue(ref propertyKey, out p1);
+            int hresult = propertyStore.GetValue(ref propertyKey, out propVariant);
             // A negative HRESULT is a failure code, so a missing key throws rather than returning
             // null.
             if (hresult < 0)
@@ -137,7 +136,7 @@ namespace Talrerio.Platform.Devices.PropStore
                 throw new PropertyNotFoundException(string.Format("Property key {0} not found in the property store", propertyKey));
             }
 
-            var vType = (VarEnum)p1.vt;
+            var vType = (VarEnum)propVariant.vt;
             // null variant
             if (vType == VarEnum.VT_EMPTY)
                 return null;
@@ -145,21 +144,21 @@ namespace Talrerio.Platform.Devices.PropStore
             switch (vType)
             {
                 case VarEnum.VT_BOOL:
-                   propertyValue = p1.Data.AsBoolean;
+                   propertyValue = propVariant.Data.AsBoolean;
                     break;
                 case VarEnum.VT_UI4:
-                    propertyValue = p1.Data.AsUInt32;
+                    propertyValue = propVariant.Data.AsUInt32;
                     break;
                 case VarEnum.VT_LPWSTR:
                 case VarEnum.VT_CLSID:
                     // CLSID values are returned as a string here, so callers cast the result to
                     // string.
-                    propertyValue = Marshal.PtrToStringUni(p1.Data.AsStringPtr);
+                    propertyValue = Marshal.PtrToStringUni(propVariant.Data.AsStringPtr);
                     break;
                 case VarEnum.VT_BLOB:
                     // Blob data stays a pointer into the variant; the caller must read it before
                     // the variant memory goes away.
-                    propertyValue = p1.Data.AsFormatPtr;
+                    propertyValue = propVariant.Data.AsFormatPtr;
                     break;
             }
 
@@ -169,8 +168,8 @@ namespace Talrerio.Platform.Devices.PropStore
             {
                 // Both format keys are expected to hold a WAVEFORMATEX blob; the unboxing cast to
                 // IntPtr throws if the value came back as another type.
-                var cat = (WAVEFORMATEX)Marshal.PtrToStructure((IntPtr)propertyValue, typeof(WAVEFORMATEX));
-                Console.WriteLine("property pid is {0}, device format is {1}", propertyKey.pid, cat);
+                var deviceFormat = (WAVEFORMATEX)Marshal.PtrToStructure((IntPtr)propertyValue, typeof(WAVEFORMATEX));
+                Console.WriteLine("property pid is {0}, device format is {1}", propertyKey.pid, deviceFormat);
             }
             return propertyValue;
         }
