@@ -147,8 +147,8 @@ public static class Util
     public static string ConvertToString(sbyte[] buffer)
     {
         if (buffer == null) return string.Empty;
-        int n = Array.IndexOf(buffer, (sbyte)0);
-        return Encoding.Default.GetString((byte[])(Array)buffer, 0, n < 0 ? buffer.Length : n);
+        int zeroAt = Array.IndexOf(buffer, (sbyte)0);
+        return Encoding.Default.GetString((byte[])(Array)buffer, 0, zeroAt < 0 ? buffer.Length : zeroAt);
     }
 
     public static string ConvertToString(ushort[] buffer)
@@ -159,9 +159,9 @@ public static class Util
     /// <summary>Text of a fixed-size UTF-16 byte buffer, up to the first zero character.</summary>
     public static string ConvertToUnicodeString(byte[] buffer)
     {
-        string text = buffer == null ? string.Empty : Encoding.Unicode.GetString(buffer);
-        int n = text.IndexOf('\0');
-        return n < 0 ? text : text.Substring(0, n);
+        string decoded = buffer == null ? string.Empty : Encoding.Unicode.GetString(buffer);
+        int zeroAt = decoded.IndexOf('\0');
+        return zeroAt < 0 ? decoded : decoded.Substring(0, zeroAt);
     }
 
     /// <summary>Bytes as hex text, e.g. 0A1B.</summary>
