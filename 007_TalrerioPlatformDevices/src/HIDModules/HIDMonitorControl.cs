@@ -106,18 +106,18 @@ namespace HIDModules
             if (hr != HRes.S_OK && hr != HRes.S_FALSE) return false;
             bool result = false;
             var param = default(GETDEVICECONTROLPARAM_GetFirmwareVersionString);
-            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(param));
-            Marshal.StructureToPtr(param, p, false);
-            if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.CTHIDDEVICECONTROLSTATUSPROCMSG_GetFirmwareVersionString, p, 0) == HRes.S_OK)
+            IntPtr paramPtr = Marshal.AllocHGlobal(Marshal.SizeOf(param));
+            Marshal.StructureToPtr(param, paramPtr, false);
+            if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.CTHIDDEVICECONTROLSTATUSPROCMSG_GetFirmwareVersionString, paramPtr, 0) == HRes.S_OK)
             {
-                param = (GETDEVICECONTROLPARAM_GetFirmwareVersionString)Marshal.PtrToStructure(p, typeof(GETDEVICECONTROLPARAM_GetFirmwareVersionString));
+                param = (GETDEVICECONTROLPARAM_GetFirmwareVersionString)Marshal.PtrToStructure(paramPtr, typeof(GETDEVICECONTROLPARAM_GetFirmwareVersionString));
                 AStrFirmwareVersion = new string(param.szFirmwareVersionString).Split('\0')[0];
                 result = true;
-                var text = new StringBuilder(257);
-                if (HIDCtrl.GetProductString(text, 256uL, 0) == HRes.S_OK) AStrDeviceDisplayName = text.ToString();
-                if (HIDCtrl.GetSerialNumberString(text, 256uL, 0) == HRes.S_OK) AStrSerialNumber = text.ToString();
+                var buffer = new StringBuilder(257);
+                if (HIDCtrl.GetProductString(buffer, 256uL, 0) == HRes.S_OK) AStrDeviceDisplayName = buffer.ToString();
+                if (HIDCtrl.GetSerialNumberString(buffer, 256uL, 0) == HRes.S_OK) AStrSerialNumber = buffer.ToString();
             }
-            Marshal.FreeHGlobal(p);
+            Marshal.FreeHGlobal(paramPtr);
             HIDCtrl.Close(0);
             return result;
         }
