@@ -205,8 +205,7 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             else if (typeof(T) == typeof(ulong))
             {
                 paramVal.paramType = _etParamType.eParamType_Dword;
-                var temp = (uint)((ulong)(object)val);
-                paramVal.paramVal.dwordVal = temp;
+                paramVal.paramVal.dwordVal = (uint)((ulong)(object)val);
             }
             else
             {
@@ -676,7 +675,7 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
 
             try
             {
-                var isSuccess = SetParamValueEx(param, ref state);
+                SetParamValueEx(param, ref state);
             }
             catch (System.UnauthorizedAccessException error)
             {
