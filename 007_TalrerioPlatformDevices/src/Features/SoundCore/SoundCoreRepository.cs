@@ -244,11 +244,11 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             try
             {
                 /// Get current context 
-                _etContext currentContext = _etContext.eContext_Invalid;
-                soundCore.GetContext(out currentContext);
+                _etContext deviceContext = _etContext.eContext_Invalid;
+                soundCore.GetContext(out deviceContext);
 
                 /// Set current context to eRestoreState_AllDefault
-                soundCore.SetContext(currentContext, _etRestoreState.eRestoreState_AllDefault);
+                soundCore.SetContext(deviceContext, _etRestoreState.eRestoreState_AllDefault);
             }
             catch (System.UnauthorizedAccessException error)
             {
