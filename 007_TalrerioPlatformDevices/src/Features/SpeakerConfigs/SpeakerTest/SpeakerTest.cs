@@ -84,7 +84,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
                 // Headphone modes always get the front left and right bits, so they are tested as
                 // stereo. For example, mask 0 becomes 3. The clip swap above runs on the mask
                 // before this OR is applied.
-                nChannekMask |= 1 | 2;
+                nChannekMask |= WaveFormatConst.SPEAKER_FRONT_LEFT | WaveFormatConst.SPEAKER_FRONT_RIGHT;
             }
 
             // State is rebuilt only when the mode or mask changes. A running test is stopped
@@ -259,7 +259,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
         {
             // Channel 1 is front left, the first channel in the order GetNextSpeakerIndex walks.
             // UInt32.MaxValue in the status marks the whole test rather than one channel.
-            CurrentSpkIndex = 1;
+            CurrentSpkIndex = WaveFormatConst.SPEAKER_FRONT_LEFT;
             ContinueTest = true;
             IsSpeakerTest = true;
             SetSpeakerTestStatus(SpeakerTestStatusID.SpeakerTestStarted, UInt32.MaxValue);
@@ -313,31 +313,31 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
             UInt32 spkId = ASpeakerID;
             switch (ASpeakerID)
             {
-                   case 1: //Front Left
-                   spkId = 2;//Front Right
+                   case WaveFormatConst.SPEAKER_FRONT_LEFT: //Front Left
+                   spkId = WaveFormatConst.SPEAKER_FRONT_RIGHT;//Front Right
                    break;
-                   case 4:  //Front Center
-                   spkId = 0x10;//Back Left
+                   case WaveFormatConst.SPEAKER_FRONT_CENTER:  //Front Center
+                   spkId = WaveFormatConst.SPEAKER_BACK_LEFT;//Back Left
                    break;
-                   case 2:  //Front Right
-                   spkId = 4;//Front Center
+                   case WaveFormatConst.SPEAKER_FRONT_RIGHT:  //Front Right
+                   spkId = WaveFormatConst.SPEAKER_FRONT_CENTER;//Front Center
                    break;
-                   case 0x400:  //Side Right
-                   spkId = 0x8;//Subwoofer -- LFE
+                   case WaveFormatConst.SPEAKER_SIDE_RIGHT:  //Side Right
+                   spkId = WaveFormatConst.SPEAKER_LOW_FREQUENCY;//Subwoofer -- LFE
                    break;
-                   case 0x20:  //Back Right
-                   spkId = 0x100; //Back Center
+                   case WaveFormatConst.SPEAKER_BACK_RIGHT:  //Back Right
+                   spkId = WaveFormatConst.SPEAKER_BACK_CENTER; //Back Center
                    break;
-                   case 0x100:  //Back Center
-                   spkId = 0x200; //Side Left
+                   case WaveFormatConst.SPEAKER_BACK_CENTER:  //Back Center
+                   spkId = WaveFormatConst.SPEAKER_SIDE_LEFT; //Side Left
                    break;
-                   case 0x10:  //Back Left
-                   spkId = 0x20; //Back Right
+                   case WaveFormatConst.SPEAKER_BACK_LEFT:  //Back Left
+                   spkId = WaveFormatConst.SPEAKER_BACK_RIGHT; //Back Right
                    break;
-                   case 0x200: //Side Left
-                   spkId = 0x400; //Side Right
+                   case WaveFormatConst.SPEAKER_SIDE_LEFT: //Side Left
+                   spkId = WaveFormatConst.SPEAKER_SIDE_RIGHT; //Side Right
                    break;
-                   case 0x8:
+                   case WaveFormatConst.SPEAKER_LOW_FREQUENCY:
                    spkId = 0;
                    break;
                    default:
