@@ -49,7 +49,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
         private const string DefaultLanguageFolder = "default";
         /*Core Audio*/
         private SpeakerMode _SpeakerConfigMode = SpeakerMode.SpeakerModeTotal;
-        private UInt32 _SpeakerConfigChannekMask = 0;
+        private UInt32 _SpeakerConfigChannelMask = 0;
         private string _SpeakerEndpointID = "";
         private bool _IsEnabled = true;
         private CTMFSessControl CTMFSessCtrl;
@@ -69,12 +69,12 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
             CTMFSessCtrl = new CTMFSessControl();
             CTMFSessionCallback = new PFNCTMFSESSIONPROC(OnCTMFSessionCallback);
         }
-        public void UpdateSpeakerConfig(SpeakerMode AMode, UInt32 nChannekMask)
+        public void UpdateSpeakerConfig(SpeakerMode AMode, UInt32 nChannelMask)
         {
             // A mask of exactly 3 means front left and front right only (bits 1 and 2), so the
             // plain Left/Right clips replace the front ones. They stay in place until
             // SetSpeakerTestMode resets the file names.
-            if (nChannekMask == 3)
+            if (nChannelMask == 3)
             {
                 FLeftTestFile = GeneralTestFileL;
                 FRightTestFile = GeneralTestFileR;
@@ -84,12 +84,12 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
                 // Headphone modes always get the front left and right bits, so they are tested as
                 // stereo. For example, mask 0 becomes 3. The clip swap above runs on the mask
                 // before this OR is applied.
-                nChannekMask |= WaveFormatConst.SPEAKER_FRONT_LEFT | WaveFormatConst.SPEAKER_FRONT_RIGHT;
+                nChannelMask |= WaveFormatConst.SPEAKER_FRONT_LEFT | WaveFormatConst.SPEAKER_FRONT_RIGHT;
             }
 
             // State is rebuilt only when the mode or mask changes. A running test is stopped
             // first, so the callback cannot keep walking channels under the old mask.
-            if (_SpeakerConfigMode != AMode || _SpeakerConfigChannekMask != nChannekMask)
+            if (_SpeakerConfigMode != AMode || _SpeakerConfigChannelMask != nChannelMask)
             {
                 if (SpeakerTesting())
                 {
@@ -97,8 +97,8 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
                 }
 
                 _SpeakerConfigMode = AMode;
-                _SpeakerConfigChannekMask = nChannekMask;
-                InitializeSpeakers(_SpeakerConfigChannekMask);
+                _SpeakerConfigChannelMask = nChannelMask;
+                InitializeSpeakers(_SpeakerConfigChannelMask);
             }
         }
         // Speaker Event
@@ -224,15 +224,15 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
                 {
                     if (SpeakerTestStatusChanged != null)
                     {
-                        if (HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_FRONT_LEFT) ||
-                            HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_FRONT_RIGHT) ||
-                            HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_FRONT_CENTER) ||
-                            HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_LOW_FREQUENCY) ||
-                            HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_SIDE_LEFT) ||
-                            HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_SIDE_RIGHT) ||
-                            HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_BACK_LEFT) ||
-                            HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_BACK_RIGHT) ||
-                            HasSpeakerConfig(_SpeakerConfigChannekMask, WaveFormatConst.SPEAKER_BACK_CENTER))
+                        if (HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_FRONT_LEFT) ||
+                            HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_FRONT_RIGHT) ||
+                            HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_FRONT_CENTER) ||
+                            HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_LOW_FREQUENCY) ||
+                            HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_SIDE_LEFT) ||
+                            HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_SIDE_RIGHT) ||
+                            HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_BACK_LEFT) ||
+                            HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_BACK_RIGHT) ||
+                            HasSpeakerConfig(_SpeakerConfigChannelMask, WaveFormatConst.SPEAKER_BACK_CENTER))
                         {
                             IsEnabled = true;
                             SpeakerTestStatusChanged(SpeakerTestStatusID.SpeakerTestEnable, 0);
@@ -349,7 +349,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
                 {
                     return false;
                 }
-                else if (HasSpeakerConfig(_SpeakerConfigChannekMask, spkId))
+                else if (HasSpeakerConfig(_SpeakerConfigChannelMask, spkId))
                 {
                     return true;
                 }
