@@ -413,11 +413,11 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
 
                 // Worked example: a payload length of 4 gives a packet of 7 bytes, and the next
                 // packet starts 7 bytes further on.
-                uint totolLength = 1 + 1 + 1 + (uint)length_;
+                uint totalLength = 1 + 1 + 1 + (uint)length_;
 
                 // A packet whose stated length runs past the remaining buffer ends the scan, so a
                 // truncated tail is dropped instead of read out of bounds.
-                if (length < totolLength)
+                if (length < totalLength)
                     break;
 
                 // Only packets starting with 0x5A are passed on; any other packet is stepped over
@@ -427,7 +427,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                     var tempPassThroughData = new CTCDCNOTIFYPROCMSGPARAM_PassthroughData()
                     {
                         lpvBuf = pOff,
-                        dwSize = totolLength
+                        dwSize = totalLength
                     };
 
                     // Each entry in the returned list is an unmanaged block that the caller must
@@ -438,8 +438,8 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                     bufferList.Add(buf);
                 }
 
-                pOff += (int)totolLength;
-                length -= totolLength;
+                pOff += (int)totalLength;
+                length -= totalLength;
             } while (length > 0);
 
             return bufferList;
