@@ -82,8 +82,8 @@ namespace Talrerio.Platform.Devices.Features
                 var result = IEncoderLibrary.StartGlobalMonitorAudioInputEndpointEx2(
                     wuhEndpointId,
                     spdifOutEndpointId,
-                    (uint)0xFFFFFFFF,
-                    (uint)0xFFFFFFFF,
+                    0xFFFFFFFF,
+                    0xFFFFFFFF,
                     CTAUDOUTPUTMONITORINGFLAG.CTAUDOUTPUTMONITORINGFLAG_Default,
                     encoding,
                     effect,

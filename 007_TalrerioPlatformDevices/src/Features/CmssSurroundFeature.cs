@@ -32,10 +32,10 @@ namespace Talrerio.Platform.Devices.Features
         {
             base.Enable();
             //Disable StereoSurround fixed mode when the CMSS surround is enabled
-            DeviceRepository.SetValue<bool>(((IDeviceRepositoryKeyFactory)DeviceRepository).GetKey("StereoSurroundFixedEnableAttributeId", DeviceEndpointType.Apo,
+            DeviceRepository.SetValue<bool>(DeviceRepository.GetKey("StereoSurroundFixedEnableAttributeId", DeviceEndpointType.Apo,
                     DeviceRepositoryKeyType.Feature), false, DeviceRepositoryLocation.Talrerio);
             //set surroundtype to CMSS feature
-            DeviceRepository.SetValue<int>(((IDeviceRepositoryKeyFactory)DeviceRepository).GetKey("SurroundTypeAttributeId",
+            DeviceRepository.SetValue<int>(DeviceRepository.GetKey("SurroundTypeAttributeId",
                     DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature), 1, DeviceRepositoryLocation.Talrerio);
 
         }

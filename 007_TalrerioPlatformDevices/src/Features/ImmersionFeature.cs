@@ -24,7 +24,7 @@ namespace Talrerio.Platform.Devices.Features
             this.immersionReverbAlgo = new ImmersionReverbAlgo();
             // Adds the CMSS surround key to InterestedKeys so its change notifications reach this
             // feature. This requires a repository implementing IDeviceRepositoryKeyFactory.
-            this.InterestedKeys.Add(((IDeviceRepositoryKeyFactory)DeviceRepository).GetKey("CmssSurroundEffectParameterId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature));
+            this.InterestedKeys.Add(DeviceRepository.GetKey("CmssSurroundEffectParameterId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature));
         }
 
 
@@ -64,11 +64,11 @@ namespace Talrerio.Platform.Devices.Features
                         {
                             long reverbValue = immersionReverbAlgo.GetReverbValue(cmssScaleConfig, cmssSurroundEffect, eaxEnvironmentScaleConfig, StartReverbThresholdPct, ReverbMaxPercentage);
                             eaxEnvironmentEffect.SetValue(reverbValue);
-                            bool isEAXEnvironmentFeatureEnabled = DeviceRepository.GetValue<bool>(((IDeviceRepositoryKeyFactory)DeviceRepository).GetKey("EAXEnvironmentFeatureId",
+                            bool isEAXEnvironmentFeatureEnabled = DeviceRepository.GetValue<bool>(DeviceRepository.GetKey("EAXEnvironmentFeatureId",
                                 DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature), DeviceRepositoryLocation.Talrerio);
                             if (!isEAXEnvironmentFeatureEnabled)
                             {
-                                DeviceRepository.SetValue(((IDeviceRepositoryKeyFactory)DeviceRepository).GetKey("EAXEnvironmentFeatureId",
+                                DeviceRepository.SetValue(DeviceRepository.GetKey("EAXEnvironmentFeatureId",
                                     DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature), true, DeviceRepositoryLocation.Talrerio);
                             }
                         }

@@ -101,7 +101,7 @@ namespace Talrerio.Platform.Devices.Features
 
         private IDeviceRepositoryKey GetKey(string keyId)
         {
-            return ((IDeviceRepositoryKeyFactory)DeviceRepository).GetKey(keyId, DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
+            return DeviceRepository.GetKey(keyId, DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
         }
     }
 }

@@ -1127,7 +1127,7 @@ namespace Talrerio.Platform.Devices.Features.CDCDevices
                                     RawCmdFeatureModeGet, RawResFeatureModeGet>(
                                     CDCRawCommand.SuperXFi,
                                     new RawCmdFeatureModeGet(
-                                        (byte)RawCmdFeatureModeGet.MUSIC_CALL_DEVICE_MODE,
+                                        RawCmdFeatureModeGet.MUSIC_CALL_DEVICE_MODE,
                                         new[] { 'M', 'C', ' ' }),
                                     uint.MaxValue
                                 ),
@@ -1220,11 +1220,11 @@ namespace Talrerio.Platform.Devices.Features.CDCDevices
                     new Dictionary<uint, string>
                     {
                         {
-                            (uint)CTCDCMACRO.BITWISE_BATTERY_CHARGING_STATUS_MASK,
+                            CTCDCMACRO.BITWISE_BATTERY_CHARGING_STATUS_MASK,
                             "BatteryStatusChargingParameterId"
                         },
                         {
-                            (uint)CTCDCMACRO.BITWISE_LOW_BATTERY_MASK,
+                            CTCDCMACRO.BITWISE_LOW_BATTERY_MASK,
                             "BatteryStatusLowBatteryParameterId"
                         }
                     }
@@ -1604,7 +1604,7 @@ namespace Talrerio.Platform.Devices.Features.CDCDevices
             {
                 // The sub-id is byte 3, which is also the first byte of the response struct read
                 // from that same offset.
-                if (unk2 == (byte)RawCmdFeatureModeGet.MUSIC_CALL_DEVICE_MODE)
+                if (unk2 == RawCmdFeatureModeGet.MUSIC_CALL_DEVICE_MODE)
                 {
                     var ctrlVal = (RawResFeatureModeGet)Marshal.PtrToStructure( pt.lpvBuf + 3,
                         typeof(RawResFeatureModeGet) );

@@ -27,11 +27,11 @@ namespace Talrerio.Platform.Devices.Features.Enrichers
             }
             var repos = target.DeviceEndpoint.GetDeviceRepositories();
             IDeviceRepository repo = null;
-            // The first store, in the endpoint's order, that claims support wins. Every store must
-            // implement IFeatureChecker, or the cast throws.
+            // The first store, in the endpoint's order, that claims support wins. Every store is an
+            // IFeatureChecker through IDeviceRepository.
             foreach(var r in repos)
             {
-                if (((IFeatureChecker)r).IsSupported(featureId, target.DeviceEndpoint))
+                if (r.IsSupported(featureId, target.DeviceEndpoint))
                 {
                     repo = r;
                     break;

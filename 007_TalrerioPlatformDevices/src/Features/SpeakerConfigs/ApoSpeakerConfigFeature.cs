@@ -54,7 +54,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
 
         private IDeviceRepositoryKey GetKey(string keyId)
         {
-            return ((IDeviceRepositoryKeyFactory)this.DeviceRepository).GetKey(keyId, DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
+            return this.DeviceRepository.GetKey(keyId, DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
         }
 
 

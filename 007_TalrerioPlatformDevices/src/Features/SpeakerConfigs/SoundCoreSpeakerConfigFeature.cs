@@ -68,9 +68,9 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
         public List<SpeakerConfig> GetAdditionalPhysicalSpeakerConfigs()
         {
             List<SpeakerConfig> speakerConfigList = new List<SpeakerConfig>();
-            speakerConfigList.Add(SpeakerConfig.GetSpeakerConfig((uint)SpeakerConfigConstants.SpeakerConfig21ChannelMask));
-            speakerConfigList.Add(SpeakerConfig.GetSpeakerConfig((uint)SpeakerConfigConstants.SpeakerConfig4ChannelMask));
-            speakerConfigList.Add(SpeakerConfig.GetSpeakerConfig((uint)SpeakerConfigConstants.SpeakerConfig41ChannelMask));
+            speakerConfigList.Add(SpeakerConfig.GetSpeakerConfig(SpeakerConfigConstants.SpeakerConfig21ChannelMask));
+            speakerConfigList.Add(SpeakerConfig.GetSpeakerConfig(SpeakerConfigConstants.SpeakerConfig4ChannelMask));
+            speakerConfigList.Add(SpeakerConfig.GetSpeakerConfig(SpeakerConfigConstants.SpeakerConfig41ChannelMask));
 
             return speakerConfigList;
         }
@@ -80,11 +80,11 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
             uint fullRangeSpeakerMask = DeviceRepository.GetValue<UInt32>(DeviceRepository.GetKey("FullRangeSpeakerAttributeId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature), DeviceRepositoryLocation.Talrerio);
             // Masks with only the subwoofer bit set count as none, and stereo with or without the
             // subwoofer counts as front left/right. Any other value counts as surround.
-            if (fullRangeSpeakerMask == 0 || fullRangeSpeakerMask == (uint)SpeakerConfigConstants.SpeakerLowFrequency)
+            if (fullRangeSpeakerMask == 0 || fullRangeSpeakerMask == SpeakerConfigConstants.SpeakerLowFrequency)
             {
                 return FullRangeSpeakerMask.None;
             }
-            else if (fullRangeSpeakerMask == (uint)SpeakerConfigConstants.SpeakerConfig2ChannelMask || fullRangeSpeakerMask == (uint)SpeakerConfigConstants.SpeakerConfig2ChannelMask + (uint)SpeakerConfigConstants.SpeakerLowFrequency)
+            else if (fullRangeSpeakerMask == SpeakerConfigConstants.SpeakerConfig2ChannelMask || fullRangeSpeakerMask == SpeakerConfigConstants.SpeakerConfig2ChannelMask + SpeakerConfigConstants.SpeakerLowFrequency)
             {
                 return FullRangeSpeakerMask.FrontLR;
             }
@@ -102,7 +102,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
                     fullRangeSpeakerValue = 0;
                     break;
                 case FullRangeSpeakerMask.FrontLR:
-                    fullRangeSpeakerValue = (uint)SpeakerConfigConstants.SpeakerConfig2ChannelMask;
+                    fullRangeSpeakerValue = SpeakerConfigConstants.SpeakerConfig2ChannelMask;
                     break;
                 case FullRangeSpeakerMask.Surround:
                     // Surround uses the current channel mask. Example: with 5.1 it writes 0x3F.

@@ -46,8 +46,8 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs
 				result.Add(SpeakerMode.SpeakerModeHeadPhone);
 			}
 
-			var speakerEqPresetFileKey = ((IDeviceRepositoryKeyFactory)DeviceEndpoint.DefaultDeviceRepository).GetKey("SpeakerEqPresetFileAttributeId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
-			var speakerModeIntegratedKey = ((IDeviceRepositoryKeyFactory)DeviceEndpoint.DefaultDeviceRepository).GetKey("IntegratedSpeakerEqPresetFileAttributeId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
+			var speakerEqPresetFileKey = DeviceEndpoint.DefaultDeviceRepository.GetKey("SpeakerEqPresetFileAttributeId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
+			var speakerModeIntegratedKey = DeviceEndpoint.DefaultDeviceRepository.GetKey("IntegratedSpeakerEqPresetFileAttributeId", DeviceEndpointType.Apo, DeviceRepositoryKeyType.Feature);
 
 			// Integrated mode is offered only when either EQ preset path is set and the file
 			// exists on disk right now.

@@ -522,7 +522,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                         throw new FeatureCallFailedException($"Call to CDC command function failed. Msg: {cmd}");
                     }
 
-                    T tempResult = (T)field(cdcParam);
+                    T tempResult = field(cdcParam);
                     if (tempResult is RawRes5A<RawResMalcolmProfileGet>)
                     {
                         var tempValue = ((RawRes5A<RawResMalcolmProfileGet>)(object)tempResult).Data as IPacket<RawResMalcolmProfileGet>;
@@ -950,7 +950,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
 
             var result = new RawRes5A<T>
             {
-                StartId = (byte)Marshal.ReadByte(data.lpvBuf),
+                StartId = Marshal.ReadByte(data.lpvBuf),
                 CommandId = (CDCRawCommand)Marshal.ReadByte(data.lpvBuf + 1),
             };
 
@@ -1034,7 +1034,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
             int off = 0;
             var result = new RawRes5A<T>
             {
-                StartId = (byte)Marshal.ReadByte(data.lpvBuf),
+                StartId = Marshal.ReadByte(data.lpvBuf),
                 CommandId = (CDCRawCommand)Marshal.ReadByte(data.lpvBuf + 1),
             };
             var length = Marshal.ReadByte(data.lpvBuf + 2);
