@@ -74,8 +74,8 @@ namespace Talrerio.Platform.Devices.Features
         {
             if (feature == null) return;
 
-            bool v = DeviceRepository.GetValue<bool>(lastStatePropertykey, DeviceRepositoryLocation.Talrerio);
-            if (v)
+            bool lastState = DeviceRepository.GetValue<bool>(lastStatePropertykey, DeviceRepositoryLocation.Talrerio);
+            if (lastState)
             {
                 feature.Enable();
             }
@@ -95,11 +95,11 @@ namespace Talrerio.Platform.Devices.Features
 
         protected void RestoreConflictingFeatureStatus(IDeviceRepositoryKey featureEnablePropertykey, IDeviceRepositoryKey lastStatePropertykey)
         {
-            bool v = DeviceRepository.GetValue<bool>(lastStatePropertykey, DeviceRepositoryLocation.Talrerio);
-            if (v)
+            bool lastState = DeviceRepository.GetValue<bool>(lastStatePropertykey, DeviceRepositoryLocation.Talrerio);
+            if (lastState)
             {
                 // restore
-                DeviceRepository.SetValue(featureEnablePropertykey, v, DeviceRepositoryLocation.Talrerio);
+                DeviceRepository.SetValue(featureEnablePropertykey, lastState, DeviceRepositoryLocation.Talrerio);
             }
         }
 
@@ -109,11 +109,11 @@ namespace Talrerio.Platform.Devices.Features
         /// </summary>
         protected void StoreConflictingFeatureStatus(IDeviceRepositoryKey featureEnablePropertykey, IDeviceRepositoryKey lastStatePropertykey)
         {
-            bool v = DeviceRepository.GetValue<bool>(featureEnablePropertykey, DeviceRepositoryLocation.Talrerio);
-            if (v)
+            bool currentState = DeviceRepository.GetValue<bool>(featureEnablePropertykey, DeviceRepositoryLocation.Talrerio);
+            if (currentState)
             {
                 // Save last state
-                DeviceRepository.SetValue(lastStatePropertykey, v, DeviceRepositoryLocation.Talrerio);
+                DeviceRepository.SetValue(lastStatePropertykey, currentState, DeviceRepositoryLocation.Talrerio);
             }
         }
 

@@ -114,8 +114,8 @@ namespace Talrerio.Platform.Devices.Features
         {
             if (feature == null) return;
 
-            bool v = DeviceRepository.GetValue<bool>(lastStatePropertykey, DeviceRepositoryLocation.Talrerio);
-            if (v)
+            bool lastState = DeviceRepository.GetValue<bool>(lastStatePropertykey, DeviceRepositoryLocation.Talrerio);
+            if (lastState)
             {
                 feature.Enable();
             }
@@ -142,21 +142,21 @@ namespace Talrerio.Platform.Devices.Features
         /// </summary>
         protected void RestoreConflictingFeatureStatus(IDeviceRepositoryKey featureEnablePropertykey, IDeviceRepositoryKey lastStatePropertykey)
         {
-            bool v = DeviceRepository.GetValue<bool>(lastStatePropertykey, DeviceRepositoryLocation.Talrerio);
-            if (v)
+            bool lastState = DeviceRepository.GetValue<bool>(lastStatePropertykey, DeviceRepositoryLocation.Talrerio);
+            if (lastState)
             {
                 // restore
-                DeviceRepository.SetValue(featureEnablePropertykey, v, DeviceRepositoryLocation.Talrerio);
+                DeviceRepository.SetValue(featureEnablePropertykey, lastState, DeviceRepositoryLocation.Talrerio);
             }
         }
 
         protected void StoreConflictingFeatureStatus(IDeviceRepositoryKey featureEnablePropertykey, IDeviceRepositoryKey lastStatePropertykey)
         {
             // Save last state
-            bool v = DeviceRepository.GetValue<bool>(featureEnablePropertykey, DeviceRepositoryLocation.Talrerio);
-            DeviceRepository.SetValue(lastStatePropertykey, v, DeviceRepositoryLocation.Talrerio);
+            bool currentState = DeviceRepository.GetValue<bool>(featureEnablePropertykey, DeviceRepositoryLocation.Talrerio);
+            DeviceRepository.SetValue(lastStatePropertykey, currentState, DeviceRepositoryLocation.Talrerio);
 
-            if (v)
+            if (currentState)
             {
                 //Disable it
                 DeviceRepository.SetValue(featureEnablePropertykey, false, DeviceRepositoryLocation.Talrerio);
