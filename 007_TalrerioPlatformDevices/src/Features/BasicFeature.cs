@@ -103,12 +103,12 @@ namespace Talrerio.Platform.Devices.Features
         /// </summary>
         public object GetParamValue(string Key)
         {
-            object v = null;
+            object value = null;
             if (this.Parameters.ContainsKey(Key))
             {
-                v = this.Parameters[Key];
+                value = this.Parameters[Key];
             }
-            return v;
+            return value;
         }
 
         public IDeviceRepositoryKey GetRepositoryKey()
