@@ -19,12 +19,12 @@ namespace Talrerio.Platform.Devices.Selections
             // of the device instead of yielding an empty feature.
             if (userSelectedEndpoints != null && userSelectedEndpoints.Count > 0)
             {
-                var list = userSelectedEndpoints.Where(
+                var renderEndpoints = userSelectedEndpoints.Where(
                     ep => ep.DataFlow == EDataFlow.eRender).ToList();
 
-                if (list.Count > 0)
+                if (renderEndpoints.Count > 0)
                 {
-                    return new AggregatedFeature(list, featureId);
+                    return new AggregatedFeature(renderEndpoints, featureId);
                 }
             }
 

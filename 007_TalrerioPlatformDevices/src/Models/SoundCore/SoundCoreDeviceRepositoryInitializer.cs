@@ -81,10 +81,10 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
                 hardwareInfo.info.endpointId = new ushort[260];
 
 
-                char[] str = deviceEndpoint.DeviceEndpointId.ToCharArray();
+                char[] endpointIdChars = deviceEndpoint.DeviceEndpointId.ToCharArray();
                 // Copies the id's chars as raw UTF-16 bytes; the rest of the buffer stays zero,
                 // which ends the string.
-                Buffer.BlockCopy(str, 0, hardwareInfo.info.endpointId, 0, Buffer.ByteLength(str));
+                Buffer.BlockCopy(endpointIdChars, 0, hardwareInfo.info.endpointId, 0, Buffer.ByteLength(endpointIdChars));
                 Logger.Info("BindHardware Start");
                 soundCore.BindHardware(ref hardwareInfo);
                 Logger.Info("BindHardware End");
@@ -101,7 +101,7 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
         {
             soundCore.GetContext(out var context);
 
-            System.Collections.Generic.List<_etFeature> list = new System.Collections.Generic.List<_etFeature>();
+            System.Collections.Generic.List<_etFeature> supportedFeatures = new System.Collections.Generic.List<_etFeature>();
             uint i = 0;
 
             // Feature indices are walked from zero until EnumFeatures throws a COMException, so
@@ -112,7 +112,7 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
                 {
                     _stFeatureInfo featureInfo;
                     soundCore.EnumFeatures(context, i, out featureInfo);
-                    list.Add(featureInfo.featureId);
+                    supportedFeatures.Add(featureInfo.featureId);
                 }
                 catch (System.Runtime.InteropServices.COMException)
                 {
@@ -122,13 +122,13 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
                 i++;
             }
 
-            SoundCoreRepository soundCoreRepository = new SoundCoreRepository(soundCore, context, new SoundCoreFeatureChecker(list));
+            SoundCoreRepository soundCoreRepository = new SoundCoreRepository(soundCore, context, new SoundCoreFeatureChecker(supportedFeatures));
 
             // The indexer cannot throw here because Initialize checked the key before calling this
             // method.
             if (SupportedModels.HWInfoToProductCodeName[deviceEndpoint.HardwareInfo.Info] == "iRoarGo")
             {
-                soundCoreRepository = new Features.SoundCoreiRoarGo.SoundCoreiRoarGoRepository(soundCore, context, new Features.SoundCoreiRoarGo.SoundCoreiRoarGoFeatureChecker(list));
+                soundCoreRepository = new Features.SoundCoreiRoarGo.SoundCoreiRoarGoRepository(soundCore, context, new Features.SoundCoreiRoarGo.SoundCoreiRoarGoFeatureChecker(supportedFeatures));
             }
 
             // The repository is registered before the callback, so events arriving through the

@@ -132,12 +132,12 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices.CDCRawLibrary
         public static DeviceProfileDataFormat FromBytes(byte[] bytes)
         {
             int size = Marshal.SizeOf(typeof(DeviceProfileDataParameter));
-            var list = new List<DeviceProfileDataParameter>();
-            GCHandle h = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+            var parameters = new List<DeviceProfileDataParameter>();
+            GCHandle pin = GCHandle.Alloc(bytes, GCHandleType.Pinned);
             for (int off = 0; off + size <= bytes.Length; off += size)
-                list.Add((DeviceProfileDataParameter)Marshal.PtrToStructure(h.AddrOfPinnedObject() + off, typeof(DeviceProfileDataParameter)));
-            h.Free();
-            return new DeviceProfileDataFormat(list.ToArray(), (byte)list.Count);
+                parameters.Add((DeviceProfileDataParameter)Marshal.PtrToStructure(pin.AddrOfPinnedObject() + off, typeof(DeviceProfileDataParameter)));
+            pin.Free();
+            return new DeviceProfileDataFormat(parameters.ToArray(), (byte)parameters.Count);
         }
     }
 
