@@ -68,9 +68,7 @@ namespace Talrerio.Platform.Devices.Models.SoundCore
                 GuidConverter gc = new GuidConverter();
                 Guid guid = (Guid)gc.ConvertFromString(clsid);
 
-                object o = CreateSoundCore(guid);
-
-                soundCore = (ISoundCore)o;
+                soundCore = (ISoundCore)CreateSoundCore(guid);
 
 
                 _stHardwareInfo hardwareInfo = new _stHardwareInfo();
