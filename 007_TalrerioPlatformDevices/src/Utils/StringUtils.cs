@@ -9,13 +9,13 @@ namespace Talrerio.Platform.Devices.Utils
         {
             if (buffer == null) return string.Empty;
             var chars = new char[buffer.Length];
-            int n = 0;
-            while (n < buffer.Length && buffer[n] != 0)
+            int length = 0;
+            while (length < buffer.Length && buffer[length] != 0)
             {
-                chars[n] = (char)buffer[n];
-                n++;
+                chars[length] = (char)buffer[length];
+                length++;
             }
-            return new string(chars, 0, n);
+            return new string(chars, 0, length);
         }
     }
 }
