@@ -74,7 +74,7 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
             // A mask of exactly 3 means front left and front right only (bits 1 and 2), so the
             // plain Left/Right clips replace the front ones. They stay in place until
             // SetSpeakerTestMode resets the file names.
-            if (nChannelMask == 3)
+            if (nChannelMask == SpeakerConfigConstants.SpeakerConfig2ChannelMask)
             {
                 FLeftTestFile = GeneralTestFileL;
                 FRightTestFile = GeneralTestFileR;
