@@ -406,10 +406,10 @@ namespace Talrerio.Platform.Devices.Features.SpeakerConfigs.SpeakerTest
             {
                 try
                 {
-                    Boolean HasVedio = false;
-                    if (mfSCtrl.HasVideo(ref HasVedio) == MalConst.S_OK)
+                    Boolean HasVideo = false;
+                    if (mfSCtrl.HasVideo(ref HasVideo) == MalConst.S_OK)
                     {
-                        return HasVedio;
+                        return HasVideo;
                     }
                 }
                 catch
