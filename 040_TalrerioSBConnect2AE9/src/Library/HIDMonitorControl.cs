@@ -54,7 +54,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 				CTHIDRpANotifyProc = OnCTHIDRpANotify;
 			}
 			Util.PrintDebug("Create HIDMonitorControl");
-			CreateComObject("335871C5-0D55-4FF6-9CE9-F5A3479F1D1F", "66DE3850-3DBF-4FD7-956F-3B0E0A5AD56C");
+			CreateComObject(Guid_CCTHIDRpA, Guid_ICTHIDRpA);
 		}
 
 		/// <summary>
@@ -79,8 +79,8 @@ namespace Talrerio.SBConnect2.AE9.Library
 				Guid AIID = new Guid(AIGUID);
 				// Loads the DLL from the application's base directory, not from the normal search
 				// path.
-				string text = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CTHIDRpA.dll");
-				if (CTIntrfuLibrary.CTCreateInstanceEx(ref ACLSID, IntPtr.Zero, 0u, ref AIID, null, null, text, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_Success)
+				string dllPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, CTHIDRpA_DLL);
+				if (CTIntrfuLibrary.CTCreateInstanceEx(ref ACLSID, IntPtr.Zero, 0u, ref AIID, null, null, dllPath, null, ref Ptr_Interface) == CTIntrfuLibrary.CTINTRFCRESULT.CTINTRFCRESULT_Success)
 				{
 					HIDCtrl = (ICTHIDRpA)Marshal.GetObjectForIUnknown(Ptr_Interface);
 					if (InitializeHIDCtrl())
@@ -179,9 +179,9 @@ namespace Talrerio.SBConnect2.AE9.Library
 				ushort psOpenInstanceID = 0;
 				try
 				{
-					uint num = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, psOpenDeviceIndex, psOpenInstanceID, null, out PdwDetailErrorCode, dwFlag);
-					Util.PrintDebug("WPF AAAAA HIDMonitorControl HIDCtrl.Open(" + AProductID.ToString() + "), hr = " + num.ToString());
-					result = (num == HRes.S_OK || num == HRes.S_FALSE);
+					uint hr = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, psOpenDeviceIndex, psOpenInstanceID, null, out PdwDetailErrorCode, dwFlag);
+					Util.PrintDebug("WPF AAAAA HIDMonitorControl HIDCtrl.Open(" + AProductID.ToString() + "), hr = " + hr.ToString());
+					result = (hr == HRes.S_OK || hr == HRes.S_FALSE);
 					if (result)
 					{
 						Util.PrintDebug("dwDetailErrorCode = " + PdwDetailErrorCode.ToString());
@@ -204,14 +204,14 @@ namespace Talrerio.SBConnect2.AE9.Library
 						Util.PrintDebug("WPF AAAAA HIDMonitorControl HIDCtrl.Close()");
 					}
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
 					Util.PrintDebug("dwDetailErrorCode = " + PdwDetailErrorCode.ToString());
 					if (PdwDetailErrorCode == 101)
 					{
 						ANeedUpdate = true;
 					}
-					Util.PrintDebug(ex2.Message);
+					Util.PrintDebug(ex.Message);
 				}
 			}
 			return result;
@@ -234,69 +234,69 @@ namespace Talrerio.SBConnect2.AE9.Library
 				string ADeviceSerialNumber = "";
 				try
 				{
-					uint num = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, psOpenDeviceIndex, psOpenInstanceID, null, out PdwDetailErrorCode, dwFlag);
-					Util.PrintDebug("WPF AAAAA HIDMonitorControl HIDCtrl.Open(" + AProductID.ToString() + "), hr = " + num.ToString());
-					if (num == HRes.S_OK || num == HRes.S_FALSE)
+					uint hr = HIDCtrl.Open((ushort)AVenderID, (ushort)AProductID, ADeviceSerialNumber, psOpenDeviceIndex, psOpenInstanceID, null, out PdwDetailErrorCode, dwFlag);
+					Util.PrintDebug("WPF AAAAA HIDMonitorControl HIDCtrl.Open(" + AProductID.ToString() + "), hr = " + hr.ToString());
+					if (hr == HRes.S_OK || hr == HRes.S_FALSE)
 					{
 						GETDEVICECONTROLPARAM_GetFirmwareVersionString structure = default(GETDEVICECONTROLPARAM_GetFirmwareVersionString);
-						IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(structure));
-						Marshal.StructureToPtr(structure, intPtr, fDeleteOld: false);
+						IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(structure));
+						Marshal.StructureToPtr(structure, pParam, fDeleteOld: false);
 						try
 						{
-							if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.CTHIDDEVICECONTROLSTATUSPROCMSG_GetFirmwareVersionString, intPtr, dwFlag) == HRes.S_OK)
+							if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.CTHIDDEVICECONTROLSTATUSPROCMSG_GetFirmwareVersionString, pParam, dwFlag) == HRes.S_OK)
 							{
-								structure = (GETDEVICECONTROLPARAM_GetFirmwareVersionString)Marshal.PtrToStructure(intPtr, typeof(GETDEVICECONTROLPARAM_GetFirmwareVersionString));
+								structure = (GETDEVICECONTROLPARAM_GetFirmwareVersionString)Marshal.PtrToStructure(pParam, typeof(GETDEVICECONTROLPARAM_GetFirmwareVersionString));
 								AStrFirmwareVersion = new string(structure.szFirmwareVersionString);
-								int num2 = AStrFirmwareVersion.IndexOf("\0");
-								// The check is num2 > 0, not >= 0, so a string that begins with a
+								int nullIndex = AStrFirmwareVersion.IndexOf("\0");
+								// The check is nullIndex > 0, not >= 0, so a string that begins with a
 								// null is left untrimmed.
-								if (num2 > 0)
+								if (nullIndex > 0)
 								{
-									AStrFirmwareVersion = AStrFirmwareVersion.Substring(0, num2);
+									AStrFirmwareVersion = AStrFirmwareVersion.Substring(0, nullIndex);
 								}
 								Util.PrintDebug("GetFirmwareVersionString: " + AStrFirmwareVersion);
 								result = true;
-								StringBuilder stringBuilder = new StringBuilder(257);
+								StringBuilder productNameBuilder = new StringBuilder(257);
 								try
 								{
-									if (HIDCtrl.GetProductString(stringBuilder, 256uL, dwFlag) == HRes.S_OK)
+									if (HIDCtrl.GetProductString(productNameBuilder, 256uL, dwFlag) == HRes.S_OK)
 									{
-										AStrDeviceDisplayName = stringBuilder.ToString();
+										AStrDeviceDisplayName = productNameBuilder.ToString();
 									}
 								}
 								catch (Exception ex)
 								{
 									Util.PrintDebug(ex.Message);
 								}
-								StringBuilder stringBuilder2 = new StringBuilder(257);
+								StringBuilder serialNumberBuilder = new StringBuilder(257);
 								try
 								{
-									if (HIDCtrl.GetSerialNumberString(stringBuilder2, 256uL, dwFlag) == HRes.S_OK)
+									if (HIDCtrl.GetSerialNumberString(serialNumberBuilder, 256uL, dwFlag) == HRes.S_OK)
 									{
-										AStrSerialNumber = stringBuilder2.ToString();
+										AStrSerialNumber = serialNumberBuilder.ToString();
 									}
 								}
-								catch (Exception ex2)
+								catch (Exception ex)
 								{
-									Util.PrintDebug(ex2.Message);
+									Util.PrintDebug(ex.Message);
 								}
 							}
 						}
-						catch (Exception ex3)
+						catch (Exception ex)
 						{
-							Util.PrintDebug(ex3.Message);
+							Util.PrintDebug(ex.Message);
 						}
 						// Freed outside a finally block, so an exception thrown between the
 						// allocation and this line leaks the buffer.
-						Marshal.FreeHGlobal(intPtr);
+						Marshal.FreeHGlobal(pParam);
 						HIDCtrl.Close(dwFlag);
 						Util.PrintDebug("WPF AAAAA HIDMonitorControl HIDCtrl.Close()");
 					}
 				}
-				catch (Exception ex4)
+				catch (Exception ex)
 				{
 					Util.PrintDebug("dwDetailErrorCode = " + PdwDetailErrorCode.ToString());
-					Util.PrintDebug(ex4.Message);
+					Util.PrintDebug(ex.Message);
 				}
 			}
 			return result;
@@ -346,9 +346,9 @@ namespace Talrerio.SBConnect2.AE9.Library
 			case CTHIDRPANOTIFYPROCMSG.CTHIDRPANOTIFYPROCMSG_DeviceRemoveComplete:
 			{
 				Util.PrintDebug("Monitor class: CTHIDRPANOTIFYPROCMSG_DeviceRemoveComplete");
-				CTHIDDEVICECHANGESTATUS_DeviceInfo AData2 = default(CTHIDDEVICECHANGESTATUS_DeviceInfo);
-				AData2 = (CTHIDDEVICECHANGESTATUS_DeviceInfo)Marshal.PtrToStructure(lparamCTHIDRpANotifyProcData, typeof(CTHIDDEVICECHANGESTATUS_DeviceInfo));
-				Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new funcCTHIDRpANotifyDeviveDeviceRemoval(HandleDeviceRemovalCallback), AData2);
+				CTHIDDEVICECHANGESTATUS_DeviceInfo AData = default(CTHIDDEVICECHANGESTATUS_DeviceInfo);
+				AData = (CTHIDDEVICECHANGESTATUS_DeviceInfo)Marshal.PtrToStructure(lparamCTHIDRpANotifyProcData, typeof(CTHIDDEVICECHANGESTATUS_DeviceInfo));
+				Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new funcCTHIDRpANotifyDeviveDeviceRemoval(HandleDeviceRemovalCallback), AData);
 				break;
 			}
 			case CTHIDRPANOTIFYPROCMSG.CTHIDRPANOTIFYPROCMSG_DeviceArrival:
