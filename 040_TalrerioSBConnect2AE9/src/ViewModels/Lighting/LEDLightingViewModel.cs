@@ -490,7 +490,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 return;
             }
 
-            bool tmp = bUpdateUI;
+            bool savedUpdateUI = bUpdateUI;
             bUpdateUI = true;
             string profileName = SelectedLEDProfile.DisplayName;
             // Both IDs are looked up by name among user-created profiles; an empty result makes
@@ -498,7 +498,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             DeleteProfile(profileName, UInt32.Parse(GetProfileMainID(profileName, LEDPresetType.PresetTypeCustom)),
                 UInt32.Parse(GetProfileSubID(profileName, LEDPresetType.PresetTypeCustom)));
             RefreshProfileList();
-            bUpdateUI = tmp;
+            bUpdateUI = savedUpdateUI;
         }
 
         /// <summary>
@@ -645,10 +645,10 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             }
             hidCtrl_Internal.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
             hidCtrl_External.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
-            bool tmp = bUpdateUI;
+            bool savedUpdateUI = bUpdateUI;
             bUpdateUI = true;
             InitializeHIDControls();
-            bUpdateUI = tmp;
+            bUpdateUI = savedUpdateUI;
         }
 
         /// <summary>
@@ -703,7 +703,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         // Update the profile selection from the device's current profile IDs
         public void UpdateProfileSelection()
         {
-            bool tmp = bUpdateUI;
+            bool savedUpdateUI = bUpdateUI;
             bUpdateUI = true;
 
             bool bFoundInternal = false;
@@ -783,7 +783,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             }
 
             LightingProfileChangedHandler?.Invoke();
-            bUpdateUI = tmp;
+            bUpdateUI = savedUpdateUI;
         }
 
         private void ExecuteLEdOnOf(object parameter)
@@ -929,7 +929,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             UInt32 nLightingMainID = 126;
             UInt32 nLightingSubID = nMaxSubID;
 
-            bool tmp = bUpdateUI;
+            bool savedUpdateUI = bUpdateUI;
             bUpdateUI = true;
             DeleteProfile(ANewName, nLightingMainID, nLightingSubID);
             LEDPresetInfo presetInfoInternal = SetupPresetInfo(ANewName, nLightingMainID, nLightingSubID, true);
@@ -951,7 +951,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
 
             RefreshProfileList();
 
-            bUpdateUI = tmp;
+            bUpdateUI = savedUpdateUI;
             // Clears the pending flag so that SavePersonalProfileIfNecessary does not save again
             // until the next edit.
             bNeedToSavePersonal = false;
@@ -967,7 +967,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
 			// events, so the property changes raised here are not written back to the device.
 			// Every block that sets it restores the previous value instead of clearing it, so
 			// nested calls keep the outer guard.
-			bool tmp = bUpdateUI;
+			bool savedUpdateUI = bUpdateUI;
             bUpdateUI = true;
             Util.PrintDebug("Try to delete " + profileName);
             // Iterates backwards so RemoveAt does not shift unvisited entries. The same index is
@@ -982,7 +982,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                     listExternalLEDProfiles.RemoveAt(i);
                 }
             }
-            bUpdateUI = tmp;
+            bUpdateUI = savedUpdateUI;
         }
 
         // Identify the Selected LED Profile 
@@ -990,7 +990,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         {
             get
             {
-                bool tmp = bUpdateUI;
+                bool savedUpdateUI = bUpdateUI;
                 bUpdateUI = true;
                 UInt32 nMainID = 0; UInt32 nSubID = 0;
                 if (CurrentLEDDevice == LEDDevice.Internal)
@@ -998,7 +998,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                     hidCtrl_Internal.GetCurrentKeyboardProfileID(ref nMainID, ref nSubID);
                     LEDPresetInfo presetInfo = listLEDProfiles.FirstOrDefault(e => e.PresetID == nMainID.ToString()
                                                     && e.SubPresetID == nSubID.ToString());
-                    bUpdateUI = tmp;
+                    bUpdateUI = savedUpdateUI;
                     return presetInfo;
                 }
                 else
@@ -1006,7 +1006,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                     hidCtrl_External.GetCurrentKeyboardProfileID(ref nMainID, ref nSubID);
                     LEDPresetInfo presetInfo = listLEDProfiles.FirstOrDefault(e => e.PresetID == nMainID.ToString()
                                                     && e.SubPresetID == nSubID.ToString());
-                    bUpdateUI = tmp;
+                    bUpdateUI = savedUpdateUI;
                     return presetInfo;
                 }
             }
@@ -1020,7 +1020,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 {
                     return;
                 }
-                bool tmp = bUpdateUI;
+                bool savedUpdateUI = bUpdateUI;
                 bUpdateUI = true;
 
                 // Looked up by ID in each list separately, so the external settings come from the
@@ -1044,7 +1044,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 GetValueFromHID();
 
                 bNeedToSavePersonal = false;
-                bUpdateUI = tmp;
+                bUpdateUI = savedUpdateUI;
             }
         }
         
@@ -1143,16 +1143,16 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         /// </summary>
         public static string GetResourceString(string ResName)
         {
-            string str = "";
+            string localizedValue = "";
             try
             {
-                str = Utility.GetLocalizedValue<String>(ResName);
+                localizedValue = Utility.GetLocalizedValue<String>(ResName);
             }
             catch (Exception)
             {
             }
 
-            return str;
+            return localizedValue;
         }
 
         private void ProfileListChangedHandler()
@@ -1399,7 +1399,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         /// </summary>
         private void GetValueFromHID()
         {
-            bool tmp = bUpdateUI;
+            bool savedUpdateUI = bUpdateUI;
             bUpdateUI = true;
 
             if (CurrentLEDDevice == LEDDevice.Internal)
@@ -1516,7 +1516,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                     RaisePropertyChanged(() => AE5Direction);
                 }
             }
-            bUpdateUI = tmp;
+            bUpdateUI = savedUpdateUI;
         }
 
         /// <summary>
@@ -1545,7 +1545,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             // controller; nothing is written.
             if (parameters is LEDDevice)
             {
-                bool tmp = bUpdateUI;
+                bool savedUpdateUI = bUpdateUI;
                 bUpdateUI = true;
                 RaisePropertyChanged(() => CurrentLEDDevice);
                 if (CurrentLEDDevice == LEDDevice.Internal)
@@ -1632,14 +1632,14 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                     RaisePropertyChanged(() => AE5Direction);
                 }
 
-                bUpdateUI = tmp;
+                bUpdateUI = savedUpdateUI;
             }
 
             {
                 LightingPatternOldViewModel pattern;
                 if ((pattern = parameters as LightingPatternOldViewModel) != null)
                 {
-                    bool tmp = bUpdateUI;
+                    bool savedUpdateUI = bUpdateUI;
                     bUpdateUI = true;
                     // Re-applied when the pattern type changes, or when the type is the same but
                     // the group count differs, because Solo with 1 group and Solo with 9 groups
@@ -1731,7 +1731,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                         }
                     }
 					
-                    bUpdateUI = tmp;
+                    bUpdateUI = savedUpdateUI;
                 }
             }
 
@@ -1819,7 +1819,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                         return;
                     }
 
-                    bool tmp = bUpdateUI;
+                    bool savedUpdateUI = bUpdateUI;
                     bUpdateUI = true;
 
                     // The color string is stored as the preset ID; RetrieveFallbackColor parses it
@@ -1940,7 +1940,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                     bNeedToSavePersonal = true;
                     SavePersonalProfileIfNecessary();
 
-                    bUpdateUI = tmp;
+                    bUpdateUI = savedUpdateUI;
                 }
             }
 
@@ -2718,7 +2718,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 listLEDProfiles.Insert(0, presetInfoInternal);
                 listExternalLEDProfiles.Insert(0, presetInfoExternal);
 
-                bool tmp = bUpdateUI;
+                bool savedUpdateUI = bUpdateUI;
                 bUpdateUI = true;
 
                 Util.PrintDebug("SaveLightingProfile, after Set profile shortname: " + ANewName);
@@ -2731,7 +2731,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 RefreshProfileList();
 
                 bRetval = true;
-                bUpdateUI = tmp;
+                bUpdateUI = savedUpdateUI;
             }
 
             return bRetval;
@@ -2909,7 +2909,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         /// </summary>
         public void ChangeNumberofExternalLED()
         {
-            bool tmp = bUpdateUI;
+            bool savedUpdateUI = bUpdateUI;
             bUpdateUI = true;
             CalculateNumberOfLEDsForExternal();
             SaveExternalLEDCount(device.DeviceName, (uint)(UInt32.Parse(CheckTextBox)));
@@ -2924,7 +2924,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             {
                 CloseLighting();
                 IsPageAvailable = false;
-                bUpdateUI = tmp;
+                bUpdateUI = savedUpdateUI;
                 return;
             }
             hidCtrl_External.SetCBFnLEDV2ProfileParam(UpdateProfileSelection);
@@ -2944,7 +2944,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             SavePersonalProfileIfNecessary();
             RefreshProfileList();
 
-            bUpdateUI = tmp;
+            bUpdateUI = savedUpdateUI;
         }
 
         /// <summary>
