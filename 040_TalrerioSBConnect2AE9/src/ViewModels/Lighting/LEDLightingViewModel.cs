@@ -1036,7 +1036,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 hidCtrl_Internal.SetKeyboardUserProfile_Draven(presetInfoInternal);
                 // The external write also needs the configured LED count, so CheckTextBox must
                 // hold an unsigned integer.
-                hidCtrl_External.SetKeyboardUserProfile_DravenExternal(presetInfoExternal, (uint)(UInt32.Parse(CheckTextBox)));
+                hidCtrl_External.SetKeyboardUserProfile_DravenExternal(presetInfoExternal, UInt32.Parse(CheckTextBox));
 
                 SetLedOnInternal();
                 SetLedOnExternal();
@@ -1474,7 +1474,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
 
                 Boolean bGlobalPatternModeInt_1 = true;
 
-                if (hidCtrl_External.GetGlobalLEDColorForDravenExternal(bGlobalPatternModeInt_1, (uint)(UInt32.Parse(CheckTextBox))))
+                if (hidCtrl_External.GetGlobalLEDColorForDravenExternal(bGlobalPatternModeInt_1, UInt32.Parse(CheckTextBox)))
                 {
                     IsChoosePattern = hidCtrl_External.activeKBPattern;
 
@@ -1592,7 +1592,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                     if (hidCtrl_External.GetIsLEDPatternModeGlobal(ref bGlobalPatternModeInt_3))
                         Util.PrintDebug("bGlobalPatternMode =" + bGlobalPatternModeInt_3);
 
-                    if (hidCtrl_External.GetGlobalLEDColorForDravenExternal(bGlobalPatternModeInt_4, (uint)(UInt32.Parse(CheckTextBox))))
+                    if (hidCtrl_External.GetGlobalLEDColorForDravenExternal(bGlobalPatternModeInt_4, UInt32.Parse(CheckTextBox)))
                     {
                         IsChoosePattern = hidCtrl_External.activeKBPattern;
                         RaisePropertyChanged(() => IsChoosePattern);
@@ -1932,7 +1932,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                             // Clamps the LED count before it is passed with the external pattern.
                             CalculateNumberOfLEDsForExternal();
                             hidCtrl_External.LEDGrouping_PatternForExternalDraven(global, hidCtrl_External.activeKBPattern,
-                                                                          (uint)UInt32.Parse(CheckTextBox),
+                                                                          UInt32.Parse(CheckTextBox),
                                                                           hidCtrl_External.activeKBPatternDirection,
                                                                           CTLED_PatternDirectionFlag.INVALID, GetTimeFromUI());
                         }
@@ -2184,7 +2184,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         /// </summary>
         public void CalculateNumberOfLEDsForExternal()
         {
-            uint Num = (uint)(UInt32.Parse(CheckTextBox));
+            uint Num = UInt32.Parse(CheckTextBox);
 
             if (Num == 0 || Num < 10)
             {
@@ -2416,7 +2416,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
 
             if (CurrentColorSectionCount == EColorSectionCount.One)
             {
-                    if (hidCtrl_External.GetGlobalLEDColorForDravenExternal(LEDGroupColorUpdateValue, (uint)(UInt32.Parse(CheckTextBox))))
+                    if (hidCtrl_External.GetGlobalLEDColorForDravenExternal(LEDGroupColorUpdateValue, UInt32.Parse(CheckTextBox)))
                     {
                         ColorSections.Clear();
                         byte local_Alpha = 0x00;
@@ -2444,7 +2444,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 }
             else
                 {
-					if (hidCtrl_External.GetGlobalLEDColorForDravenExternal(LEDGroupColorUpdateValue, (uint)(UInt32.Parse(CheckTextBox))))
+					if (hidCtrl_External.GetGlobalLEDColorForDravenExternal(LEDGroupColorUpdateValue, UInt32.Parse(CheckTextBox)))
                     {
                         ColorSections.Clear();
                         for (int i = 0; i < (int)CurrentColorSectionCount; ++i)
@@ -2680,7 +2680,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             }
             else if (nSmallestSubID > 0)
             {
-                nSmallestSubID = (UInt32)(nSmallestSubID - 1);
+                nSmallestSubID = nSmallestSubID - 1;
                 nLightingSubID = nSmallestSubID;
             }
 
@@ -2836,7 +2836,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             if (bInternal == true)
             { GetCurrentPresetInfo(ref presetInfo, 5, bInternal); }
             else
-            { GetCurrentPresetInfo(ref presetInfo, (uint)(UInt32.Parse(CheckTextBox)), bInternal); }
+            { GetCurrentPresetInfo(ref presetInfo, UInt32.Parse(CheckTextBox), bInternal); }
 
             return presetInfo;
         }
@@ -2886,7 +2886,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         public void CloseLighting()
         {
             // Saving before closing the app
-            SaveExternalLEDCount(device.DeviceName, (uint)(UInt32.Parse(CheckTextBox)));
+            SaveExternalLEDCount(device.DeviceName, UInt32.Parse(CheckTextBox));
 
             if (hidCtrl_Internal != null)
             {
@@ -2912,14 +2912,14 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             bool savedUpdateUI = bUpdateUI;
             bUpdateUI = true;
             CalculateNumberOfLEDsForExternal();
-            SaveExternalLEDCount(device.DeviceName, (uint)(UInt32.Parse(CheckTextBox)));
+            SaveExternalLEDCount(device.DeviceName, UInt32.Parse(CheckTextBox));
 
             UInt32 nMainID = 0; UInt32 nSubID = 0;
             hidCtrl_External.GetCurrentKeyboardProfileID(ref nMainID, ref nSubID);
 
             hidCtrl_External.SetCBFnLEDV2ProfileParam_Unregister(UpdateProfileSelection);
             Disconnect_HID(hidCtrl_External);
-            hidCtrl_External = Connect_HID(LedInfoFlag_External, (uint)(UInt32.Parse(CheckTextBox)));
+            hidCtrl_External = Connect_HID(LedInfoFlag_External, UInt32.Parse(CheckTextBox));
             if (hidCtrl_External == null)
             {
                 CloseLighting();
@@ -2935,7 +2935,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             nMainID = 126; nSubID = nMaxSubID;
             hidCtrl_External.SetKeyboardProfileIDs(nMainID, nSubID);
             hidCtrl_Internal.SetKeyboardProfileIDs(nMainID, nSubID);
-            hidCtrl_External.SetKeyboardUserProfile_DravenExternal(presetInfoExternal, (uint)(UInt32.Parse(CheckTextBox)));
+            hidCtrl_External.SetKeyboardUserProfile_DravenExternal(presetInfoExternal, UInt32.Parse(CheckTextBox));
 
             GetValueFromHID();
             SetLEDOnOFF_External(true);
