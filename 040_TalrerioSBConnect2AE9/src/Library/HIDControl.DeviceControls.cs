@@ -19,18 +19,18 @@ namespace Talrerio.SBConnect2.AE9.Library
             // The index is narrowed to a byte, so values above 255 wrap; for example 256 becomes 0
             // and 300 becomes 44.
             STRUCT_HIDDEVICECONTROL_ProfileName.dwIndex = (byte)dwIdx;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_HIDDEVICECONTROL_ProfileName));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_HIDDEVICECONTROL_ProfileName));
             // The request is copied into unmanaged memory first, so the profile type and index
             // reach the device. The device's reply is read back from the same buffer.
-            Marshal.StructureToPtr(STRUCT_HIDDEVICECONTROL_ProfileName, intPtr, fDeleteOld: false);
+            Marshal.StructureToPtr(STRUCT_HIDDEVICECONTROL_ProfileName, pParam, fDeleteOld: false);
             uint Count = 0u;
             try
             {
-                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICECONTROL_MSG_DEVICECONTROL_PROFILENAME, intPtr, Count) == HRes.S_OK)
+                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICECONTROL_MSG_DEVICECONTROL_PROFILENAME, pParam, Count) == HRes.S_OK)
                 {
                     // Read the reply only after S_OK. On any other result, or if the call throws,
                     // ASlotProfileName keeps the value the caller passed in.
-                    STRUCT_HIDDEVICECONTROL_ProfileName = (CTHIDDEVICECONTROL_ProfileName)Marshal.PtrToStructure(intPtr, typeof(CTHIDDEVICECONTROL_ProfileName));
+                    STRUCT_HIDDEVICECONTROL_ProfileName = (CTHIDDEVICECONTROL_ProfileName)Marshal.PtrToStructure(pParam, typeof(CTHIDDEVICECONTROL_ProfileName));
                     ASlotProfileName = STRUCT_HIDDEVICECONTROL_ProfileName.szName;
                     Util.PrintDebug("Get Talrerio Audio Slot Profile Name: " + ASlotProfileName);
                     result = true;
@@ -42,7 +42,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             }
             // This sits after the try/catch, so the buffer is released whether the call succeeded,
             // failed or threw.
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             return result;
         }
 
@@ -62,11 +62,11 @@ namespace Talrerio.SBConnect2.AE9.Library
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.fGlobalPatternMode = bGlobalPatternMode;
             // true maps to 1 and false maps to 0.
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.dwMasterLedState = (uint)(AOn ? 1 : 0);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
-            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
+            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, pParam, fDeleteOld: false);
             uint Skip = 0u;
-            uint nRet = setGeneralControlParam(intPtr, Skip);
-            Marshal.FreeHGlobal(intPtr);
+            uint nRet = setGeneralControlParam(pParam, Skip);
+            Marshal.FreeHGlobal(pParam);
             return nRet == HRes.S_OK;
         }
 
@@ -84,11 +84,11 @@ namespace Talrerio.SBConnect2.AE9.Library
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.fGlobalPatternMode = bGlobalPatternMode;
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.dwProfileIDMain = AMainID;
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.dwProfileIDSub = ASubID;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
-            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
+            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, pParam, fDeleteOld: false);
             uint Skip = 0u;
-            uint nRet = setGeneralControlParam(intPtr, Skip);
-            Marshal.FreeHGlobal(intPtr);
+            uint nRet = setGeneralControlParam(pParam, Skip);
+            Marshal.FreeHGlobal(pParam);
             return nRet == HRes.S_OK;
         }
 
@@ -121,11 +121,11 @@ namespace Talrerio.SBConnect2.AE9.Library
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.dwPeriodicTimeInCyclesPerMinute = Timing;
             // Colour is never changed by this call.
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.fIgnoreColour = true;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
-            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
+            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, pParam, fDeleteOld: false);
             uint Skip = 0u;
-            uint nRet = setGeneralControlParam(intPtr, Skip);
-            Marshal.FreeHGlobal(intPtr);
+            uint nRet = setGeneralControlParam(pParam, Skip);
+            Marshal.FreeHGlobal(pParam);
             if (nRet == HRes.S_OK)
             {
                 // The cached timing follows the device only when both timing and pattern were
@@ -168,11 +168,11 @@ namespace Talrerio.SBConnect2.AE9.Library
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.dwPeriodicTimeInMilliseconds = 0u;
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.dwPeriodicTimeInCyclesPerMinute = Timing;
             STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings.fIgnoreColour = true;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
-            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
+            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, pParam, fDeleteOld: false);
             uint Skip = 0u;
-            uint nRet = setGeneralControlParam(intPtr, Skip);
-            Marshal.FreeHGlobal(intPtr);
+            uint nRet = setGeneralControlParam(pParam, Skip);
+            Marshal.FreeHGlobal(pParam);
             if (nRet == HRes.S_OK)
             {
                 if (!TimeTF && !PatternTF && APattern == activeKBPattern)
@@ -216,11 +216,11 @@ namespace Talrerio.SBConnect2.AE9.Library
             // APattern == activeKBPattern.
             bool TimeTF = false;
             bool PatternTF = false;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
-            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings));
+            Marshal.StructureToPtr(STRUCT_SETGENERALCONTROLPARAM_SetLedV2Settings, pParam, fDeleteOld: false);
             uint Skip = 0u;
-            uint nRet = setGeneralControlParam(intPtr, Skip);
-            Marshal.FreeHGlobal(intPtr);
+            uint nRet = setGeneralControlParam(pParam, Skip);
+            Marshal.FreeHGlobal(pParam);
             if (nRet == HRes.S_OK)
             {
                 if (!TimeTF && !PatternTF && APattern == activeKBPattern)
@@ -238,13 +238,13 @@ namespace Talrerio.SBConnect2.AE9.Library
         /// </summary>
         public bool EnumAudioPrompts(ref GETDEVICECONTROLPARAM_GetSupportedAudioPromptControl GetSupportedAudioPromptCtrl)
         {
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(GetSupportedAudioPromptCtrl));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(GetSupportedAudioPromptCtrl));
             uint Count = 0u;
             try
             {
-                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_GET_SUPPORTED_AUDIO_PROMPT_CONTROL, intPtr, Count) == HRes.S_OK)
+                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_GET_SUPPORTED_AUDIO_PROMPT_CONTROL, pParam, Count) == HRes.S_OK)
                 {
-                    GetSupportedAudioPromptCtrl = (GETDEVICECONTROLPARAM_GetSupportedAudioPromptControl)Marshal.PtrToStructure(intPtr, typeof(GETDEVICECONTROLPARAM_GetSupportedAudioPromptControl));
+                    GetSupportedAudioPromptCtrl = (GETDEVICECONTROLPARAM_GetSupportedAudioPromptControl)Marshal.PtrToStructure(pParam, typeof(GETDEVICECONTROLPARAM_GetSupportedAudioPromptControl));
                 }
                 else
                 {
@@ -258,7 +258,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             return GetSupportedAudioPromptCtrl.dwTotalNumberOfAudioPromptControl != 0;
         }
 
@@ -269,20 +269,20 @@ namespace Talrerio.SBConnect2.AE9.Library
         public int GetCurrentAudioPrompt()
         {
             GETDEVICECONTROLPARAM_GetAudioPromptControl STRUCT_GETDEVICECONTROLPARAM_GetAudioPromptControl = default(GETDEVICECONTROLPARAM_GetAudioPromptControl);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetAudioPromptControl));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetAudioPromptControl));
             uint Count = 0u;
             try
             {
-                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_GET_AUDIO_PROMPT_CONTROL, intPtr, Count) == HRes.S_OK)
+                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_GET_AUDIO_PROMPT_CONTROL, pParam, Count) == HRes.S_OK)
                 {
-                    STRUCT_GETDEVICECONTROLPARAM_GetAudioPromptControl = (GETDEVICECONTROLPARAM_GetAudioPromptControl)Marshal.PtrToStructure(intPtr, typeof(GETDEVICECONTROLPARAM_GetAudioPromptControl));
+                    STRUCT_GETDEVICECONTROLPARAM_GetAudioPromptControl = (GETDEVICECONTROLPARAM_GetAudioPromptControl)Marshal.PtrToStructure(pParam, typeof(GETDEVICECONTROLPARAM_GetAudioPromptControl));
                 }
             }
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             // bState goes through ToString and then back through Convert.ToInt32. For example, a
             // state of 3 returns 3.
             return Convert.ToInt32(STRUCT_GETDEVICECONTROLPARAM_GetAudioPromptControl.bState.ToString());
@@ -294,20 +294,20 @@ namespace Talrerio.SBConnect2.AE9.Library
             // Convert.ToByte runs outside the try. A non-numeric string, or a value above 255 such
             // as "256", throws to the caller before anything is sent.
             STRUCT_SETDEVICECONTROLPARAM_SetAudioPromptControl.bState = Convert.ToByte(stringIdx);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_SetAudioPromptControl));
-            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_SetAudioPromptControl, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_SetAudioPromptControl));
+            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_SetAudioPromptControl, pParam, fDeleteOld: false);
             uint Count = 0u;
             try
             {
                 // The HRESULT is not checked, so the caller cannot learn whether the prompt was
                 // set.
-                HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICE_CONTROL_MSG_SET_AUDIO_PROMPT_CONTROL, intPtr, Count);
+                HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICE_CONTROL_MSG_SET_AUDIO_PROMPT_CONTROL, pParam, Count);
             }
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
         }
 
         /// <summary>
@@ -317,14 +317,14 @@ namespace Talrerio.SBConnect2.AE9.Library
         public void GetCurrentOutputTargetStatus(ref uint AJackMask)
         {
             GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget STRUCT_GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget = default(GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget));
             uint Count = 0u;
             bool bReceived = false;
             try
             {
-                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_GET_ACTIVE_SPEAKERS_OUT_TARGETS, intPtr, Count) == HRes.S_OK)
+                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_GET_ACTIVE_SPEAKERS_OUT_TARGETS, pParam, Count) == HRes.S_OK)
                 {
-                    STRUCT_GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget = (GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget)Marshal.PtrToStructure(intPtr, typeof(GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget));
+                    STRUCT_GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget = (GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget)Marshal.PtrToStructure(pParam, typeof(GETDEVICECONTROLPARAM_GetActiveSpeakersOutputTarget));
                     bReceived = true;
                 }
             }
@@ -332,7 +332,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             // The received flag is set only after the reply is copied out. A reply that throws
             // during copying counts as not received.
             if (bReceived)
@@ -352,13 +352,13 @@ namespace Talrerio.SBConnect2.AE9.Library
         public int GetCurrentLEDActiveSlot()
         {
             GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot = default(GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot));
             uint Count = 0u;
             try
             {
-                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_TALRERIO_LED_ACTIVE_SLOT, intPtr, Count) == HRes.S_OK)
+                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_TALRERIO_LED_ACTIVE_SLOT, pParam, Count) == HRes.S_OK)
                 {
-                    STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot = (GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot)Marshal.PtrToStructure(intPtr, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot));
+                    STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot = (GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot)Marshal.PtrToStructure(pParam, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot));
                     Util.PrintDebug("ActiveSlot" + STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot);
                 }
             }
@@ -366,7 +366,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             // dwState is converted through its string form. A value above int.MaxValue would make
             // Convert.ToInt32 throw here, outside the try.
             return Convert.ToInt32(STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedActiveSlot.dwState.ToString());
@@ -379,18 +379,18 @@ namespace Talrerio.SBConnect2.AE9.Library
         {
             SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot = default(SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot);
             STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot.dwState = activeSlotID;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot));
-            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot));
+            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot, pParam, fDeleteOld: false);
             uint Count = 0u;
             try
             {
-                HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICE_CONTROL_MSG_SET_TALRERIO_LED_ACTIVE_SLOT, intPtr, Count);
+                HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICE_CONTROL_MSG_SET_TALRERIO_LED_ACTIVE_SLOT, pParam, Count);
             }
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
         }
 
         /// <summary>
@@ -399,20 +399,20 @@ namespace Talrerio.SBConnect2.AE9.Library
         public bool GetCurrentAutoSleepMode()
         {
             GETDEVICECONTROLPARAM_GetAutoSleepMode STRUCT_GETDEVICECONTROLPARAM_GetAutoSleepMode = default(GETDEVICECONTROLPARAM_GetAutoSleepMode);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetAutoSleepMode));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetAutoSleepMode));
             uint Count = 0u;
             try
             {
-                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICECONTRO_MSG_GETAUTOSLEEPMODE, intPtr, Count) == HRes.S_OK)
+                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICECONTRO_MSG_GETAUTOSLEEPMODE, pParam, Count) == HRes.S_OK)
                 {
-                    STRUCT_GETDEVICECONTROLPARAM_GetAutoSleepMode = (GETDEVICECONTROLPARAM_GetAutoSleepMode)Marshal.PtrToStructure(intPtr, typeof(GETDEVICECONTROLPARAM_GetAutoSleepMode));
+                    STRUCT_GETDEVICECONTROLPARAM_GetAutoSleepMode = (GETDEVICECONTROLPARAM_GetAutoSleepMode)Marshal.PtrToStructure(pParam, typeof(GETDEVICECONTROLPARAM_GetAutoSleepMode));
                 }
             }
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             return Convert.ToBoolean(STRUCT_GETDEVICECONTROLPARAM_GetAutoSleepMode.bState);
         }
 
@@ -421,18 +421,18 @@ namespace Talrerio.SBConnect2.AE9.Library
             SETDEVICECONTROLPARAM_SetAutoSleepMode STRUCT_SETDEVICECONTROLPARAM_SetAutoSleepMode = default(SETDEVICECONTROLPARAM_SetAutoSleepMode);
             // true is sent as 1 and false as 0.
             STRUCT_SETDEVICECONTROLPARAM_SetAutoSleepMode.bState = Convert.ToByte(bAutoSleep);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_SetAutoSleepMode));
-            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_SetAutoSleepMode, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_SetAutoSleepMode));
+            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_SetAutoSleepMode, pParam, fDeleteOld: false);
             uint Count = 0u;
             try
             {
-                HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICECONTROL_MSG_SET_AUTOSLEEPMODE, intPtr, Count);
+                HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICECONTROL_MSG_SET_AUTOSLEEPMODE, pParam, Count);
             }
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
         }
 
         /// <summary>
@@ -441,20 +441,20 @@ namespace Talrerio.SBConnect2.AE9.Library
         public bool GetCurrentLEDONMode()
         {
             GETDEVICECONTROLPARAM_GetTalrerioLedState STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedState = default(GETDEVICECONTROLPARAM_GetTalrerioLedState);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedState));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedState));
             uint Count = 0u;
             try
             {
-                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_TALRERIO_LED_STATE, intPtr, Count) == HRes.S_OK)
+                if (HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.USAGE_GETDEVICE_CONTROL_MSG_TALRERIO_LED_STATE, pParam, Count) == HRes.S_OK)
                 {
-                    STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedState = (GETDEVICECONTROLPARAM_GetTalrerioLedState)Marshal.PtrToStructure(intPtr, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedState));
+                    STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedState = (GETDEVICECONTROLPARAM_GetTalrerioLedState)Marshal.PtrToStructure(pParam, typeof(GETDEVICECONTROLPARAM_GetTalrerioLedState));
                 }
             }
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             return Convert.ToBoolean(STRUCT_GETDEVICECONTROLPARAM_GetTalrerioLedState.dwState);
         }
 
@@ -463,18 +463,18 @@ namespace Talrerio.SBConnect2.AE9.Library
             SETDEVICECONTROLPARAM_SetTalrerioLedState STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedState = default(SETDEVICECONTROLPARAM_SetTalrerioLedState);
             // true is sent as 1 and false as 0.
             STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedState.dwState = Convert.ToUInt32(bLed);
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedState));
-            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedState, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedState));
+            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_SetTalrerioLedState, pParam, fDeleteOld: false);
             uint Count = 0u;
             try
             {
-                HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICE_CONTROL_MSG_SET_TALRERIO_LED_STATE, intPtr, Count);
+                HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICE_CONTROL_MSG_SET_TALRERIO_LED_STATE, pParam, Count);
             }
             catch (Exception ex)
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
         }
 
         /// <summary>
@@ -485,11 +485,11 @@ namespace Talrerio.SBConnect2.AE9.Library
         {
             SETDEVICECONTROLPARAM_FactoryReset STRUCT_SETDEVICECONTROLPARAM_FactoryReset = default(SETDEVICECONTROLPARAM_FactoryReset);
             STRUCT_SETDEVICECONTROLPARAM_FactoryReset.dwFlag = 1u;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_FactoryReset));
-            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_FactoryReset, intPtr, fDeleteOld: false);
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(STRUCT_SETDEVICECONTROLPARAM_FactoryReset));
+            Marshal.StructureToPtr(STRUCT_SETDEVICECONTROLPARAM_FactoryReset, pParam, fDeleteOld: false);
             uint Count = 0u;
-            HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICECONTROL_MSG_FACTORY_RESET, intPtr, Count);
-            Marshal.FreeHGlobal(intPtr);
+            HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.USAGE_SETDEVICECONTROL_MSG_FACTORY_RESET, pParam, Count);
+            Marshal.FreeHGlobal(pParam);
         }
     }
 }

@@ -797,7 +797,7 @@ namespace Talrerio.SBConnect2.AE9.Library
         {
             bool bSuc = false;
             CTHIDDEVICECONTROL_TalrerioLedSlotProfileName ctHIDDEVICECONTROL_TalrerioLedSlotProfileName = new CTHIDDEVICECONTROL_TalrerioLedSlotProfileName();
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(ctHIDDEVICECONTROL_TalrerioLedSlotProfileName));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(ctHIDDEVICECONTROL_TalrerioLedSlotProfileName));
 
             ctHIDDEVICECONTROL_TalrerioLedSlotProfileName.dwIndex = dwIdx;
             // 257 chars leave room for 256 name characters plus the terminator. A 257-character
@@ -811,11 +811,11 @@ namespace Talrerio.SBConnect2.AE9.Library
             ctHIDDEVICECONTROL_TalrerioLedSlotProfileName.szName[ASlotProfileName.ToCharArray().Length] = '\0';
 
             // Copied only after szName is filled, so the unmanaged block carries the final name.
-            Marshal.StructureToPtr(ctHIDDEVICECONTROL_TalrerioLedSlotProfileName, intPtr, false);
+            Marshal.StructureToPtr(ctHIDDEVICECONTROL_TalrerioLedSlotProfileName, pParam, false);
             uint ProfileID = 0;
             try
             {
-                uint nRet = this.HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_TalrerioLedSlotProfileStore, intPtr, ProfileID);
+                uint nRet = this.HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_TalrerioLedSlotProfileStore, pParam, ProfileID);
                 if (nRet == HRes.S_OK)
                 {
                     Util.PrintDebug("Set Talrerio Led Slot Profile Name: " + ASlotProfileName);
@@ -826,7 +826,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             return bSuc;
         }
 
@@ -840,7 +840,7 @@ namespace Talrerio.SBConnect2.AE9.Library
         {
             bool bSuc = false;
             CTHIDDEVICECONTROL_ProfileName ctHIDDEVICECONTROL_ProfileName = new CTHIDDEVICECONTROL_ProfileName();
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(ctHIDDEVICECONTROL_ProfileName));
+            IntPtr pParam = Marshal.AllocHGlobal(Marshal.SizeOf(ctHIDDEVICECONTROL_ProfileName));
 
             // Marks the name as an audio profile. LED slot names go through
             // SetTalrerioLedSlotProfileName with a different message.
@@ -849,11 +849,11 @@ namespace Talrerio.SBConnect2.AE9.Library
             ctHIDDEVICECONTROL_ProfileName.dwIndex = (byte)dwIdx;
             ctHIDDEVICECONTROL_ProfileName.szName = AAudioProfileName;
 
-            Marshal.StructureToPtr(ctHIDDEVICECONTROL_ProfileName, intPtr, false);
+            Marshal.StructureToPtr(ctHIDDEVICECONTROL_ProfileName, pParam, false);
             uint ProfileID = 0;
             try
             {
-                uint nRet = this.HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_TalrerioAudioSlotProfileStore, intPtr, ProfileID);
+                uint nRet = this.HIDCtrl.SetDeviceControlParam(SETDEVICECONTROL_Msg.SETDEVICECONTROL_Msg_TalrerioAudioSlotProfileStore, pParam, ProfileID);
                 if (nRet == HRes.S_OK)
                 {
                     Util.PrintDebug("Set Talrerio Audio Slot Profile Name: " + ctHIDDEVICECONTROL_ProfileName.szName);
@@ -864,7 +864,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pParam);
             return bSuc;
         }
 

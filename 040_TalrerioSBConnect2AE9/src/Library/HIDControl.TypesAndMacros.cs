@@ -282,15 +282,15 @@ namespace Talrerio.SBConnect2.AE9.Library
 			obj.dwMacroIndex = Convert.ToUInt32(uintAKey);
 			// The struct is copied to unmanaged memory because the library takes a raw pointer.
 			// The finally block frees it even when the call throws.
-			IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(obj));
-			System.Runtime.InteropServices.Marshal.StructureToPtr(obj, intPtr, fDeleteOld: false);
+			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(obj));
+			System.Runtime.InteropServices.Marshal.StructureToPtr(obj, pParam, fDeleteOld: false);
 			try
 			{
-				if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_GetMacroKeyAssignment, intPtr, dwFlag) == HRes.S_OK)
+				if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_GetMacroKeyAssignment, pParam, dwFlag) == HRes.S_OK)
 				{
 					// The library writes its result into the same buffer, so it is read back only
 					// after a successful return.
-					obj = (GETGENERALCONTROLPARAM_GetMacroKeyAssignment)System.Runtime.InteropServices.Marshal.PtrToStructure(intPtr, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment));
+					obj = (GETGENERALCONTROLPARAM_GetMacroKeyAssignment)System.Runtime.InteropServices.Marshal.PtrToStructure(pParam, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment));
 					idFunction = obj.idFunction;
 					dwParam1 = obj.dwParam1;
 					dwParam2 = obj.dwParam2;
@@ -304,7 +304,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 			}
 			finally
 			{
-				System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr);
+				System.Runtime.InteropServices.Marshal.FreeHGlobal(pParam);
 			}
 		}
 
@@ -324,11 +324,11 @@ namespace Talrerio.SBConnect2.AE9.Library
 			obj.dwParam2 = dwParam2;
 			obj.dwParam3 = dwParam3;
 			obj.dwParam4 = dwParam4;
-			IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(obj));
-			System.Runtime.InteropServices.Marshal.StructureToPtr(obj, intPtr, fDeleteOld: false);
+			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(obj));
+			System.Runtime.InteropServices.Marshal.StructureToPtr(obj, pParam, fDeleteOld: false);
 			try
 			{
-				_ = (HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.CTHIDGENERALCONTROLPROCMSG_SetMacroKeyAssignment, intPtr, dwFlag) == HRes.S_OK);
+				_ = (HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.CTHIDGENERALCONTROLPROCMSG_SetMacroKeyAssignment, pParam, dwFlag) == HRes.S_OK);
 			}
 			catch (Exception ex)
 			{
@@ -336,7 +336,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 			}
 			finally
 			{
-				System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr);
+				System.Runtime.InteropServices.Marshal.FreeHGlobal(pParam);
 			}
 		}
 
@@ -348,14 +348,14 @@ namespace Talrerio.SBConnect2.AE9.Library
 		{
 			CTHIDGENERALCONTROL_Data val = default(CTHIDGENERALCONTROL_Data);
 			CTHIDGENERALCONTROL_Data structure = val;
-			IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(structure));
-			System.Runtime.InteropServices.Marshal.StructureToPtr(structure, intPtr, fDeleteOld: false);
+			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(structure));
+			System.Runtime.InteropServices.Marshal.StructureToPtr(structure, pParam, fDeleteOld: false);
 			uint dwFlag = 0u;
 			// The returned result is not checked, and nothing frees the buffer if this call
 			// throws.
-			HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset, intPtr, dwFlag);
-			CTHIDGENERALCONTROL_Data cTHIDGENERALCONTROL_Data = (CTHIDGENERALCONTROL_Data)System.Runtime.InteropServices.Marshal.PtrToStructure(intPtr, typeof(CTHIDGENERALCONTROL_Data));
-			System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr);
+			HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset, pParam, dwFlag);
+			CTHIDGENERALCONTROL_Data cTHIDGENERALCONTROL_Data = (CTHIDGENERALCONTROL_Data)System.Runtime.InteropServices.Marshal.PtrToStructure(pParam, typeof(CTHIDGENERALCONTROL_Data));
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(pParam);
 			return cTHIDGENERALCONTROL_Data.dwData1 == 1;
 		}
 
@@ -365,11 +365,11 @@ namespace Talrerio.SBConnect2.AE9.Library
 			// The macro state is sent as 1 for on and 0 for off, the same encoding GetMacroOnOff
 			// tests for.
 			val.dwData1 = (uint)(bOnOff ? 1u : 0u);
-			IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(val));
-			System.Runtime.InteropServices.Marshal.StructureToPtr(val, intPtr, fDeleteOld: false);
+			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(val));
+			System.Runtime.InteropServices.Marshal.StructureToPtr(val, pParam, fDeleteOld: false);
 			uint dwFlag = 0u;
-			HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset, intPtr, dwFlag);
-			System.Runtime.InteropServices.Marshal.FreeHGlobal(intPtr);
+			HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset, pParam, dwFlag);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(pParam);
 		}
 
 		/// <summary>
