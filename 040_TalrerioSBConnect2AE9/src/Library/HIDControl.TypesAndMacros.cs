@@ -275,27 +275,27 @@ namespace Talrerio.SBConnect2.AE9.Library
 		public void GetMacroKeyAssignment(uint uintAKey, ref CTKEYANDBUTTON_FunctionId idFunction, ref uint dwParam1, ref uint dwParam2, ref uint dwParam3, ref uint dwParam4)
 		{
 			uint dwFlag = 0u;
-			GETGENERALCONTROLPARAM_GetMacroKeyAssignment obj = default(GETGENERALCONTROLPARAM_GetMacroKeyAssignment);
+			GETGENERALCONTROLPARAM_GetMacroKeyAssignment macroAssignment = default(GETGENERALCONTROLPARAM_GetMacroKeyAssignment);
 			// Asks the library to answer from its cache when it holds the value, so this may not
 			// reflect the device's current state.
-			obj.fGetFromCacheIfAvailableInsteadOfFromDevice = true;
-			obj.dwMacroIndex = Convert.ToUInt32(uintAKey);
+			macroAssignment.fGetFromCacheIfAvailableInsteadOfFromDevice = true;
+			macroAssignment.dwMacroIndex = Convert.ToUInt32(uintAKey);
 			// The struct is copied to unmanaged memory because the library takes a raw pointer.
 			// The finally block frees it even when the call throws.
-			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(obj));
-			System.Runtime.InteropServices.Marshal.StructureToPtr(obj, pParam, fDeleteOld: false);
+			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(macroAssignment));
+			System.Runtime.InteropServices.Marshal.StructureToPtr(macroAssignment, pParam, fDeleteOld: false);
 			try
 			{
 				if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_GetMacroKeyAssignment, pParam, dwFlag) == HRes.S_OK)
 				{
 					// The library writes its result into the same buffer, so it is read back only
 					// after a successful return.
-					obj = (GETGENERALCONTROLPARAM_GetMacroKeyAssignment)System.Runtime.InteropServices.Marshal.PtrToStructure(pParam, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment));
-					idFunction = obj.idFunction;
-					dwParam1 = obj.dwParam1;
-					dwParam2 = obj.dwParam2;
-					dwParam3 = obj.dwParam3;
-					dwParam4 = obj.dwParam4;
+					macroAssignment = (GETGENERALCONTROLPARAM_GetMacroKeyAssignment)System.Runtime.InteropServices.Marshal.PtrToStructure(pParam, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment));
+					idFunction = macroAssignment.idFunction;
+					dwParam1 = macroAssignment.dwParam1;
+					dwParam2 = macroAssignment.dwParam2;
+					dwParam3 = macroAssignment.dwParam3;
+					dwParam4 = macroAssignment.dwParam4;
 				}
 			}
 			catch (Exception ex)
@@ -316,16 +316,16 @@ namespace Talrerio.SBConnect2.AE9.Library
 		public void SetMacroKeyAssignment(uint uintAKey, CTKEYANDBUTTON_FunctionId idFunction, uint dwParam1, uint dwParam2, uint dwParam3, uint dwParam4)
 		{
 			uint dwFlag = 0u;
-			SETGENERALCONTROLPARAM_SetMacroKeyAssignment obj = default(SETGENERALCONTROLPARAM_SetMacroKeyAssignment);
-			obj.fApplySettings = true;
-			obj.dwMacroIndex = Convert.ToUInt32(uintAKey);
-			obj.idFunction = idFunction;
-			obj.dwParam1 = dwParam1;
-			obj.dwParam2 = dwParam2;
-			obj.dwParam3 = dwParam3;
-			obj.dwParam4 = dwParam4;
-			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(obj));
-			System.Runtime.InteropServices.Marshal.StructureToPtr(obj, pParam, fDeleteOld: false);
+			SETGENERALCONTROLPARAM_SetMacroKeyAssignment macroAssignment = default(SETGENERALCONTROLPARAM_SetMacroKeyAssignment);
+			macroAssignment.fApplySettings = true;
+			macroAssignment.dwMacroIndex = Convert.ToUInt32(uintAKey);
+			macroAssignment.idFunction = idFunction;
+			macroAssignment.dwParam1 = dwParam1;
+			macroAssignment.dwParam2 = dwParam2;
+			macroAssignment.dwParam3 = dwParam3;
+			macroAssignment.dwParam4 = dwParam4;
+			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(macroAssignment));
+			System.Runtime.InteropServices.Marshal.StructureToPtr(macroAssignment, pParam, fDeleteOld: false);
 			try
 			{
 				_ = (HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.CTHIDGENERALCONTROLPROCMSG_SetMacroKeyAssignment, pParam, dwFlag) == HRes.S_OK);
@@ -354,19 +354,19 @@ namespace Talrerio.SBConnect2.AE9.Library
 			// The returned result is not checked, and nothing frees the buffer if this call
 			// throws.
 			HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset, pParam, dwFlag);
-			CTHIDGENERALCONTROL_Data cTHIDGENERALCONTROL_Data = (CTHIDGENERALCONTROL_Data)System.Runtime.InteropServices.Marshal.PtrToStructure(pParam, typeof(CTHIDGENERALCONTROL_Data));
+			CTHIDGENERALCONTROL_Data macroState = (CTHIDGENERALCONTROL_Data)System.Runtime.InteropServices.Marshal.PtrToStructure(pParam, typeof(CTHIDGENERALCONTROL_Data));
 			System.Runtime.InteropServices.Marshal.FreeHGlobal(pParam);
-			return cTHIDGENERALCONTROL_Data.dwData1 == 1;
+			return macroState.dwData1 == 1;
 		}
 
 		public void SetMacroOnOff(bool bOnOff)
 		{
-			CTHIDGENERALCONTROL_Data val = default(CTHIDGENERALCONTROL_Data);
+			CTHIDGENERALCONTROL_Data macroState = default(CTHIDGENERALCONTROL_Data);
 			// The macro state is sent as 1 for on and 0 for off, the same encoding GetMacroOnOff
 			// tests for.
-			val.dwData1 = (uint)(bOnOff ? 1u : 0u);
-			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(val));
-			System.Runtime.InteropServices.Marshal.StructureToPtr(val, pParam, fDeleteOld: false);
+			macroState.dwData1 = (uint)(bOnOff ? 1u : 0u);
+			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(macroState));
+			System.Runtime.InteropServices.Marshal.StructureToPtr(macroState, pParam, fDeleteOld: false);
 			uint dwFlag = 0u;
 			HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset, pParam, dwFlag);
 			System.Runtime.InteropServices.Marshal.FreeHGlobal(pParam);
