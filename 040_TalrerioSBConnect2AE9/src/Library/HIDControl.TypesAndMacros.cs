@@ -346,8 +346,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 		/// </summary>
 		public bool GetMacroOnOff()
 		{
-			CTHIDGENERALCONTROL_Data val = default(CTHIDGENERALCONTROL_Data);
-			CTHIDGENERALCONTROL_Data structure = val;
+			CTHIDGENERALCONTROL_Data structure = default(CTHIDGENERALCONTROL_Data);
 			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(structure));
 			System.Runtime.InteropServices.Marshal.StructureToPtr(structure, pParam, fDeleteOld: false);
 			uint dwFlag = 0u;
@@ -364,7 +363,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 			CTHIDGENERALCONTROL_Data macroState = default(CTHIDGENERALCONTROL_Data);
 			// The macro state is sent as 1 for on and 0 for off, the same encoding GetMacroOnOff
 			// tests for.
-			macroState.dwData1 = (uint)(bOnOff ? 1u : 0u);
+			macroState.dwData1 = bOnOff ? 1u : 0u;
 			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(macroState));
 			System.Runtime.InteropServices.Marshal.StructureToPtr(macroState, pParam, fDeleteOld: false);
 			uint dwFlag = 0u;
