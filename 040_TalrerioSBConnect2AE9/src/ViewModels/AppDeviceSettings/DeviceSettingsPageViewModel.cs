@@ -143,9 +143,9 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings
         /// Counts right-clicks up to 8. On the eighth click, every digit 1 to 9 in the shown
         /// version becomes 0, so "2.1.9" becomes "0.0.0". After that, clicks are ignored.
         /// </summary>
-        private void OnDriverVersionClick(MouseButtonEventArgs obj)
+        private void OnDriverVersionClick(MouseButtonEventArgs e)
         {
-            if (obj.ChangedButton == MouseButton.Right && driverVersionClickCount < 8)
+            if (e.ChangedButton == MouseButton.Right && driverVersionClickCount < 8)
             {
                 driverVersionClickCount++;
                 if (driverVersionClickCount == 8)
