@@ -161,10 +161,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                         // check below skips the send.
                         break;
                     }
-                    //-- TSD CPU USAGE HIGH ISSUE---------------------------------------
                     Marshal.FreeHGlobal(pArray_LedGrouping);
                     Marshal.FreeHGlobal(pArray_LedColourLayer);
-                    //-- TSD CPU USAGE HIGH ISSUE END-----------------------------------
                 }
                 // Settings reach the hardware only when every group was filled successfully.
                 if (nStatus == HRes.S_OK)
@@ -297,10 +295,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                     {
                         break;
                     }
-                    //-- TSD CPU USAGE HIGH ISSUE---------------------------------------
                     Marshal.FreeHGlobal(pArray_LedGrouping);
                     Marshal.FreeHGlobal(pArray_LedColourLayer);
-                    //-- TSD CPU USAGE HIGH ISSUE END-----------------------------------
                 }
                 if (nStatus == HRes.S_OK)
                 {
@@ -455,10 +451,8 @@ namespace Talrerio.SBConnect2.AE9.Library
                     {
                         break;
                     }
-                    //-- TSD CPU USAGE HIGH ISSUE---------------------------------------
                     Marshal.FreeHGlobal(pArray_LedGrouping);
                     Marshal.FreeHGlobal(pArray_LedColourLayer);
-                    //-- TSD CPU USAGE HIGH ISSUE END-----------------------------------
                 }
                 // As in the other methods, the send happens only after all seven groups were
                 // filled successfully.
