@@ -115,47 +115,47 @@ namespace Talrerio.SBConnect2.AE9.Library
                     {
                         if (nNumColourLayers == 1)
                         {
-                            ledColours[i, 0].bAlpha = (byte)KBSoloAlpha0;
-                            ledColours[i, 0].bRed = (byte)KBSoloRed0;
-                            ledColours[i, 0].bGreen = (byte)KBSoloGreen0;
-                            ledColours[i, 0].bBlue = (byte)KBSoloBlue0;
+                            ledColours[i, 0].bAlpha = KBSoloAlpha0;
+                            ledColours[i, 0].bRed = KBSoloRed0;
+                            ledColours[i, 0].bGreen = KBSoloGreen0;
+                            ledColours[i, 0].bBlue = KBSoloBlue0;
                         }
                         else if ((nNumColourLayers > 1) && (nNumColourLayers <= 7))
                         {
-                            ledColours[i, 0].bAlpha = (byte)KBGroup0Alpha0;
-                            ledColours[i, 0].bRed = (byte)KBGroup0Red0;
-                            ledColours[i, 0].bGreen = (byte)KBGroup0Green0;
-                            ledColours[i, 0].bBlue = (byte)KBGroup0Blue0;
+                            ledColours[i, 0].bAlpha = KBGroup0Alpha0;
+                            ledColours[i, 0].bRed = KBGroup0Red0;
+                            ledColours[i, 0].bGreen = KBGroup0Green0;
+                            ledColours[i, 0].bBlue = KBGroup0Blue0;
 
-                            ledColours[i, 1].bAlpha = (byte)KBGroup0Alpha1;
-                            ledColours[i, 1].bRed = (byte)KBGroup0Red1;
-                            ledColours[i, 1].bGreen = (byte)KBGroup0Green1;
-                            ledColours[i, 1].bBlue = (byte)KBGroup0Blue1;
+                            ledColours[i, 1].bAlpha = KBGroup0Alpha1;
+                            ledColours[i, 1].bRed = KBGroup0Red1;
+                            ledColours[i, 1].bGreen = KBGroup0Green1;
+                            ledColours[i, 1].bBlue = KBGroup0Blue1;
 
-                            ledColours[i, 2].bAlpha = (byte)KBGroup0Alpha2;
-                            ledColours[i, 2].bRed = (byte)KBGroup0Red2;
-                            ledColours[i, 2].bGreen = (byte)KBGroup0Green2;
-                            ledColours[i, 2].bBlue = (byte)KBGroup0Blue2;
+                            ledColours[i, 2].bAlpha = KBGroup0Alpha2;
+                            ledColours[i, 2].bRed = KBGroup0Red2;
+                            ledColours[i, 2].bGreen = KBGroup0Green2;
+                            ledColours[i, 2].bBlue = KBGroup0Blue2;
 
-                            ledColours[i, 3].bAlpha = (byte)KBGroup0Alpha3;
-                            ledColours[i, 3].bRed = (byte)KBGroup0Red3;
-                            ledColours[i, 3].bGreen = (byte)KBGroup0Green3;
-                            ledColours[i, 3].bBlue = (byte)KBGroup0Blue3;
+                            ledColours[i, 3].bAlpha = KBGroup0Alpha3;
+                            ledColours[i, 3].bRed = KBGroup0Red3;
+                            ledColours[i, 3].bGreen = KBGroup0Green3;
+                            ledColours[i, 3].bBlue = KBGroup0Blue3;
 
-                            ledColours[i, 4].bAlpha = (byte)KBGroup0Alpha4;
-                            ledColours[i, 4].bRed = (byte)KBGroup0Red4;
-                            ledColours[i, 4].bGreen = (byte)KBGroup0Green4;
-                            ledColours[i, 4].bBlue = (byte)KBGroup0Blue4;
+                            ledColours[i, 4].bAlpha = KBGroup0Alpha4;
+                            ledColours[i, 4].bRed = KBGroup0Red4;
+                            ledColours[i, 4].bGreen = KBGroup0Green4;
+                            ledColours[i, 4].bBlue = KBGroup0Blue4;
 
-                            ledColours[i, 5].bAlpha = (byte)KBGroup0Alpha5;
-                            ledColours[i, 5].bRed = (byte)KBGroup0Red5;
-                            ledColours[i, 5].bGreen = (byte)KBGroup0Green5;
-                            ledColours[i, 5].bBlue = (byte)KBGroup0Blue5;
+                            ledColours[i, 5].bAlpha = KBGroup0Alpha5;
+                            ledColours[i, 5].bRed = KBGroup0Red5;
+                            ledColours[i, 5].bGreen = KBGroup0Green5;
+                            ledColours[i, 5].bBlue = KBGroup0Blue5;
 
-                            ledColours[i, 6].bAlpha = (byte)KBGroup0Alpha6;
-                            ledColours[i, 6].bRed = (byte)KBGroup0Red6;
-                            ledColours[i, 6].bGreen = (byte)KBGroup0Green6;
-                            ledColours[i, 6].bBlue = (byte)KBGroup0Blue6;
+                            ledColours[i, 6].bAlpha = KBGroup0Alpha6;
+                            ledColours[i, 6].bRed = KBGroup0Red6;
+                            ledColours[i, 6].bGreen = KBGroup0Green6;
+                            ledColours[i, 6].bBlue = KBGroup0Blue6;
                         }
                     }
                     else
@@ -511,10 +511,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                             // stored.
                             if ((dwTotalNumLedGroups == 1) && (dwNumColourLayers == 1))
                             {
-                                KBSoloAlpha0 = (Byte)pColourLayers.bAlpha;
-                                KBSoloRed0 = (Byte)pColourLayers.bRed;
-                                KBSoloGreen0 = (Byte)pColourLayers.bGreen;
-                                KBSoloBlue0 = (Byte)pColourLayers.bBlue;
+                                KBSoloAlpha0 = pColourLayers.bAlpha;
+                                KBSoloRed0 = pColourLayers.bRed;
+                                KBSoloGreen0 = pColourLayers.bGreen;
+                                KBSoloBlue0 = pColourLayers.bBlue;
 
                                 if (CBKeyboardPerKeyInfo != null)
                                 {
@@ -550,7 +550,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                 return false;
             }
 
-            if (hResult == (UInt32)HRes.S_OK)
+            if (hResult == HRes.S_OK)
                 return true;
             else
                 return false;
@@ -676,10 +676,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                             // index for one group, or the group index for one-layer groups.
                             if ((dwTotalNumLedGroups == 1) && (dwNumColourLayers == 1))
                             {
-                                KBSoloAlpha0 = (Byte)pColourLayers.bAlpha;
-                                KBSoloRed0 = (Byte)pColourLayers.bRed;
-                                KBSoloGreen0 = (Byte)pColourLayers.bGreen;
-                                KBSoloBlue0 = (Byte)pColourLayers.bBlue;
+                                KBSoloAlpha0 = pColourLayers.bAlpha;
+                                KBSoloRed0 = pColourLayers.bRed;
+                                KBSoloGreen0 = pColourLayers.bGreen;
+                                KBSoloBlue0 = pColourLayers.bBlue;
 
                                 if (CBKeyboardPerKeyInfo != null)
                                 {
@@ -713,7 +713,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                 return false;
             }
 
-            if (hResult == (UInt32)HRes.S_OK)
+            if (hResult == HRes.S_OK)
                 return true;
             else
                 return false;

@@ -105,9 +105,9 @@ namespace Talrerio.SBConnect2.AE9.Library
             // This default of 7 is kept when Device matches none of the branches below, and
             // arrayLedGrouping then stays null. The group loop indexes that array, so an unknown
             // device must not reach it.
-            uint dwNumLedGroup = (uint)unchecked(7);
+            uint dwNumLedGroup = 7;
             uint dwFlags = HRes.E_FAIL;
-            uint dwFlagForFillupLedGroupingPatternAndColour = (uint)0x00000000;
+            uint dwFlagForFillupLedGroupingPatternAndColour = 0x00000000;
             CTHIDRpALibrary.CTLED_Pattern Pattern;
             // Solo fill puts all 49 LEDs into a single group. The multi-group layout splits the
             // same 49 LEDs into seven groups of seven.
@@ -376,7 +376,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                 if (dwFlags == HRes.S_OK)
                 {
                     dwFlags = HIDCtrl.GetDeviceControlParam(GETDEVICECONTROL_Msg.CT_GET_TALRERIO_LED_COLOUR, pParam, dwFlagForGetDeviceControlParamOnLedGrouping);
-                    if (dwFlags == (uint)HRes.S_OK)
+                    if (dwFlags == HRes.S_OK)
                     {
 
                         uint retrieveNumLedGroups = 0x00000000;
@@ -409,7 +409,7 @@ namespace Talrerio.SBConnect2.AE9.Library
         {
 
             uint dwFlags = HRes.E_FAIL;
-            uint dwFlagForFillupLedGroupingPatternAndColour = (uint)0x00000000;
+            uint dwFlagForFillupLedGroupingPatternAndColour = 0x00000000;
             // The cache is updated before the device call, so a later GetLEDGroupNum returns this
             // count even if the set below fails.
             NumLEDGroup = dwNumLedGroup;
