@@ -520,10 +520,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                 {
                     // Integer division, for example 16 / 7 = 2, so groups 0..15 map to slots 0..7.
                     // With 10 / 7 = 1, groups map one-to-one.
-                    UInt32 nn1 = (nTotalNumLeds); //16=>2, 15=>2, 11=>1, 10=>1, 9=>1 
-                    UInt32 nn2 = (7);
-                    UInt32 mm1 = nn1 / nn2;
-                    c = nColorGroup / mm1;
+                    UInt32 nLedCount = (nTotalNumLeds); //16=>2, 15=>2, 11=>1, 10=>1, 9=>1 
+                    UInt32 nColourLayerCount = (7);
+                    UInt32 nLedsPerLayer = nLedCount / nColourLayerCount;
+                    c = nColorGroup / nLedsPerLayer;
                 }
             }
 
@@ -645,10 +645,10 @@ namespace Talrerio.SBConnect2.AE9.Library
                     activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.ColorStream)
                 {
                     // 10 / 7 = 1, so c equals nColorGroup here and the division changes nothing.
-                    Int32 nn1 = (10); //16=>2, 15=>2, 11=>1, 10=>1, 9=>1 
-                    UInt32 nn2 = (7);
-                    UInt32 mm1 = (UInt32)nn1 / nn2;
-                    c = nColorGroup / mm1;
+                    Int32 nLedCount = (10); //16=>2, 15=>2, 11=>1, 10=>1, 9=>1 
+                    UInt32 nColourLayerCount = (7);
+                    UInt32 nLedsPerLayer = (UInt32)nLedCount / nColourLayerCount;
+                    c = nColorGroup / nLedsPerLayer;
                 }
             }
 
@@ -794,10 +794,10 @@ namespace Talrerio.SBConnect2.AE9.Library
             if (activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.StaticBreath || activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.Disco ||
                 activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.ColorStream)
             {
-                UInt32 nn1 = (nTotalNumLeds); //16=>2, 15=>2, 11=>1, 10=>1, 9=>1 
-                UInt32 nn2 = (7);
-                UInt32 mm1 = nn1 / nn2;
-                c = nColorGroup / mm1;
+                UInt32 nLedCount = (nTotalNumLeds); //16=>2, 15=>2, 11=>1, 10=>1, 9=>1 
+                UInt32 nColourLayerCount = (7);
+                UInt32 nLedsPerLayer = nLedCount / nColourLayerCount;
+                c = nColorGroup / nLedsPerLayer;
 
                 // After division, any c of 8 or more is discarded rather than clamped.
                 if ((c >= 0) && (c < 8))
