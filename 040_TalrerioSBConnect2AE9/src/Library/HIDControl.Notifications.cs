@@ -362,7 +362,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             if (nLedPatternType != CTLED_Pattern.CTLED_Pattern_DoubleWave)
             {
 
-                SetCurrentActiveLEDPatternTiming(nLedPatternType, (UInt32)AnLEDPreset.Speed);
+                SetCurrentActiveLEDPatternTiming(nLedPatternType, AnLEDPreset.Speed);
             }
 
 

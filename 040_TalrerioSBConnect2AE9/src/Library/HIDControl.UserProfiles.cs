@@ -576,7 +576,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                 }
                 // NumberOfLeds is passed only to the pattern path. The solo path above does not
                 // use it.
-                LEDGrouping_PatternForExternalDraven(bCyclic, PatternType, (uint)uintNumberOfLeds, (CTHIDRpALibrary.CTLED_PatternDirection)AnLEDPreset.Direction, (CTHIDRpALibrary.CTLED_PatternDirectionFlag)AnLEDPreset.DirectionFlag, AnLEDPreset.Speed);
+                LEDGrouping_PatternForExternalDraven(bCyclic, PatternType, uintNumberOfLeds, (CTHIDRpALibrary.CTLED_PatternDirection)AnLEDPreset.Direction, (CTHIDRpALibrary.CTLED_PatternDirectionFlag)AnLEDPreset.DirectionFlag, AnLEDPreset.Speed);
             }
 
             if (AnLEDPreset.nNumIndividualKeys > 0 && AnLEDPreset.individualKeyInfo != null)
