@@ -151,7 +151,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
             }
         }
         const uint nMaxSubID = 63;
-        uint nSmallestSubID = 63;
+        uint nSmallestSubID = nMaxSubID;
 
         string _ProfileName;
         public string ProfileName
