@@ -719,10 +719,10 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 {
                     if (!string.IsNullOrEmpty(listLEDProfiles[i].PresetID) && !string.IsNullOrEmpty(listLEDProfiles[i].SubPresetID))
                     {
-                        UInt32 tmpMainID = Convert.ToUInt32(listLEDProfiles[i].PresetID);
-                        UInt32 tmpSubID = Convert.ToUInt32(listLEDProfiles[i].SubPresetID);
+                        UInt32 profileMainID = Convert.ToUInt32(listLEDProfiles[i].PresetID);
+                        UInt32 profileSubID = Convert.ToUInt32(listLEDProfiles[i].SubPresetID);
 
-                        if (tmpMainID == nMainID && tmpSubID == nSubID)
+                        if (profileMainID == nMainID && profileSubID == nSubID)
                         {
                             // The first time Personal is found on the internal side, the same IDs
                             // are pushed to the external controller so both sides agree.
@@ -758,10 +758,10 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 {
                     if (!string.IsNullOrEmpty(listLEDProfiles[i].PresetID) && !string.IsNullOrEmpty(listLEDProfiles[i].SubPresetID))
                     {
-                        UInt32 tmpMainID = Convert.ToUInt32(listLEDProfiles[i].PresetID);
-                        UInt32 tmpSubID = Convert.ToUInt32(listLEDProfiles[i].SubPresetID);
+                        UInt32 profileMainID = Convert.ToUInt32(listLEDProfiles[i].PresetID);
+                        UInt32 profileSubID = Convert.ToUInt32(listLEDProfiles[i].SubPresetID);
 
-                        if (tmpMainID == nMainID_1 && tmpSubID == nSubID_1)
+                        if (profileMainID == nMainID_1 && profileSubID == nSubID_1)
                         {
                             bFoundExternal = true;
                             // Index i comes from the internal list. It is valid for the external
@@ -1198,10 +1198,10 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 {
                     if (!string.IsNullOrEmpty(profile.SubId))
                     {
-                        uint tmpSubID = Convert.ToUInt32(profile.SubId);
-                        if (nSmallestSubID > tmpSubID)
+                        uint profileSubID = Convert.ToUInt32(profile.SubId);
+                        if (nSmallestSubID > profileSubID)
                         {
-                            nSmallestSubID = tmpSubID;
+                            nSmallestSubID = profileSubID;
                         }
                     }
                 }
@@ -2184,18 +2184,18 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
         /// </summary>
         public void CalculateNumberOfLEDsForExternal()
         {
-            uint Num = UInt32.Parse(CheckTextBox);
+            uint nLedCount = UInt32.Parse(CheckTextBox);
 
-            if (Num == 0 || Num < 10)
+            if (nLedCount == 0 || nLedCount < 10)
             {
-                Num = TotalNumLeds_External;
+                nLedCount = TotalNumLeds_External;
             }
-            else if (Num > 100)
+            else if (nLedCount > 100)
             {
-                Num = 100;
+                nLedCount = 100;
             }
 
-            CheckTextBox = Num.ToString();
+            CheckTextBox = nLedCount.ToString();
             RaisePropertyChanged(() => CheckTextBox);
         }
 
@@ -2758,13 +2758,13 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 {
                     if (!string.IsNullOrEmpty(listLEDProfiles[i].SubPresetID))
                     {
-                        UInt32 tmpSubID = Convert.ToUInt32(listLEDProfiles[i].SubPresetID);
+                        UInt32 profileSubID = Convert.ToUInt32(listLEDProfiles[i].SubPresetID);
 
-                        if (nGivenID == tmpSubID)
+                        if (nGivenID == profileSubID)
                         {
                             nGivenID = nGivenID - 1;
                         }
-                        else if (nGivenID > tmpSubID)
+                        else if (nGivenID > profileSubID)
                         {
                             isSubIDValid = true;
                             nLightingSubID = nGivenID;
@@ -2797,13 +2797,13 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Lighting
                 {
                     if (!string.IsNullOrEmpty(listLEDProfiles[i].SubPresetID))
                     {
-                        UInt32 tmpSubID = Convert.ToUInt32(listLEDProfiles[i].SubPresetID);
+                        UInt32 profileSubID = Convert.ToUInt32(listLEDProfiles[i].SubPresetID);
 
-                        if (nLightingSubID == tmpSubID)
+                        if (nLightingSubID == profileSubID)
                         {
                             nLightingSubID = nLightingSubID - 1;
                         }
-                        else if (nLightingSubID != tmpSubID)
+                        else if (nLightingSubID != profileSubID)
                         {
                             No_suitableSubIDFound = true;
                         }
