@@ -489,18 +489,18 @@ namespace Talrerio.Platform.Storage.Preset.Common
 
             // Band count comes from the device, so the device's current values decide which preset
             // bands are compared.
-            int num = feature.GetNumOfIndices(effectId);
+            int bandCount = feature.GetNumOfIndices(effectId);
             foreach (BandConfig config in presetCompareTo.Settings[configType].Bands)
             {
                 // Bands at or beyond the device's band count are skipped, so a preset with extra
                 // bands can still match; a preset with no bands for this config type always
                 // matches.
-                if (config.Index < num)
+                if (config.Index < bandCount)
                 {
-                    float num1 = feature.GetValue<float>(effectId, config.Index);
+                    float deviceValue = feature.GetValue<float>(effectId, config.Index);
                     // Values are compared with a tolerance of 1e-06 rather than exact float
                     // equality.
-                    if (Math.Abs(num1 - config.Value) > 1e-06)
+                    if (Math.Abs(deviceValue - config.Value) > 1e-06)
                     {
                         return false;
                     }
@@ -518,10 +518,10 @@ namespace Talrerio.Platform.Storage.Preset.Common
         private BandsSettings GeneratePresetConfig(IAggregatedFeature feature)
         {
             BandsSettings bandSetting = new BandsSettings();
-            int num = feature.GetNumOfIndices(effectId);
+            int bandCount = feature.GetNumOfIndices(effectId);
             // Captures every band index from 0 up to the device's count, giving a full snapshot of
             // the current values.
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < bandCount; i++)
             {
                  BandConfig currentConfig = new BandConfig
                 {
