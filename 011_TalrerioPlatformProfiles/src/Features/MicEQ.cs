@@ -43,10 +43,10 @@ namespace Talrerio.Platform.Profiles.Features
                 if (null != eq) {
                     Bands.Clear();
 
-                    int num = eq.GetEqBandCount();
+                    int bandCount = eq.GetEqBandCount();
 
                     // add bands
-                    for (int i = 0; i < num; ++i) {
+                    for (int i = 0; i < bandCount; ++i) {
                         MicEQBand micEqBand = new MicEQBand();
                         micEqBand.Frequency = eq.GetEqBandFrequency(i);
                         Bands.Add(micEqBand);
