@@ -85,13 +85,13 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
             return name;
         }
 
-        private static bool FindCategory(Func<uint, uint, string> nameOf, string text, out uint main, out uint sub)
+        private static bool FindCategory(Func<uint, uint, string> nameOf, string wantedName, out uint main, out uint sub)
         {
-            for (main = 1; main < 127 && !string.IsNullOrEmpty(text); main++)
+            for (main = 1; main < 127 && !string.IsNullOrEmpty(wantedName); main++)
             {
                 for (sub = 0; sub < 128; sub++)
                 {
-                    if (string.Equals(nameOf(main, sub), text, StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals(nameOf(main, sub), wantedName, StringComparison.OrdinalIgnoreCase))
                     {
                         return true;
                     }
