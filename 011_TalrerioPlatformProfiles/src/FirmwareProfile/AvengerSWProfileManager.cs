@@ -480,7 +480,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
                 File.Create(newProfile.FilePath).Close();
             }
             ConfigIO configIO = new ConfigIO(newProfile.FilePath);
-            configIO.Save((object)newProfile);
+            configIO.Save(newProfile);
 
 
             ProfileList.Add(newProfile);
