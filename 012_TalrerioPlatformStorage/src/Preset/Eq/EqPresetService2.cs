@@ -416,8 +416,7 @@ namespace Talrerio.Platform.Storage.Preset.Eq
             List<EqPreset> devicePresets = presetList.Where(p => p.Type == PresetType.Device).ToList();
             devicePresets.Sort((a, b) =>
             {
-                int result = a.Order.CompareTo(b.Order);
-                return result;
+                return a.Order.CompareTo(b.Order);
             });
             List<EqPreset> factoryPresets = presetList.Where(p => p.Type == PresetType.Factory).ToList();
             factoryPresets.Sort((a, b) =>
