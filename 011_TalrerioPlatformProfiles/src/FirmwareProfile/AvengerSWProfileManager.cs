@@ -32,7 +32,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         /// negative once IDs run low. When it is negative, SaveNewProfile falls back to scanning
         /// the list for a free ID.
         /// </summary>
-        private int nSmallestSubID = 0x3F; //range from 0-63(0x3F), save-in-play will use 126/0x3F
+        private int nSmallestSubID = (int)nMaxSubID; //range from 0-63(0x3F), save-in-play will use 126/0x3F
         private HIDControl hidCtrl = null;
         AvengerFWProfileManager FWProfileManager = null;
         AvengerSWProfile fakeProfile;
@@ -284,7 +284,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         {
             bProfileExists = false;
             bool bDeleteable = false;
-            if (nProfileMainID == 127) //custom saved
+            if (nProfileMainID == (uint)etProfileTypeID.ProfileTypeID_Custom) //custom saved
                 bDeleteable = true;
             else if ((nProfileMainID == 126) && (nProfileSubID == nMaxSubID)) //save in play profile
                 bDeleteable = true;
@@ -587,7 +587,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
                 nSuitableID = nMaxSubID;
             else
             {
-                int i = 0x3F;
+                int i = (int)nMaxSubID;
                 bool bFoundID = false;
                 List<uint> CustomSubIDs = new List<uint>();
                 for (int nIndex = ProfileList.Count - 1; nIndex >= 0; nIndex--)
