@@ -57,7 +57,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
                 fakeProfile.ProfileSubID = "0xFFFFFFFF";
                 fakeProfile.Id = "Talrerio_OtherSlotProfileName";
                 fakeProfile.EnglishProfileShortName = "Talrerio_OtherSlotProfileName";
-                fakeProfile.LEDProfileIndex = 0xFFFFFFFF.ToString();
+                fakeProfile.LEDProfileIndex = ((uint)etLEDProfileIDs.LEDProfileID_NotAssigned).ToString();
                 fakeProfile.ProfileFeatureChangedHandler += new ProfileFeatureChangedDelegate(ProfileFeatureChangedHandler);
             }
 
@@ -422,7 +422,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
             uint tmpProfileMainID = (uint)etProfileTypeID.ProfileTypeID_Custom;
             uint tmpProfileSubID = GetSuitableUserSavedSubID();
 
-            AvengerSWProfile tmpSavedProfile = SaveNewAvengerSWProfile("Personal.json", "Personal", "Personal", "", "", "", "", Profile.ProfileType.User, tmpProfileMainID, tmpProfileSubID, 0xFFFFFFFF);
+            AvengerSWProfile tmpSavedProfile = SaveNewAvengerSWProfile("Personal.json", "Personal", "Personal", "", "", "", "", Profile.ProfileType.User, tmpProfileMainID, tmpProfileSubID, (uint)etLEDProfileIDs.LEDProfileID_NotAssigned);
             CTHIDRpALibrary.SETDEVICECONTROLPARAM_SetProfileInfo hidparam;
             hidparam = new CTHIDRpALibrary.SETDEVICECONTROLPARAM_SetProfileInfo();
             hidparam.bIndex = (byte)nScratchSlotProfileIndex;
@@ -512,7 +512,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
 
         }
 
-        public override Profile SaveNewProfile(string filename, string id, string name, string descriptionShort, string descriptionLong, string imageSmall, string imageLarge, uint nLEDProfileIndex = 0xFFFFFFFF)
+        public override Profile SaveNewProfile(string filename, string id, string name, string descriptionShort, string descriptionLong, string imageSmall, string imageLarge, uint nLEDProfileIndex = (uint)etLEDProfileIDs.LEDProfileID_NotAssigned)
         {
             return SaveNewProfile(filename, id, name, descriptionShort, descriptionLong, imageSmall, imageLarge, nLEDProfileIndex, Profile.ProfileType.UserManuallySaved);
         }
@@ -721,7 +721,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
                 if ((nOldMainID == 0) && (nOldSubID == 0))//will check if it's modified. gethardwareinfo is only valid when no profile is activated.
                 {
                     Util.PrintDebug("Profile Dirty, save the new one");
-                    uint tmpLEDProfileIndex = 0xFFFFFFFF;
+                    uint tmpLEDProfileIndex = (uint)etLEDProfileIDs.LEDProfileID_NotAssigned;
                     if (!string.IsNullOrEmpty(profile.LEDProfileIndex))
                         tmpLEDProfileIndex = Convert.ToUInt32(profile.LEDProfileIndex);
                     SaveNewProfile(profile.Name + ".json", profile.Id, profile.Name, profile.DescriptionShort,

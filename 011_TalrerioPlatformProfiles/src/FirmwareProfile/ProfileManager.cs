@@ -502,7 +502,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
                                    "", 
                                    "", 
                                    "",
-                                   0xFFFFFFFF,
+                                   (uint)etLEDProfileIDs.LEDProfileID_NotAssigned,
                                    Profile.ProfileType.User);
         }
 
