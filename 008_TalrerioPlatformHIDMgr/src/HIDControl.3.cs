@@ -187,7 +187,6 @@ namespace Talrerio.Platform.HIDMgr
         /// </summary>
         public bool GetCurrentKeyboardProfileID(ref uint nMainID, ref uint nSubID)
         {
-            _ = HRes.E_FAIL;
             uint dwFlags = 0u;
             GETGENERALCONTROLPARAM_GetLedV2Settings settingGet = default;
             InitGetSetLedV2Settings(ref settingGet);
@@ -233,7 +232,6 @@ namespace Talrerio.Platform.HIDMgr
             // The flag is cleared first so that any failure leaves on/off treated as unsupported.
             // It is set to true only after a successful read.
             bKeyboardOnOffAvailable = false;
-            _ = HRes.E_FAIL;
             uint dwFlags = 0u;
             GETGENERALCONTROLPARAM_GetLedV2Settings settingGet = default;
             InitGetSetLedV2Settings(ref settingGet);
@@ -270,7 +268,6 @@ namespace Talrerio.Platform.HIDMgr
         /// </summary>
         public bool GetIsLEDPatternModeGlobal(ref bool AIsGlobal)
         {
-            _ = HRes.E_FAIL;
             uint dwFlags = 0u;
             GETGENERALCONTROLPARAM_GetLedV2Settings settingGet = default;
             InitGetSetLedV2Settings(ref settingGet);
