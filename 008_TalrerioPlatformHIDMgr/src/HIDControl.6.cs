@@ -36,9 +36,9 @@ namespace Talrerio.Platform.HIDMgr
                     bResult = true;
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             // Freed after the try block, so the buffer is released whether or not the call threw.
             Marshal.FreeHGlobal(ptrAProfileMainIDandName);
@@ -77,9 +77,9 @@ namespace Talrerio.Platform.HIDMgr
                 // Callers cannot tell a rejected request from an accepted one.
                 return true;
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
                 return false;
             }
             finally
@@ -118,9 +118,9 @@ namespace Talrerio.Platform.HIDMgr
                 }
                 return true;
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
                 return false;
             }
             finally
@@ -179,9 +179,9 @@ namespace Talrerio.Platform.HIDMgr
                
                 return true;
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
                 return false;
             }
             finally
@@ -233,9 +233,9 @@ namespace Talrerio.Platform.HIDMgr
                
                 return true;
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
                 return false;
             }
             finally
@@ -267,9 +267,9 @@ namespace Talrerio.Platform.HIDMgr
                     GetSupportedAudioPromptCtrl.dwTotalNumberOfAudioPromptControl = 0;
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrGetSupportedAudioPromptCtrl);
 
@@ -292,9 +292,9 @@ namespace Talrerio.Platform.HIDMgr
                     GetAudioControl = (CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetAudioPromptControl)Marshal.PtrToStructure(ptrGetAudioControl, typeof(CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetAudioPromptControl));
                 }          
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrGetAudioControl);
             // On failure the default struct is used, so the result is 0, the same as a genuine
@@ -319,9 +319,9 @@ namespace Talrerio.Platform.HIDMgr
                 {
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrSetAudioControl);
         }
@@ -343,9 +343,9 @@ namespace Talrerio.Platform.HIDMgr
                     bSuccess = true;
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
 
             Marshal.FreeHGlobal(ptrSpkOutputTargetState);
@@ -376,9 +376,9 @@ namespace Talrerio.Platform.HIDMgr
                     Util.PrintDebug("Get ActiveSlot" + GetLEDActiveSlot.dwState.ToString());
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrGetLEDActiveSlot);
             // As with the prompt getter, a failed read returns 0.
@@ -387,25 +387,25 @@ namespace Talrerio.Platform.HIDMgr
 
         public void SetCurrentLEDActiveSlot(uint activeSlotID)
         {
-            CTHIDRpALibrary.SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot AudioActiveSlot = new CTHIDRpALibrary.SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot();
-            AudioActiveSlot.dwState = activeSlotID;
-            IntPtr ptrAudioActiveSlot = Marshal.AllocHGlobal(Marshal.SizeOf(AudioActiveSlot));
-            Marshal.StructureToPtr(AudioActiveSlot, ptrAudioActiveSlot, false);
+            CTHIDRpALibrary.SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot SetLEDActiveSlot = new CTHIDRpALibrary.SETDEVICECONTROLPARAM_SetTalrerioLedActiveSlot();
+            SetLEDActiveSlot.dwState = activeSlotID;
+            IntPtr ptrSetLEDActiveSlot = Marshal.AllocHGlobal(Marshal.SizeOf(SetLEDActiveSlot));
+            Marshal.StructureToPtr(SetLEDActiveSlot, ptrSetLEDActiveSlot, false);
             uint DeviceIndex = 0;
             try
             {
                 //Set current LED active slot
-                uint hRes = HIDCtrl.SetDeviceControlParam(CTHIDRpALibrary.SETDEVICECONTROL_Msg.CT_HIDControl_SetTalrerioLedActiveSlot, ptrAudioActiveSlot, DeviceIndex);
+                uint hRes = HIDCtrl.SetDeviceControlParam(CTHIDRpALibrary.SETDEVICECONTROL_Msg.CT_HIDControl_SetTalrerioLedActiveSlot, ptrSetLEDActiveSlot, DeviceIndex);
                 if (hRes == HRes.S_OK)
                 {
                     Util.PrintDebug("Set ActiveSlot" + activeSlotID.ToString());
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
-            Marshal.FreeHGlobal(ptrAudioActiveSlot);
+            Marshal.FreeHGlobal(ptrSetLEDActiveSlot);
         }
 
         public bool GetCurrentAutoSleepMode()
@@ -422,9 +422,9 @@ namespace Talrerio.Platform.HIDMgr
                     GetAutoSleep = (CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetAutoSleepMode)Marshal.PtrToStructure(ptrGetAutoSleep, typeof(CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetAutoSleepMode));
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrGetAutoSleep);
             // A failed read returns false, which is indistinguishable from auto-sleep being off.
@@ -446,9 +446,9 @@ namespace Talrerio.Platform.HIDMgr
                 {
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrSetAutoSleep);
         }
@@ -466,9 +466,9 @@ namespace Talrerio.Platform.HIDMgr
                     GetLEDONMode = (CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetTalrerioLedState)Marshal.PtrToStructure(ptrGetLEDONMode, typeof(CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetTalrerioLedState));
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrGetLEDONMode);
             // A failed read reports the LED as off.
@@ -491,9 +491,9 @@ namespace Talrerio.Platform.HIDMgr
                 {
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrSetLEDONMode);
         }
@@ -514,9 +514,9 @@ namespace Talrerio.Platform.HIDMgr
                 {
                 }
             }
-            catch (Exception exc1)
+            catch (Exception ex)
             {
-                Util.PrintDebug(exc1.Message);
+                Util.PrintDebug(ex.Message);
             }
             Marshal.FreeHGlobal(ptrDeviceFactoryReset);
         }
