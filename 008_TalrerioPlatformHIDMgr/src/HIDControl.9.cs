@@ -346,15 +346,15 @@ namespace Talrerio.Platform.HIDMgr
         public bool GetMacroOnOff()
         {
             CTHIDGENERALCONTROL_Data generalControl = new CTHIDGENERALCONTROL_Data();
-            IntPtr puMem = Marshal.AllocHGlobal(Marshal.SizeOf(generalControl));
-            Marshal.StructureToPtr(generalControl, puMem, false);
-            uint dwParam = 0;
+            IntPtr pGeneralControl = Marshal.AllocHGlobal(Marshal.SizeOf(generalControl));
+            Marshal.StructureToPtr(generalControl, pGeneralControl, false);
+            uint dwTarget = 0;
 
             try
             {
-                if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_MacroOnOff, puMem, dwParam) == HRes.S_OK)
+                if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_MacroOnOff, pGeneralControl, dwTarget) == HRes.S_OK)
                 {
-                    generalControl = (CTHIDRpALibrary.CTHIDGENERALCONTROL_Data)Marshal.PtrToStructure(puMem, typeof(CTHIDRpALibrary.CTHIDGENERALCONTROL_Data));
+                    generalControl = (CTHIDRpALibrary.CTHIDGENERALCONTROL_Data)Marshal.PtrToStructure(pGeneralControl, typeof(CTHIDRpALibrary.CTHIDGENERALCONTROL_Data));
                 }
             }
             catch(Exception e)
@@ -363,7 +363,7 @@ namespace Talrerio.Platform.HIDMgr
                 return false;
             }
 
-            Marshal.FreeHGlobal(puMem);
+            Marshal.FreeHGlobal(pGeneralControl);
 
             // Only a value of exactly 1 counts as on. Any other value, including the zeroed
             // default left after a failed call, reads as off.
@@ -379,13 +379,13 @@ namespace Talrerio.Platform.HIDMgr
             // The device flag is encoded as 1 for on and 0 for off, which matches the check in
             // GetMacroOnOff.
             generalControl.dwData1 = (uint)(bOnOff == true ? 1 : 0);
-            IntPtr puMem = Marshal.AllocHGlobal(Marshal.SizeOf(generalControl));
-            Marshal.StructureToPtr(generalControl, puMem, false);
-            uint dwParam = 0;
+            IntPtr pGeneralControl = Marshal.AllocHGlobal(Marshal.SizeOf(generalControl));
+            Marshal.StructureToPtr(generalControl, pGeneralControl, false);
+            uint dwTarget = 0;
 
             try
             {
-                HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_MacroOnOff, puMem, dwParam);
+                HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_MacroOnOff, pGeneralControl, dwTarget);
             }
             catch(Exception e)
             {
@@ -393,7 +393,7 @@ namespace Talrerio.Platform.HIDMgr
                 return;
             }
 
-            Marshal.FreeHGlobal(puMem);
+            Marshal.FreeHGlobal(pGeneralControl);
         }
 
         /// <summary>
@@ -697,14 +697,14 @@ namespace Talrerio.Platform.HIDMgr
 
             // This is a moving write cursor. The array base pointer in Param must stay untouched,
             // because it is the address freed after the call.
-            IntPtr intPtr2 = Param.collectionVT1728I2CPassthroughSCPCommandParam.pVT1728I2CPassthroughSCPCommandParamArray;
+            IntPtr pCommandCursor = Param.collectionVT1728I2CPassthroughSCPCommandParam.pVT1728I2CPassthroughSCPCommandParamArray;
             for (int i = 0; i < (int)nMiscellaneousCommandListCount; ++i)
             {
-                Marshal.StructureToPtr(miscellaneousCommandList[i], intPtr2,false);
+                Marshal.StructureToPtr(miscellaneousCommandList[i], pCommandCursor,false);
                 // The cursor advances by the marshalled size of each element, matching the stride
                 // used to size the block. Both must use the same struct type, or the writes would
                 // run past the end of the block.
-                intPtr2 = (IntPtr)((long)intPtr2 + Marshal.SizeOf(miscellaneousCommandList[i]));
+                pCommandCursor = (IntPtr)((long)pCommandCursor + Marshal.SizeOf(miscellaneousCommandList[i]));
             }
 
             // Param is copied to native memory only after its array pointer is filled in, so the
