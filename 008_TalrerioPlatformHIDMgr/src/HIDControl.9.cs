@@ -460,10 +460,9 @@ namespace Talrerio.Platform.HIDMgr
             {
                 if (HIDCtrl.GetDeviceControlParam(CTHIDRpALibrary.GETDEVICECONTROL_Msg.GETDEVICECONTROL_Msg_GetProfileInfo, ptrParam, dwTarget) == HRes.S_OK)
                 {
-                    CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetProfileInfo hidParam2 = (CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetProfileInfo)Marshal.PtrToStructure(ptrParam, typeof(CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetProfileInfo));
                     // The caller's struct is replaced only on S_OK. Otherwise it keeps its input
                     // fields along with the profile type set above.
-                    hidParam = hidParam2;
+                    hidParam = (CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetProfileInfo)Marshal.PtrToStructure(ptrParam, typeof(CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetProfileInfo));
                 }
             }
             catch (Exception e)
@@ -686,7 +685,7 @@ namespace Talrerio.Platform.HIDMgr
 
             Param.paramProfileTypeID = m_dwProfileTypeID;
             Param.bIndex = (byte)dwProfileIndex;
-            Param.dwGenreBitwiseMask = (uint)dwGenreBitwiseMask;
+            Param.dwGenreBitwiseMask = dwGenreBitwiseMask;
 
             Param.collectionVT1728I2CPassthroughSCPCommandParam.dwReserved = 0;
             Param.collectionVT1728I2CPassthroughSCPCommandParam.dwCount = (uint)nMiscellaneousCommandListCount;
@@ -698,7 +697,7 @@ namespace Talrerio.Platform.HIDMgr
             // This is a moving write cursor. The array base pointer in Param must stay untouched,
             // because it is the address freed after the call.
             IntPtr pCommandCursor = Param.collectionVT1728I2CPassthroughSCPCommandParam.pVT1728I2CPassthroughSCPCommandParamArray;
-            for (int i = 0; i < (int)nMiscellaneousCommandListCount; ++i)
+            for (int i = 0; i < nMiscellaneousCommandListCount; ++i)
             {
                 Marshal.StructureToPtr(miscellaneousCommandList[i], pCommandCursor,false);
                 // The cursor advances by the marshalled size of each element, matching the stride
@@ -755,7 +754,7 @@ namespace Talrerio.Platform.HIDMgr
 
             Param.paramProfileTypeID = m_dwProfileTypeID;
             Param.bIndex = (byte)dwProfileIndex;
-            Param.dwGenreBitwiseMask = (uint)dwGenreBitwiseMask;
+            Param.dwGenreBitwiseMask = dwGenreBitwiseMask;
 
             IntPtr ptrParam = Marshal.AllocHGlobal(Marshal.SizeOf(Param));
             Marshal.StructureToPtr(Param, ptrParam, false);
