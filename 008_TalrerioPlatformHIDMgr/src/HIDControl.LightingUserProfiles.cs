@@ -102,7 +102,7 @@ namespace Talrerio.Platform.HIDMgr
 
             // Timing is skipped for solo colour fill, because after idle a solo group command
             // would turn the LEDs off in the neutral profile.
-            if (nLedPattern != CTHIDRpALibrary.CTLED_Pattern.CTLED_Pattern_SoloColorFill) // Fix Bug#12745 - If the neutral introducing is solo color fill, after idle, the idle flow triggered will issue a solo LED group command so that LED will become off in the neutral profile.
+            if (nLedPattern != CTHIDRpALibrary.CTLED_Pattern.CTLED_Pattern_SoloColorFill) // If the neutral introducing is solo color fill, after idle, the idle flow triggered will issue a solo LED group command so that LED will become off in the neutral profile.
             {
                 SetLEDPatternTiming(SlotID, nLedPattern, AnLEDPreset.Speed, dwApplyToFlashOrUpdateOnly);
             }
