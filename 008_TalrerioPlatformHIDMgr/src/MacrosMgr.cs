@@ -373,14 +373,14 @@ namespace Talrerio.Platform.HIDMgr
             data.fGetFromCacheIfAvailableInsteadOfFromDevice = true;
             data.dwMacroIndex = uintAKey;
 
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(data));
-            Marshal.StructureToPtr(data, intPtr, false);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(data));
+            Marshal.StructureToPtr(data, pData, false);
 
             try
             {
-                if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.GETGENERALCONTROL_GetMacroKeyAssignment, intPtr, dwDummy) == HRes.S_OK)
+                if (HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.GETGENERALCONTROL_GetMacroKeyAssignment, pData, dwDummy) == HRes.S_OK)
                 {
-                    data = (GETGENERALCONTROLPARAM_GetMacroKeyAssignment)Marshal.PtrToStructure(intPtr, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment));
+                    data = (GETGENERALCONTROLPARAM_GetMacroKeyAssignment)Marshal.PtrToStructure(pData, typeof(GETGENERALCONTROLPARAM_GetMacroKeyAssignment));
                     idFunction = data.idFunction;
                     dwParam1 = data.dwParam1;
                     dwParam2 = data.dwParam2;
@@ -393,7 +393,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(ex.Message);
             }
 
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pData);
         }
 
         public void SetMacroKeyAssignment(uint uintAKey, CTKEYANDBUTTON_FunctionId idFunction, uint dwParam1, uint dwParam2, uint dwParam3, uint dwParam4)
@@ -411,12 +411,12 @@ namespace Talrerio.Platform.HIDMgr
             data.dwParam3 = dwParam3;
             data.dwParam4 = dwParam4;
 
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(data));
-            Marshal.StructureToPtr(data, intPtr, false);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(data));
+            Marshal.StructureToPtr(data, pData, false);
 
             try
             {
-                uint hr = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, intPtr, dwDummy);
+                uint hr = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, pData, dwDummy);
                 
             }
             catch (Exception ex)
@@ -424,7 +424,7 @@ namespace Talrerio.Platform.HIDMgr
                 Util.PrintDebug(ex.Message);
             }
 
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pData);
         }
 
         public bool fRecording = false;
@@ -515,11 +515,11 @@ namespace Talrerio.Platform.HIDMgr
         public void SaveRecordingToFile(string filename)
         {
             CTMACROMGRMACRODATA macroData = new CTMACROMGRMACRODATA();
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroDataFromRecorder, intPtr, 0);
-            macroData = (CTMACROMGRMACRODATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRODATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroDataFromRecorder, pData, 0);
+            macroData = (CTMACROMGRMACRODATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRODATA));
+            Marshal.FreeHGlobal(pData);
         }
 
         /// <summary>
@@ -530,23 +530,23 @@ namespace Talrerio.Platform.HIDMgr
         public void SendRecordingToDevice(uint macroIndex, string strMacroName)
         {
             CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroRawDataFromRecorder, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroRawDataFromRecorder, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+            Marshal.FreeHGlobal(pData);
 
             CTHIDGENERALCONTROL_MacroKeyMap param = new CTHIDGENERALCONTROL_MacroKeyMap();
             param.dwMacroIndex = macroIndex;
             // This copies the recorder buffer so the device parameter does not share the array.
             param.bDataArray = macroData.buffer.ToArray();
 
-            intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(param));
-            Marshal.StructureToPtr(param, intPtr, false);
+            pData = Marshal.AllocHGlobal(Marshal.SizeOf(param));
+            Marshal.StructureToPtr(param, pData, false);
 
-            var resultII = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_MacroKeyMap, intPtr, 0);
-            param = (CTHIDGENERALCONTROL_MacroKeyMap)Marshal.PtrToStructure(intPtr, typeof(CTHIDGENERALCONTROL_MacroKeyMap));
-            Marshal.FreeHGlobal(intPtr);
+            var resultII = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_MacroKeyMap, pData, 0);
+            param = (CTHIDGENERALCONTROL_MacroKeyMap)Marshal.PtrToStructure(pData, typeof(CTHIDGENERALCONTROL_MacroKeyMap));
+            Marshal.FreeHGlobal(pData);
 
             SETGENERALCONTROLPARAM_SetMacroKeyAssignment data = new SETGENERALCONTROLPARAM_SetMacroKeyAssignment();
             data.fApplySettings = true;
@@ -557,22 +557,22 @@ namespace Talrerio.Platform.HIDMgr
             data.dwParam3 = 0;
             data.dwParam4 = 0;
 
-            intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(data));
-            Marshal.StructureToPtr(data, intPtr, false);
+            pData = Marshal.AllocHGlobal(Marshal.SizeOf(data));
+            Marshal.StructureToPtr(data, pData, false);
 
-            uint hr = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, intPtr, 0);
+            uint hr = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, pData, 0);
 
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(pData);
         }
 
         public CTMACROMGRMACRODATA GetMacroDataFromRecorder()
         {
             CTMACROMGRMACRODATA macroData = new CTMACROMGRMACRODATA();
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroDataFromRecorder, intPtr, 0);
-            macroData = (CTMACROMGRMACRODATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRODATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroDataFromRecorder, pData, 0);
+            macroData = (CTMACROMGRMACRODATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRODATA));
+            Marshal.FreeHGlobal(pData);
 
             return macroData;
         }
@@ -591,21 +591,21 @@ namespace Talrerio.Platform.HIDMgr
 
                 CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
                 macroData.buffer = buffer.ToArray();
-                IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+                IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
 
-                Marshal.StructureToPtr(macroData, intPtr, false);
-                MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroRawDataToRecorder, intPtr, 0);
-                macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-                Marshal.FreeHGlobal(intPtr);
+                Marshal.StructureToPtr(macroData, pData, false);
+                MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroRawDataToRecorder, pData, 0);
+                macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+                Marshal.FreeHGlobal(pData);
             }
 
             {
                 CTMACROMGRMACRODATA macroData = new CTMACROMGRMACRODATA();
-                IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-                Marshal.StructureToPtr(macroData, intPtr, false);
-                MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroDataFromRecorder, intPtr, 0);
-                macroData = (CTMACROMGRMACRODATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRODATA));
-                Marshal.FreeHGlobal(intPtr);
+                IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+                Marshal.StructureToPtr(macroData, pData, false);
+                MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroDataFromRecorder, pData, 0);
+                macroData = (CTMACROMGRMACRODATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRODATA));
+                Marshal.FreeHGlobal(pData);
 
                 return macroData;
             }
@@ -620,11 +620,11 @@ namespace Talrerio.Platform.HIDMgr
         {
             CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
             macroData.szMacroName = strMacroName;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroRawDataFromRecorder, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroRawDataFromRecorder, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+            Marshal.FreeHGlobal(pData);
 
             using (BinaryWriter b = new BinaryWriter(
                 File.Open(strFilename, FileMode.OpenOrCreate)))
@@ -646,23 +646,23 @@ namespace Talrerio.Platform.HIDMgr
 
                 CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
                 macroData.buffer = buffer.ToArray();
-                IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+                IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
 
-                Marshal.StructureToPtr(macroData, intPtr, false);
-                MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroRawDataToRecorder, intPtr, 0);
-                macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-                Marshal.FreeHGlobal(intPtr);
+                Marshal.StructureToPtr(macroData, pData, false);
+                MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroRawDataToRecorder, pData, 0);
+                macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+                Marshal.FreeHGlobal(pData);
 
                 CTHIDGENERALCONTROL_MacroKeyMap param = new CTHIDGENERALCONTROL_MacroKeyMap();
                 param.dwMacroIndex = idx;
                 param.bDataArray = macroData.buffer.ToArray();
 
-                intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(param));
-                Marshal.StructureToPtr(param, intPtr, false);
+                pData = Marshal.AllocHGlobal(Marshal.SizeOf(param));
+                Marshal.StructureToPtr(param, pData, false);
 
-                var resultII = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_MacroKeyMap, intPtr, 0);
-                param = (CTHIDGENERALCONTROL_MacroKeyMap)Marshal.PtrToStructure(intPtr, typeof(CTHIDGENERALCONTROL_MacroKeyMap));
-                Marshal.FreeHGlobal(intPtr);
+                var resultII = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_MacroKeyMap, pData, 0);
+                param = (CTHIDGENERALCONTROL_MacroKeyMap)Marshal.PtrToStructure(pData, typeof(CTHIDGENERALCONTROL_MacroKeyMap));
+                Marshal.FreeHGlobal(pData);
 
                 SETGENERALCONTROLPARAM_SetMacroKeyAssignment data = new SETGENERALCONTROLPARAM_SetMacroKeyAssignment();
                 data.fApplySettings = true;
@@ -673,13 +673,13 @@ namespace Talrerio.Platform.HIDMgr
                 data.dwParam3 = 0;
                 data.dwParam4 = 0;
 
-                intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(data));
-                Marshal.StructureToPtr(data, intPtr, false);
+                pData = Marshal.AllocHGlobal(Marshal.SizeOf(data));
+                Marshal.StructureToPtr(data, pData, false);
 
-                uint hr = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, intPtr, 0);
-                data = (SETGENERALCONTROLPARAM_SetMacroKeyAssignment)Marshal.PtrToStructure(intPtr, typeof(SETGENERALCONTROLPARAM_SetMacroKeyAssignment));
+                uint hr = HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_SetMacroKeyAssignment, pData, 0);
+                data = (SETGENERALCONTROLPARAM_SetMacroKeyAssignment)Marshal.PtrToStructure(pData, typeof(SETGENERALCONTROLPARAM_SetMacroKeyAssignment));
 
-                Marshal.FreeHGlobal(intPtr);
+                Marshal.FreeHGlobal(pData);
             }
         }
 
@@ -696,11 +696,11 @@ namespace Talrerio.Platform.HIDMgr
                 CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
                 macroData.buffer = buffer.ToArray();
                 
-                IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-                Marshal.StructureToPtr(macroData, intPtr, false);
-                MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroNameFromRawData, intPtr, 0);
-                macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-                Marshal.FreeHGlobal(intPtr);
+                IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+                Marshal.StructureToPtr(macroData, pData, false);
+                MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroNameFromRawData, pData, 0);
+                macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+                Marshal.FreeHGlobal(pData);
                 return macroData.szMacroName;
             }
         }
@@ -710,11 +710,11 @@ namespace Talrerio.Platform.HIDMgr
             CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
             macroData.buffer = macroBuffer.ToArray();
 
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroNameFromRawData, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroNameFromRawData, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+            Marshal.FreeHGlobal(pData);
             return macroData.szMacroName;
         }
 
@@ -728,11 +728,11 @@ namespace Talrerio.Platform.HIDMgr
             macroData.buffer = macroBuffer.ToArray();
             macroData.szMacroName = strNewName;
 
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroNameToRawData, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroNameToRawData, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+            Marshal.FreeHGlobal(pData);
 
             Array.Copy(macroData.buffer, macroBuffer, Math.Min(macroData.buffer.Length, macroBuffer.Length));
         }
@@ -743,14 +743,14 @@ namespace Talrerio.Platform.HIDMgr
         public void SetRecorderMacroName(string aName)
         {
             CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroRawDataFromRecorder, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroRawDataFromRecorder, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
             macroData.szMacroName = aName;
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            this.MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroRawDataToRecorder, intPtr, 0);
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.StructureToPtr(macroData, pData, false);
+            this.MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroRawDataToRecorder, pData, 0);
+            Marshal.FreeHGlobal(pData);
 
         }
         public CTMACROMGRCFGEXECUTIONTYPE GetExecutionMode(byte[] macroBuffer)
@@ -758,11 +758,11 @@ namespace Talrerio.Platform.HIDMgr
             CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
             macroData.buffer = macroBuffer.ToArray();
 
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroExecutionMethodFromRawData, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroExecutionMethodFromRawData, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+            Marshal.FreeHGlobal(pData);
 
             return (macroData.eExecutionType);
         }
@@ -776,11 +776,11 @@ namespace Talrerio.Platform.HIDMgr
             CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
             macroData.buffer = macroBuffer.ToArray();
             macroData.eExecutionType = eType;
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroExecutionMethodToRawData, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroExecutionMethodToRawData, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+            Marshal.FreeHGlobal(pData);
 
             macroBuffer = macroData.buffer;
         }
@@ -790,11 +790,11 @@ namespace Talrerio.Platform.HIDMgr
             CTMACROMGRMACRORAWDATA macroData = new CTMACROMGRMACRORAWDATA();
             macroData.buffer = macroBuffer.ToArray();
 
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroNumOfLoopFromRawData, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_GetMacroNumOfLoopFromRawData, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+            Marshal.FreeHGlobal(pData);
 
             return (macroData.dwNumLoops);
         }
@@ -809,11 +809,11 @@ namespace Talrerio.Platform.HIDMgr
             macroData.buffer = macroBuffer;
             macroData.dwNumLoops = uiRep;
 
-            IntPtr intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
-            Marshal.StructureToPtr(macroData, intPtr, false);
-            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroNumOfLoopToRawData, intPtr, 0);
-            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(intPtr, typeof(CTMACROMGRMACRORAWDATA));
-            Marshal.FreeHGlobal(intPtr);
+            IntPtr pData = Marshal.AllocHGlobal(Marshal.SizeOf(macroData));
+            Marshal.StructureToPtr(macroData, pData, false);
+            MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetMacroNumOfLoopToRawData, pData, 0);
+            macroData = (CTMACROMGRMACRORAWDATA)Marshal.PtrToStructure(pData, typeof(CTMACROMGRMACRORAWDATA));
+            Marshal.FreeHGlobal(pData);
 
             macroBuffer = macroData.buffer;
         }
