@@ -445,7 +445,7 @@ namespace Talrerio.Platform.HIDMgr
             IntPtr TempUserDataPtr = Marshal.AllocHGlobal(Marshal.SizeOf(TempUserData));
             Marshal.StructureToPtr(TempUserData, TempUserDataPtr, false);
             MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetHookState, TempUserDataPtr, 0);
-            Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+            Marshal.FreeHGlobal(TempUserDataPtr);
 
             TempUserData.dwData1 = Convert.ToUInt32(CTMACROMGRHOOKTYPE.CTMACROMGRHOOKTYPE_Mouse);
             // There is a single mouse hook, so enabling either button or position recording turns
@@ -454,7 +454,7 @@ namespace Talrerio.Platform.HIDMgr
             TempUserDataPtr = Marshal.AllocHGlobal(Marshal.SizeOf(TempUserData));
             Marshal.StructureToPtr(TempUserData, TempUserDataPtr, false);
             MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetHookState, TempUserDataPtr, 0);
-            Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+            Marshal.FreeHGlobal(TempUserDataPtr);
         }
 
         /// <summary>
@@ -470,7 +470,7 @@ namespace Talrerio.Platform.HIDMgr
                 IntPtr TempUserDataPtr = Marshal.AllocHGlobal(Marshal.SizeOf(TempUserData));
                 Marshal.StructureToPtr(TempUserData, TempUserDataPtr, false);
                 MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetHookState, TempUserDataPtr, 0);
-                Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+                Marshal.FreeHGlobal(TempUserDataPtr);
             }
 
             {
@@ -480,7 +480,7 @@ namespace Talrerio.Platform.HIDMgr
                 IntPtr TempUserDataPtr = Marshal.AllocHGlobal(Marshal.SizeOf(TempUserData));
                 Marshal.StructureToPtr(TempUserData, TempUserDataPtr, false);
                 MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetHookState, TempUserDataPtr, 0);
-                Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+                Marshal.FreeHGlobal(TempUserDataPtr);
             }
 
             fRecording = false;
@@ -494,7 +494,7 @@ namespace Talrerio.Platform.HIDMgr
             IntPtr TempUserDataPtr = Marshal.AllocHGlobal(Marshal.SizeOf(TempUserData));
             Marshal.StructureToPtr(TempUserData, TempUserDataPtr, false);
             MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetHookState, TempUserDataPtr, 0);
-            Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+            Marshal.FreeHGlobal(TempUserDataPtr);
         }
 
         public void SetMouseHook(bool aState)
@@ -505,7 +505,7 @@ namespace Talrerio.Platform.HIDMgr
             IntPtr TempUserDataPtr = Marshal.AllocHGlobal(Marshal.SizeOf(TempUserData));
             Marshal.StructureToPtr(TempUserData, TempUserDataPtr, false);
             MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_SetHookState, TempUserDataPtr, 0);
-            Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+            Marshal.FreeHGlobal(TempUserDataPtr);
         }
 
         /// <summary>
@@ -835,7 +835,7 @@ namespace Talrerio.Platform.HIDMgr
             IntPtr TempUserDataPtr = Marshal.AllocHGlobal(Marshal.SizeOf(TempUserData));
             Marshal.StructureToPtr(TempUserData, TempUserDataPtr, false);
             this.MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_MacroDataDelete, TempUserDataPtr, 0);
-            Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+            Marshal.FreeHGlobal(TempUserDataPtr);
         }
 
         public void EditStep(uint eventIdx, CTMACROMGREDITTYPE editType, uint eventID)
@@ -847,7 +847,7 @@ namespace Talrerio.Platform.HIDMgr
             IntPtr TempUserDataPtr = Marshal.AllocHGlobal(Marshal.SizeOf(TempUserData));
             Marshal.StructureToPtr(TempUserData, TempUserDataPtr, false);
             this.MacroMgrCtrl.ExecuteCommand(CTMACROMGRCMD.CTMACROMGRCMD_MacroDataEdit, TempUserDataPtr, 0);
-            Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+            Marshal.FreeHGlobal(TempUserDataPtr);
         }
 
         /// <summary>
@@ -868,11 +868,11 @@ namespace Talrerio.Platform.HIDMgr
             }
             catch (Exception)
             {
-                Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+                Marshal.FreeHGlobal(TempUserDataPtr);
                 return false;
             }
             
-            Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+            Marshal.FreeHGlobal(TempUserDataPtr);
             return true;
         }
 
@@ -894,11 +894,11 @@ namespace Talrerio.Platform.HIDMgr
             }
             catch (Exception)
             {
-                Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+                Marshal.FreeHGlobal(TempUserDataPtr);
                 return false;
             }
 
-            Marshal.FreeHGlobal((IntPtr)TempUserDataPtr);
+            Marshal.FreeHGlobal(TempUserDataPtr);
             return true;
         }
 
