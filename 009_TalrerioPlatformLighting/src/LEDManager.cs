@@ -251,13 +251,13 @@ namespace Talrerio.Platform.Lighting
             arraySize = (int)(param.dwNumLedGroups * param.dwNumColumnsOfLedGroupArray2D);
             countOfBytes = Marshal.SizeOf(typeof(int)) * arraySize;
 
-            int[] array = new int[arraySize];
+            int[] array1D = new int[arraySize];
             // BlockCopy flattens the array in row-major order, which gives the layout the native
             // side reads as a 2D array with dwNumColumnsOfLedGroupArray2D columns.
-            Buffer.BlockCopy(array2D, 0, array, 0, countOfBytes);
+            Buffer.BlockCopy(array2D, 0, array1D, 0, countOfBytes);
 
             IntPtr ptrArray2d = Marshal.AllocHGlobal(countOfBytes);
-            Marshal.Copy(array, 0, ptrArray2d, arraySize);
+            Marshal.Copy(array1D, 0, ptrArray2d, arraySize);
             param.pdwLedGroupingArray2D = ptrArray2d;
 
             // pColourIndividualLedGroupArray2D(CTLED Half TRUE)
