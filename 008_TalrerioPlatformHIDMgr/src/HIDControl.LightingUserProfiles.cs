@@ -325,7 +325,7 @@ namespace Talrerio.Platform.HIDMgr
                     }
 
                     CTLED_Pattern nLEDPattern_ = (CTLED_Pattern)AnLEDPreset.individualKeyInfo[i].Pattern;
-                    uint dwSpeed_ = (uint)AnLEDPreset.individualKeyInfo[i].Speed;
+                    uint dwSpeed_ = AnLEDPreset.individualKeyInfo[i].Speed;
                     Color color_ = new Color();
                     color_.A = AnLEDPreset.individualKeyInfo[i].LEDColors[0, 0].A;
                     color_.R = AnLEDPreset.individualKeyInfo[i].LEDColors[0, 0].R;
@@ -334,7 +334,7 @@ namespace Talrerio.Platform.HIDMgr
 
                     nListLEDKBIndex.Add((CTKEYBOARD_LEDIndex)((int)dwButtonID));
                     nListPattern.Add(nLEDPattern_);
-                    nListSpeed.Add((uint)dwSpeed_);
+                    nListSpeed.Add(dwSpeed_);
                     nListColor.Add(color_);
                 }
 
@@ -543,7 +543,7 @@ namespace Talrerio.Platform.HIDMgr
                         fIndividualOverwrite[dwButtonID] = true;
 
                         CTLED_Pattern nLEDPattern_ = (CTLED_Pattern)AnLEDPreset.individualKeyInfo[i].Pattern;
-                        uint dwSpeed_ = (uint)AnLEDPreset.individualKeyInfo[i].Speed;
+                        uint dwSpeed_ = AnLEDPreset.individualKeyInfo[i].Speed;
                         Color color_ = new Color();
                         color_.A = AnLEDPreset.individualKeyInfo[i].LEDColors[0, 0].A;
                         color_.R = AnLEDPreset.individualKeyInfo[i].LEDColors[0, 0].R;
@@ -552,7 +552,7 @@ namespace Talrerio.Platform.HIDMgr
 
                         nListLEDKBIndex.Add((CTMOUSE_LEDIndex)((int)dwButtonID));
                         nListPattern.Add(nLEDPattern_);
-                        nListSpeed.Add((uint)dwSpeed_);
+                        nListSpeed.Add(dwSpeed_);
                         nListColor.Add(color_);
                     }
                     // mouse wheel and logo
@@ -562,7 +562,7 @@ namespace Talrerio.Platform.HIDMgr
                             || nLedPattern != CTHIDRpALibrary.CTLED_Pattern.CTLED_Pattern_Breathing)
                         {
                             CTLED_Pattern nLEDPattern_ = (CTLED_Pattern)AnLEDPreset.individualKeyInfo[i].Pattern;
-                            uint dwSpeed_ = (uint)AnLEDPreset.individualKeyInfo[i].Speed;
+                            uint dwSpeed_ = AnLEDPreset.individualKeyInfo[i].Speed;
                             Color color_ = new Color();
                             color_.A = AnLEDPreset.individualKeyInfo[i].LEDColors[0, 0].A;
                             color_.R = AnLEDPreset.individualKeyInfo[i].LEDColors[0, 0].R;
@@ -578,7 +578,7 @@ namespace Talrerio.Platform.HIDMgr
                     else if (dwButtonID == 12 || dwButtonID == ((uint)0x80000000 | 2)) // mouse logo led
                     {
                         CTLED_Pattern nLEDPattern_ = (CTLED_Pattern)AnLEDPreset.individualKeyInfo[i].Pattern;
-                        uint dwSpeed_ = (uint)AnLEDPreset.individualKeyInfo[i].Speed;
+                        uint dwSpeed_ = AnLEDPreset.individualKeyInfo[i].Speed;
                         Color color_ = new Color();
                         color_.A = AnLEDPreset.individualKeyInfo[i].LEDColors[0, 0].A;
                         color_.R = AnLEDPreset.individualKeyInfo[i].LEDColors[0, 0].R;
