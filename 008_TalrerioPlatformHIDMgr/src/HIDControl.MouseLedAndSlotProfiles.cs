@@ -772,8 +772,7 @@ namespace Talrerio.Platform.HIDMgr
         /// </summary>
         public bool GetLEDColorForPersonal()
         {
-            UInt32 SlotNumTemp = (UInt32)GetCurrentLEDActiveSlot();
-            return GetLEDColorForPersonalBySlotIndes(SlotNumTemp);
+            return GetLEDColorForPersonalBySlotIndes((UInt32)GetCurrentLEDActiveSlot());
         }
 
         /// <summary>
