@@ -62,7 +62,7 @@ namespace ZalnoBex.AE5.Views.Lighting
         LightingDefault df = new LightingDefault();
         LightingDefault df_1 = new LightingDefault();
 
-        Task tak = new Task();
+        Task profileRows = new Task();
         ObservableCollection<Task> tasks;
         List<LEDPresetInfo> listLEDProfiles = new List<LEDPresetInfo>();
 
@@ -130,7 +130,7 @@ namespace ZalnoBex.AE5.Views.Lighting
         {
             InitializeComponent();
             this.device = device;
-            tasks = tak.CreateTasks();
+            tasks = profileRows.CreateTasks();
             listBoxSW.ItemsSource = tasks;
 
             df_1.NumberOFLEDs = UserManager.Instance.UserSettingsIO.GetExternalLEDCount(device.DeviceName);

@@ -230,10 +230,10 @@ namespace ZalnoBex.AE5.Views.Lighting
         }
         void InsertDatatoListBox(string name, string imagepath, System.Windows.Visibility VS)
         {
-            // tak.ImagePath is set first because that is the value passed to AddMyItem.
+            // profileRows.ImagePath is set first because that is the value passed to AddMyItem.
             // ItemsSource is then replaced with the returned collection.
-            tak.ImagePath = imagepath;
-            tasks = tak.AddMyItem(name, tak.ImagePath, VS);
+            profileRows.ImagePath = imagepath;
+            tasks = profileRows.AddMyItem(name, profileRows.ImagePath, VS);
             listBoxSW.ItemsSource = tasks;
         }
 
