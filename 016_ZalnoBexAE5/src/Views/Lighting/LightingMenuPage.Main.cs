@@ -237,7 +237,7 @@ namespace ZalnoBex.AE5.Views.Lighting
         /// </summary>
         public void SavePersonal()
         {
-            bool tmp = bUpdateUI;
+            bool bPrevUiUpdate = bUpdateUI;
             bUpdateUI = true;
 
             string strName = MalcolmUtil.GetTranslatedUIString("Personal");
@@ -260,7 +260,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             lblAudioTitle.Content = strName.ToUpper();
             df.ProfileName = strName.ToUpper();
 
-            bUpdateUI = tmp;
+            bUpdateUI = bPrevUiUpdate;
             bNeedToSavePersonal = false;
             LightingProfileChangedHandler?.Invoke();
         }
