@@ -96,7 +96,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             // Casting None from the flag enum to the direction enum keeps its number, not its
             // name. The same holds wherever dir is built this way.
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
             bool bDefaultColor = true; //bDefaultColor 
             bool bDefaultDirection = true; // bDefaultDirection 
             bool bSave = true; // bSaveToFlash
@@ -144,7 +144,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Pulsate;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
             bool bDefaultColor = true; //bDefaultColor 
             bool bDefaultDirection = true; // bDefaultDirection
             bool bSave = true; // bSaveToFlash
@@ -188,7 +188,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_HueShift; // 3
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
             bool bSave = true; // bSaveToFlash
@@ -234,7 +234,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Spectrum; // 1
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection 
@@ -285,7 +285,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_HueShift;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -337,7 +337,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_LowSpeedAurora;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -424,7 +424,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Pulsate;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -465,7 +465,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_HueShift;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -509,7 +509,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Spectrum;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -698,7 +698,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             p = (CTLED_Pattern)activePatternindex_1;
 
             dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            flag = CTLED_PatternDirectionFlag.None;
 
             bDefaultColor = true; // bDefaultColor
             bDefaultDirection = true; // bDefaultDirection
@@ -748,7 +748,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             p = (CTLED_Pattern)activePatternindex_1;
 
             dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            flag = (CTLED_PatternDirectionFlag)CTLED_PatternDirectionFlag.None;
+            flag = CTLED_PatternDirectionFlag.None;
 
             bDefaultColor = true; // bDefaultColor
             bDefaultDirection = true; // bDefaultDirection
