@@ -38,7 +38,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             // Direction and flag come from the card's direction controls, so choosing Wave again
             // keeps the last direction picked.
             CTLED_PatternDirection dir = GetWaveDirectionFromUI();
-            CTLED_PatternDirectionFlag flag = GetWaveDirectionFlagFromUI();
+            CTLED_PatternDirectionFlag dirFlag = GetWaveDirectionFlagFromUI();
             
             bool bDefaultColor = true;
             bool bDefaultDirection = true;
@@ -51,7 +51,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             // Pattern buttons pass true and a speed of 0 as the seventh and eighth arguments. The
             // speed handlers pass false with a real speed.
-            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             StaticSpeed.Visibility = Visibility.Collapsed;
             AuroraSpeed.Visibility = Visibility.Visible;
@@ -96,14 +96,14 @@ namespace ZalnoBex.AE5.Views.Lighting
             // Casting None from the flag enum to the direction enum keeps its number, not its
             // name. The same holds wherever dir is built this way.
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
             bool bDefaultColor = true; //bDefaultColor 
             bool bDefaultDirection = true; // bDefaultDirection 
             bool bSave = true; // bSaveToFlash
 
             hidCtrl_Internal.bGlobalPatternMode = false;
 
-            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             StaticSpeed.Visibility = Visibility.Visible;
             AuroraSpeed.Visibility = Visibility.Collapsed;
@@ -144,14 +144,14 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Pulsate;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
             bool bDefaultColor = true; //bDefaultColor 
             bool bDefaultDirection = true; // bDefaultDirection
             bool bSave = true; // bSaveToFlash
 
             hidCtrl_Internal.bGlobalPatternMode = false;
 
-            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             StaticSpeed.Visibility = Visibility.Collapsed;
             AuroraSpeed.Visibility = Visibility.Visible;
@@ -188,14 +188,14 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_HueShift; // 3
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
             bool bSave = true; // bSaveToFlash
 
             hidCtrl_Internal.bGlobalPatternMode = false;
 
-            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             StaticSpeed.Visibility = Visibility.Visible;
             AuroraSpeed.Visibility = Visibility.Collapsed;
@@ -234,7 +234,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Spectrum; // 1
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection 
@@ -243,7 +243,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             // Colour Cycle uses global mode, as Wave does.
             hidCtrl_Internal.bGlobalPatternMode = true;
 
-            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_Internal.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             DefaultDirection.Visibility = Visibility.Visible;
             WaveDirection.Visibility = Visibility.Collapsed;
@@ -285,7 +285,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_HueShift;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -293,7 +293,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             hidCtrl_External.bGlobalPatternMode = true;
 
-            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
 
             StaticSpeed_1.Visibility = Visibility.Visible;
@@ -337,7 +337,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_LowSpeedAurora;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -345,7 +345,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             hidCtrl_External.bGlobalPatternMode = true;
 
-            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             DefaultDirection_1.Visibility = Visibility.Visible;
             WaveDirection_1.Visibility = Visibility.Collapsed;
@@ -383,7 +383,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Wave;
             CTLED_PatternDirection dir = GetWaveDirectionFromUI_External();
-            CTLED_PatternDirectionFlag flag = GetWaveDirectionFlagFromUI_External();
+            CTLED_PatternDirectionFlag dirFlag = GetWaveDirectionFlagFromUI_External();
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -391,7 +391,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             hidCtrl_External.bGlobalPatternMode = true;
 
-            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             StaticSpeed_1.Visibility = Visibility.Collapsed;
             AuroraSpeed_1.Visibility = Visibility.Visible;
@@ -424,7 +424,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Pulsate;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -432,7 +432,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             hidCtrl_External.bGlobalPatternMode = false;
 
-            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             StaticSpeed_1.Visibility = Visibility.Collapsed;
             AuroraSpeed_1.Visibility = Visibility.Visible;
@@ -465,7 +465,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_HueShift;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -473,7 +473,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             hidCtrl_External.bGlobalPatternMode = false;
 
-            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             StaticSpeed_1.Visibility = Visibility.Visible;
             AuroraSpeed_1.Visibility = Visibility.Collapsed;
@@ -509,7 +509,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bNeedToSavePersonal = true;
             CTLED_Pattern p = CTLED_Pattern.CTLED_Pattern_Spectrum;
             CTLED_PatternDirection dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            CTLED_PatternDirectionFlag flag = CTLED_PatternDirectionFlag.None;
+            CTLED_PatternDirectionFlag dirFlag = CTLED_PatternDirectionFlag.None;
 
             bool bDefaultColor = true; //bDefaultColor
             bool bDefaultDirection = true; // bDefaultDirection
@@ -517,7 +517,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             hidCtrl_External.bGlobalPatternMode = true;
 
-            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, true, 0, bSave);
+            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, true, 0, bSave);
 
             DefaultDirection_1.Visibility = Visibility.Visible;
             WaveDirection_1.Visibility = Visibility.Collapsed;
@@ -690,7 +690,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             CTLED_Pattern p;
             CTLED_PatternDirection dir;
-            CTLED_PatternDirectionFlag flag;
+            CTLED_PatternDirectionFlag dirFlag;
             bool bDefaultColor, bDefaultDirection;
 
             // The index is cast to CTLED_Pattern by number, so each ActivePattenIndex value must
@@ -698,7 +698,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             p = (CTLED_Pattern)activePatternindex_1;
 
             dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            flag = CTLED_PatternDirectionFlag.None;
+            dirFlag = CTLED_PatternDirectionFlag.None;
 
             bDefaultColor = true; // bDefaultColor
             bDefaultDirection = true; // bDefaultDirection
@@ -707,7 +707,7 @@ namespace ZalnoBex.AE5.Views.Lighting
 
             // Here the seventh argument is false and the speed is real, where the pattern buttons
             // pass true with 0.
-            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, false, aSpeed, bSave);
+            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, false, aSpeed, bSave);
 
             // Both switches are set here, after the speed has gone out.
             if (bNeedTurnOnLight)
@@ -742,13 +742,13 @@ namespace ZalnoBex.AE5.Views.Lighting
                 return;
             CTLED_Pattern p;
             CTLED_PatternDirection dir;
-            CTLED_PatternDirectionFlag flag;
+            CTLED_PatternDirectionFlag dirFlag;
             bool bDefaultColor, bDefaultDirection;
 
             p = (CTLED_Pattern)activePatternindex_1;
 
             dir = (CTLED_PatternDirection)CTLED_PatternDirectionFlag.None;
-            flag = CTLED_PatternDirectionFlag.None;
+            dirFlag = CTLED_PatternDirectionFlag.None;
 
             bDefaultColor = true; // bDefaultColor
             bDefaultDirection = true; // bDefaultDirection
@@ -756,7 +756,7 @@ namespace ZalnoBex.AE5.Views.Lighting
             bool bSave = false; // save after change completed
             // Each step goes to the device without saving, and the completed handler saves the
             // final value.
-            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, flag, bDefaultDirection, dir, false, aSpeedActual, bSave);
+            hidCtrl_External.SetPatternAllKey_Draven(false, p, bDefaultColor, dirFlag, bDefaultDirection, dir, false, aSpeedActual, bSave);
 
         }
 
