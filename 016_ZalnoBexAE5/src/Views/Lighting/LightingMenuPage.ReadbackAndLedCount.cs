@@ -432,7 +432,6 @@ namespace ZalnoBex.AE5.Views.Lighting
     /// </summary>
     public void ConnectAndDisConnectExternalLED()
     {
-      string Textbox = LEDsText.Text;
       if (LEDsText.Text != "")
       {
         // Text that does not fit in a uint is ignored. The controller is rebuilt only when the
