@@ -505,45 +505,31 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
             LEDSpeed type = LEDSpeed.Slowest;
             if (speed <= (int)LEDSpeed.Slowest)
             {
-                int tmp = (int)LEDSpeed.Slowest;
-                type = (LEDSpeed)tmp;
-                return (LEDSpeed)tmp;
+                return LEDSpeed.Slowest;
             }
             else if (speed == (int)LEDSpeed.Slowest + 1 || speed <= (int)LEDSpeed.Slower)
             {
-                int tmp = (int)LEDSpeed.Slower;
-                type = (LEDSpeed)tmp;
-                return (LEDSpeed)tmp;
+                return LEDSpeed.Slower;
             }
             else if (speed == (int)LEDSpeed.Slower + 1 || speed <= (int)LEDSpeed.Slow)
             {
-                int tmp = (int)LEDSpeed.Slow;
-                type = (LEDSpeed)tmp;
-                return (LEDSpeed)tmp;
+                return LEDSpeed.Slow;
             }
             else if (speed == (int)LEDSpeed.Slow + 1 || speed <= (int)LEDSpeed.Normal)
             {
-                int tmp = (int)LEDSpeed.Normal;
-                type = (LEDSpeed)tmp;
-                return (LEDSpeed)tmp;
+                return LEDSpeed.Normal;
             }
             else if (speed == (int)LEDSpeed.Normal + 1 || speed <= (int)LEDSpeed.Fast)
             {
-                int tmp = (int)LEDSpeed.Fast;
-                type = (LEDSpeed)tmp;
-                return (LEDSpeed)tmp;
+                return LEDSpeed.Fast;
             }
             else if (speed == (int)LEDSpeed.Fast + 1 || speed <= (int)LEDSpeed.Faster)
             {
-                int tmp = (int)LEDSpeed.Faster;
-                type = (LEDSpeed)tmp;
-                return (LEDSpeed)tmp;
+                return LEDSpeed.Faster;
             }
             else if (speed == (int)LEDSpeed.Faster + 1 || speed <= (int)LEDSpeed.Fastest)
             {
-                int tmp = (int)LEDSpeed.Fastest;
-                type = (LEDSpeed)tmp;
-                return (LEDSpeed)tmp;
+                return LEDSpeed.Fastest;
             }
             return type;
         }
