@@ -59,8 +59,8 @@ namespace ZalnoBex.MB.Utilities
             {
                 string pathSBConnectBTEx = Process.GetCurrentProcess().MainModule.FileName;
                 Logger.Debug("add exe path to startup: " + pathSBConnectBTEx);
-                string obj = "\"" + pathSBConnectBTEx + "\" " + Constants.RunBackgroundArg;
-                oregistry.Write(Constants.ProductName, obj);
+                string autoRunCommand = "\"" + pathSBConnectBTEx + "\" " + Constants.RunBackgroundArg;
+                oregistry.Write(Constants.ProductName, autoRunCommand);
             }
             else
             {
