@@ -108,8 +108,7 @@ namespace ZalnoBex.MB.Utilities
             var files = Directory.GetFiles(folderRelativePath)
                 .Where(path => path.EndsWith(".cfg"))
                 .Select(path => Path.GetFullPath(path));
-            List<string> list = files.ToList();
-            return list;
+            return files.ToList();
         }
 
         public static string GetAppDomainPath(string relativePath)
