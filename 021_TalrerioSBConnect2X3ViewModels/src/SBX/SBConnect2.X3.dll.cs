@@ -181,10 +181,10 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SBX
 			object value = ((IPropertyChangedEvent)parameters)?.GetValue();
 			if (value is uint)
 			{
-				uint num = (uint)value;
+				uint hpOutput = (uint)value;
 				// A value of 1 means line-out. If the event carries no uint, the state is read
 				// back from the feature itself.
-				isHPLineOut = (num == 1);
+				isHPLineOut = (hpOutput == 1);
 			}
 			else
 			{
@@ -282,9 +282,9 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SBX
 			}
 		}
 
-		private void OnOutputTargetChanged(object obj)
+		private void OnOutputTargetChanged(object parameters)
 		{
-			IPropertyChangedEvent propertyChangedEvent = (IPropertyChangedEvent)obj;
+			IPropertyChangedEvent propertyChangedEvent = (IPropertyChangedEvent)parameters;
 			// Speaker config changes arrive through this same handler; they are skipped here so
 			// they do not reset the headphone flags, because OnSpeakerConfigFeatureChange handles
 			// them.
