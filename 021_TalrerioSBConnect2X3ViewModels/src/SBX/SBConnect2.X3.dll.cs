@@ -144,7 +144,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SBX
 				uint value = outputTargetFeature.GetValue<uint>("MultiplexOutputParameterId");
 				// Output target value 4 is the one treated as headphone output;
 				// OnOutputTargetChanged uses the same value, so both must change together.
-				isOutputHP = value == 4;
+				isOutputHP = value == (uint)SoundCoreMultiplexOutput.Headphone;
 				if (isHeadphone != isOutputHP)
 				{
 					isHeadphone = isOutputHP;
@@ -184,11 +184,11 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SBX
 				uint hpOutput = (uint)value;
 				// A value of 1 means line-out. If the event carries no uint, the state is read
 				// back from the feature itself.
-				isHPLineOut = (hpOutput == 1);
+				isHPLineOut = (hpOutput == (uint)HeadphoneOutput.Lineout);
 			}
 			else
 			{
-				isHPLineOut = (aggregatedHeadphoneOutputFeature.GetHeadphoneOutput() == 1);
+				isHPLineOut = (aggregatedHeadphoneOutputFeature.GetHeadphoneOutput() == (uint)HeadphoneOutput.Lineout);
 			}
 			RaisePropertyChanged(() => IsX3HPLineOut);
 			// Profile switching depends on the output target feature. Without it, only the
@@ -295,7 +295,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SBX
 			object value = propertyChangedEvent?.GetValue();
 			// The cast assumes the event value is a boxed uint; any other non-null type throws. A
 			// null value, or a null event, counts as not headphone.
-			if (value != null && (uint)value == 4)
+			if (value != null && (uint)value == (uint)SoundCoreMultiplexOutput.Headphone)
 			{
 				isHeadphone = true;
 				isOutputHP = true;
