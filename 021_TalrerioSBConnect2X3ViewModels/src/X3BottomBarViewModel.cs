@@ -610,9 +610,9 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             }
         }
 
-        private void OnOutputTargetChanged(object obj)
+        private void OnOutputTargetChanged(object parameters)
         {
-            var changeEvent = (IPropertyChangedEvent)obj;
+            var changeEvent = (IPropertyChangedEvent)parameters;
 
             var paraId = changeEvent?.GetEffectParameterId();
 

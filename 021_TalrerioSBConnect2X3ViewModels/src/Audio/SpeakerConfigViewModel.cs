@@ -1074,9 +1074,9 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
             }
         }
 
-        private void OnOutputTargetChanged(Object obj)
+        private void OnOutputTargetChanged(Object parameters)
         {
-            string effectParameterId = ((IPropertyChangedEvent)obj)?.GetEffectParameterId();
+            string effectParameterId = ((IPropertyChangedEvent)parameters)?.GetEffectParameterId();
 
             Logger.Debug("SpeakerConfigVM OutputTargetChanged effectId is " + effectParameterId);
 
@@ -1087,7 +1087,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
                 return;
             }
             //hp is 4
-            object outProp = ((IPropertyChangedEvent)obj)?.GetValue();
+            object outProp = ((IPropertyChangedEvent)parameters)?.GetValue();
 
             // A null value is treated as speaker output.
             if (outProp != null && (uint)outProp == 4)

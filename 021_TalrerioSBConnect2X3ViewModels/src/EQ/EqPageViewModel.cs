@@ -1453,20 +1453,20 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             return supportedDeviceEQCount > 1 && index == supportedDeviceEQCount - 1;//sxfi is always at index [SelectedDeviceEqCount - 1]
         }
 
-        private void OnOutputTargetChanged(object obj)
+        private void OnOutputTargetChanged(object parameters)
         {
-            var value = ((IPropertyChangedEvent)obj)?.GetEffectParameterId();
-            Logger.Debug("Bottombar OutputTargetChanged effectId is " + value);
+            var effectParameterId = ((IPropertyChangedEvent)parameters)?.GetEffectParameterId();
+            Logger.Debug("Bottombar OutputTargetChanged effectId is " + effectParameterId);
             // Speaker configuration changes arrive on this feature too but are handled in
             // OnSpeakerConfigFeatureChange.
-            if (value == "SpeakerConfigFirmwareParameterId")
+            if (effectParameterId == "SpeakerConfigFirmwareParameterId")
             {
                 return;
             }
-            var v = ((IPropertyChangedEvent)obj)?.GetValue();
+            var output = ((IPropertyChangedEvent)parameters)?.GetValue();
             // Cast to uint assumes any value carried by this event is a uint; 4 is treated as
             // headphone output.
-            if (v != null && (uint)v == 4u)
+            if (output != null && (uint)output == 4u)
             {
                 isHeadphone = true;
                 isOutputHP = true;

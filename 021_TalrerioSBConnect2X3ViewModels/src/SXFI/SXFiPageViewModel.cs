@@ -133,17 +133,17 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SXFI
             return isHeadphone;
         }
 
-        private void OnOutputTargetChanged(object obj)
+        private void OnOutputTargetChanged(object parameters)
         {
-            var parameter = obj as Talrerio.Platform.Devices.Features.IPropertyChangedEvent;
+            var changeEvent = parameters as Talrerio.Platform.Devices.Features.IPropertyChangedEvent;
             // Speaker-config events arrive on the same feature and must not change the headphone
             // flag.
-            if (parameter?.GetEffectParameterId() == "SpeakerConfigFirmwareParameterId")
+            if (changeEvent?.GetEffectParameterId() == "SpeakerConfigFirmwareParameterId")
             {
                 return;
             }
 
-            object value = parameter?.GetValue();
+            object value = changeEvent?.GetValue();
             
             // A missing value counts as not headphone.
             if (value != null && (uint)value == 4u)
