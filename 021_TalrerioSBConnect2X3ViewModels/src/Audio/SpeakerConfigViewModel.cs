@@ -1060,7 +1060,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
                 // G3/4 with VC layer, will hited when select the preset
                 uint outProp = outputTargetFeature.GetValue<uint>("MultiplexOutputParameterId");
                 // hp is 4
-                isOutputHP = (outProp == 4);
+                isOutputHP = (outProp == (uint)SoundCoreMultiplexOutput.Headphone);
                 // On G3/G4 with the VC layer the device output decides the mode, overriding the
                 // view model's own state.
                 if (isHeadphoneMode != isOutputHP)
@@ -1090,7 +1090,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
             object outProp = ((IPropertyChangedEvent)parameters)?.GetValue();
 
             // A null value is treated as speaker output.
-            if (outProp != null && (uint)outProp == 4)
+            if (outProp != null && (uint)outProp == (uint)SoundCoreMultiplexOutput.Headphone)
             {
                 isHeadphoneMode = true;
                 isOutputHP = true;

@@ -358,7 +358,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
                 uint multiplexOutput = outputTargetFeature.GetValue<uint>("MultiplexOutputParameterId");
                 // An output value of 4 is treated as headphone output, the same test used in
                 // OnOutputTargetChanged.
-                isOutputHP = multiplexOutput == 4u;
+                isOutputHP = multiplexOutput == (uint)SoundCoreMultiplexOutput.Headphone;
                 if (isHeadphone != isOutputHP)
                 {
                     isHeadphone = isOutputHP;
@@ -1415,10 +1415,10 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             {
                 case uint index:
                     // A headphone output value of 1 means line-out.
-                    isHPLineOut = index == 1u;
+                    isHPLineOut = index == (uint)HeadphoneOutput.Lineout;
                     break;
                 default:
-                    isHPLineOut = aggregatedHeadphoneOutputFeature.GetHeadphoneOutput() == 1u;
+                    isHPLineOut = aggregatedHeadphoneOutputFeature.GetHeadphoneOutput() == (uint)HeadphoneOutput.Lineout;
                     break;
             }
             RaisePropertyChanged(() => IsX3HPLineOut);
@@ -1466,7 +1466,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.EQ
             var output = ((IPropertyChangedEvent)parameters)?.GetValue();
             // Cast to uint assumes any value carried by this event is a uint; 4 is treated as
             // headphone output.
-            if (output != null && (uint)output == 4u)
+            if (output != null && (uint)output == (uint)SoundCoreMultiplexOutput.Headphone)
             {
                 isHeadphone = true;
                 isOutputHP = true;

@@ -90,7 +90,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SXFI
                 var value = outputTargetFeature.GetValue<uint>("MultiplexOutputParameterId");
                 // An output target value of 4 means headphone. Every other value counts as not
                 // headphone.
-                isHeadphone = value == 4u;
+                isHeadphone = value == (uint)SoundCoreMultiplexOutput.Headphone;
             }
         }
 
@@ -146,7 +146,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SXFI
             object value = changeEvent?.GetValue();
             
             // A missing value counts as not headphone.
-            if (value != null && (uint)value == 4u)
+            if (value != null && (uint)value == (uint)SoundCoreMultiplexOutput.Headphone)
             {
                 isHeadphone = true;
             }
