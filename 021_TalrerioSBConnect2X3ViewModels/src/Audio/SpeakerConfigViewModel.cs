@@ -916,16 +916,16 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
                     // only easy selection with new hd hardware
                     if (headphoneVC != null && headphoneVC.IsDefault(ERole.eConsole))
                     {
-                        List<string> list = UserManager.Instance.GetProductSettings(this.device.DeviceName).GetEndpointAsDefaultDevice();
-                        list = list == null ? new List<string>() : list;
-                        if (!list.Contains(playbackEndpoint.DeviceEndpointId))
+                        List<string> defaultEndpointIds = UserManager.Instance.GetProductSettings(this.device.DeviceName).GetEndpointAsDefaultDevice();
+                        defaultEndpointIds = defaultEndpointIds == null ? new List<string>() : defaultEndpointIds;
+                        if (!defaultEndpointIds.Contains(playbackEndpoint.DeviceEndpointId))
                         {
-                            list.Add(playbackEndpoint.DeviceEndpointId);
+                            defaultEndpointIds.Add(playbackEndpoint.DeviceEndpointId);
                             playbackEndpoint.SetAsDefault(ERole.eConsole);
                             // The headset endpoint is kept as the communications default while the
                             // playback endpoint takes the console role.
                             headphoneVC.SetAsDefault(ERole.eCommunications);
-                            UserManager.Instance.GetProductSettings(this.device.DeviceName).SetEndpointAsDefaultDevice(list);
+                            UserManager.Instance.GetProductSettings(this.device.DeviceName).SetEndpointAsDefaultDevice(defaultEndpointIds);
                         }
                     }
                 }
