@@ -243,7 +243,7 @@ namespace ZalnoBex.MB.ViewModels.Calibration
             HandlePlaybackCommand(singleChannelMask);
         }
 
-        private void HandlePlaybackCommand(MouseButtonEventArgs obj)
+        private void HandlePlaybackCommand(MouseButtonEventArgs e)
         {
             // Plays every channel of the current speaker configuration; the event args are not
             // used.
