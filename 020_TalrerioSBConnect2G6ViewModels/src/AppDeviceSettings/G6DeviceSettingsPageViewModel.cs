@@ -246,9 +246,9 @@ namespace Talrerio.SBConnect2.G6.ViewModels.AppDeviceSettings
         /// becomes "0.0.0". Counting then stops, so this happens once per instance. Later update
         /// checks compare against the zeroed string.
         /// </summary>
-        private void OnFirmwareVersionClick(MouseButtonEventArgs obj)
+        private void OnFirmwareVersionClick(MouseButtonEventArgs e)
         {
-            if (obj.ChangedButton == MouseButton.Right && this.firmwareVersionClickCount < 8)
+            if (e.ChangedButton == MouseButton.Right && this.firmwareVersionClickCount < 8)
             {
                 this.firmwareVersionClickCount++;
 
