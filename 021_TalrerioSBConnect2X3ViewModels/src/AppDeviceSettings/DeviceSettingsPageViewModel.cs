@@ -133,9 +133,9 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
         /// On the eighth right-click every digit 1-9 becomes 0, for example "1.2.30" becomes
         /// "0.0.00". Left clicks are ignored, and clicks after the eighth do nothing.
         /// </summary>
-        private void OnFirmwareVersionClick(MouseButtonEventArgs obj)
+        private void OnFirmwareVersionClick(MouseButtonEventArgs e)
         {
-            if (obj.ChangedButton == MouseButton.Right)
+            if (e.ChangedButton == MouseButton.Right)
             {
                 if (firmwareVersionClickCount < 8)
                 {
@@ -155,9 +155,9 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
         /// Same as the firmware label: the eighth right-click zeroes the digits, for example
         /// "3.4.9" becomes "0.0.0".
         /// </summary>
-        private void OnDriverVersionClick(MouseButtonEventArgs obj)
+        private void OnDriverVersionClick(MouseButtonEventArgs e)
         {
-            if (obj.ChangedButton == MouseButton.Right)
+            if (e.ChangedButton == MouseButton.Right)
             {
                 if (driverVersionClickCount < 8)
                 {
