@@ -154,11 +154,11 @@ namespace ZalnoBex.MB.ViewModels.Sound
 
         private void InitializePresetList()
         {
-            List<IdNamePair> list =
+            List<IdNamePair> presets =
                 presetService?.GetAllPresets();
             // GetPresetNames iterates the list, so a null from the preset service would throw
             // here.
-            PresetIdNamesForDisplay = GetPresetNames(list);
+            PresetIdNamesForDisplay = GetPresetNames(presets);
         }
 
         private void InitializeCurrentPreset()
@@ -195,7 +195,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
         /// </summary>
         private List<IdNamePair> GetPresetNames(List<IdNamePair> presetIdNamePair)
         {
-            List<IdNamePair> list = new List<IdNamePair>();
+            List<IdNamePair> presetNames = new List<IdNamePair>();
             foreach (IdNamePair item in presetIdNamePair)
             {
                 IdNamePair pair = new IdNamePair();
@@ -205,9 +205,9 @@ namespace ZalnoBex.MB.ViewModels.Sound
                 {
                     pair.Name = item.Id;
                 }
-                list.Add(pair);
+                presetNames.Add(pair);
             }
-            return list;
+            return presetNames;
         }
 
         protected override void OnSelectedEndpointsChanged(DeviceEvent deviceEvent)
