@@ -259,16 +259,16 @@ namespace ZalnoBex.MB.ViewModels.Voice
             List<IdNamePair> idNamesForDisplay = new List<IdNamePair>();
             foreach (var idName in presetIdNamePair)
             {
-                IdNamePair temp = new IdNamePair();
-                temp.Id = idName.Id;
-                temp.Name = Utility.GetResourceString(idName.Id);
+                IdNamePair pair = new IdNamePair();
+                pair.Id = idName.Id;
+                pair.Name = Utility.GetResourceString(idName.Id);
 
-                if (string.IsNullOrEmpty(temp.Name))
+                if (string.IsNullOrEmpty(pair.Name))
                 {
-                    temp.Name = idName.Id;
+                    pair.Name = idName.Id;
                 }
 
-                idNamesForDisplay.Add(temp);
+                idNamesForDisplay.Add(pair);
             }
 
             return idNamesForDisplay;
