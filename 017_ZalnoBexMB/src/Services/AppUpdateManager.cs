@@ -115,8 +115,7 @@ namespace ZalnoBex.MB.Services
             long binDate = RegistryKeyUtility.GetCurrentUserRegistryKey("", "LastCheckApplicationUpdate", this.SoftwareName, (long)(0));
             try
             {
-                DateTime retDate = DateTime.FromBinary(binDate);
-                return retDate;
+                return DateTime.FromBinary(binDate);
             }
             catch
             {
