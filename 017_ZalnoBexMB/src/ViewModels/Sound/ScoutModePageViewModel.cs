@@ -478,8 +478,7 @@ namespace ZalnoBex.MB.ViewModels.Sound
             if (modifier == ModifierKeys.None)
                 return null;
 
-            HotKeyGesture hotkey = new HotKeyGesture(key, modifier);
-            return hotkey;
+            return new HotKeyGesture(key, modifier);
         }
 
         private void MouseDown(MouseButtonEventArgs e)
