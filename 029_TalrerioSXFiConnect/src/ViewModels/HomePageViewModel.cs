@@ -257,7 +257,7 @@ namespace Talrerio.SXFiConnect.ViewModels
 			InitializeDevices();
 		}
 
-		private void OnAppLoaded(object obj)
+		private void OnAppLoaded(object parameters)
 		{
 			// Shows any pending update or restart prompt after the window has loaded.
 			this.ShowProductModuleUpdateMessage(needUpdate, needRestart);
@@ -572,9 +572,9 @@ namespace Talrerio.SXFiConnect.ViewModels
 			}
 		}
 
-		private void ResolveInitIssue(NetworkIssueType NetworkIssue)
+		private void ResolveInitIssue(NetworkIssueType issue)
 		{
-			if (NetworkIssue == NetworkIssueType.FirewallIssue)
+			if (issue == NetworkIssueType.FirewallIssue)
 			{
 				var firewallHelper = FirewallHelper.Instance;
 				string filePath = Assembly.GetExecutingAssembly().Location;
@@ -587,7 +587,7 @@ namespace Talrerio.SXFiConnect.ViewModels
 					SystemUtils.ProcessStart("wf.msc");
 				}
 			}
-			else if (NetworkIssue == NetworkIssueType.ProxyIssue)
+			else if (issue == NetworkIssueType.ProxyIssue)
 			{
 				if (SystemUtils.IsWindows10())
 				{
@@ -598,7 +598,7 @@ namespace Talrerio.SXFiConnect.ViewModels
 					SystemUtils.ProcessStart("inetcpl.cpl");
 				}
 			}
-			else if (NetworkIssue == NetworkIssueType.NoInternet)
+			else if (issue == NetworkIssueType.NoInternet)
 			{
 				if (SystemUtils.IsWindows10())
 				{
@@ -609,7 +609,7 @@ namespace Talrerio.SXFiConnect.ViewModels
 					SystemUtils.ProcessStart("control /name Microsoft.NetworkAndSharingCenter");
 				}
 			}
-			else if (NetworkIssue == NetworkIssueType.NoNetwork)
+			else if (issue == NetworkIssueType.NoNetwork)
 			{
 				if (SystemUtils.IsWindows10())
 				{
@@ -765,9 +765,9 @@ namespace Talrerio.SXFiConnect.ViewModels
 		{
 			try
 			{
-				var tmp = new Platform.Input.SpeechRecognition.WinRTSpeechRecognizer();
-				tmp.InitializeDictationRecognizer(language);
-				tmp.Dispose();
+				var recognizer = new Platform.Input.SpeechRecognition.WinRTSpeechRecognizer();
+				recognizer.InitializeDictationRecognizer(language);
+				recognizer.Dispose();
 				return true;
 			}
 			catch
