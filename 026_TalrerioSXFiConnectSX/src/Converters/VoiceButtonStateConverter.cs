@@ -15,25 +15,25 @@ namespace Talrerio.SXFiConnect.SX.Converters
         {
             // Throws if the bound value is not a VoiceButtonState.
             VoiceButtonState state = (VoiceButtonState)value;
-            string text = string.Empty;
+            string statusText = string.Empty;
 
             switch (state)
             {
                 case VoiceButtonState.Listening:
-                    text = Utility.GetLocalizedValue<string>("resVoiceListening");
+                    statusText = Utility.GetLocalizedValue<string>("resVoiceListening");
                     break;
                 case VoiceButtonState.Recognizing:
-                    text = Utility.GetLocalizedValue<string>("resVoiceRecognizing");
+                    statusText = Utility.GetLocalizedValue<string>("resVoiceRecognizing");
                     break;
                 case VoiceButtonState.NothingHeard:
-                    text = Utility.GetLocalizedValue<string>("resNothingHeard");
+                    statusText = Utility.GetLocalizedValue<string>("resNothingHeard");
                     break;
                 // States without a listed label show an empty string.
                 default:
                     break;
             }
 
-            return text;
+            return statusText;
         }
 
         /// <summary>
