@@ -163,13 +163,13 @@ namespace Fentetia.Pcee.Selector
             if (masterEnables == HeadphoneMasterEnables ||
                 masterEnables == (HeadphoneMasterEnables | MasterEnables.MeVersionJoin))
             {
-                string text = string.Format(
+                string message = string.Format(
                     CultureInfo.CurrentCulture,
                     Pcee.Common.Properties.Resources.IDS_ERROR_04,
                     "Fentetia Headphone",
                     "Fentetia Digital Plus Home Theater");
                 MessageBox.Show(
-                    text,
+                    message,
                     "Fentetia Digital Plus Home Theater",
                     MessageBoxButton.OK,
                     MessageBoxImage.Hand);
