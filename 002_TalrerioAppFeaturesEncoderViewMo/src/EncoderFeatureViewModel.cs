@@ -123,8 +123,8 @@ namespace Talrerio.App.Features.Encoder.ViewModels
                 {
                     // Only the console role is checked; being default for other roles does not
                     // clear this error.
-                    bool isDefalt = playbackEndpoint.DeviceInformation.IsDefaultEndpoint(EAudioDeviceRole.eConsole);
-                    if (isDefalt == false)
+                    bool isDefault = playbackEndpoint.DeviceInformation.IsDefaultEndpoint(EAudioDeviceRole.eConsole);
+                    if (isDefault == false)
                     {
                         errorCode = errorCode == EncoderErrorCode.None ?
                             EncoderErrorCode.SPDIFOutNotDefault : errorCode;
@@ -415,9 +415,9 @@ namespace Talrerio.App.Features.Encoder.ViewModels
             }
         }
 
-        private void IsEnabledAddButton(object obj)
+        private void IsEnabledAddButton(object parameter)
         {
-            string featureId = obj as string;
+            string featureId = parameter as string;
             UserManager.Instance.UserSettingsIO.SetEnabledButton_AvailableFeatureToAdd(device.DeviceName, featureId, IsEnabledAdd);
         }
 
