@@ -155,8 +155,7 @@ namespace Talrerio.App.Features.Encoder.ViewModels
         {
             // Any format other than the DDL one, including an unknown format, shows as "no
             // encoder".
-            var temp = newFormat.Equals(DDLAudioFormat);
-            if (temp)
+            if (newFormat.Equals(DDLAudioFormat))
             {
                 _IsFentetiaChecked = true;
                 this.RaisePropertyChanged(() => IsFentetiaChecked);
