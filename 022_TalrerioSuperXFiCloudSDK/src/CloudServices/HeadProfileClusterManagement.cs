@@ -84,7 +84,7 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
                 return null;
             }
 
-            var key = response.Headers.FirstOrDefault(e => e.Name.Equals("x-content-key", StringComparison.OrdinalIgnoreCase))?.Value as string;
+            var key = response.Headers.FirstOrDefault(header => header.Name.Equals("x-content-key", StringComparison.OrdinalIgnoreCase))?.Value as string;
             if (!string.IsNullOrEmpty(rrid) && response.RawBytes != null)
             {
                 if (masterRRID == null)
@@ -113,16 +113,16 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
             Dictionary<string, HeadProfileInfo> result = new Dictionary<string, HeadProfileInfo>();
             // A null Data or StatusInfo gives an empty dictionary, but a null HeadProfileClusters
             // list still throws.
-            response.Data?.StatusInfo?.HeadProfileClusters.ForEach(e =>
+            response.Data?.StatusInfo?.HeadProfileClusters.ForEach(cluster =>
             {
                 // Dictionary.Add throws ArgumentException if the service returns the same id
                 // twice.
-                result.Add(e.Id, new HeadProfileInfo()
+                result.Add(cluster.Id, new HeadProfileInfo()
                 {
-                    Id = e.Id,
-                    MasterRRVersion = e.MrrVer,
-                    RRGen = e.RrGen,
-                    UpdatedAt = e.UpdatedAt
+                    Id = cluster.Id,
+                    MasterRRVersion = cluster.MrrVer,
+                    RRGen = cluster.RrGen,
+                    UpdatedAt = cluster.UpdatedAt
                 });
             });
 

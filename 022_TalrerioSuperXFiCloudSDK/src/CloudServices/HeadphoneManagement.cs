@@ -51,7 +51,7 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
 
             // Header names are compared case-insensitively; when x-content-key is absent the key
             // is null and the data is still returned.
-            var key = response.Headers.FirstOrDefault(e => e.Name.Equals("x-content-key", StringComparison.OrdinalIgnoreCase))?.Value as string;
+            var key = response.Headers.FirstOrDefault(header => header.Name.Equals("x-content-key", StringComparison.OrdinalIgnoreCase))?.Value as string;
             // The id is checked only after the request, so an empty id still costs a round trip
             // and then returns null.
             if (!string.IsNullOrEmpty(id) && response.RawBytes != null)
@@ -86,7 +86,7 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
                 return null;
             }
 
-            var key = response.Headers.FirstOrDefault(e => e.Name.Equals("x-content-key", StringComparison.OrdinalIgnoreCase))?.Value as string;
+            var key = response.Headers.FirstOrDefault(header => header.Name.Equals("x-content-key", StringComparison.OrdinalIgnoreCase))?.Value as string;
             if (!string.IsNullOrEmpty(hpid) && response.RawBytes != null)
             {
                 return new HeadphoneData(hpid, response.RawBytes, key);
@@ -123,8 +123,8 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
             {
                 // format is - key:value 
                 // multiple entries is delinated by comma
-                var val = sortby.Select(kvp => kvp.Key + ":" + (int)kvp.Value).Aggregate((s1, s2) => s1 + "," + s2);
-                request.AddParameter("sortBy", val, ParameterType.QueryString);
+                var sortQuery = sortby.Select(kvp => kvp.Key + ":" + (int)kvp.Value).Aggregate((s1, s2) => s1 + "," + s2);
+                request.AddParameter("sortBy", sortQuery, ParameterType.QueryString);
             }
 
             var response = await client.ExecuteTaskAsync<HeadphoneResult>(request);
