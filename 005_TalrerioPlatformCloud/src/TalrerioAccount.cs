@@ -101,12 +101,12 @@ namespace Talrerio.Platform.Cloud
                     string result = await response.Content.ReadAsStringAsync();
                     // Missing members are ignored so that extra fields in the response do not stop
                     // deserialization.
-                    List<Product> list = JsonConvert.DeserializeObject<List<Product>>(result, new JsonSerializerSettings
+                    List<Product> products = JsonConvert.DeserializeObject<List<Product>>(result, new JsonSerializerSettings
                     {
                         MissingMemberHandling = MissingMemberHandling.Ignore
                     });
 
-                    return list.Select(p => (IProduct)p).ToList();
+                    return products.Select(p => (IProduct)p).ToList();
                 }
                 else
                 {
@@ -220,12 +220,12 @@ namespace Talrerio.Platform.Cloud
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     string result = await response.Content.ReadAsStringAsync();
-                    List<Product> list = JsonConvert.DeserializeObject<List<Product>>(result, new JsonSerializerSettings
+                    List<Product> products = JsonConvert.DeserializeObject<List<Product>>(result, new JsonSerializerSettings
                     {
                         MissingMemberHandling = MissingMemberHandling.Ignore
                     });
 
-                    return list.Select(p => (IProduct)p).ToList();
+                    return products.Select(p => (IProduct)p).ToList();
                 }
                 else
                 {
