@@ -32,8 +32,8 @@ namespace Talrerio.SXFiConnect.SX.Converters
             Int16 productid = (Int16)value[0];
             // The id is formatted as four uppercase hex digits. For example, product id 42 becomes
             // "002A.png" under OEM\Logo.
-            string str = productid.ToString("X4") + FILE_EXTENSION;
-            var imgPath = Path.Combine(path, OEM, LOGO, str);
+            string fileName = productid.ToString("X4") + FILE_EXTENSION;
+            var imgPath = Path.Combine(path, OEM, LOGO, fileName);
             if (File.Exists(imgPath))
             {
                 return new BitmapImage(new Uri(imgPath));
