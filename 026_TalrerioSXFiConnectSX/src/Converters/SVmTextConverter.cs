@@ -25,7 +25,7 @@ namespace Talrerio.SXFiConnect.SX.Converters
             }
 
             bool state = (bool)value[0];
-            int val = (int)value[1];
+            int level = (int)value[1];
             SVMMode mode = (SVMMode)value[2];
 
             // When the feature is off the mode and level are ignored.
@@ -43,11 +43,11 @@ namespace Talrerio.SXFiConnect.SX.Converters
                 case SVMMode.DEFAULT:
                     // Default mode buckets the level: 0-33 is Low, 34-67 Medium, above 67 High, so
                     // 50 reads Medium.
-                    if (val <= 33)
+                    if (level <= 33)
                     {
                         return Utility.GetLocalizedValue<string>("resDashboardLow");
                     }
-                    else if (val <= 67)
+                    else if (level <= 67)
                     {
                         return Utility.GetLocalizedValue<string>("resDashboardMedium");
                     }

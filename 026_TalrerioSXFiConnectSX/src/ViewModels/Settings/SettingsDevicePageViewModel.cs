@@ -34,9 +34,9 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Settings
 
         private async Task<bool> DeviceFactoryReset()
         {
-            var ret = await firmwareFeature.GetValue<bool>("FirmwareFactoryResetParameterId");
-            Logger.Info("Device reset to factory default " + (ret ? "was successful" : "failed"));
-            return ret;
+            var succeeded = await firmwareFeature.GetValue<bool>("FirmwareFactoryResetParameterId");
+            Logger.Info("Device reset to factory default " + (succeeded ? "was successful" : "failed"));
+            return succeeded;
         }
 
         /// <summary>
