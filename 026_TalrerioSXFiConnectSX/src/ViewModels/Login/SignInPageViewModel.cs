@@ -70,7 +70,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
 
         private void ForgetPassword()
         {
-            Window window = (Window)new ForgetPasswordDialog();
+            Window window = new ForgetPasswordDialog();
             window.Owner = Application.Current.MainWindow;
             bool? nullable = window.ShowDialog();
             // Only an explicit true result counts. Closing the dialog yields false or null and
@@ -101,7 +101,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             {
                 // The wait cursor is cleared on every exit path of this method.
                 this.ShowInvEmailMsg("resInternetDisconnected");
-                Mouse.OverrideCursor = (Cursor)null;
+                Mouse.OverrideCursor = null;
             }
             else
             {
@@ -133,11 +133,11 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                         this.ShowInvEmailMsg("resLoginErrorMsg");
                         GoogleAnalyticsTracker.Instance.SendEvent("User", "Login", this.device.DeviceName, 0L);
                     }
-                    Mouse.OverrideCursor = (Cursor)null;
+                    Mouse.OverrideCursor = null;
                 }
                 catch (Exception)
                 {
-                    Mouse.OverrideCursor = (Cursor)null;
+                    Mouse.OverrideCursor = null;
                     this.ShowInvEmailMsg("resLoginErrorMsg");
                     GoogleAnalyticsTracker.Instance.SendEvent("User", "Login", this.device.DeviceName, 0L);
                 }
@@ -150,7 +150,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             if (!Talrerio.Platform.Cloud.Utils.NetWorkConnectivity.IsNetWorkConnected())
             {
                 this.ShowInvEmailMsg("resInternetDisconnected");
-                Mouse.OverrideCursor = (Cursor)null;
+                Mouse.OverrideCursor = null;
             }
             else
             {
@@ -160,7 +160,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 // returns quietly.
                 if (string.IsNullOrEmpty(GoogleResponse))
                 {
-                    Mouse.OverrideCursor = (Cursor)null;
+                    Mouse.OverrideCursor = null;
                     return;
                 }
                 var GoogleResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(GoogleResponse);
@@ -172,7 +172,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
 
                 if (string.IsNullOrEmpty(AccessToken) || string.IsNullOrEmpty(IdToken))
                 {
-                    Mouse.OverrideCursor = (Cursor)null;
+                    Mouse.OverrideCursor = null;
                     return;
                 }
                 // A valid id token means a cloud profile already exists. Otherwise GoogleLogin
@@ -205,7 +205,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                         // Raises the current message text without changing it or setting
                         // IsLoginErrorMsg.
                         this.RaisePropertyChanged(() => this.FailMessge);
-                        Mouse.OverrideCursor = (Cursor)null;
+                        Mouse.OverrideCursor = null;
                         GoogleAnalyticsTracker.Instance.SendEvent("User", "Login with Facebook", this.device.DeviceName, 0L);
                         return;
                     }
@@ -218,7 +218,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                         this.SignupWithSocialAccount(SocialAccount.Google, AccessToken, userData);
                     }
                 }
-                Mouse.OverrideCursor = (Cursor)null;
+                Mouse.OverrideCursor = null;
             }
 
         }
@@ -315,7 +315,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             if (!Talrerio.Platform.Cloud.Utils.NetWorkConnectivity.IsNetWorkConnected())
             {
                 this.ShowInvEmailMsg("resInternetDisconnected");
-                Mouse.OverrideCursor = (Cursor)null;
+                Mouse.OverrideCursor = null;
             }
             else
             {
@@ -330,7 +330,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 string accessToken = await this.AuthenticateFacebookAsync();
                 if (accessToken == null)
                 {
-                    Mouse.OverrideCursor = (Cursor)null;
+                    Mouse.OverrideCursor = null;
                 }
                 else if (await TalrerioAccount.Instance.ValidateFacebookToken(accessToken))
                 {
@@ -353,7 +353,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                     catch (Exception)
                     {
                         this.RaisePropertyChanged(() => this.FailMessge);
-                        Mouse.OverrideCursor = (Cursor)null;
+                        Mouse.OverrideCursor = null;
                         GoogleAnalyticsTracker.Instance.SendEvent("User", "Login with Facebook", this.device.DeviceName, 0L);
                         return;
                     }
@@ -366,7 +366,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                         this.SignupWithSocialAccount(SocialAccount.Facebook, accessToken, userData);
                     }
                 }
-                Mouse.OverrideCursor = (Cursor)null;
+                Mouse.OverrideCursor = null;
             }
         }
 
@@ -384,7 +384,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 }), Utility.GetLocalizedValue<string>("resLogin"));
                 // Null from the helper passes through as null. A result that doesn't match the
                 // pattern comes back as an empty string, and the caller only checks for null.
-                return authResult == null ? (string)null : SignInPageViewModel.ParseAuthenticationResult(authResult);
+                return authResult == null ? null : SignInPageViewModel.ParseAuthenticationResult(authResult);
             }
             catch (Exception ex)
             {
@@ -395,19 +395,19 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
 
         public static string ParseAuthenticationResult(string authResult)
         {
-            string pattern = string.Format("{0}#access_token={1}&expires_in={2}", (object)"https://www.facebook.com/connect/login_success.html", (object)"(?<access_token>.+)", (object)"(?<expires_in>.+)");
+            string pattern = string.Format("{0}#access_token={1}&expires_in={2}", "https://www.facebook.com/connect/login_success.html", "(?<access_token>.+)", "(?<expires_in>.+)");
             return Regex.Match(authResult, pattern).Groups["access_token"].Value;
         }
 
         private async void SignupWithSocialAccount(SocialAccount socialAccount, string token, SocialUserData userData)
         {
-            Window window = (Window)new SocialSignUpDialog(socialAccount, token, userData);
+            Window window = new SocialSignUpDialog(socialAccount, token, userData);
             window.Owner = Application.Current.MainWindow;
             // The caller set a wait cursor before this point. Clearing it keeps the wait cursor
             // off the modal dialog.
-            Mouse.OverrideCursor = (Cursor)null;
+            Mouse.OverrideCursor = null;
             bool? nullable = window.ShowDialog();
-            Mouse.OverrideCursor = (Cursor)null;
+            Mouse.OverrideCursor = null;
             // On success the name is rebuilt from the profile the dialog completed. A cancelled
             // Google sign-up does nothing further.
             if (nullable.HasValue && nullable.Value)
@@ -427,7 +427,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 // same embedded dialog. The logout URL carries the token and a "next" page to land
                 // on.
                 Uri logoutUrl = new FacebookClient().GetLogoutUrl((object)parameters);
-                FacebookLoginHelper.InitDialog((object)this.loginPage);
+                FacebookLoginHelper.InitDialog(this.loginPage);
                 await FacebookLoginHelper.AuthenticateAsync(logoutUrl, Utility.GetLocalizedValue<string>("resLogin"));
             }
         }
