@@ -72,10 +72,10 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
         {
             Window window = new ForgetPasswordDialog();
             window.Owner = Application.Current.MainWindow;
-            bool? nullable = window.ShowDialog();
+            bool? dialogResult = window.ShowDialog();
             // Only an explicit true result counts. Closing the dialog yields false or null and
             // stays on this page.
-            if (nullable.HasValue && nullable.Value)
+            if (dialogResult.HasValue && dialogResult.Value)
             {
                 this.userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName;
 
@@ -406,11 +406,11 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             // The caller set a wait cursor before this point. Clearing it keeps the wait cursor
             // off the modal dialog.
             Mouse.OverrideCursor = null;
-            bool? nullable = window.ShowDialog();
+            bool? dialogResult = window.ShowDialog();
             Mouse.OverrideCursor = null;
             // On success the name is rebuilt from the profile the dialog completed. A cancelled
             // Google sign-up does nothing further.
-            if (nullable.HasValue && nullable.Value)
+            if (dialogResult.HasValue && dialogResult.Value)
             {
                 this.userName = TalrerioAccount.Instance.User.FirstName + " " + TalrerioAccount.Instance.User.LastName;
                 if (LoginPageNavigatingEventHandler != null)
