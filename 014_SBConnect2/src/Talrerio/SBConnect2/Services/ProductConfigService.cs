@@ -197,9 +197,9 @@ namespace Talrerio.SBConnect2.Services
 		{
 			string filepath = GetConfigFilePath();
 			FileInfo fileInfo = new FileInfo(filepath);
-			DirectoryInfo ifo = fileInfo.Directory;
-			if (ifo.Exists == false)
-				Directory.CreateDirectory(ifo.FullName);
+			DirectoryInfo configDirectory = fileInfo.Directory;
+			if (configDirectory.Exists == false)
+				Directory.CreateDirectory(configDirectory.FullName);
 			using (FileStream stream = new FileStream(filepath, FileMode.Create, FileAccess.Write, FileShare.None, 4096, true))
 			{
 				using (StreamWriter sw = new StreamWriter(stream))

@@ -933,15 +933,15 @@ namespace Talrerio.SBConnect2.ViewModels
                         string latestNotes = await componentUpdate.GetComponentReleaseNotes(component, version, softwareId, device, newVersion);
                         
                         // update dialog
-                        bool r = componentUpdate.OptionalUpdate(device, softwareId, component, newVersion, fileSize, true, latestNotes);
+                        bool updateAccepted = componentUpdate.OptionalUpdate(device, softwareId, component, newVersion, fileSize, true, latestNotes);
 
                         // add dv if option diagn cancel
-                        if (!r && device != null && !continueCheck && !discoveredDevices.Any(s => s.DeviceName == device.DeviceName))
+                        if (!updateAccepted && device != null && !continueCheck && !discoveredDevices.Any(s => s.DeviceName == device.DeviceName))
                         {
                             discoveredDevices.Add(device);
                             await AddDevicePages(ZalnoBex.UI.Framework.Services.Products.ProductPackageManager.Instance, new List<Device>() { device });
                         }
-                        else if (r) // start optional update
+                        else if (updateAccepted) // start optional update
                         {
                             await componentUpdate.StartUpdateComponent(softwareId, component, newVersion, device);
                         }
