@@ -328,11 +328,11 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Dashboard
             this.BuildProfileList();
         }
 
-        private void ProfileMoreButton(object obj)
+        private void ProfileMoreButton(object clickedElement)
         {
            // The parameter is expected to be a FrameworkElement whose DataContext is a Profile.
            // Anything else throws on the cast.
-           Profile profile = (Profile)((FrameworkElement)obj).DataContext;
+           Profile profile = (Profile)((FrameworkElement)clickedElement).DataContext;
 
            ContextMenu ctx = new ContextMenu{ 
                Style = Utility.GetResource("SXStyle_ContextMenu", default(Style))
@@ -368,7 +368,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Dashboard
             ctx.IsOpen = true;
             // The menu is opened once before and once after PlacementTarget is set. The second
             // IsOpen is what positions it against the clicked element.
-            ctx.PlacementTarget = (FrameworkElement)obj;
+            ctx.PlacementTarget = (FrameworkElement)clickedElement;
             ctx.IsOpen = true;
         }
 

@@ -246,11 +246,11 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             this.RaisePropertyChanged(() => this.IsInvEmailMessage);
         }
 
-        private void ExecChangePassword(object obj)
+        private void ExecChangePassword(object passwordBox)
         {
             // The password is pushed in through the command parameter rather than bound. The cast
             // throws if the parameter is anything other than a PasswordBox.
-            this.strPwd = ((PasswordBox)obj).Password;
+            this.strPwd = ((PasswordBox)passwordBox).Password;
         }
 
         private void ShowInvEmailMsg(string msg)
@@ -309,7 +309,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
             return;
         }
 
-        private async void LoginWFacebook(object obj)
+        private async void LoginWFacebook(object pageGrid)
         {
             Mouse.OverrideCursor = Cursors.Wait;
             if (!Talrerio.Platform.Cloud.Utils.NetWorkConnectivity.IsNetWorkConnected())
@@ -323,8 +323,8 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 this.RaisePropertyChanged(() => this.IsLoginErrorMsg);
                 // Kept so SignupWithSocialAccount can host the logout dialog on the same grid
                 // later.
-                this.loginPage = obj as Grid;
-                FacebookLoginHelper.InitDialog(obj);
+                this.loginPage = pageGrid as Grid;
+                FacebookLoginHelper.InitDialog(pageGrid);
                 // Null means authentication threw or the helper returned nothing. In both cases
                 // the method resets the cursor and stops without showing an error.
                 string accessToken = await this.AuthenticateFacebookAsync();
