@@ -287,7 +287,7 @@ public partial class KeyboardLightingMenuPage : UserControl, System.ComponentMod
 
                 // The list-box row at index i is removed together with listLEDProfiles[i], so both
                 // collections keep the same length and order.
-                tak.DeleteMyItemDepentOnNumber(i);
+                profileRows.DeleteMyItemDepentOnNumber(i);
                 listLEDProfiles.RemoveAt(i);
             }
         }
@@ -313,7 +313,7 @@ public partial class KeyboardLightingMenuPage : UserControl, System.ComponentMod
         }
 
         tasks = null;
-        tak.DeleteAllMyItemDepentOnNumber();
+        profileRows.DeleteAllMyItemDepentOnNumber();
         for (int i = 0; i < listLEDProfiles.Count; i++)
         {
             // Only User presets with one of the two user-created IDs get a delete button; every
@@ -322,21 +322,21 @@ public partial class KeyboardLightingMenuPage : UserControl, System.ComponentMod
             {
                 if (listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileID || listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileIDThruDashboard)
                 {
-                    tak.LightingDeleteButtonVisibility = System.Windows.Visibility.Visible;
+                    profileRows.LightingDeleteButtonVisibility = System.Windows.Visibility.Visible;
                 }
                 else
                 {
-                    tak.LightingDeleteButtonVisibility = System.Windows.Visibility.Collapsed;
+                    profileRows.LightingDeleteButtonVisibility = System.Windows.Visibility.Collapsed;
                 }
             }
             else
             {   // all profile is NOT allowed to delete
-                tak.LightingDeleteButtonVisibility = System.Windows.Visibility.Collapsed;
+                profileRows.LightingDeleteButtonVisibility = System.Windows.Visibility.Collapsed;
             }
 
             // Avatar file names are resolved against the packed Lighting images folder of this
             // assembly.
-            InsertDatatoListBox(listLEDProfiles[i].DisplayName, "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[i].AvatarFileName, tak.LightingDeleteButtonVisibility);
+            InsertDatatoListBox(listLEDProfiles[i].DisplayName, "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[i].AvatarFileName, profileRows.LightingDeleteButtonVisibility);
         }
 
         listBox1.ItemsSource = tasks;
@@ -345,26 +345,26 @@ public partial class KeyboardLightingMenuPage : UserControl, System.ComponentMod
     public void RefreshListBox1()
     {
         tasks = null;
-        tak.DeleteAllMyItemDepentOnNumber();
+        profileRows.DeleteAllMyItemDepentOnNumber();
         for (int i = 0; i < listLEDProfiles.Count; i++)
         {
             if (listLEDProfiles[i].PresetType == LEDPresetType.User)
             {
                 if (listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileID || listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileIDThruDashboard)
                 {
-                    tak.LightingDeleteButtonVisibility = System.Windows.Visibility.Visible;
+                    profileRows.LightingDeleteButtonVisibility = System.Windows.Visibility.Visible;
                 }
                 else
                 {
-                    tak.LightingDeleteButtonVisibility = System.Windows.Visibility.Collapsed;
+                    profileRows.LightingDeleteButtonVisibility = System.Windows.Visibility.Collapsed;
                 }
             }
             else
             {   // all profile is NOT allowed to delete
-                tak.LightingDeleteButtonVisibility = System.Windows.Visibility.Collapsed;
+                profileRows.LightingDeleteButtonVisibility = System.Windows.Visibility.Collapsed;
             }
 
-            InsertDatatoListBox(listLEDProfiles[i].DisplayName, "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[i].AvatarFileName, tak.LightingDeleteButtonVisibility);
+            InsertDatatoListBox(listLEDProfiles[i].DisplayName, "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[i].AvatarFileName, profileRows.LightingDeleteButtonVisibility);
         }
     }
 
@@ -633,10 +633,10 @@ public partial class KeyboardLightingMenuPage : UserControl, System.ComponentMod
 
     private void InsertDatatoListBox(string name, string imagepath, System.Windows.Visibility VS)
     {
-        tak.ImagePath = imagepath;
+        profileRows.ImagePath = imagepath;
         // ItemsSource is reassigned after each row, so the list box always shows the collection
         // that AddMyItem returned last.
-        tasks = tak.AddMyItem(name, tak.ImagePath, VS);
+        tasks = profileRows.AddMyItem(name, profileRows.ImagePath, VS);
         listBox1.ItemsSource = tasks;
     }
 

@@ -50,7 +50,7 @@ namespace ZalnoBex.SBConV1
             CurrentImageJPGName = "";
 
             imp = new Image();
-            tak = new Task();
+            profileRows = new Task();
             tak1 = new Task1();
 
             FactoryPresetsPath = "";
@@ -236,7 +236,7 @@ namespace ZalnoBex.SBConV1
             SldStaticSpeed.UnitText = "";
             SldAuroraSpeed.UnitText = MalcolmUtil.GetResourceString("resStrBPM");
             tasks = null;
-            tasks = tak.CreateTasks();
+            tasks = profileRows.CreateTasks();
             keyZoneListBox = tak1.CreateTasks();
             if (hidCtrl != null)
             {
@@ -299,7 +299,7 @@ namespace ZalnoBex.SBConV1
         string CurrentImageJPGName;
 
         Image imp;
-        Task tak;
+        Task profileRows;
         Task1 tak1;
 
         public string FactoryPresetsPath;

@@ -60,7 +60,7 @@ namespace ZalnoBex.SBConV1
     uint NumColorGroup = 7;
     string CurrentImageJPGName = "";
     Image imp = new Image();
-    Task tak = new Task();
+    Task profileRows = new Task();
     Task1 tak1 = new Task1();
 
     bool PersonalProfileExit = false;
@@ -464,7 +464,7 @@ namespace ZalnoBex.SBConV1
       hidCtrl = hidCtrlTemp;
       tasks = null;
       tasksCurrentSlotListBox = null;
-      tasks = tak.CreateTasks();
+      tasks = profileRows.CreateTasks();
       tasksCurrentSlotListBox = tak1.CreateTasks();
 
       // Device callbacks are registered before the page reads state. The name length limit is
@@ -1925,27 +1925,27 @@ namespace ZalnoBex.SBConV1
         InsertDatatoCurrentSlotListBox(SlotProfileName4, path);
       }
       tasks = null;
-      tak.DeleteAllMyItemDepentOnNumber();
+      profileRows.DeleteAllMyItemDepentOnNumber();
       for (int i = 0; i < listLEDProfiles.Count; i++)
       {
         if (listLEDProfiles[i].PresetType == LEDPresetType.LED_PRESET_TYPE_USER)
         {
           if ((listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileID) || (listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileIDThruDashboard))
           {
-            tak.LightingDeleteButtonVisibility = Visibility.Visible;
+            profileRows.LightingDeleteButtonVisibility = Visibility.Visible;
           }
           else
           {
-            tak.LightingDeleteButtonVisibility = Visibility.Collapsed;
+            profileRows.LightingDeleteButtonVisibility = Visibility.Collapsed;
           }
         }
         else
         {
-          tak.LightingDeleteButtonVisibility = Visibility.Collapsed;
+          profileRows.LightingDeleteButtonVisibility = Visibility.Collapsed;
         }
         InsertDatatoListBox(listLEDProfiles[i].DisplayName,
                             "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[i].AvatarFileName,
-                            tak.LightingDeleteButtonVisibility);
+                            profileRows.LightingDeleteButtonVisibility);
       }
 
       listBoxSW.ItemsSource = tasks;
@@ -1957,7 +1957,7 @@ namespace ZalnoBex.SBConV1
     public void RefreshListBoxSW()
     {
       tasks = null;
-      tak.DeleteAllMyItemDepentOnNumber();
+      profileRows.DeleteAllMyItemDepentOnNumber();
 
       for (int i = 0; i < listLEDProfiles.Count; i++)
       {
@@ -1965,20 +1965,20 @@ namespace ZalnoBex.SBConV1
         {
           if ((listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileID) || (listLEDProfiles[i].PresetID == MalcolmUtil.String_UserCreatedProfileIDThruDashboard))
           {
-            tak.LightingDeleteButtonVisibility = Visibility.Visible;
+            profileRows.LightingDeleteButtonVisibility = Visibility.Visible;
           }
           else
           {
-            tak.LightingDeleteButtonVisibility = Visibility.Collapsed;
+            profileRows.LightingDeleteButtonVisibility = Visibility.Collapsed;
           }
         }
         else
         {
-          tak.LightingDeleteButtonVisibility = Visibility.Collapsed;
+          profileRows.LightingDeleteButtonVisibility = Visibility.Collapsed;
         }
         InsertDatatoListBox(listLEDProfiles[i].DisplayName,
                             "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[i].AvatarFileName,
-                            tak.LightingDeleteButtonVisibility);
+                            profileRows.LightingDeleteButtonVisibility);
       }
     }
 
@@ -3067,9 +3067,9 @@ namespace ZalnoBex.SBConV1
     //   listBoxSW
     private void InsertDatatoListBox(string name, string imagepath, Visibility VS)
     {
-      tak.ImagePath = imagepath;
+      profileRows.ImagePath = imagepath;
 
-      tasks = tak.AddMyItem(name, tak.ImagePath, VS);
+      tasks = profileRows.AddMyItem(name, profileRows.ImagePath, VS);
       listBoxSW.ItemsSource = tasks;
     }
 
@@ -3101,10 +3101,10 @@ namespace ZalnoBex.SBConV1
       {
         uint pattern = hidCtrl.GetCurrentActiveLEDPattern();
         string path = GetAvatarImageWithPattern(pattern);
-        tak.ImagePath = path;
-        tasks = tak.UpdatePersonalItem(tak.ImagePath);
+        profileRows.ImagePath = path;
+        tasks = profileRows.UpdatePersonalItem(profileRows.ImagePath);
 
-        MyList = tak.CountNum();
+        MyList = profileRows.CountNum();
         PersonalCount = MyList.Count;
         SavingPersonalJson();
       }
@@ -3112,14 +3112,14 @@ namespace ZalnoBex.SBConV1
       {
         uint pattern = hidCtrl.GetCurrentActiveLEDPattern();
         string path = GetAvatarImageWithPattern(pattern);
-        tak.ImagePath = path;
-        tak.LightingDeleteButtonVisibility = Visibility.Collapsed;
-        tasks = tak.AddPersonalItem(personalProfileName, tak.ImagePath, tak.LightingDeleteButtonVisibility);
+        profileRows.ImagePath = path;
+        profileRows.LightingDeleteButtonVisibility = Visibility.Collapsed;
+        tasks = profileRows.AddPersonalItem(personalProfileName, profileRows.ImagePath, profileRows.LightingDeleteButtonVisibility);
 
         //INSERTING NEW Personal Datatolistbox
         listBoxSW.ItemsSource = tasks;
         PersonalProfileExit = true;
-        MyList = tak.CountNum();
+        MyList = profileRows.CountNum();
         PersonalCount = MyList.Count;
         SavingPersonalJson();
       }
@@ -3877,9 +3877,9 @@ namespace ZalnoBex.SBConV1
     {
       if (bHasFirmwareSlots)
       {
-        for (int i = 0; i < tak.GetCount(); i++)
+        for (int i = 0; i < profileRows.GetCount(); i++)
         {
-          tak.ShowInstallButton(i, ((i == listBoxSW.SelectedIndex) && bHasFirmwareSlots) ? Visibility.Visible : Visibility.Collapsed);
+          profileRows.ShowInstallButton(i, ((i == listBoxSW.SelectedIndex) && bHasFirmwareSlots) ? Visibility.Visible : Visibility.Collapsed);
         }
       }
 

@@ -268,7 +268,7 @@ namespace ZalnoBex.SBConV1
                     profileManager.DeleteProfile(listLEDProfiles[i].PresetID, listLEDProfiles[i].SubPresetID);
                     // The list-box item at the same index is removed in step, keeping row i of the
                     // list box paired with listLEDProfiles[i].
-                    tak.DeleteMyItemDepentOnNumber(i);
+                    profileRows.DeleteMyItemDepentOnNumber(i);
                     listLEDProfiles.RemoveAt(i);
 
                 }
@@ -297,20 +297,20 @@ namespace ZalnoBex.SBConV1
             // user-created or dashboard-created LEDPACKAGE presets get a visible delete button.
             // With an empty list, the ItemsSource set at the end is null.
             tasks = null;
-            tak.DeleteAllMyItemDepentOnNumber();
+            profileRows.DeleteAllMyItemDepentOnNumber();
             for (int loop = 0; loop < listLEDProfiles.Count; loop++)
             {
                 if (listLEDProfiles[loop].PresetType == LEDPresetType.LEDPACKAGE&&
                     (listLEDProfiles[loop].PresetID == MalcolmUtil.String_UserCreatedProfileID
                     || listLEDProfiles[loop].PresetID == MalcolmUtil.String_UserCreatedProfileIDThruDashboard))
                 {
-                    tak.LightingDeleteButtonVisibility = Visibility.Visible;
+                    profileRows.LightingDeleteButtonVisibility = Visibility.Visible;
                 }
                 else
                 {
-                    tak.LightingDeleteButtonVisibility = Visibility.Collapsed;
+                    profileRows.LightingDeleteButtonVisibility = Visibility.Collapsed;
                 }
-                InsertDatatoListBox(listLEDProfiles[loop].DisplayName, "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[loop].AvatarFileName, tak.LightingDeleteButtonVisibility);
+                InsertDatatoListBox(listLEDProfiles[loop].DisplayName, "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[loop].AvatarFileName, profileRows.LightingDeleteButtonVisibility);
             }
             listBoxProfile.ItemsSource = tasks;
         }
@@ -320,20 +320,20 @@ namespace ZalnoBex.SBConV1
             // check. It does not set ItemsSource at the end, so an empty list leaves the previous
             // source bound.
             tasks = null;
-            tak.DeleteAllMyItemDepentOnNumber();
+            profileRows.DeleteAllMyItemDepentOnNumber();
             for (int loop = 0; loop < listLEDProfiles.Count; loop++)
             {
                 if (listLEDProfiles[loop].PresetType == LEDPresetType.LEDPACKAGE &&
                     (listLEDProfiles[loop].PresetID == MalcolmUtil.String_UserCreatedProfileID 
                     || listLEDProfiles[loop].PresetID == MalcolmUtil.String_UserCreatedProfileIDThruDashboard))
                 {
-                    tak.LightingDeleteButtonVisibility = Visibility.Visible;
+                    profileRows.LightingDeleteButtonVisibility = Visibility.Visible;
                 }
                 else
                 {
-                    tak.LightingDeleteButtonVisibility = Visibility.Collapsed;
+                    profileRows.LightingDeleteButtonVisibility = Visibility.Collapsed;
                 }
-                InsertDatatoListBox(listLEDProfiles[loop].DisplayName, "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[loop].AvatarFileName, tak.LightingDeleteButtonVisibility);
+                InsertDatatoListBox(listLEDProfiles[loop].DisplayName, "/ZalnoBex.SBConV1;component/Resources/Images/Lighting/" + listLEDProfiles[loop].AvatarFileName, profileRows.LightingDeleteButtonVisibility);
             }
         }
 
@@ -600,9 +600,9 @@ namespace ZalnoBex.SBConV1
 
         private void InsertDatatoListBox(string name, string imagepath, Visibility VS)
         {
-            tak.ImagePath = imagepath;
+            profileRows.ImagePath = imagepath;
             // ItemsSource is re-bound after each added row.
-            tasks = tak.AddMyItem(name, tak.ImagePath, VS);
+            tasks = profileRows.AddMyItem(name, profileRows.ImagePath, VS);
             listBoxProfile.ItemsSource = tasks;
         }
 

@@ -63,7 +63,7 @@ namespace ZalnoBex.SBConV1
         private int nSmallestSubID = 255;
         private string CurrentImageJPGName = @"";
         string CurrentPersonalImage;
-        Task tak = new Task();
+        Task profileRows = new Task();
         Task1 tak1 = new Task1();
 
         Device device = null;
@@ -161,7 +161,7 @@ namespace ZalnoBex.SBConV1
             ledZones.Add(new LEDZones(MalcolmUtil.GetResourceString("resStrAll"), LEDZonesType.All));
 
             tasks = null;
-            tasks = tak.CreateTasks();
+            tasks = profileRows.CreateTasks();
             #region New LEDControl Changes
             if (hidCtrl != null)
             {
