@@ -51,7 +51,7 @@ namespace ZalnoBex.SBConV1
                 APresetInfo.nNumIndividualKeys = 0;
                 APresetInfo.individualKeyInfo = null;
 
-                //For CR0057684 solo + mood
+                //For solo + mood
                 //we need insert solo information to preset info
                 if (hidCtrl.activeKBPattern == CTHIDRpALibrary.CTLED_Pattern.RCT_LED_STATIC)
                 //it's for mouse mood setting

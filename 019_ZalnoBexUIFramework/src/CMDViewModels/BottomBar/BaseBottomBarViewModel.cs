@@ -150,7 +150,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.BottomBar
         public BaseEncoderPageViewModel EncoderPageViewModel { get; set; }
 
         /// <summary>
-        /// MP-270, to override if needed
+        /// To override if needed
         /// </summary>
         public virtual bool IsShowLED
         {
