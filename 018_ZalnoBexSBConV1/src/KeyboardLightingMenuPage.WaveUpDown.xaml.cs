@@ -24,15 +24,15 @@ namespace ZalnoBex.SBConV1
         /// </summary>
         public void WaveUpDown(System.Windows.Media.Color Ctemp0, System.Windows.Media.Color Ctemp1, System.Windows.Media.Color Ctemp2, System.Windows.Media.Color Ctemp3, System.Windows.Media.Color Ctemp4, System.Windows.Media.Color Ctemp5, System.Windows.Media.Color Ctemp6, int time, CTHIDRpALibrary.CTLED_PatternDirection nDirection)
         {
-            Storyboard storyboard = new Storyboard();
-            Storyboard storyboard2 = new Storyboard();
-            Storyboard storyboard3 = new Storyboard();
-            Storyboard storyboard4 = new Storyboard();
-            Storyboard storyboard5 = new Storyboard();
-            Storyboard storyboard6 = new Storyboard();
+            Storyboard band0Storyboard = new Storyboard();
+            Storyboard band1Storyboard = new Storyboard();
+            Storyboard band2Storyboard = new Storyboard();
+            Storyboard band3Storyboard = new Storyboard();
+            Storyboard band4Storyboard = new Storyboard();
+            Storyboard band5Storyboard = new Storyboard();
             // Band 0's brush is shared by every key in its group. Its Color is what the storyboard
             // animates, so all of those keys repaint together.
-            SolidColorBrush solidColorBrush = new SolidColorBrush();
+            SolidColorBrush band0Brush = new SolidColorBrush();
             // Each step fades between two neighbouring colours over time ms. Step k begins at k ×
             // time, where the previous step ends. The last step returns to the first step's From
             // colour, so the colour does not jump when the storyboard repeats. Seven steps make
@@ -55,14 +55,14 @@ namespace ZalnoBex.SBConV1
             colorAnimation7.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 6)));
             // The storyboard lasts until its last child ends, at 7 × time, and then restarts from
             // step 0 forever.
-            storyboard.RepeatBehavior = RepeatBehavior.Forever;
-            storyboard.Children.Add(colorAnimation);
-            storyboard.Children.Add(colorAnimation2);
-            storyboard.Children.Add(colorAnimation3);
-            storyboard.Children.Add(colorAnimation4);
-            storyboard.Children.Add(colorAnimation5);
-            storyboard.Children.Add(colorAnimation6);
-            storyboard.Children.Add(colorAnimation7);
+            band0Storyboard.RepeatBehavior = RepeatBehavior.Forever;
+            band0Storyboard.Children.Add(colorAnimation);
+            band0Storyboard.Children.Add(colorAnimation2);
+            band0Storyboard.Children.Add(colorAnimation3);
+            band0Storyboard.Children.Add(colorAnimation4);
+            band0Storyboard.Children.Add(colorAnimation5);
+            band0Storyboard.Children.Add(colorAnimation6);
+            band0Storyboard.Children.Add(colorAnimation7);
             // These target names must match the names passed to RegisterName further down. They
             // are resolved when Begin is called, not here.
             Storyboard.SetTargetName(colorAnimation, "MyAnimatedBrush");
@@ -83,25 +83,25 @@ namespace ZalnoBex.SBConV1
             // trails by five steps. Both of these direction values take the same band order.
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value in this.AButtonID7Group0)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group0)
                 {
-                    string strValue = value.ToString();
-                    if (!string.IsNullOrEmpty(strValue))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
                         // Keys are looked up by "L_" + strLangPrefix + the key name. If an element
                         // with that name is not a Path, the cast throws InvalidCastException. If
                         // no element has that name, the result is null and the key is skipped.
-                        Path path = (Path)this.FindName("L_" + this.strLangPrefix + strValue);
-                        if (path != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path.Fill = solidColorBrush;
+                            keyPath.Fill = band0Brush;
                             // The C_ shape gets the very same brush object, so it changes colour
                             // in step with its L_ shape. A C_ shape is only coloured when its L_
                             // shape exists.
-                            Path path2 = (Path)this.FindName("C_" + this.strLangPrefix + strValue);
-                            if (path2 != null)
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path2.Fill = path.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
@@ -112,19 +112,19 @@ namespace ZalnoBex.SBConV1
                 // For LTOR and RTOL the band order is reversed: band 0's brush goes to
                 // AButtonID7Group5 and band 5's goes to AButtonID7Group0. So in this mode Group5
                 // leads and Group0 trails by five steps.
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value2 in this.AButtonID7Group5)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group5)
                 {
-                    string strValue2 = value2.ToString();
-                    if (!string.IsNullOrEmpty(strValue2))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path3 = (Path)this.FindName("L_" + this.strLangPrefix + strValue2);
-                        if (path3 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path3.Fill = solidColorBrush;
-                            Path path4 = (Path)this.FindName("C_" + this.strLangPrefix + strValue2);
-                            if (path4 != null)
+                            keyPath.Fill = band0Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path4.Fill = path3.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
@@ -133,19 +133,19 @@ namespace ZalnoBex.SBConV1
             // RegisterName throws if the name is already registered in this scope. For that
             // reason, a brush left from an earlier call is unregistered first, which lets this
             // method run again with new colours or a new direction.
-            string strPath = "MyAnimatedBrush";
-            if (base.FindName(strPath) != null)
+            string band0BrushName = "MyAnimatedBrush";
+            if (base.FindName(band0BrushName) != null)
             {
-                base.UnregisterName(strPath);
+                base.UnregisterName(band0BrushName);
             }
             // The brush must be registered under the name its animations target before any
             // storyboard is begun, because Begin resolves target names at that point. All six
             // registrations come before the first Begin below.
-            base.RegisterName(strPath, solidColorBrush);
+            base.RegisterName(band0BrushName, band0Brush);
             // This band's cycle starts one colour earlier (Ctemp6 to Ctemp0) than band 0's, so it
             // lags band 0 by one step of time. With time = 200, Ctemp0 reaches this band at 200
             // ms, while band 0 shows it at 0 ms and again at 1400 ms.
-            SolidColorBrush solidColorBrush2 = new SolidColorBrush();
+            SolidColorBrush band1Brush = new SolidColorBrush();
             ColorAnimation colorAnimation8 = new ColorAnimation(Ctemp6, Ctemp0, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation8.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
             ColorAnimation colorAnimation9 = new ColorAnimation(Ctemp0, Ctemp1, new Duration(TimeSpan.FromMilliseconds(time)));
@@ -160,14 +160,14 @@ namespace ZalnoBex.SBConV1
             colorAnimation13.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 5)));
             ColorAnimation colorAnimation14 = new ColorAnimation(Ctemp5, Ctemp6, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation14.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 6)));
-            storyboard2.RepeatBehavior = RepeatBehavior.Forever;
-            storyboard2.Children.Add(colorAnimation8);
-            storyboard2.Children.Add(colorAnimation9);
-            storyboard2.Children.Add(colorAnimation10);
-            storyboard2.Children.Add(colorAnimation11);
-            storyboard2.Children.Add(colorAnimation12);
-            storyboard2.Children.Add(colorAnimation13);
-            storyboard2.Children.Add(colorAnimation14);
+            band1Storyboard.RepeatBehavior = RepeatBehavior.Forever;
+            band1Storyboard.Children.Add(colorAnimation8);
+            band1Storyboard.Children.Add(colorAnimation9);
+            band1Storyboard.Children.Add(colorAnimation10);
+            band1Storyboard.Children.Add(colorAnimation11);
+            band1Storyboard.Children.Add(colorAnimation12);
+            band1Storyboard.Children.Add(colorAnimation13);
+            band1Storyboard.Children.Add(colorAnimation14);
             Storyboard.SetTargetName(colorAnimation8, "MyAnimatedBrush1");
             Storyboard.SetTargetProperty(colorAnimation8, new PropertyPath(SolidColorBrush.ColorProperty));
             Storyboard.SetTargetName(colorAnimation9, "MyAnimatedBrush1");
@@ -184,19 +184,19 @@ namespace ZalnoBex.SBConV1
             Storyboard.SetTargetProperty(colorAnimation14, new PropertyPath(SolidColorBrush.ColorProperty));
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value3 in this.AButtonID7Group1)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group1)
                 {
-                    string strValue3 = value3.ToString();
-                    if (!string.IsNullOrEmpty(strValue3))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path5 = (Path)this.FindName("L_" + this.strLangPrefix + strValue3);
-                        if (path5 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path5.Fill = solidColorBrush2;
-                            Path path6 = (Path)this.FindName("C_" + this.strLangPrefix + strValue3);
-                            if (path6 != null)
+                            keyPath.Fill = band1Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path6.Fill = path5.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
@@ -204,33 +204,33 @@ namespace ZalnoBex.SBConV1
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value4 in this.AButtonID7Group4)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group4)
                 {
-                    string strValue4 = value4.ToString();
-                    if (!string.IsNullOrEmpty(strValue4))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path7 = (Path)this.FindName("L_" + this.strLangPrefix + strValue4);
-                        if (path7 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path7.Fill = solidColorBrush2;
-                            Path path8 = (Path)this.FindName("C_" + this.strLangPrefix + strValue4);
-                            if (path8 != null)
+                            keyPath.Fill = band1Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path8.Fill = path7.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
                 }
             }
-            string strPath2 = "MyAnimatedBrush1";
-            if (base.FindName(strPath2) != null)
+            string band1BrushName = "MyAnimatedBrush1";
+            if (base.FindName(band1BrushName) != null)
             {
-                base.UnregisterName(strPath2);
+                base.UnregisterName(band1BrushName);
             }
-            base.RegisterName(strPath2, solidColorBrush2);
+            base.RegisterName(band1BrushName, band1Brush);
             // This band starts two colours back (Ctemp5), which puts it 2 × time behind band 0.
             // With time = 200 it reaches Ctemp0 at 400 ms.
-            SolidColorBrush solidColorBrush4 = new SolidColorBrush();
+            SolidColorBrush band2Brush = new SolidColorBrush();
             ColorAnimation colorAnimation15 = new ColorAnimation(Ctemp5, Ctemp6, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation15.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
             ColorAnimation colorAnimation16 = new ColorAnimation(Ctemp6, Ctemp0, new Duration(TimeSpan.FromMilliseconds(time)));
@@ -245,14 +245,14 @@ namespace ZalnoBex.SBConV1
             colorAnimation20.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 5)));
             ColorAnimation colorAnimation21 = new ColorAnimation(Ctemp4, Ctemp5, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation21.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 6)));
-            storyboard3.RepeatBehavior = RepeatBehavior.Forever;
-            storyboard3.Children.Add(colorAnimation15);
-            storyboard3.Children.Add(colorAnimation16);
-            storyboard3.Children.Add(colorAnimation17);
-            storyboard3.Children.Add(colorAnimation18);
-            storyboard3.Children.Add(colorAnimation19);
-            storyboard3.Children.Add(colorAnimation20);
-            storyboard3.Children.Add(colorAnimation21);
+            band2Storyboard.RepeatBehavior = RepeatBehavior.Forever;
+            band2Storyboard.Children.Add(colorAnimation15);
+            band2Storyboard.Children.Add(colorAnimation16);
+            band2Storyboard.Children.Add(colorAnimation17);
+            band2Storyboard.Children.Add(colorAnimation18);
+            band2Storyboard.Children.Add(colorAnimation19);
+            band2Storyboard.Children.Add(colorAnimation20);
+            band2Storyboard.Children.Add(colorAnimation21);
             Storyboard.SetTargetName(colorAnimation15, "MyAnimatedBrush2");
             Storyboard.SetTargetProperty(colorAnimation15, new PropertyPath(SolidColorBrush.ColorProperty));
             Storyboard.SetTargetName(colorAnimation16, "MyAnimatedBrush2");
@@ -269,19 +269,19 @@ namespace ZalnoBex.SBConV1
             Storyboard.SetTargetProperty(colorAnimation21, new PropertyPath(SolidColorBrush.ColorProperty));
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value5 in this.AButtonID7Group2)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group2)
                 {
-                    string strValue5 = value5.ToString();
-                    if (!string.IsNullOrEmpty(strValue5))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path9 = (Path)this.FindName("L_" + this.strLangPrefix + strValue5);
-                        if (path9 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path9.Fill = solidColorBrush4;
-                            Path path10 = (Path)this.FindName("C_" + this.strLangPrefix + strValue5);
-                            if (path10 != null)
+                            keyPath.Fill = band2Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path10.Fill = path9.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
@@ -289,32 +289,32 @@ namespace ZalnoBex.SBConV1
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value6 in this.AButtonID7Group3)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group3)
                 {
-                    string strValue6 = value6.ToString();
-                    if (!string.IsNullOrEmpty(strValue6))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path11 = (Path)this.FindName("L_" + this.strLangPrefix + strValue6);
-                        if (path11 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path11.Fill = solidColorBrush4;
-                            Path path12 = (Path)this.FindName("C_" + this.strLangPrefix + strValue6);
-                            if (path12 != null)
+                            keyPath.Fill = band2Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path12.Fill = path11.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
                 }
             }
-            string strPath3 = "MyAnimatedBrush2";
-            if (base.FindName(strPath3) != null)
+            string band2BrushName = "MyAnimatedBrush2";
+            if (base.FindName(band2BrushName) != null)
             {
-                base.UnregisterName(strPath3);
+                base.UnregisterName(band2BrushName);
             }
-            base.RegisterName(strPath3, solidColorBrush4);
+            base.RegisterName(band2BrushName, band2Brush);
             // This band starts three colours back (Ctemp4), so it runs 3 × time behind band 0.
-            SolidColorBrush solidColorBrush6 = new SolidColorBrush();
+            SolidColorBrush band3Brush = new SolidColorBrush();
             ColorAnimation colorAnimation22 = new ColorAnimation(Ctemp4, Ctemp5, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation22.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
             ColorAnimation colorAnimation23 = new ColorAnimation(Ctemp5, Ctemp6, new Duration(TimeSpan.FromMilliseconds(time)));
@@ -329,14 +329,14 @@ namespace ZalnoBex.SBConV1
             colorAnimation27.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 5)));
             ColorAnimation colorAnimation28 = new ColorAnimation(Ctemp3, Ctemp4, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation28.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 6)));
-            storyboard4.RepeatBehavior = RepeatBehavior.Forever;
-            storyboard4.Children.Add(colorAnimation22);
-            storyboard4.Children.Add(colorAnimation23);
-            storyboard4.Children.Add(colorAnimation24);
-            storyboard4.Children.Add(colorAnimation25);
-            storyboard4.Children.Add(colorAnimation26);
-            storyboard4.Children.Add(colorAnimation27);
-            storyboard4.Children.Add(colorAnimation28);
+            band3Storyboard.RepeatBehavior = RepeatBehavior.Forever;
+            band3Storyboard.Children.Add(colorAnimation22);
+            band3Storyboard.Children.Add(colorAnimation23);
+            band3Storyboard.Children.Add(colorAnimation24);
+            band3Storyboard.Children.Add(colorAnimation25);
+            band3Storyboard.Children.Add(colorAnimation26);
+            band3Storyboard.Children.Add(colorAnimation27);
+            band3Storyboard.Children.Add(colorAnimation28);
             Storyboard.SetTargetName(colorAnimation22, "MyAnimatedBrush3");
             Storyboard.SetTargetProperty(colorAnimation22, new PropertyPath(SolidColorBrush.ColorProperty));
             Storyboard.SetTargetName(colorAnimation23, "MyAnimatedBrush3");
@@ -353,19 +353,19 @@ namespace ZalnoBex.SBConV1
             Storyboard.SetTargetProperty(colorAnimation28, new PropertyPath(SolidColorBrush.ColorProperty));
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value7 in this.AButtonID7Group3)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group3)
                 {
-                    string strValue7 = value7.ToString();
-                    if (!string.IsNullOrEmpty(strValue7))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path13 = (Path)this.FindName("L_" + this.strLangPrefix + strValue7);
-                        if (path13 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path13.Fill = solidColorBrush6;
-                            Path path14 = (Path)this.FindName("C_" + this.strLangPrefix + strValue7);
-                            if (path14 != null)
+                            keyPath.Fill = band3Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path14.Fill = path13.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
@@ -373,32 +373,32 @@ namespace ZalnoBex.SBConV1
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value8 in this.AButtonID7Group2)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group2)
                 {
-                    string strValue8 = value8.ToString();
-                    if (!string.IsNullOrEmpty(strValue8))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path15 = (Path)this.FindName("L_" + this.strLangPrefix + strValue8);
-                        if (path15 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path15.Fill = solidColorBrush6;
-                            Path path16 = (Path)this.FindName("C_" + this.strLangPrefix + strValue8);
-                            if (path16 != null)
+                            keyPath.Fill = band3Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path16.Fill = path15.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
                 }
             }
-            string strPath4 = "MyAnimatedBrush3";
-            if (base.FindName(strPath4) != null)
+            string band3BrushName = "MyAnimatedBrush3";
+            if (base.FindName(band3BrushName) != null)
             {
-                base.UnregisterName(strPath4);
+                base.UnregisterName(band3BrushName);
             }
-            base.RegisterName(strPath4, solidColorBrush6);
+            base.RegisterName(band3BrushName, band3Brush);
             // This band starts four colours back (Ctemp3), so it runs 4 × time behind band 0.
-            SolidColorBrush solidColorBrush8 = new SolidColorBrush();
+            SolidColorBrush band4Brush = new SolidColorBrush();
             ColorAnimation colorAnimation29 = new ColorAnimation(Ctemp3, Ctemp4, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation29.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
             ColorAnimation colorAnimation30 = new ColorAnimation(Ctemp4, Ctemp5, new Duration(TimeSpan.FromMilliseconds(time)));
@@ -413,14 +413,14 @@ namespace ZalnoBex.SBConV1
             colorAnimation34.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 5)));
             ColorAnimation colorAnimation35 = new ColorAnimation(Ctemp2, Ctemp3, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation35.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 6)));
-            storyboard5.RepeatBehavior = RepeatBehavior.Forever;
-            storyboard5.Children.Add(colorAnimation29);
-            storyboard5.Children.Add(colorAnimation30);
-            storyboard5.Children.Add(colorAnimation31);
-            storyboard5.Children.Add(colorAnimation32);
-            storyboard5.Children.Add(colorAnimation33);
-            storyboard5.Children.Add(colorAnimation34);
-            storyboard5.Children.Add(colorAnimation35);
+            band4Storyboard.RepeatBehavior = RepeatBehavior.Forever;
+            band4Storyboard.Children.Add(colorAnimation29);
+            band4Storyboard.Children.Add(colorAnimation30);
+            band4Storyboard.Children.Add(colorAnimation31);
+            band4Storyboard.Children.Add(colorAnimation32);
+            band4Storyboard.Children.Add(colorAnimation33);
+            band4Storyboard.Children.Add(colorAnimation34);
+            band4Storyboard.Children.Add(colorAnimation35);
             Storyboard.SetTargetName(colorAnimation29, "MyAnimatedBrush4");
             Storyboard.SetTargetProperty(colorAnimation29, new PropertyPath(SolidColorBrush.ColorProperty));
             Storyboard.SetTargetName(colorAnimation30, "MyAnimatedBrush4");
@@ -437,19 +437,19 @@ namespace ZalnoBex.SBConV1
             Storyboard.SetTargetProperty(colorAnimation35, new PropertyPath(SolidColorBrush.ColorProperty));
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value9 in this.AButtonID7Group4)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group4)
                 {
-                    string strValue9 = value9.ToString();
-                    if (!string.IsNullOrEmpty(strValue9))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path17 = (Path)this.FindName("L_" + this.strLangPrefix + strValue9);
-                        if (path17 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path17.Fill = solidColorBrush8;
-                            Path path18 = (Path)this.FindName("C_" + this.strLangPrefix + strValue9);
-                            if (path18 != null)
+                            keyPath.Fill = band4Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path18.Fill = path17.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
@@ -457,34 +457,34 @@ namespace ZalnoBex.SBConV1
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value10 in this.AButtonID7Group1)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group1)
                 {
-                    string strValue10 = value10.ToString();
-                    if (!string.IsNullOrEmpty(strValue10))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path19 = (Path)this.FindName("L_" + this.strLangPrefix + strValue10);
-                        if (path19 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path19.Fill = solidColorBrush8;
-                            Path path20 = (Path)this.FindName("C_" + this.strLangPrefix + strValue10);
-                            if (path20 != null)
+                            keyPath.Fill = band4Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path20.Fill = path19.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
                 }
             }
-            string strPath5 = "MyAnimatedBrush4";
-            if (base.FindName(strPath5) != null)
+            string band4BrushName = "MyAnimatedBrush4";
+            if (base.FindName(band4BrushName) != null)
             {
-                base.UnregisterName(strPath5);
+                base.UnregisterName(band4BrushName);
             }
-            base.RegisterName(strPath5, solidColorBrush8);
+            base.RegisterName(band4BrushName, band4Brush);
             // This band starts five colours back (Ctemp2), so it runs 5 × time behind band 0. With
             // time = 200, Ctemp0 arrives here at 1000 ms, the last band to get it before band 0
             // comes round to it again at 1400 ms.
-            SolidColorBrush solidColorBrush10 = new SolidColorBrush();
+            SolidColorBrush band5Brush = new SolidColorBrush();
             ColorAnimation colorAnimation36 = new ColorAnimation(Ctemp2, Ctemp3, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation36.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds(0.0));
             ColorAnimation colorAnimation37 = new ColorAnimation(Ctemp3, Ctemp4, new Duration(TimeSpan.FromMilliseconds(time)));
@@ -499,14 +499,14 @@ namespace ZalnoBex.SBConV1
             colorAnimation41.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 5)));
             ColorAnimation colorAnimation42 = new ColorAnimation(Ctemp1, Ctemp2, new Duration(TimeSpan.FromMilliseconds(time)));
             colorAnimation42.BeginTime = new TimeSpan?(TimeSpan.FromMilliseconds((double)(time * 6)));
-            storyboard6.RepeatBehavior = RepeatBehavior.Forever;
-            storyboard6.Children.Add(colorAnimation36);
-            storyboard6.Children.Add(colorAnimation37);
-            storyboard6.Children.Add(colorAnimation38);
-            storyboard6.Children.Add(colorAnimation39);
-            storyboard6.Children.Add(colorAnimation40);
-            storyboard6.Children.Add(colorAnimation41);
-            storyboard6.Children.Add(colorAnimation42);
+            band5Storyboard.RepeatBehavior = RepeatBehavior.Forever;
+            band5Storyboard.Children.Add(colorAnimation36);
+            band5Storyboard.Children.Add(colorAnimation37);
+            band5Storyboard.Children.Add(colorAnimation38);
+            band5Storyboard.Children.Add(colorAnimation39);
+            band5Storyboard.Children.Add(colorAnimation40);
+            band5Storyboard.Children.Add(colorAnimation41);
+            band5Storyboard.Children.Add(colorAnimation42);
             Storyboard.SetTargetName(colorAnimation36, "MyAnimatedBrush5");
             Storyboard.SetTargetProperty(colorAnimation36, new PropertyPath(SolidColorBrush.ColorProperty));
             Storyboard.SetTargetName(colorAnimation37, "MyAnimatedBrush5");
@@ -523,19 +523,19 @@ namespace ZalnoBex.SBConV1
             Storyboard.SetTargetProperty(colorAnimation42, new PropertyPath(SolidColorBrush.ColorProperty));
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value23 in this.AButtonID7Group5)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group5)
                 {
-                    string strValue23 = value23.ToString();
-                    if (!string.IsNullOrEmpty(strValue23))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path33 = (Path)this.FindName("L_" + this.strLangPrefix + strValue23);
-                        if (path33 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path33.Fill = solidColorBrush10;
-                            Path path34 = (Path)this.FindName("C_" + this.strLangPrefix + strValue23);
-                            if (path34 != null)
+                            keyPath.Fill = band5Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path34.Fill = path33.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
@@ -543,30 +543,30 @@ namespace ZalnoBex.SBConV1
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value24 in this.AButtonID7Group0)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group0)
                 {
-                    string strValue24 = value24.ToString();
-                    if (!string.IsNullOrEmpty(strValue24))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path35 = (Path)this.FindName("L_" + this.strLangPrefix + strValue24);
-                        if (path35 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            path35.Fill = solidColorBrush10;
-                            Path path36 = (Path)this.FindName("C_" + this.strLangPrefix + strValue24);
-                            if (path36 != null)
+                            keyPath.Fill = band5Brush;
+                            Path glyphPath = (Path)this.FindName("C_" + this.strLangPrefix + keyName);
+                            if (glyphPath != null)
                             {
-                                path36.Fill = path35.Fill;
+                                glyphPath.Fill = keyPath.Fill;
                             }
                         }
                     }
                 }
             }
-            string strPath6 = "MyAnimatedBrush5";
-            if (base.FindName(strPath6) != null)
+            string band5BrushName = "MyAnimatedBrush5";
+            if (base.FindName(band5BrushName) != null)
             {
-                base.UnregisterName(strPath6);
+                base.UnregisterName(band5BrushName);
             }
-            base.RegisterName(strPath6, solidColorBrush10);
+            base.RegisterName(band5BrushName, band5Brush);
             // Each band's storyboard is begun once for every L_ key in its group, with that key as
             // the containing object. Every one of those calls drives the same named brush, so all
             // keys of a band show the same colour. Passing true makes the storyboard controllable
@@ -574,15 +574,15 @@ namespace ZalnoBex.SBConV1
             // the brush.
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value11 in this.AButtonID7Group0)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group0)
                 {
-                    string strValue11 = value11.ToString();
-                    if (!string.IsNullOrEmpty(strValue11))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path21 = (Path)this.FindName("L_" + this.strLangPrefix + strValue11);
-                        if (path21 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard.Begin(path21, true);
+                            band0Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
@@ -591,15 +591,15 @@ namespace ZalnoBex.SBConV1
             {
                 // In each direction, the groups walked here follow the same band order used when
                 // the fills were assigned above.
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value12 in this.AButtonID7Group5)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group5)
                 {
-                    string strValue12 = value12.ToString();
-                    if (!string.IsNullOrEmpty(strValue12))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path22 = (Path)this.FindName("L_" + this.strLangPrefix + strValue12);
-                        if (path22 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard.Begin(path22, true);
+                            band0Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
@@ -609,150 +609,150 @@ namespace ZalnoBex.SBConV1
             // it is begun.
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value13 in this.AButtonID7Group1)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group1)
                 {
-                    string strValue13 = value13.ToString();
-                    if (!string.IsNullOrEmpty(strValue13))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path23 = (Path)this.FindName("L_" + this.strLangPrefix + strValue13);
-                        if (path23 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard2.Begin(path23, true);
+                            band1Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value14 in this.AButtonID7Group4)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group4)
                 {
-                    string strValue14 = value14.ToString();
-                    if (!string.IsNullOrEmpty(strValue14))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path24 = (Path)this.FindName("L_" + this.strLangPrefix + strValue14);
-                        if (path24 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard2.Begin(path24, true);
+                            band1Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value15 in this.AButtonID7Group2)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group2)
                 {
-                    string strValue15 = value15.ToString();
-                    if (!string.IsNullOrEmpty(strValue15))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path25 = (Path)this.FindName("L_" + this.strLangPrefix + strValue15);
-                        if (path25 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard3.Begin(path25, true);
+                            band2Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value16 in this.AButtonID7Group3)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group3)
                 {
-                    string strValue16 = value16.ToString();
-                    if (!string.IsNullOrEmpty(strValue16))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path26 = (Path)this.FindName("L_" + this.strLangPrefix + strValue16);
-                        if (path26 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard3.Begin(path26, true);
+                            band2Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value17 in this.AButtonID7Group3)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group3)
                 {
-                    string strValue17 = value17.ToString();
-                    if (!string.IsNullOrEmpty(strValue17))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path27 = (Path)this.FindName("L_" + this.strLangPrefix + strValue17);
-                        if (path27 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard4.Begin(path27, true);
+                            band3Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value18 in this.AButtonID7Group2)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group2)
                 {
-                    string strValue18 = value18.ToString();
-                    if (!string.IsNullOrEmpty(strValue18))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path28 = (Path)this.FindName("L_" + this.strLangPrefix + strValue18);
-                        if (path28 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard4.Begin(path28, true);
+                            band3Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value19 in this.AButtonID7Group4)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group4)
                 {
-                    string strValue19 = value19.ToString();
-                    if (!string.IsNullOrEmpty(strValue19))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path29 = (Path)this.FindName("L_" + this.strLangPrefix + strValue19);
-                        if (path29 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard5.Begin(path29, true);
+                            band4Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value20 in this.AButtonID7Group1)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group1)
                 {
-                    string strValue20 = value20.ToString();
-                    if (!string.IsNullOrEmpty(strValue20))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path30 = (Path)this.FindName("L_" + this.strLangPrefix + strValue20);
-                        if (path30 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard5.Begin(path30, true);
+                            band4Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.UTOD || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.DTOU)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value21 in this.AButtonID7Group5)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group5)
                 {
-                    string strValue21 = value21.ToString();
-                    if (!string.IsNullOrEmpty(strValue21))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path31 = (Path)this.FindName("L_" + this.strLangPrefix + strValue21);
-                        if (path31 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard6.Begin(path31, true);
+                            band5Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
             }
             else if (nDirection == CTHIDRpALibrary.CTLED_PatternDirection.LTOR || nDirection == CTHIDRpALibrary.CTLED_PatternDirection.RTOL)
             {
-                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex value22 in this.AButtonID7Group0)
+                foreach (CTHIDRpALibrary.CTKEYBOARD_LEDIndex ledIndex in this.AButtonID7Group0)
                 {
-                    string strValue22 = value22.ToString();
-                    if (!string.IsNullOrEmpty(strValue22))
+                    string keyName = ledIndex.ToString();
+                    if (!string.IsNullOrEmpty(keyName))
                     {
-                        Path path32 = (Path)this.FindName("L_" + this.strLangPrefix + strValue22);
-                        if (path32 != null)
+                        Path keyPath = (Path)this.FindName("L_" + this.strLangPrefix + keyName);
+                        if (keyPath != null)
                         {
-                            storyboard6.Begin(path32, true);
+                            band5Storyboard.Begin(keyPath, true);
                         }
                     }
                 }
