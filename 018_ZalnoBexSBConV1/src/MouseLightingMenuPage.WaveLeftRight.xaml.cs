@@ -30,17 +30,17 @@ namespace ZalnoBex.SBConV1
             System.Windows.Media.Color Ctemp3, System.Windows.Media.Color Ctemp4, System.Windows.Media.Color Ctemp5, System.Windows.Media.Color Ctemp6, int time, CTHIDRpALibrary.CTLED_PatternDirection nPattern)
         {
             System.Windows.Shapes.Path ElementControl;
-            // Storyboard numbers run one behind brush numbers: storyboard00 is handed myBrush00's
-            // animations, storyboard0 gets myBrush1's, storyboard1 gets myBrush2's, and so on up
-            // to storyboard5 for myBrush6. The Begin loops at the end rely on this pairing, so
+            // Each storyboard is named for the brush whose animations it is handed:
+            // myBrush00Storyboard gets myBrush00's, myBrush1Storyboard gets myBrush1's, and so on
+            // up to myBrush6Storyboard for myBrush6. The Begin loops at the end rely on this pairing, so
             // keep it when renaming.
-            Storyboard storyboard00 = new Storyboard();
-            Storyboard storyboard0 = new Storyboard();
-            Storyboard storyboard1 = new Storyboard();
-            Storyboard storyboard2 = new Storyboard();
-            Storyboard storyboard3 = new Storyboard();
-            Storyboard storyboard4 = new Storyboard();
-            Storyboard storyboard5 = new Storyboard();
+            Storyboard myBrush00Storyboard = new Storyboard();
+            Storyboard myBrush1Storyboard = new Storyboard();
+            Storyboard myBrush2Storyboard = new Storyboard();
+            Storyboard myBrush3Storyboard = new Storyboard();
+            Storyboard myBrush4Storyboard = new Storyboard();
+            Storyboard myBrush5Storyboard = new Storyboard();
+            Storyboard myBrush6Storyboard = new Storyboard();
 
             // Ctemp01 to Ctemp60 are the in-between colours for each neighbouring pair. Ctemp60
             // pairs the last colour with the first, so each cycle ends with a blend back into
@@ -145,7 +145,7 @@ namespace ZalnoBex.SBConV1
             // All seven calls pass exactly 21 animations with the same time. Every brush's list
             // therefore has the same total length, 21 × time. Adding or dropping an animation in
             // one list would change that brush's length relative to the others.
-            WaveRepeatFuntion(storyboard00, ColorAnimation00_0, ColorAnimation01_1, ColorAnimation02_1, ColorAnimation1_0,
+            WaveRepeatFuntion(myBrush00Storyboard, ColorAnimation00_0, ColorAnimation01_1, ColorAnimation02_1, ColorAnimation1_0,
                 ColorAnimation12_1, ColorAnimation23_1, ColorAnimation2_0, ColorAnimation23_2, ColorAnimation34_2,
                 ColorAnimation3_0, ColorAnimation34_3, ColorAnimation45_3, ColorAnimation4_0, ColorAnimation45_4,
                 ColorAnimation56_4, ColorAnimation5_0, ColorAnimation56_5, ColorAnimation60_5, ColorAnimation6_0,
@@ -215,7 +215,7 @@ namespace ZalnoBex.SBConV1
 
             ColorAnimation ColorAnimation70_6 = new ColorAnimation(Ctemp6, Ctemp6, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation71_6 = new ColorAnimation(Ctemp6, Ctemp60, TimeSpan.FromMilliseconds(time));
-            WaveRepeatFuntion(storyboard0, ColorAnimation01_0, ColorAnimation10_1, ColorAnimation11_1, ColorAnimation12_2,
+            WaveRepeatFuntion(myBrush1Storyboard, ColorAnimation01_0, ColorAnimation10_1, ColorAnimation11_1, ColorAnimation12_2,
                 ColorAnimation20_2, ColorAnimation21_2, ColorAnimation22_3, ColorAnimation30_3, ColorAnimation31_3,
                 ColorAnimation32_4, ColorAnimation40_4, ColorAnimation41_4, ColorAnimation42_5, ColorAnimation50_5,
                 ColorAnimation51_5, ColorAnimation52_0, ColorAnimation60_0, ColorAnimation61_0, ColorAnimation62_6,
@@ -283,7 +283,7 @@ namespace ZalnoBex.SBConV1
 
             ColorAnimation ColorAnimation70_7 = new ColorAnimation(Ctemp6, Ctemp6, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation71_7 = new ColorAnimation(Ctemp6, Ctemp60, TimeSpan.FromMilliseconds(time));
-            WaveRepeatFuntion(storyboard1, ColorAnimation71_7, ColorAnimation10_11, ColorAnimation11_11, ColorAnimation12_a,
+            WaveRepeatFuntion(myBrush2Storyboard, ColorAnimation71_7, ColorAnimation10_11, ColorAnimation11_11, ColorAnimation12_a,
                 ColorAnimation13_a, ColorAnimation20_12, ColorAnimation21_12, ColorAnimation22_12, ColorAnimation30_1,
                 ColorAnimation31_b, ColorAnimation32_1, ColorAnimation40_11, ColorAnimation41_1, ColorAnimation42_6,
                 ColorAnimation50_6, ColorAnimation51_6, ColorAnimation52_7, ColorAnimation60_7, ColorAnimation61_7,
@@ -352,7 +352,7 @@ namespace ZalnoBex.SBConV1
             ColorAnimation ColorAnimation50_8 = new ColorAnimation(Ctemp5, Ctemp5, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation51_8 = new ColorAnimation(Ctemp5, Ctemp56, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation52_8 = new ColorAnimation(Ctemp56, Ctemp6, TimeSpan.FromMilliseconds(time));
-            WaveRepeatFuntion(storyboard2, ColorAnimation70_8, ColorAnimation71_8, ColorAnimation00_8, ColorAnimation01_8, ColorAnimation02_8,
+            WaveRepeatFuntion(myBrush3Storyboard, ColorAnimation70_8, ColorAnimation71_8, ColorAnimation00_8, ColorAnimation01_8, ColorAnimation02_8,
                 ColorAnimation03_8, ColorAnimation10_2, ColorAnimation11_2, ColorAnimation12_3, ColorAnimation20_26, ColorAnimation21_3,
                 ColorAnimation22_9, ColorAnimation30_a, ColorAnimation31_a, ColorAnimation32_15, ColorAnimation40_1, ColorAnimation41_5,
                 ColorAnimation42_16, ColorAnimation50_8, ColorAnimation51_8, ColorAnimation52_8, time, myAnimatedBrushName3);
@@ -420,7 +420,7 @@ namespace ZalnoBex.SBConV1
             ColorAnimation ColorAnimation42_t = new ColorAnimation(Ctemp45, Ctemp5, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation60_10 = new ColorAnimation(Ctemp5, Ctemp5, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation61_10 = new ColorAnimation(Ctemp5, Ctemp56, TimeSpan.FromMilliseconds(time));
-            WaveRepeatFuntion(storyboard3, ColorAnimation62_10, ColorAnimation70_10,
+            WaveRepeatFuntion(myBrush4Storyboard, ColorAnimation62_10, ColorAnimation70_10,
                 ColorAnimation71_10, ColorAnimation00_10, ColorAnimation01_10, ColorAnimation02_10, ColorAnimation03_10, ColorAnimation10_3,
                 ColorAnimation11_10, ColorAnimation12_10, ColorAnimation20_27, ColorAnimation21_4, ColorAnimation22_10, ColorAnimation30_11,
                 ColorAnimation31_11, ColorAnimation32_16, ColorAnimation40_12, ColorAnimation41_16, ColorAnimation42_t, ColorAnimation60_10,
@@ -488,7 +488,7 @@ namespace ZalnoBex.SBConV1
             ColorAnimation ColorAnimation41_p = new ColorAnimation(Ctemp4, Ctemp45, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation42_17 = new ColorAnimation(Ctemp45, Ctemp5, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation60_33 = new ColorAnimation(Ctemp5, Ctemp5, TimeSpan.FromMilliseconds(time));
-            WaveRepeatFuntion(storyboard4, ColorAnimation61_21, ColorAnimation62_23, ColorAnimation70_33,
+            WaveRepeatFuntion(myBrush5Storyboard, ColorAnimation61_21, ColorAnimation62_23, ColorAnimation70_33,
                 ColorAnimation71_33, ColorAnimation00_33, ColorAnimation01_33, ColorAnimation02_33, ColorAnimation03_21, ColorAnimation10_23,
                 ColorAnimation11_23, ColorAnimation12_2b, ColorAnimation20_2b, ColorAnimation21_e, ColorAnimation22_2b, ColorAnimation30_2b,
                 ColorAnimation31_2b, ColorAnimation32_17, ColorAnimation40_2b, ColorAnimation41_p, ColorAnimation42_17, ColorAnimation60_33, time,
@@ -557,7 +557,7 @@ namespace ZalnoBex.SBConV1
             ColorAnimation ColorAnimation40_13 = new ColorAnimation(Ctemp4, Ctemp4, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation41_3 = new ColorAnimation(Ctemp4, Ctemp45, TimeSpan.FromMilliseconds(time));
             ColorAnimation ColorAnimation42_3 = new ColorAnimation(Ctemp45, Ctemp5, TimeSpan.FromMilliseconds(time));
-            WaveRepeatFuntion(storyboard5, ColorAnimation60_3b, ColorAnimation61_3b, ColorAnimation62_3b, ColorAnimation70_3b, ColorAnimation71_3b,
+            WaveRepeatFuntion(myBrush6Storyboard, ColorAnimation60_3b, ColorAnimation61_3b, ColorAnimation62_3b, ColorAnimation70_3b, ColorAnimation71_3b,
                 ColorAnimation72_c, ColorAnimation00_c, ColorAnimation01_c, ColorAnimation02_c, ColorAnimation10_43, ColorAnimation11_43,
                 ColorAnimation12_43, ColorAnimation20_5, ColorAnimation21_43, ColorAnimation22_43, ColorAnimation30_3c, ColorAnimation31_3c,
                 ColorAnimation32_3z, ColorAnimation40_13, ColorAnimation41_3, ColorAnimation42_3, time, myAnimatedBrushName6);
@@ -583,7 +583,7 @@ namespace ZalnoBex.SBConV1
                             // stopped later through this same element. The storyboard is begun
                             // once for each element found in the group, so an empty group, or one
                             // with no matching names, never begins it.
-                            storyboard00.Begin(ElementControl, true);
+                            myBrush00Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -598,7 +598,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard5.Begin(ElementControl, true);
+                            myBrush6Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -614,7 +614,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard0.Begin(ElementControl, true);
+                            myBrush1Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -629,7 +629,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard4.Begin(ElementControl, true);
+                            myBrush5Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -645,7 +645,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard1.Begin(ElementControl, true);
+                            myBrush2Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -660,7 +660,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard3.Begin(ElementControl, true);
+                            myBrush4Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -668,7 +668,7 @@ namespace ZalnoBex.SBConV1
 
             if (nPattern == CTHIDRpALibrary.CTLED_PatternDirection.Right)
             {
-                // ButtonIDGroup3 begins storyboard2 for both directions, matching the shared fill
+                // ButtonIDGroup3 begins myBrush3Storyboard for both directions, matching the shared fill
                 // of the middle group.
                 foreach (CTMOUSE_LEDIndex elem in ButtonIDGroup3)
                 {
@@ -678,7 +678,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard2.Begin(ElementControl, true);
+                            myBrush3Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -693,7 +693,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard2.Begin(ElementControl, true);
+                            myBrush3Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -709,7 +709,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard3.Begin(ElementControl, true);
+                            myBrush4Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -724,7 +724,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard1.Begin(ElementControl, true);
+                            myBrush2Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -740,7 +740,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard4.Begin(ElementControl, true);
+                            myBrush5Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -755,7 +755,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard0.Begin(ElementControl, true);
+                            myBrush1Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -771,7 +771,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard5.Begin(ElementControl, true);
+                            myBrush6Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
@@ -786,7 +786,7 @@ namespace ZalnoBex.SBConV1
                         ElementControl = (System.Windows.Shapes.Path)this.FindName(elemstring);
                         if (ElementControl != null)
                         {
-                            storyboard00.Begin(ElementControl, true);
+                            myBrush00Storyboard.Begin(ElementControl, true);
                         }
                     }
                 }
