@@ -563,16 +563,16 @@ namespace ZalnoBex.SBConV1
         private void FillStaticColorForWheel(Color c)
         {
             // The wheel is drawn as two shapes, and both get the colour.
-            Path path = (Path)FindName("B_Wheel1");
-            if (path != null)
+            Path wheel1Path = (Path)FindName("B_Wheel1");
+            if (wheel1Path != null)
             {
-                path.Fill = new SolidColorBrush(c);
+                wheel1Path.Fill = new SolidColorBrush(c);
             }
 
-            Path path2 = (Path)FindName("B_Wheel2");
-            if (path2 != null)
+            Path wheel2Path = (Path)FindName("B_Wheel2");
+            if (wheel2Path != null)
             {
-                path2.Fill = new SolidColorBrush(c);
+                wheel2Path.Fill = new SolidColorBrush(c);
             }
         }
 
@@ -617,13 +617,13 @@ namespace ZalnoBex.SBConV1
         {
             // Each wheel half gets its own named brush and storyboard, so either half can be
             // missing without affecting the other.
-            Path path = (Path)FindName("B_Wheel1");
-            Path path2 = (Path)FindName("B_Wheel2");
+            Path wheel1Path = (Path)FindName("B_Wheel1");
+            Path wheel2Path = (Path)FindName("B_Wheel2");
 
-            if (path != null)
+            if (wheel1Path != null)
             {
                 SolidColorBrush sb = new SolidColorBrush();
-                path.Fill = sb;
+                wheel1Path.Fill = sb;
                 string name = "B_Wheel1_Brush";
                 if (FindName(name) != null)
                 {
@@ -642,13 +642,13 @@ namespace ZalnoBex.SBConV1
                 Storyboard.SetTargetName(colorAnimation, name);
                 Storyboard.SetTargetProperty(colorAnimation, new PropertyPath(SolidColorBrush.ColorProperty));
 
-                storyBoard.Begin(path, true);
+                storyBoard.Begin(wheel1Path, true);
             }
 
-            if (path2 != null)
+            if (wheel2Path != null)
             {
                 SolidColorBrush sb = new SolidColorBrush();
-                path2.Fill = sb;
+                wheel2Path.Fill = sb;
                 string name = "B_Wheel2_Brush";
                 if (FindName(name) != null)
                 {
@@ -667,7 +667,7 @@ namespace ZalnoBex.SBConV1
                 Storyboard.SetTargetName(colorAnimation, name);
                 Storyboard.SetTargetProperty(colorAnimation, new PropertyPath(SolidColorBrush.ColorProperty));
 
-                storyBoard.Begin(path2, true);
+                storyBoard.Begin(wheel2Path, true);
             }
         }
 
