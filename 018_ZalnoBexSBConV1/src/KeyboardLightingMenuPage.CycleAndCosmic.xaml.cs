@@ -115,18 +115,18 @@ namespace ZalnoBex.SBConV1
             {
                 CTKEYBOARD_LEDIndex nButtonId = (CTKEYBOARD_LEDIndex)i;
 
-                Path path = (Path)this.FindName("L_" + strLangPrefix + nButtonId.ToString());
+                Path keyPath = (Path)this.FindName("L_" + strLangPrefix + nButtonId.ToString());
 
-                if (path != null)
+                if (keyPath != null)
                 {
                     // Every key gets the same brush, so the one animated brush colours all keys in
                     // step.
-                    path.Fill = br1;
+                    keyPath.Fill = br1;
 
                     // The matching "C_" path takes the same brush as its "L_" key.
-                    Path path2 = (Path)this.FindName("C_" + strLangPrefix + nButtonId.ToString());
-                    if (path2 != null)
-                        path2.Fill = path.Fill;
+                    Path glyphPath = (Path)this.FindName("C_" + strLangPrefix + nButtonId.ToString());
+                    if (glyphPath != null)
+                        glyphPath.Fill = keyPath.Fill;
                 }
             }
 
@@ -135,11 +135,11 @@ namespace ZalnoBex.SBConV1
             {
                 CTKEYBOARD_LEDIndex nButtonId = (CTKEYBOARD_LEDIndex)i;
 
-                Path path = (Path)this.FindName("L_" + strLangPrefix + nButtonId.ToString());
+                Path keyPath = (Path)this.FindName("L_" + strLangPrefix + nButtonId.ToString());
 
-                if (path != null)
+                if (keyPath != null)
                 {
-                    st.Begin(path, true);
+                    st.Begin(keyPath, true);
                 }
             }
         }
@@ -202,19 +202,19 @@ namespace ZalnoBex.SBConV1
         /// </summary>
         public void SpikeOneKeyOneColorLayer(CTKEYBOARD_LEDIndex nButtonID, Color C, int time)
         {
-            Path path = (Path)this.FindName("L_" + strLangPrefix + nButtonID.ToString());
+            Path keyPath = (Path)this.FindName("L_" + strLangPrefix + nButtonID.ToString());
 
-            if (path != null)
+            if (keyPath != null)
             {
                 SolidColorBrush br1 = new SolidColorBrush();
 
                 // Each flash gets its own new brush, so a flash never recolours keys still using
                 // an earlier brush.
-                path.Fill = br1;
+                keyPath.Fill = br1;
 
-                Path path2 = (Path)this.FindName("C_" + strLangPrefix + nButtonID.ToString());
-                if (path2 != null)
-                    path2.Fill = path.Fill;
+                Path glyphPath = (Path)this.FindName("C_" + strLangPrefix + nButtonID.ToString());
+                if (glyphPath != null)
+                    glyphPath.Fill = keyPath.Fill;
 
                 // The name is per key. A repeat flash on the same key replaces that key's earlier
                 // registration.
@@ -242,7 +242,7 @@ namespace ZalnoBex.SBConV1
                 Storyboard.SetTargetName(sb, bindingName);
                 Storyboard.SetTargetProperty(sb, ppSolidColurBrushProp);
 
-                this.storyBoard_Cosmic.Begin(path, true);
+                this.storyBoard_Cosmic.Begin(keyPath, true);
                 this.storyBoard_Cosmic.Completed -= new EventHandler(storyBoardCosmic_Completed);
                 this.storyBoard_Cosmic.Completed += new EventHandler(storyBoardCosmic_Completed);
             }
