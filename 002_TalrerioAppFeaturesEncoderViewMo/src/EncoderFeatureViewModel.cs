@@ -383,7 +383,7 @@ namespace Talrerio.App.Features.Encoder.ViewModels
         private void InitAudioEnhancementFeature()
         {
             audioEnhancementFeature = DeviceEndpointSelectionService.Instance.GetFeature(
-                device, "AudioEnhancementFeatureId", EDataFlow.eRender) as IToggleFeature;
+                device, "AudioEnhancementFeatureId", EDataFlow.eRender);
         }
 
         private void InitAudioFormatFeature()
