@@ -209,7 +209,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
                 "VoiceActivityDetectionPresetMicrophoneEffectParameterId",
                 null,
                 false);
-            ((IEffectParamFeature)feature).EffectParameterValueChangedHandler += OnEffectParameterValueChanged;
+            feature.EffectParameterValueChangedHandler += OnEffectParameterValueChanged;
         }
 
         public async Task<Event_smartcomms_kit_adv> GetAnalyticsData()
@@ -262,7 +262,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
         {
             if (feature != null)
             {
-                ((IEffectParamFeature)valueFeature).EffectParameterValueChangedHandler -= OnEffectParameterValueChanged;
+                valueFeature.EffectParameterValueChangedHandler -= OnEffectParameterValueChanged;
             }
             // Child controls are disposed only on explicit disposal. The base class is disposed
             // after them.

@@ -130,8 +130,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 			UserManager.Instance.UserSettingsIO.PropertyChanged += OnUserSettingsChanged;
 
 			voiceActivityDetectionFeature =
-				DeviceEndpointSelectionService.Instance.GetFeature(device, "VoiceActivityDetectionFeatureId", EDataFlow.Capture) as
-				IValueToggleFeature;
+				DeviceEndpointSelectionService.Instance.GetFeature(device, "VoiceActivityDetectionFeatureId", EDataFlow.Capture);
 
 			// Mic feature callback
 			if (voiceActivityDetectionFeature != null)
@@ -219,7 +218,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 					.Instance.GetProfileManager(device,
 						Talrerio.Platform.Profiles.SortingAlgorithms.ReversedSortingAlgo
 					);
-			profileManager = _profileManager as ICustomProfileManager<WFHEnvironmentSettings>;
+			profileManager = _profileManager;
 
 			if (profileManager != null)
 			{
