@@ -628,7 +628,7 @@ namespace Talrerio.Platform.Devices.Models
                         // DeviceEndpointName must be non-null here.
                         if (EndpointFormFactor.Equals(EndpointFormFactor.SPDIF) && DataFlow.Equals(EDataFlow.eRender))
                         {
-                            AudioFormat audioFormat = new AudioFormat(channel: (ushort)2, validBitRate: (ushort)16, bitRate: (ushort)16, samplingRate: (uint)48000, subFormat: SpeakerFormatConstants.DDLAC3SPDIF);
+                            AudioFormat audioFormat = new AudioFormat(channel: 2, validBitRate: 16, bitRate: 16, samplingRate: 48000, subFormat: SpeakerFormatConstants.DDLAC3SPDIF);
                             WAVEFORMATEXTENSIBLE wavFormat = SpeakerFormatConstants.CreateWaveFormat(audioFormat);
                             // SubFormat is set on the wave format again after it is built, so the
                             // probe always carries the DDLAC3SPDIF subformat whatever

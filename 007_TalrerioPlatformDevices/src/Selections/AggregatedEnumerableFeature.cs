@@ -51,7 +51,7 @@ namespace Talrerio.Platform.Devices.Selections
 
                 // The cast to uint would wrap a negative index from the feature into a large
                 // value.
-                return feature == null ? (uint)0 : feature.GetIndex();
+                return feature == null ? 0 : feature.GetIndex();
             }
             catch (FeatureCallFailedException ex)
             {

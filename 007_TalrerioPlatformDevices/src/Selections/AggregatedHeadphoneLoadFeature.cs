@@ -32,7 +32,7 @@ namespace Talrerio.Platform.Devices.Selections
         {
             var feature = SelecteDeviceEndpoints[0].GetFeature(
                 "HeadphoneLoadFeatureId") as HeadphoneLoadFeature;
-            return feature == null ? (uint)0 : feature.GetHeadphoneLoad();
+            return feature == null ? 0 : feature.GetHeadphoneLoad();
         }
 
         public void SetHeadphoneLoad(uint idx)

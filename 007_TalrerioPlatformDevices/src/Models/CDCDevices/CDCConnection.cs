@@ -649,7 +649,7 @@ namespace Talrerio.Platform.Devices.Models.CDCDevices
                 // An LED change is stored both as the LEDSTATE button state and as LED id 0, so
                 // echoes on either message are suppressed.
                 SetCallbackState(CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_ButtonState, (uint)CTCDCBUTTON_ID.CTCDCBUTTON_ID_Led, (CTCDCBUTTON_STATE)setLedState.state);
-                SetCallbackState(CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_LedState, (uint)0, setLedState.state);
+                SetCallbackState(CTCDCNOTIFYPROCMSG.CTCDCNOTIFYPROCMSG_LedState, 0, setLedState.state);
             }
 
             var pBufPointer = Marshal.AllocHGlobal(Marshal.SizeOf(cdcParam));
