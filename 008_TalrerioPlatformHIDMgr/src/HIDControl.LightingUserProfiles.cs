@@ -353,7 +353,7 @@ namespace Talrerio.Platform.HIDMgr
                     else
                     {
                         Util.PrintDebug("Follow global - " + (i).ToString());
-                        nListLEDKBIndex.Add((CTKEYBOARD_LEDIndex)((int)i));
+                        nListLEDKBIndex.Add((CTKEYBOARD_LEDIndex)i);
                         nListPattern.Add(CTLED_Pattern.CTLED_Pattern_FollowGlobal);
                         nListSpeed.Add(0);
                         nListColor.Add(color);
@@ -556,7 +556,7 @@ namespace Talrerio.Platform.HIDMgr
                         nListColor.Add(color_);
                     }
                     // mouse wheel and logo
-                    else if (dwButtonID == 11 || dwButtonID == ((uint)0x80000000 | 1)) // mouse top led
+                    else if (dwButtonID == 11 || dwButtonID == (0x80000000 | 1)) // mouse top led
                     {
                         if (AnLEDPreset.GlobalPattern == false
                             || nLedPattern != CTHIDRpALibrary.CTLED_Pattern.CTLED_Pattern_Breathing)
@@ -575,7 +575,7 @@ namespace Talrerio.Platform.HIDMgr
                             nListColor.Add(color_);
                         }
                     }
-                    else if (dwButtonID == 12 || dwButtonID == ((uint)0x80000000 | 2)) // mouse logo led
+                    else if (dwButtonID == 12 || dwButtonID == (0x80000000 | 2)) // mouse logo led
                     {
                         CTLED_Pattern nLEDPattern_ = (CTLED_Pattern)AnLEDPreset.individualKeyInfo[i].Pattern;
                         uint dwSpeed_ = AnLEDPreset.individualKeyInfo[i].Speed;

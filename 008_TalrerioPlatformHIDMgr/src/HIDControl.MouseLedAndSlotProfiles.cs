@@ -616,7 +616,7 @@ namespace Talrerio.Platform.HIDMgr
             Marshal.StructureToPtr(dwTalrerioLedSts, dwTalrerioLedStsBuffer, false);
             // Pattern 0 ends the read before any driver call. The buffer is freed first because
             // nothing else will free it on this path.
-            if ((UInt32)APattern == 0)
+            if (APattern == 0)
             {
                 Marshal.FreeHGlobal(dwTalrerioLedStsBuffer);
                 return false;
@@ -624,7 +624,7 @@ namespace Talrerio.Platform.HIDMgr
 
             m_hResult = HIDCtrl.InitialiseLedColourStructure(dwTalrerioLedStsBuffer,
                                                                paramIndex,
-                                                               (UInt32)paramSlotIndex,
+                                                               paramSlotIndex,
                                                                APattern,
                                                                dwFlags);
             // If initialisation fails, the driver is never queried and the result is forced to
@@ -678,7 +678,7 @@ namespace Talrerio.Platform.HIDMgr
                         {
                             m_hResult = HIDCtrl.RetrieveLedColourFromColourStructure(
                                                 dwTalrerioLedStsBuffer,
-                                                (UInt32)uLEDGroup,
+                                                uLEDGroup,
                                                 j,
                                                 dwPtrStructure,
                                                 dwFlags
@@ -793,7 +793,7 @@ namespace Talrerio.Platform.HIDMgr
 
             m_hResult = HIDCtrl.InitialiseLedColourStructure(dwTalrerioLedStsBuffer,
                                                                paramIndex,
-                                                               (UInt32)paramSlotIndex,
+                                                               paramSlotIndex,
                                                                APattern,
                                                                dwFlags);
             if (m_hResult == HRes.S_OK)
@@ -841,7 +841,7 @@ namespace Talrerio.Platform.HIDMgr
                         {
                             m_hResult = HIDCtrl.RetrieveLedColourFromColourStructure(
                                                 dwTalrerioLedStsBuffer,
-                                                (UInt32)uLEDGroup,
+                                                uLEDGroup,
                                                 j,
                                                 dwPtrStructure,
                                                 dwFlags

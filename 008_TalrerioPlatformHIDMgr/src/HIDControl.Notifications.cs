@@ -329,7 +329,7 @@ namespace Talrerio.Platform.HIDMgr
             // so data is passed as the single handler argument.
             System.Windows.Application.Current.Dispatcher.BeginInvoke(
             System.Windows.Threading.DispatcherPriority.Normal,
-            (Delegate)new funcCTHIDRpANotifyDeviveControlStatusSetTalrerioLedSlotColor(HandleDeviceControlStatusLEDActiveColorNotifyCallback), data);
+            new funcCTHIDRpANotifyDeviveControlStatusSetTalrerioLedSlotColor(HandleDeviceControlStatusLEDActiveColorNotifyCallback), data);
           }
 
           break;
@@ -356,7 +356,7 @@ namespace Talrerio.Platform.HIDMgr
             data = (CTHIDRpALibrary.CTHIDGENERALCONTROL_Data)Marshal.PtrToStructure(lparamCTHIDRpANotifyProcData, typeof(CTHIDRpALibrary.CTHIDGENERALCONTROL_Data));
             System.Windows.Application.Current.Dispatcher.BeginInvoke(
             System.Windows.Threading.DispatcherPriority.Normal,
-            (Delegate)new funcCTHIDRpANotifyGeneralControlStatusSetPerformanceActiveDpiPreset(HandlefuncGeneralControlStatusSetPerformanceActiveDpiPresetNotifyCallback), data);
+            new funcCTHIDRpANotifyGeneralControlStatusSetPerformanceActiveDpiPreset(HandlefuncGeneralControlStatusSetPerformanceActiveDpiPresetNotifyCallback), data);
           }
           break;
         case CTHIDRpALibrary.CTHIDRPANOTIFYPROCMSG.CTHIDRPANOTIFYPROCMSG_DEVICECONTROSTATUS_SETPROFILENAME:
@@ -370,7 +370,7 @@ namespace Talrerio.Platform.HIDMgr
             data = (CTHIDRpALibrary.CTHIDDEVICECONTROL_ProfileName)Marshal.PtrToStructure(lparamCTHIDRpANotifyProcData, typeof(CTHIDRpALibrary.CTHIDDEVICECONTROL_ProfileName));
             System.Windows.Application.Current.Dispatcher.BeginInvoke(
             System.Windows.Threading.DispatcherPriority.Normal,
-            (Delegate)new funcCTHIDRpANotifyDeviveControlStatusSetProfileName(HandleDeviceControlStatusAudioSlotProfileNameNotifyCallback), data);
+            new funcCTHIDRpANotifyDeviveControlStatusSetProfileName(HandleDeviceControlStatusAudioSlotProfileNameNotifyCallback), data);
           }
           break;
       }

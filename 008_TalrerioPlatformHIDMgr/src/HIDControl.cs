@@ -68,8 +68,8 @@ namespace Talrerio.Platform.HIDMgr
         //when the object is instantiated  
         public long GetUniqueID() { return _UniqueID; }
 
-        public uint GetVendorID() { return (uint)nVendorID; }
-        public uint GetProductID() { return (uint)nProductID; }
+        public uint GetVendorID() { return nVendorID; }
+        public uint GetProductID() { return nProductID; }
 
         #region public variables
         public byte GroupAlpha = 0;
@@ -160,7 +160,7 @@ namespace Talrerio.Platform.HIDMgr
         public byte KBGroup0Red7 = 0;
         public byte KBGroup0Green7 = 0xff;
         public byte KBGroup0Blue7 = 0xff;
-        private uint dwFlagForApplySettings = (uint)CTHIDRpALibrary.CTLED_TargetInfo.CTLED_TARGETINFO_GROUP0;
+        private uint dwFlagForApplySettings = CTHIDRpALibrary.CTLED_TargetInfo.CTLED_TARGETINFO_GROUP0;
 
         public uint activeKBTimingBPM;
         /// <summary>
@@ -586,7 +586,7 @@ namespace Talrerio.Platform.HIDMgr
         {
             CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetTalrerioLedPattern GetLEDPatternStruct = new CTHIDRpALibrary.GETDEVICECONTROLPARAM_GetTalrerioLedPattern();
             
-            GetLEDPatternStruct.dwIndexSlotProfile = (uint)ASlotIndex;
+            GetLEDPatternStruct.dwIndexSlotProfile = ASlotIndex;
             
             IntPtr GetLEDPatternTime = Marshal.AllocHGlobal(Marshal.SizeOf(GetLEDPatternStruct));
             // The slot index has to be written into unmanaged memory first, because the library
@@ -630,7 +630,7 @@ namespace Talrerio.Platform.HIDMgr
         {
             CTHIDRpALibrary.SETDEVICECONTROLPARAM_SetTalrerioLedPattern SetLEDPatternStruct = new CTHIDRpALibrary.SETDEVICECONTROLPARAM_SetTalrerioLedPattern();
 
-            SetLEDPatternStruct.dwIndexSlotProfile = (uint)ASlotIndex;
+            SetLEDPatternStruct.dwIndexSlotProfile = ASlotIndex;
             SetLEDPatternStruct.patternLed_ = APattern;
 
             IntPtr SetLEDPatternTime = Marshal.AllocHGlobal(Marshal.SizeOf(SetLEDPatternStruct));
@@ -900,45 +900,45 @@ namespace Talrerio.Platform.HIDMgr
         /// </summary>
         public void Rainbow()
         {
-            GroupAlpha = (byte)0xff;
-            GroupRed = (byte)0xff;
-            GroupGreen = (byte)0x0;
-            GroupBlue = (byte)0x0;
+            GroupAlpha = 0xff;
+            GroupRed = 0xff;
+            GroupGreen = 0x0;
+            GroupBlue = 0x0;
 
-            GroupAlpha1 = (byte)0xff;
-            GroupRed1 = (byte)0xff;
-            GroupGreen1 = (byte)127;
-            GroupBlue1 = (byte)0x0;
+            GroupAlpha1 = 0xff;
+            GroupRed1 = 0xff;
+            GroupGreen1 = 127;
+            GroupBlue1 = 0x0;
 
-            GroupAlpha2 = (byte)0xff;
-            GroupRed2 = (byte)0xff;
-            GroupGreen2 = (byte)0xff;
-            GroupBlue2 = (byte)0x0;
+            GroupAlpha2 = 0xff;
+            GroupRed2 = 0xff;
+            GroupGreen2 = 0xff;
+            GroupBlue2 = 0x0;
 
-            GroupAlpha3 = (byte)0xff;
-            GroupRed3 = (byte)0x0;
-            GroupGreen3 = (byte)0xff;
-            GroupBlue3 = (byte)0x0;
+            GroupAlpha3 = 0xff;
+            GroupRed3 = 0x0;
+            GroupGreen3 = 0xff;
+            GroupBlue3 = 0x0;
 
-            GroupAlpha4 = (byte)0xff;
-            GroupRed4 = (byte)0x0;
-            GroupGreen4 = (byte)0x0;
-            GroupBlue4 = (byte)0xff;
+            GroupAlpha4 = 0xff;
+            GroupRed4 = 0x0;
+            GroupGreen4 = 0x0;
+            GroupBlue4 = 0xff;
 
-            GroupAlpha5 = (byte)0xff;
-            GroupRed5 = (byte)75;
-            GroupGreen5 = (byte)0x0;
-            GroupBlue5 = (byte)130;
+            GroupAlpha5 = 0xff;
+            GroupRed5 = 75;
+            GroupGreen5 = 0x0;
+            GroupBlue5 = 130;
 
-            GroupAlpha6 = (byte)0xff;
-            GroupRed6 = (byte)148;
-            GroupGreen6 = (byte)0x0;
-            GroupBlue6 = (byte)211;
+            GroupAlpha6 = 0xff;
+            GroupRed6 = 148;
+            GroupGreen6 = 0x0;
+            GroupBlue6 = 211;
 
-            GroupAlpha7 = (byte)0xff;
-            GroupRed7 = (byte)0xff;
-            GroupGreen7 = (byte)0xff;
-            GroupBlue7 = (byte)0xff;
+            GroupAlpha7 = 0xff;
+            GroupRed7 = 0xff;
+            GroupGreen7 = 0xff;
+            GroupBlue7 = 0xff;
         }
 
         #endregion

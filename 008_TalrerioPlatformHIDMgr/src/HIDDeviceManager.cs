@@ -243,7 +243,7 @@ namespace Talrerio.Platform.HIDMgr
             // The vendor ID is always 1054. A name not listed below leaves the product ID at 0,
             // and callers then look up or open a device with product ID 0.
             dwVendorID = 1054u;
-            dwProductID = (uint)0;
+            dwProductID = 0;
 
             // Names must match exactly and case-sensitively; "Vanguard" gives 1054/12582,
             // "vanguard" gives 1054/0.
