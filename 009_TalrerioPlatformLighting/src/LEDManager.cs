@@ -241,12 +241,12 @@ namespace Talrerio.Platform.Lighting
 
             for (int i = 0; i < param.dwNumLedGroups; i++)
             {
-                array2D[i, 0] = (uint)(Pattern.ShouldProvideLEDCount(pattern) ? ledsPerCol : 0);
+                array2D[i, 0] = Pattern.ShouldProvideLEDCount(pattern) ? ledsPerCol : 0;
             }
 
             // The last row's count includes the leftovers. Patterns that do not need a count get
             // zero in every row.
-            array2D[param.dwNumLedGroups - 1, 0] = (uint)(Pattern.ShouldProvideLEDCount(pattern) ? (ledsPerCol + extraCol) : 0);
+            array2D[param.dwNumLedGroups - 1, 0] = Pattern.ShouldProvideLEDCount(pattern) ? (ledsPerCol + extraCol) : 0;
 
             arraySize = (int)(param.dwNumLedGroups * param.dwNumColumnsOfLedGroupArray2D);
             countOfBytes = Marshal.SizeOf(typeof(int)) * arraySize;
