@@ -271,7 +271,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
             if ((profile != null)
                 && (!string.IsNullOrEmpty(profile.ProfileMainID)) && ((!string.IsNullOrEmpty(profile.ProfileSubID))))
             {
-                if ((Convert.ToUInt32((profile as AvengerSWProfile).ProfileMainID) == nMainID) && (Convert.ToUInt32((profile as AvengerSWProfile).ProfileSubID) == nSubID))//same profile
+                if ((Convert.ToUInt32(profile.ProfileMainID) == nMainID) && (Convert.ToUInt32(profile.ProfileSubID) == nSubID))//same profile
                     bMatched = true;
             }
             return bMatched;

@@ -160,9 +160,9 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         /// </summary>
         private void GetFWSavedProfileInfo(GETDEVICECONTROLPARAM_GetProfileInfo hidParam, ref FWSavedProfileObject FWSavedProfile)
         {
-            FWSavedProfile.ProfileIndex = (UInt32)hidParam.bIndex;
-            FWSavedProfile.MainIndex = (UInt32)((hidParam.bDefaultCustom1Category7 & 0x7f));
-            FWSavedProfile.SubIndex = (UInt32)((hidParam.bCustomization1Subcategory7));
+            FWSavedProfile.ProfileIndex = hidParam.bIndex;
+            FWSavedProfile.MainIndex = (hidParam.bDefaultCustom1Category7 & 0x7f);
+            FWSavedProfile.SubIndex = (hidParam.bCustomization1Subcategory7);
 
             FWSavedProfile.IsFactoryDefault = (((hidParam.bDefaultCustom1Category7 >> 7) & 0x1) != 0);
             FWSavedProfile.IsAutoSave = (((hidParam.bAutosave1Reserved7 >> 7) & 0x1) != 0);

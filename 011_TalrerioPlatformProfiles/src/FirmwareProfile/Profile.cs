@@ -78,7 +78,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
         {
             ConfigIO _configStorage = new ConfigIO(filePath);
 
-            Profile profile = _configStorage.Load<Profile>() as Profile;
+            Profile profile = _configStorage.Load<Profile>();
 
             if (profile != null)
             {
@@ -271,7 +271,7 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
 
             SpeakerConfig speakerConfig = speakerFeature.GetSpeakerConfig();
             // A missing speaker config is treated as mode value 0.
-            SpeakerMode speakerMode = speakerConfig != null ? speakerConfig.SpeakerMode : ((SpeakerMode)0);
+            SpeakerMode speakerMode = speakerConfig != null ? speakerConfig.SpeakerMode : 0;
             Logger.Debug("speakerMode:" + speakerMode + " lastSpeakerMode:" + lastSpeakerMode);
 
             if (speakerMode == lastSpeakerMode)
