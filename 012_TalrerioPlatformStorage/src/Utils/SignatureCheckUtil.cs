@@ -69,7 +69,7 @@ namespace Talrerio.Platform.Storage.Utils
                 chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
                 chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
 
-                isValid = chain.Build((X509Certificate2)certificate);
+                isValid = chain.Build(certificate);
 
                 if (isValid)
                 {
