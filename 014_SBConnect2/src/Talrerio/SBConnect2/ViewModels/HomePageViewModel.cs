@@ -637,7 +637,7 @@ namespace Talrerio.SBConnect2.ViewModels
             supportedProducts = await ProductConfigService.Instance.GetSupportedProducts();
 
             // Init product package manager
-            updater = (IUpdater) ZalnoBex.UI.Framework.Services.Products.ProductPackageManager.Instance;
+            updater = ZalnoBex.UI.Framework.Services.Products.ProductPackageManager.Instance;
 
             // Save discovered devices into a list, so we can add devices into discoveredDevices in improper order
             discoveredDevices = new List<Device>(deviceManager.DiscoveredDevices);
