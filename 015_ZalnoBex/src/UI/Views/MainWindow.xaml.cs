@@ -68,12 +68,12 @@ namespace ZalnoBex.UI.Views
                             if (nCurrentIconType == 1)
                             {
                                 NotifyIcon.IconSource =
-                                    (ImageSource)GetResourceImageBrush("ImageAppIconMacroOn");
+                                    GetResourceImageBrush("ImageAppIconMacroOn");
                             }
                             else if (nCurrentIconType == 0)
                             {
                                 NotifyIcon.IconSource =
-                                    (ImageSource)GetResourceImageBrush("ImageAppIcon");
+                                    GetResourceImageBrush("ImageAppIcon");
                             }
                         }
                     }
