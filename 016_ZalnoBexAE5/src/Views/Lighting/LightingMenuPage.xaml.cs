@@ -141,7 +141,7 @@ namespace ZalnoBex.AE5.Views.Lighting
                             hidCtrl_External.SetKeyboardProfileIDs(nMainID, nSubID);
                         }
 
-                        listBoxSW.SelectedIndex = (int)i;
+                        listBoxSW.SelectedIndex = i;
                         bFound = true;
                         setProfile = true;
 
@@ -178,7 +178,7 @@ namespace ZalnoBex.AE5.Views.Lighting
                     }
                     if (nIDTmp == nMainID_1 && nSubIDTmp == nSubID_1)
                     {
-                        listBoxSW.SelectedIndex = (int)i;
+                        listBoxSW.SelectedIndex = i;
                         bFound_1 = true;
 
                         if (i >= listLEDProfiles.Count)
