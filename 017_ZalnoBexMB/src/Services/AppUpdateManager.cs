@@ -112,7 +112,7 @@ namespace ZalnoBex.MB.Services
 
         public DateTime GetLastCheckApplicationUpdateDate()
         {
-            long binDate = RegistryKeyUtility.GetCurrentUserRegistryKey("", "LastCheckApplicationUpdate", this.SoftwareName, (long)(0));
+            long binDate = RegistryKeyUtility.GetCurrentUserRegistryKey("", "LastCheckApplicationUpdate", this.SoftwareName, 0);
             try
             {
                 return DateTime.FromBinary(binDate);

@@ -256,7 +256,7 @@ namespace ZalnoBex.MB.ViewModels
         /// </summary>
         protected int CalculatePercentage(double value)
         {
-            return (int)(((float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * (value - realMinimum)) + 0.5);
+            return (int)(((Maximum - Minimum) / (float)(realMaximum - realMinimum) * (value - realMinimum)) + 0.5);
         }
 
         
@@ -266,7 +266,7 @@ namespace ZalnoBex.MB.ViewModels
         /// </summary>
         private float CalculateValue(int percent)
         {
-            return (float)(realMaximum - realMinimum) / (float)(Maximum - Minimum) * percent + realMinimum;
+            return (float)(realMaximum - realMinimum) / (Maximum - Minimum) * percent + realMinimum;
         }
 
         /// <summary>

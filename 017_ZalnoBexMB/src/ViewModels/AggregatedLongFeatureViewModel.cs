@@ -39,8 +39,8 @@ namespace ZalnoBex.MB.ViewModels
                 realMinimum = effectCrossDeviceRangeConfig.Min;
                 // Converts one device granularity unit into percent. Example: range 0..200 with
                 // Granularity 1 gives 100/200*1 = 0.5.
-                step = (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * effectCrossDeviceRangeConfig.Granularity;
-                effectValue = (int)Math.Round(CalculatePercentage((long)this.toggleableFeature.GetValue<long>(this.effectId)));
+                step = (Maximum - Minimum) / (float)(realMaximum - realMinimum) * effectCrossDeviceRangeConfig.Granularity;
+                effectValue = (int)Math.Round(CalculatePercentage(this.toggleableFeature.GetValue<long>(this.effectId)));
                 this.toggleableFeature.EffectParameterValueChangedHanlder += OnEffectValueChanged;
 
                 EffectValueCommand = new RelayCommand(EffectValueAction);
@@ -52,16 +52,16 @@ namespace ZalnoBex.MB.ViewModels
             EffectParameterRangeConfig<long> effectCrossDeviceRangeConfig = this.toggleableFeature.GetRangeConfig<long>(this.effectId);
             realMaximum = effectCrossDeviceRangeConfig.Max;
             realMinimum = effectCrossDeviceRangeConfig.Min;
-            Step = (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * effectCrossDeviceRangeConfig.Granularity;
+            Step = (Maximum - Minimum) / (float)(realMaximum - realMinimum) * effectCrossDeviceRangeConfig.Granularity;
 
-            Value = (int)Math.Round(CalculatePercentage((long)this.toggleableFeature.GetValue<long>(this.effectId)));
+            Value = (int)Math.Round(CalculatePercentage(this.toggleableFeature.GetValue<long>(this.effectId)));
         }
 
         protected float CalculatePercentage(long value)
         {
             // No rounding is applied here; callers round to the nearest percent. Example: range
             // 0..200 and value 101 give 50.5, which becomes 50 (to even).
-            return (float)(Maximum - Minimum) / (float)(realMaximum - realMinimum) * (value - realMinimum);
+            return (Maximum - Minimum) / (float)(realMaximum - realMinimum) * (value - realMinimum);
         }
 
         private long CalculateValue(int percent)
@@ -83,7 +83,7 @@ namespace ZalnoBex.MB.ViewModels
                 {
                     return;
                 }
-                this.toggleableFeature.SetValue((long)CalculateValue(Value), this.effectId);
+                this.toggleableFeature.SetValue(CalculateValue(Value), this.effectId);
             }
         }
     }
