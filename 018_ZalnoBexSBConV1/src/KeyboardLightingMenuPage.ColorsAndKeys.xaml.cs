@@ -433,7 +433,7 @@ namespace ZalnoBex.SBConV1
             else if (SelectedButtonIDList.Count == 1)
             {
                 // One key selected: its colour and pattern are read from the device.
-                CTKEYBOARD_LEDIndex nButtonID = (CTKEYBOARD_LEDIndex)SelectedButtonIDList[0];
+                CTKEYBOARD_LEDIndex nButtonID = SelectedButtonIDList[0];
 
                 List<CTKEYBOARD_LEDIndex> lstButtonID = new List<CTKEYBOARD_LEDIndex>();
                 lstButtonID.Add(nButtonID);

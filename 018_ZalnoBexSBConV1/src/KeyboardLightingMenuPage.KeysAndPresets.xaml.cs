@@ -273,7 +273,7 @@ namespace ZalnoBex.SBConV1
                 CTHIDRpALibrary.CTKEYBOARD_LEDIndex.CT_LED_KEYBOARD_INVALID,
                 CTHIDRpALibrary.CTLED_Pattern.ECT_LED_PATTERN_SOLID,
                 colourTemp,
-                (uint)0);
+                0);
         }
 
         private void SimulateGlobalPatternOnUI()
@@ -1073,7 +1073,7 @@ namespace ZalnoBex.SBConV1
  
             if (!bFoundSubID)
             {
-                nSubID = (uint)256;
+                nSubID = 256;
             }
                 
             return nSubID;

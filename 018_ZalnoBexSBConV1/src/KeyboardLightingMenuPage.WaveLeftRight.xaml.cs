@@ -35,7 +35,7 @@ namespace ZalnoBex.SBConV1
             System.Windows.Duration duration;
             // time is the length of every single step in milliseconds. A negative value makes the
             // Duration constructor throw, and zero gives instant steps.
-            duration = new System.Windows.Duration(System.TimeSpan.FromMilliseconds((double)time));
+            duration = new System.Windows.Duration(System.TimeSpan.FromMilliseconds(time));
             System.Windows.Shapes.Path path;
             string AnimatedBrushTagVar;
             // Column order from one end of the keyboard to the other. Its length of 21 must match

@@ -584,7 +584,7 @@ namespace ZalnoBex.SBConV1
               {
                 bCurrentProfileMatched = true;
               }
-              else if ((ledPresetInfo.ColorLayers == 1) && (ledPresetInfo.ColorGroups == (uint)this.NumColorGroup))
+              else if ((ledPresetInfo.ColorLayers == 1) && (ledPresetInfo.ColorGroups == NumColorGroup))
               {
                 // This single-pass loop is a breakable block. Any colour mismatch breaks out
                 // before bCurrentProfileMatched is set, so the preset stays unmatched and is
@@ -1306,7 +1306,7 @@ namespace ZalnoBex.SBConV1
       if ((activePatternindexForPersonal != ActivePatternIndex.Aurora)
         && (activePatternindexForPersonal != ActivePatternIndex.ColourCycle))                //   colorpicker 
       {
-        info.ColorLayers = (uint)1;
+        info.ColorLayers = 1;
         info.ColorGroups = NumColorGroup;
         info.LEDColors[0, 0].A = hidCtrl.GroupAlpha;
         info.LEDColors[0, 0].R = hidCtrl.GroupRed;
@@ -1418,7 +1418,7 @@ namespace ZalnoBex.SBConV1
       if ((activePatternindexForPersonal != ActivePatternIndex.Aurora)
         && (activePatternindexForPersonal != ActivePatternIndex.ColourCycle))                //   colorpicker 
       {
-        info.ColorLayers = (uint)1;
+        info.ColorLayers = 1;
         info.ColorGroups = NumColorGroup;
         info.LEDColors[0, 0].A = hidCtrl.GroupAlpha;
         info.LEDColors[0, 0].R = hidCtrl.GroupRed;
@@ -1631,7 +1631,7 @@ namespace ZalnoBex.SBConV1
         if ((activePatternindexForPersonal != ActivePatternIndex.Aurora)
           && (activePatternindexForPersonal != ActivePatternIndex.ColourCycle))                //   colorpicker 
         {
-          info.ColorLayers = (uint)1;
+          info.ColorLayers = 1;
           info.ColorGroups = NumColorGroup;
           info.LEDColors[0, 0].A = hidCtrl.GroupAlpha;
           info.LEDColors[0, 0].R = hidCtrl.GroupRed;
@@ -1735,7 +1735,7 @@ namespace ZalnoBex.SBConV1
         if ((activePatternindexForPersonal != ActivePatternIndex.Aurora)
           && (activePatternindexForPersonal != ActivePatternIndex.ColourCycle))                //   colorpicker 
         {
-          info.ColorLayers = (uint)1;
+          info.ColorLayers = 1;
           info.ColorGroups = NumColorGroup;
           info.LEDColors[0, 0].A = hidCtrl.GroupAlpha;
           info.LEDColors[0, 0].R = hidCtrl.GroupRed;
@@ -3333,10 +3333,10 @@ namespace ZalnoBex.SBConV1
           mi2.Click += new System.Windows.RoutedEventHandler(menuItemSaveToSlot1_Click);
           mi3.Click += new System.Windows.RoutedEventHandler(menuItemSaveToSlot2_Click);
           mi4.Click += new System.Windows.RoutedEventHandler(menuItemSaveToSlot3_Click);
-          mi.Style = (Style)MalcolmUtil.GetResourceStyle("OptionComboBoxMenuItemStyle");
-          mi2.Style = (Style)MalcolmUtil.GetResourceStyle("OptionComboBoxMenuItemStyle");
-          mi3.Style = (Style)MalcolmUtil.GetResourceStyle("OptionComboBoxMenuItemStyle");
-          mi4.Style = (Style)MalcolmUtil.GetResourceStyle("OptionComboBoxMenuItemStyle");
+          mi.Style = MalcolmUtil.GetResourceStyle("OptionComboBoxMenuItemStyle");
+          mi2.Style = MalcolmUtil.GetResourceStyle("OptionComboBoxMenuItemStyle");
+          mi3.Style = MalcolmUtil.GetResourceStyle("OptionComboBoxMenuItemStyle");
+          mi4.Style = MalcolmUtil.GetResourceStyle("OptionComboBoxMenuItemStyle");
           if (tak1.GetCount() < 4)
           {
             mi.Header = MalcolmUtil.GetResourceString("resStrSaveToSlot1");

@@ -739,7 +739,7 @@ namespace ZalnoBex.SBConV1
             // the modifiers back from that text.
             if (strHotkeyString.Contains(MalcolmUtil.GetResourceString("resStrKeyCtrl")))
             {
-                dwBitmask |= (uint)1;
+                dwBitmask |= 1;
                 strHotkeyString = strHotkeyString.Replace(MalcolmUtil.GetResourceString("resStrKeyCtrl"), "");
 
 
@@ -747,17 +747,17 @@ namespace ZalnoBex.SBConV1
             if (strHotkeyString.Contains(MalcolmUtil.GetResourceString("resStrKeyShift")))
             {
 				//bitmask is  "Shift" which is bit1 = 0x02 for CTKeyBoard MACRO, Bit0 is CTRL and Bit2 is ALT		   
-                dwBitmask |= (uint)2;
+                dwBitmask |= 2;
                 strHotkeyString = strHotkeyString.Replace(MalcolmUtil.GetResourceString("resStrKeyShift"), "");
             }
             if (strHotkeyString.Contains(MalcolmUtil.GetResourceString("resStrKeyAlt")))
             {
-                dwBitmask |= (uint)4;
+                dwBitmask |= 4;
                 strHotkeyString = strHotkeyString.Replace(MalcolmUtil.GetResourceString("resStrKeyAlt"), "");
             }
             if (strHotkeyString.Contains("Win"))
             {
-                dwBitmask |= (uint)8;
+                dwBitmask |= 8;
                 strHotkeyString = strHotkeyString.Replace("Win", "");
             }
 

@@ -884,7 +884,7 @@ namespace ZalnoBex.SBConV1
             // Mouse inserts use key index 0, the value the trailing-click check in
             // CBMacroStatusEvent also tests. Keyboard inserts start with uint.MaxValue until a key
             // is picked in the editor.
-            UInt32 insertKeyIdx = (eHookType == CTMacroMgr.CTMACROMGRHOOKTYPE.CTMACROMGRHOOKTYPE_MOUSE) ? (uint)0 : uint.MaxValue;
+            UInt32 insertKeyIdx = (eHookType == CTMacroMgr.CTMACROMGRHOOKTYPE.CTMACROMGRHOOKTYPE_MOUSE) ? 0 : uint.MaxValue;
             // Without a constant delay the inserted step gets MIN_REC_DELAY, 1 ms.
             UInt32 insertDelayInMs = (checkbox_InsertDelay.IsChecked.Value) ? uint.Parse(this.textbox_Delay.Text) : MIN_REC_DELAY;
             

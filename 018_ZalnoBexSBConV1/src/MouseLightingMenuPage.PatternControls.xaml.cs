@@ -729,7 +729,7 @@ namespace ZalnoBex.SBConV1
                     df.SoloColor = outColorList[0];
 
                     rtlfillSolo.Fill = new SolidColorBrush(Color.FromArgb(outColorList[0].A, outColorList[0].R, outColorList[0].G, outColorList[0].B));
-                    hidCtrl.FillColorByLayer("ColorLayerSolo", (byte)df.SoloColor.A, (byte)df.SoloColor.R, (byte)df.SoloColor.G, (byte)df.SoloColor.B);
+                    hidCtrl.FillColorByLayer("ColorLayerSolo", df.SoloColor.A, df.SoloColor.R, df.SoloColor.G, df.SoloColor.B);
                 }
 
                 SimulateGlobalPatternOnUI();
@@ -846,7 +846,7 @@ namespace ZalnoBex.SBConV1
                     df.SoloColor = outColorList[0];
 
                     rtlfillSolo.Fill = new SolidColorBrush(Color.FromArgb(outColorList[0].A, outColorList[0].R, outColorList[0].G, outColorList[0].B));
-                    hidCtrl.FillColorByLayer("ColorLayerSolo", (byte)df.SoloColor.A, (byte)df.SoloColor.R, (byte)df.SoloColor.G, (byte)df.SoloColor.B);
+                    hidCtrl.FillColorByLayer("ColorLayerSolo", df.SoloColor.A, df.SoloColor.R, df.SoloColor.G, df.SoloColor.B);
                 }
                 // Only the follow-global value repaints the global pattern and the individual keys
                 // here.

@@ -340,9 +340,9 @@ namespace ZalnoBex.SBConV1
             BlackColour.bRed = 0;
             BlackColour.bGreen = 0;
             BlackColour.bBlue = 0;
-            CBMOUSE_PERKEYINFO((CTMOUSE_LEDIndex)(CTMOUSE_LEDIndex.TOP_ZONE), CTLED_Pattern.CTLED_PATTERN_STATIC, BlackColour, 0);
-            CBMOUSE_PERKEYINFO((CTMOUSE_LEDIndex)(CTMOUSE_LEDIndex.BOTTOM_ZONE), CTLED_Pattern.CTLED_PATTERN_STATIC, BlackColour, 0);
-            CBMOUSE_PERKEYINFO((CTMOUSE_LEDIndex)(CTMOUSE_LEDIndex.LOGO_ZONE), CTLED_Pattern.CTLED_PATTERN_STATIC, BlackColour, 0);
+            CBMOUSE_PERKEYINFO(CTMOUSE_LEDIndex.TOP_ZONE, CTLED_Pattern.CTLED_PATTERN_STATIC, BlackColour, 0);
+            CBMOUSE_PERKEYINFO(CTMOUSE_LEDIndex.BOTTOM_ZONE, CTLED_Pattern.CTLED_PATTERN_STATIC, BlackColour, 0);
+            CBMOUSE_PERKEYINFO(CTMOUSE_LEDIndex.LOGO_ZONE, CTLED_Pattern.CTLED_PATTERN_STATIC, BlackColour, 0);
         }
 
         private void SimulateWaveOnUI()

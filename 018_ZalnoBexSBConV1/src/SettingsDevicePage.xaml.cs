@@ -202,7 +202,7 @@ namespace ZalnoBex.SBConV1
                         // The display text is looked up by prompt ID, and Tag keeps that ID as a
                         // decimal string. For example, ID 3 gives Tag "3", which the selection
                         // handler passes to SetCurrentAudioPrompt.
-                        strAP = (string)Library.Constants.daAudioPrompt[(int)ctAudioPrompts.dwAudioPromptControlArray[i]];
+                        strAP = Library.Constants.daAudioPrompt[(int)ctAudioPrompts.dwAudioPromptControlArray[i]];
                         cmbAudioPrompt.Items.Add(this.CreateAudioPromptComboBoxItem(strAP,
                                                     Convert.ToUInt16(ctAudioPrompts.dwAudioPromptControlArray[i]).ToString()));
                     }

@@ -229,7 +229,7 @@ namespace ZalnoBex.SBConV1
 
             // Inverted: a Windows delay of 0 puts the slider at its maximum, and larger delays
             // move it toward 0.
-            this.csldrRepeatDelay.Value = ((int)KeyboardDelayRange.MAXIMUM - (int)KeyboardDelayRange.MINIMUM) - (int)System.Windows.Forms.SystemInformation.KeyboardDelay;
+            this.csldrRepeatDelay.Value = ((int)KeyboardDelayRange.MAXIMUM - (int)KeyboardDelayRange.MINIMUM) - System.Windows.Forms.SystemInformation.KeyboardDelay;
             this.csldrRepeatDelay.ValueText = "";
 
             this.bUpdateUI = savedState;
@@ -240,7 +240,7 @@ namespace ZalnoBex.SBConV1
             bool savedState = this.bUpdateUI;
             this.bUpdateUI = true;
 
-            this.csldrRepeatRate.Value = (int)System.Windows.Forms.SystemInformation.KeyboardSpeed - (int)KeyboardRepeatRange.MINIMUM;
+            this.csldrRepeatRate.Value = System.Windows.Forms.SystemInformation.KeyboardSpeed - (int)KeyboardRepeatRange.MINIMUM;
             this.csldrRepeatRate.ValueText = "";
 
             this.bUpdateUI = savedState;
@@ -479,7 +479,7 @@ namespace ZalnoBex.SBConV1
                 this.InitTBoxRepeatDelayNRatetest();
             }
             // Adds back the MINIMUM offset removed in UpdateRepeatRate, so slider 0 sends MINIMUM.
-            SetRepeatRate((uint)((UInt32)KeyboardRepeatRange.MINIMUM + Convert.ToUInt32(this.csldrRepeatRate.ValueText)));
+            SetRepeatRate((UInt32)KeyboardRepeatRange.MINIMUM + Convert.ToUInt32(this.csldrRepeatRate.ValueText));
         }
   
         // inform to click

@@ -212,7 +212,7 @@ namespace ZalnoBex.SBConV1.ViewModels
             {
                 // Scales linearly with +0.5 rounding. For the range 1 to 3: (100 / 2) * (3 - 1) +
                 // 0.5 = 100.5, which becomes 100. Any exception leaves 0.
-                percentage = (int)(((float)(Maximum - Minimum)) / (realMaximum - realMinimum) * (value - realMinimum) + 0.5);
+                percentage = (int)((Maximum - Minimum) / (realMaximum - realMinimum) * (value - realMinimum) + 0.5);
             }
             catch { }
             return percentage;

@@ -24,7 +24,7 @@ namespace ZalnoBex.SBConV1.ViewModels
         {
             hidCtrl = AhidCtrl;
             parentViewModel = AParentViewModel;
-            CreatePage((uint)0);
+            CreatePage(0);
         }
 
         public virtual void CreatePage(uint dwSubPageID)
@@ -38,7 +38,7 @@ namespace ZalnoBex.SBConV1.ViewModels
         public virtual void ReloadPage(uint dwSubPageID)
         {
             if (this.Content != null) this.Content = null;
-            CreatePage((uint)0);
+            CreatePage(0);
         }
 
         public virtual void ReloadPage(FEATURE_PAGE_LIST pageID) { }

@@ -117,7 +117,7 @@ namespace ZalnoBex.SBConV1.ViewModels.Voice
             : base(device)
         {
             var selectionService = DeviceEndpointSelectionService.Instance;
-            voiceFxFeature = (AggregatedFeature)selectionService.GetAggregatedFeature(device, "VoiceFxFeatureId", EDataFlow.EDataFlow_capture);
+            voiceFxFeature = selectionService.GetAggregatedFeature(device, "VoiceFxFeatureId", EDataFlow.EDataFlow_capture);
 
             IsPageAvailable = (voiceFxFeature != null);
 
@@ -375,7 +375,7 @@ namespace ZalnoBex.SBConV1.ViewModels.Voice
                     // into this page.
                     voiceFxFeature.FeatureToggledHandler -= OnFeatureToggled;
                 }
-                voiceFxFeature = (AggregatedFeature)selectionService.GetAggregatedFeature(device, "VoiceFxFeatureId", EDataFlow.EDataFlow_capture);
+                voiceFxFeature = selectionService.GetAggregatedFeature(device, "VoiceFxFeatureId", EDataFlow.EDataFlow_capture);
                 GetFeatureStateAndSubscribeToggleEvent();
                 presetService.Feature = voiceFxFeature;
 
