@@ -280,7 +280,7 @@ namespace ZalnoBex.UI.Framework.UserControls
             DependencyProperty.Register("MidModelDistance",
                 typeof(double),
                 typeof(CoverFlow),
-                new FrameworkPropertyMetadata((double)2.5, new PropertyChangedCallback(MidModelDistancePropertyChangedCallback)));
+                new FrameworkPropertyMetadata(2.5, new PropertyChangedCallback(MidModelDistancePropertyChangedCallback)));
 
         private static void MidModelDistancePropertyChangedCallback(DependencyObject sender, DependencyPropertyChangedEventArgs arg)
         {

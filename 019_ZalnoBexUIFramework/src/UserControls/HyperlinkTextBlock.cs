@@ -22,7 +22,7 @@ namespace ZalnoBex.UI.Framework.UserControls
 
         public static readonly DependencyProperty HyperlinkTextProperty =
             DependencyProperty.Register("HyperlinkText", typeof(string), typeof(HyperlinkTextBlock),
-            new FrameworkPropertyMetadata((string)null,
+            new FrameworkPropertyMetadata(null,
                 new PropertyChangedCallback(OnDataChanged)));
         /// <summary>
         /// Static, so the last colour set on any instance applies to links built afterwards in

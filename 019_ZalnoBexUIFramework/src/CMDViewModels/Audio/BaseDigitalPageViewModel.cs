@@ -125,18 +125,18 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
         {
             // Runs the rebuild on the captured dispatcher at DataBind priority. Init and its
             // notifications then happen there, whatever thread raised the event.
-            mainThreadDispatcher.BeginInvoke((Action)(() =>
+            mainThreadDispatcher.BeginInvoke(() =>
             {
                 Init();
                 bool isPageAvailable = SPDIFEndpoint != null;
                 // The visibility event fires only when availability actually flips.
-                if(this.IsPageAvailable != isPageAvailable)
+                if (this.IsPageAvailable != isPageAvailable)
                 {
                     this.IsPageAvailable = isPageAvailable;
                     ProductPageViewModelEventType avaliablityChangedEvent = isPageAvailable ? ProductPageViewModelEventType.Visible : ProductPageViewModelEventType.Invisible;
                     ProductPageViewModelEventOccurred(this, new ProductPageViewModelEvent(avaliablityChangedEvent, "resDigitalTitle"));
                 }
-            }), DispatcherPriority.DataBind);
+            }, DispatcherPriority.DataBind);
         }
 
         protected override void OnUILanguageChanged()

@@ -212,16 +212,16 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
 
         protected override void OnSelectedEndpointsChanged(DeviceEvent deviceEvent)
         {
-            mainThreadDispatcher.BeginInvoke((Action)(() =>
+            mainThreadDispatcher.BeginInvoke(() =>
             {
                 Logger.Debug("FiltersPageViewModel OnSelectedEndpointsChanged start");
-               bool isPageAvailable = false;
+                bool isPageAvailable = false;
                 if (InitFilterFeature())
                 {
                     isPageAvailable = InitializeSetupDACFilter();
                 }
 
-                if(IsPageAvailable != isPageAvailable)
+                if (IsPageAvailable != isPageAvailable)
                 {
                     IsPageAvailable = isPageAvailable;
                     ProductPageViewModelEventType availiblityChangedEvent = isPageAvailable ? ProductPageViewModelEventType.Visible : ProductPageViewModelEventType.Invisible;
@@ -230,7 +230,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
 
                 Logger.Debug("FiltersPageViewModel OnSelectedEndpointsChanged done");
 
-            }), DispatcherPriority.DataBind);
+            }, DispatcherPriority.DataBind);
         }
 
         protected void InitFilterNamesAndImages(string resourceName)

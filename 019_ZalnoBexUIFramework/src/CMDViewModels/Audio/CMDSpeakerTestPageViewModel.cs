@@ -205,7 +205,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Audio
                     spkTestMgr.SetLanguageSpeakerTestFile(language);
                     if (bSingle)
                     {
-                        spkTestMgr.StartSpeakerTest((uint)channelMask);
+                        spkTestMgr.StartSpeakerTest(channelMask);
                     }
                     else
                     {

@@ -163,7 +163,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Login
 
                 // registerProduct is overwritten only after the server accepts the registration,
                 // so a failure leaves it unchanged.
-                bool ret = await ((IProductAccountManagement)TalrerioAccount.Instance).RegisterProduct(tempProduct);
+                bool ret = await TalrerioAccount.Instance.RegisterProduct(tempProduct);
                 if (ret)
                 {
                     registerProduct.Set(tempProduct);

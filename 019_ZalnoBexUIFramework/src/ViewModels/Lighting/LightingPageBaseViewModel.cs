@@ -70,7 +70,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Lighting
             {
                 // Only the first setting of the active profile decides the motion; this is null
                 // when no available motion matches its pattern type.
-                return AvailableMotions.FirstOrDefault(e => e.Type == (Pattern.Type)SelectedProfile.Settings[0].PatternType);
+                return AvailableMotions.FirstOrDefault(e => e.Type == SelectedProfile.Settings[0].PatternType);
             }
         }
 

@@ -134,7 +134,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Login
 
         protected async Task GetRegisteredProducts()
         {
-            var productList = await ((IProductAccountManagement)TalrerioAccount.Instance).GetProducts();
+            var productList = await TalrerioAccount.Instance.GetProducts();
             if (productList != null)
             {
                 registeredProducts = productList;
@@ -321,7 +321,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Login
         protected async Task GetAllProductsFromServer()
         {
             AllProducts = new List<IProduct>();
-            AllProducts = await ((IProductAccountManagement)TalrerioAccount.Instance).GetProductsFromMapping("");
+            AllProducts = await TalrerioAccount.Instance.GetProductsFromMapping("");
         }
 
         private int IsInAllProducts(string pName, string masterProductID)

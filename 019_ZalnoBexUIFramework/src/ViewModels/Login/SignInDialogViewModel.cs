@@ -50,11 +50,11 @@ namespace ZalnoBex.UI.Framework.ViewModels.Login
                 Mouse.OverrideCursor = Cursors.Wait;
                 // The wait cursor is cleared only after the await returns; if UserSignIn throws,
                 // the exception escapes this async void method and the cursor stays set.
-                bool signInStatus = await ((IUserAccountManagement)TalrerioAccount.Instance).UserSignIn(UserEmail, Password);
+                bool signInStatus = await TalrerioAccount.Instance.UserSignIn(UserEmail, Password);
                 
                 if (signInStatus)
                 {
-                    Token = ((IUserAccountManagement)TalrerioAccount.Instance).Token;
+                    Token = TalrerioAccount.Instance.Token;
                     SignedIn();
                 }
                 else

@@ -478,7 +478,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Mixer
             // Find out the monitoring's CTMixerControl first, and then update it.
             for (int i = 0; i < this.MixerCtrlDataList.Count; i++)
             {
-                MixerCtrlData MixerCtrlData = (MixerCtrlData)this.MixerCtrlDataList[i];
+                MixerCtrlData MixerCtrlData = this.MixerCtrlDataList[i];
                 // Endpoint ID alone is not enough, since one endpoint can have several monitoring
                 // controls; the handle picks out the exact one.
                 if ((MixerCtrlData.EndpointID == AEndpointID) && (MixerCtrlData.MonitoringHandle == lparamUserData))
@@ -766,7 +766,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Mixer
         {
             for (int i = 0; i < this.MixerCtrlDataList.Count; i++)
             {
-                MixerCtrlData MixerCtrlData = (MixerCtrlData)this.MixerCtrlDataList[i];
+                MixerCtrlData MixerCtrlData = this.MixerCtrlDataList[i];
                 if ((MixerCtrlData.CtrlDataType == MixerCtrlDataType.MasterVolumeCtrl) && (MixerCtrlData.EndpointID == VolumeProcData.lpcwszAudEndpointID))
                 {
                     // The specific audio endpoint is found, then update the Mixer UI

@@ -217,7 +217,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.Mixer
             {
                 // The fields are written directly rather than through the setters, so reading the
                 // current level and mute never writes them back to the line.
-                volume = (Single)line.GetLevel();
+                volume = line.GetLevel();
 
                 // When mute is hidden the item reports muted whatever the hardware state is.
                 mute = showMute ? line.GetMute() : true;

@@ -276,14 +276,14 @@ namespace ZalnoBex.UI.Framework.ViewModels.SpeakerChannelTest
         /// </summary>
         protected virtual void UpdateWaveImage(int talrerioChannelMask, Visibility visibility)
         {
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 SpeakerTestChannelImageViewModel channelImageViewModel = SpeakerTestChannelImageViewModels.FirstOrDefault((SpeakerTestChannelImageViewModel vm) => vm.TalrerioChannelIndex == talrerioChannelMask && vm.ImageType == SpeakerTestChannelImageViewModel.SpeakerChannelImageType.Wave);
                 if (channelImageViewModel != null)
                 {
                     channelImageViewModel.VisibilityStatus = visibility;
                 }
-            }));
+            });
         }
 
         /// <summary>
@@ -367,11 +367,11 @@ namespace ZalnoBex.UI.Framework.ViewModels.SpeakerChannelTest
             // All Speaker entries are added first and then all Wave entries, one of each per
             // channel. For example, 3 channels give 6 items, with the Wave entries at positions 3
             // to 5.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // Display channel images
                 SpeakerTestChannelImageViewModels.Clear();
-                foreach(int channel in talrerioChannels)
+                foreach (int channel in talrerioChannels)
                 {
                     SpeakerTestChannelImageViewModels.Add(new SpeakerTestChannelImageViewModel(channel, SpeakerTestChannelImageViewModel.SpeakerChannelImageType.Speaker));
                 }
@@ -379,7 +379,7 @@ namespace ZalnoBex.UI.Framework.ViewModels.SpeakerChannelTest
                 {
                     SpeakerTestChannelImageViewModels.Add(new SpeakerTestChannelImageViewModel(channel, SpeakerTestChannelImageViewModel.SpeakerChannelImageType.Wave));
                 }
-            }));
+            });
         }
 
         /// <summary>
