@@ -48,11 +48,11 @@ namespace Talrerio.SBConnect2.G6.ViewModels.AppDeviceSettings
             base(device)
         {
             this.appSettingsPageViewModel = new CMDCloudUpdateSettingsPageViewModel(device, "Sound Blaster Command");
-            ((CMDCloudUpdateSettingsPageViewModel)this.appSettingsPageViewModel).Initialize();
-            ((CMDCloudUpdateSettingsPageViewModel)this.appSettingsPageViewModel).UpdateAvailableHandler += SettingsPageViewModel_UpdateAvailableHandler;
+            appSettingsPageViewModel.Initialize();
+            appSettingsPageViewModel.UpdateAvailableHandler += SettingsPageViewModel_UpdateAvailableHandler;
 
             this.deviceSettingsViewModel = new G6DeviceSettingsPageViewModel(device, device.DeviceName);
-            ((G6DeviceSettingsPageViewModel)this.deviceSettingsViewModel).UpdateAvailableHandler += DeviceSettingsViewModel_UpdateAvailableHandler;
+            deviceSettingsViewModel.UpdateAvailableHandler += DeviceSettingsViewModel_UpdateAvailableHandler;
 
             if (Tabs.Count > 0)
             {

@@ -185,7 +185,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.AppDeviceSettings
                 HIDMonitorControl HIDCon = new HIDMonitorControl(false, false);
                 if (HIDCon != null)
                 {
-                    HIDCon.GetFirmwareVersionStringEx((uint)0x41E, uiSubsyID, ref this.firmwareversion, ref firmwareDeviceName, ref firmwareDeviceSerialNumber);
+                    HIDCon.GetFirmwareVersionStringEx(0x41E, uiSubsyID, ref this.firmwareversion, ref firmwareDeviceName, ref firmwareDeviceSerialNumber);
 
                     HIDCon.Uninitialize();
                     HIDCon = null;

@@ -478,7 +478,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Audio
         private void SetOutputMode()
         {
             // Uses the same encoding GetOutputMode reads: 4 for headphone, 2 for speaker.
-            uint value = isHeadphone ? (uint)4 : (uint)2;
+            uint value = isHeadphone ? 4 : (uint)2;
             outputModeFeature.SetValue(value, "MultiplexOutputParameterId");
         }
         /// <summary>

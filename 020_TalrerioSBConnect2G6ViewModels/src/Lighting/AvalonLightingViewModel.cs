@@ -542,8 +542,8 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
             var color = pColor ?? SelectedColor;
 
             // no updates to device/state required
-            if (motion.Equals(base.Motion?.Type) && color.Equals(((LightingParams)SelectedProfile.Settings[0]).ColorGroups?.FirstOrDefault()?.ColorLayers?.FirstOrDefault()?.Color)
-                && speed.Equals(((LightingParams)SelectedProfile.Settings[0]).Speed))
+            if (motion.Equals(base.Motion?.Type) && color.Equals(SelectedProfile.Settings[0].ColorGroups?.FirstOrDefault()?.ColorLayers?.FirstOrDefault()?.Color)
+                && speed.Equals(SelectedProfile.Settings[0].Speed))
                 return;
 
             var builder = new LightingCommand.Builder().Pattern(motion);
@@ -563,7 +563,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
                     builder.Color(colorGroups);
 
                     if (profile != null)
-                        ((LightingParams)profile.Settings[0]).ColorGroups = colorGroups;
+                        profile.Settings[0].ColorGroups = colorGroups;
                 }
             }
 
@@ -571,7 +571,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
             {
                 builder.Speed((uint)speed);
                 if (profile != null)
-                    ((LightingParams)profile.Settings[0]).Speed = (uint)speed;
+                    profile.Settings[0].Speed = (uint)speed;
             }
 
             var cmd = builder.Build();
@@ -580,7 +580,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
             if (profile != null)
             {
                 profile.Settings[0].GlobalPattern = pattern.GlobalPatternMode;
-                ((LightingParams)profile.Settings[0]).Pattern = pattern.PatternLED;
+                profile.Settings[0].Pattern = pattern.PatternLED;
 
                 profileManager.UpdateProfile(profile);
             }
@@ -624,7 +624,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
         protected override void NotifyControls() {
             this.RaisePropertyChanged(() => this.Motion);
 
-            speed = (int)((LightingParams)SelectedProfile.Settings[0]).Speed;
+            speed = (int)SelectedProfile.Settings[0].Speed;
             // Writes the field rather than the property so that isSpeedChanged is not set. The
             // profile's own speed must not look like a user change and be sent back to the device.
             _AvaLonSpeed = ConvertUnitToEnumCurrentSpeed((uint)speed);
@@ -634,13 +634,13 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Lighting {
             isSpeedChanged = false;
             RaisePropertyChanged(() => this.Speed);
 
-            var colors = ((LightingParams)SelectedProfile.Settings[0]).ColorGroups?.FirstOrDefault()?.ColorLayers?.Select(layer => layer.Color)?.ToList();
+            var colors = SelectedProfile.Settings[0].ColorGroups?.FirstOrDefault()?.ColorLayers?.Select(layer => layer.Color)?.ToList();
             if (colors != null) {
                 this.SelectedColors = new ObservableCollection<Color>(colors);
                 RaisePropertyChanged(() => this.SelectedColors);
             }
             // A profile without colour layers falls back to the logo colour resource.
-            this.SelectedColor = ((LightingParams)SelectedProfile.Settings[0]).ColorGroups?.FirstOrDefault()?.ColorLayers?.FirstOrDefault()?.Color ?? Utility.GetResource("resTalrerioLogoColor", Colors.Red);
+            this.SelectedColor = SelectedProfile.Settings[0].ColorGroups?.FirstOrDefault()?.ColorLayers?.FirstOrDefault()?.Color ?? Utility.GetResource("resTalrerioLogoColor", Colors.Red);
             this.RaisePropertyChanged(() => this.SelectedColor);
             
             // The guards below match EffectValueAction: with no sections, or none selected, only

@@ -143,7 +143,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.SBX
 
         protected override void InitAEPageViewModel()
         {
-            AcousticEnginePageViewModel = (BaseAcousticEnginePageViewModel)new G6AcousticEnginePageViewModel(device);
+            AcousticEnginePageViewModel = new G6AcousticEnginePageViewModel(device);
         }
     }
 }

@@ -111,7 +111,7 @@ namespace Talrerio.SBConnect2.G6.ViewModels.Voice
                 {
                     // Leaving the microphone tab stops any running voice test before the selection
                     // changes.
-                    if (this.selectedTab?.Content is G6MicrophonePageViewModel) ((ZalnoBex.UI.Framework.CMDViewModels.Voice.BaseMicrophonePageViewModel)( (G6MicrophonePageViewModel)selectedTab.Content)).IsVoiceTesting = false;
+                    if (this.selectedTab?.Content is G6MicrophonePageViewModel) ((G6MicrophonePageViewModel)selectedTab.Content).IsVoiceTesting = false;
                     selectedTab = value;
                     RaisePropertyChanged(() => SelectedTab);
                 }
