@@ -199,7 +199,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // logical 5.1 DTS config plus the real physical mask. The full-range mask is then
             // computed for 5.1 DTS, not for the physical mask.
             if (additionalConfigs.Exists(s => s.SpeakerChannelMask == config.SpeakerChannelMask) ||
-                (config.SpeakerChannelMask == (uint)SpeakerConfigConstants.SpeakerConfig51ChannelMask && !isDirect))
+                (config.SpeakerChannelMask == SpeakerConfigConstants.SpeakerConfig51ChannelMask && !isDirect))
             {
                 aggregatedSpeakerConfigFeature.SetSpeakerConfig(new SpeakerConfig(SpeakerMode.Speaker, SpeakerConfigConstants.SpeakerConfig51ChannelMask));
                 aggregatedSpeakerConfigFeature.SetPhysicalSpeakerConfig(config.SpeakerChannelMask);
@@ -249,7 +249,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // This checks the mask the user chose rather than config's mask, so a choice missing
             // from the headphone list still reaches this branch.
             if (additionalConfigs.Exists(s => s.SpeakerChannelMask == channelMask) ||
-                (channelMask == (uint)SpeakerConfigConstants.SpeakerConfig51ChannelMask && !isDirect))
+                (channelMask == SpeakerConfigConstants.SpeakerConfig51ChannelMask && !isDirect))
             {
                 aggregatedSpeakerConfigFeature.SetSpeakerConfig(new SpeakerConfig(SpeakerMode.Headphone, SpeakerConfigConstants.SpeakerConfig51ChannelMask));
                 aggregatedSpeakerConfigFeature.SetPhysicalSpeakerConfig(channelMask);

@@ -266,7 +266,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             }
 
             this.featureEq = Feature.CreateInstance(GraphicEqFeatureAggregate, this.DeviceName, Feature.InitLastState(GraphicEqFeatureAggregate, DeviceName, "GraphicEqFeatureId"));
-            this.featureSXFi = Feature.CreateInstance(SxfiFeatureAggregate as IAggregatedFeature, device.DeviceName, Feature.InitLastState(SxfiFeatureAggregate as IAggregatedFeature, DeviceName, "SuperXFiFeatureId"));
+            this.featureSXFi = Feature.CreateInstance(SxfiFeatureAggregate, device.DeviceName, Feature.InitLastState(SxfiFeatureAggregate, DeviceName, "SuperXFiFeatureId"));
             this.featureSBX = Feature.CreateInstance(SBXFeatureAggregate, this.DeviceName, Feature.InitLastState(SBXFeatureAggregate, DeviceName, "MasterOnOffFeatureId"));
             this.featureDirect = Feature.CreateInstance(directFeatureAggregate, this.DeviceName, Feature.InitLastState(directFeatureAggregate, DeviceName, "StereoDirectFeatureId"));
             this.featureScout = Feature.CreateInstance(ScoutFeatureAggregate, this.DeviceName, Feature.InitLastState(ScoutFeatureAggregate, DeviceName, "ScoutFeatureId"));
@@ -367,7 +367,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels
             // state.
             SXFiReactionSets.AddIfNotNull(FeatureReactionSet.CreateInstance(featureEq, SXFiOffReaction, SXFiOffReaction));
 
-            this.sxfiFeature = FeatureWithReaction.CreateInstance(SxfiFeatureAggregate as IAggregatedFeature, SXFiReactionSets);
+            this.sxfiFeature = FeatureWithReaction.CreateInstance(SxfiFeatureAggregate, SXFiReactionSets);
 
             // The order here is the order the mutual exclusive view model receives.
             // SyncMutualExclusiveFeatureStates finds Super X-Fi by its index in that list.

@@ -453,8 +453,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
         /// </summary>
         protected override async void OnUILanguageChanged()
         {
-            await ((ComponentVersionHistoryService)ComponentVersionHistoryServicePool.Instance.GetFirmwareVersionHistoryService(device)).CheckAndRetrieveVersionHistoryAsync(true);
-            await ((ComponentVersionHistoryService)ComponentVersionHistoryServicePool.Instance.GetDriverVersionHistoryService(device)).CheckAndRetrieveVersionHistoryAsync(true);
+            await ComponentVersionHistoryServicePool.Instance.GetFirmwareVersionHistoryService(device).CheckAndRetrieveVersionHistoryAsync(true);
+            await ComponentVersionHistoryServicePool.Instance.GetDriverVersionHistoryService(device).CheckAndRetrieveVersionHistoryAsync(true);
             RaisePropertyChanged(() => this.UACOptions);
             RaisePropertyChanged(() => this.SelectedUAC);
         }

@@ -134,7 +134,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Login
 			{
 				// For a signed-in user, the display name is "First Last", taken from the cloud
 				// account.
-				userName = ((Platform.Cloud.IUserAccountManagement)Platform.Cloud.TalrerioAccount.Instance).User.FirstName + " " + ((Platform.Cloud.IUserAccountManagement)Platform.Cloud.TalrerioAccount.Instance).User.LastName;
+				userName = Platform.Cloud.TalrerioAccount.Instance.User.FirstName + " " + Platform.Cloud.TalrerioAccount.Instance.User.LastName;
 			}
 			else
 			{

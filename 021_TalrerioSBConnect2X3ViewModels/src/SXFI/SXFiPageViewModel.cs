@@ -65,7 +65,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SXFI
 
             // The old handler is removed before the lookup, so calling this again leaves only one
             // subscription.
-            aggregatedStereoDirectFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "StereoDirectFeatureId", EDataFlow.Out) as AggregatedFeature;
+            aggregatedStereoDirectFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "StereoDirectFeatureId", EDataFlow.Out);
 
             if (aggregatedStereoDirectFeature != null)
             {
@@ -81,7 +81,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.SXFI
                 outputTargetFeature.EffectParameterValueChangedHanlder -= OnOutputTargetChanged;
             }
 
-            outputTargetFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "MultiplexOutputFeatureId", EDataFlow.Out) as AggregatedFeature;
+            outputTargetFeature = DeviceEndpointSelectionService.Instance.GetAggregatedFeature(device, "MultiplexOutputFeatureId", EDataFlow.Out);
 
             if (outputTargetFeature != null)
             {
