@@ -162,7 +162,7 @@ namespace Talrerio.SuperXFi.CloudSDK.CloudServices
 			{
 				// Everything in this block only writes trace output. The exception decision starts
 				// after it.
-				string RequestResource = (string)response.Request.Resource;
+				string RequestResource = response.Request.Resource;
 				string sAmznRequestId = "";
 				// FirstOrDefault returns null when the header is absent, so .Value throws. The
 				// catch leaves the field as "" in that case.
