@@ -61,7 +61,7 @@ namespace Talrerio.VADMonitor.MicDetect {
         /// </summary>
         public void Open()
         {
-            DeviceEnumerator = (IMMDeviceEnumerator)new MMDeviceEnumerator();
+            DeviceEnumerator = new MMDeviceEnumerator();
             DeviceEnumerator.RegisterEndpointNotificationCallback(this);
         }
 
