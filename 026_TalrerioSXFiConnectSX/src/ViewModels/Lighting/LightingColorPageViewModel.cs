@@ -276,7 +276,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Lighting
             UserManager.Instance.UserSettingsIO.SetLightingEnabled(device.DeviceName, turnedOn);
             IsLightingEnabled = turnedOn;
 
-            (OnLightingValueChanged as OnLightingValueChanged)?.Invoke(turnedOn);
+            OnLightingValueChanged?.Invoke(turnedOn);
         }
 
         private void SetColor(Color color)

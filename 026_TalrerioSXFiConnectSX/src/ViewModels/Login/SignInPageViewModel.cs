@@ -374,7 +374,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
         {
             try
             {
-                string authResult = await FacebookLoginHelper.AuthenticateAsync(new FacebookClient().GetLoginUrl((object)new
+                string authResult = await FacebookLoginHelper.AuthenticateAsync(new FacebookClient().GetLoginUrl(new
                 {
                     client_id = "YOUR_FACEBOOK_APP_ID",
                     redirect_uri = "https://www.facebook.com/connect/login_success.html",
@@ -426,7 +426,7 @@ namespace Talrerio.SXFiConnect.SX.ViewModels.Login
                 // If the user cancels the Facebook sign-up, the session is logged out through the
                 // same embedded dialog. The logout URL carries the token and a "next" page to land
                 // on.
-                Uri logoutUrl = new FacebookClient().GetLogoutUrl((object)parameters);
+                Uri logoutUrl = new FacebookClient().GetLogoutUrl(parameters);
                 FacebookLoginHelper.InitDialog(this.loginPage);
                 await FacebookLoginHelper.AuthenticateAsync(logoutUrl, Utility.GetLocalizedValue<string>("resLogin"));
             }
