@@ -212,10 +212,10 @@ namespace Talrerio.SXFiConnect.UI.Views
                 {
                     while (eventWaitHandle.WaitOne())
                     {
-                        Current.Dispatcher.BeginInvoke((Action)(() =>
+                        Current.Dispatcher.BeginInvoke(() =>
                         {
                             ((MainWindow)Current.MainWindow).BringToForeground();
-                        }));
+                        });
                     }
                 });
                 waitForProgramActiveThread.IsBackground = true;
