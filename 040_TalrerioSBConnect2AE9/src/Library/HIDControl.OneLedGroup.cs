@@ -176,7 +176,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             {
                 // The loop runs GroupingDataCount times, which is once here. The Int64 cast only
                 // widens the comparison against the uint count.
-                for (int j = 0; j < (Int64)GroupingDataCount; j++)
+                for (int j = 0; j < GroupingDataCount; j++)
                 {
 
                     int[] aTemp = new int[RowColumnArraySizeInt32];
@@ -396,7 +396,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             // This offset must match the one used in the fill and deallocate calls below.
             if (HIDCtrl.AllocateLedV2GroupingPatternAndColour(pPtr + 76, GroupingDataCount, pResult) == HRes.S_OK)
             {
-                for (int j = 0; j < (Int64)GroupingDataCount; j++)
+                for (int j = 0; j < GroupingDataCount; j++)
                 {
 
                     int[] aTemp = new int[RowColumnArraySizeInt32];
@@ -595,7 +595,7 @@ namespace Talrerio.SBConnect2.AE9.Library
             // The offset must be identical across allocate, fill and deallocate.
             if (HIDCtrl.AllocateLedV2GroupingPatternAndColour(pPtr + 76, GroupingDataCount, pResult) == HRes.S_OK)
             {
-                for (int j = 0; j < (Int64)GroupingDataCount; j++)
+                for (int j = 0; j < GroupingDataCount; j++)
                 {
 
                     int[] aTemp = new int[RowColumnArraySizeInt32];

@@ -2156,7 +2156,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                     // Unknown IDs get feature 0 and the invalid param. LoadFeatureInfo then finds
                     // no such feature unless the context listed feature 0, so Has/Get checks
                     // report false, while Set calls still reach the service and fail there.
-                    aMalcolmID.featureId = (_etFeature)0;
+                    aMalcolmID.featureId = 0;
                     aMalcolmID.paramId.paramIdInvalid = (_etParam)(-1);
                     Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     break;
@@ -2309,7 +2309,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -2470,7 +2470,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -2680,7 +2680,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);                        
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -2785,7 +2785,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -3151,7 +3151,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -3320,7 +3320,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -3553,7 +3553,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -3693,7 +3693,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -3833,7 +3833,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                     
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -3854,7 +3854,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -3924,7 +3924,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -3971,7 +3971,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                     break;
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -4122,7 +4122,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -4164,7 +4164,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -4184,7 +4184,7 @@ namespace Talrerio.SBConnect2.AE9.Library
                     break;
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -4296,7 +4296,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -4317,7 +4317,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -4415,7 +4415,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -4454,7 +4454,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }
@@ -4475,7 +4475,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 
                 default:
                     {
-                        AParamID.featureId = (_etFeature)0;
+                        AParamID.featureId = 0;
                         AParamID.paramId.paramIdInvalid = (_etParam)(-1);
                         Util.PrintDebug("Malcolm Control ID Not Found - " + AID.ToString());
                     }

@@ -394,7 +394,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
 
         private void UpdateUserName(string sUserName, string photoPath)
         {
-            ((HeaderItem)loginMenuItem).Header = sUserName;
+            loginMenuItem.Header = sUserName;
             loginMenuItem.IconPath = photoPath;
         }
 
@@ -403,7 +403,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
             BottomMenuItemViewModels.Add(loginMenuItem);
             loginPage = new LoginPageViewModel(device);
             ((LoginPageViewModel)loginPage).UpdateUserName += UpdateUserName;
-            ((HeaderItem)loginMenuItem).Header = ((LoginPageViewModel)loginPage).GetUserName();
+            loginMenuItem.Header = ((LoginPageViewModel)loginPage).GetUserName();
             menuItemToPageDict[loginMenuItem] = loginPage;
         }
 
@@ -438,7 +438,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                 var loginMenuItemIsCurrent = false;
                 // Compares by key, because the current item may be a different object with the
                 // same key.
-                if (CurrentMenuItemViewModel != null && ((HeaderItem)CurrentMenuItemViewModel).Key == ((HeaderItem)loginMenuItem).Key)
+                if (CurrentMenuItemViewModel != null && CurrentMenuItemViewModel.Key == loginMenuItem.Key)
                 {
                     CurrentMenuItemViewModel = null;
                     loginMenuItemIsCurrent = true;
@@ -453,7 +453,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                 BottomMenuItemViewModels.Insert(index, loginMenuItem);
                 loginPage = new LoginPageViewModel(device);
                 ((LoginPageViewModel)loginPage).UpdateUserName += UpdateUserName;
-                ((HeaderItem)loginMenuItem).Header = ((LoginPageViewModel)loginPage).GetUserName();
+                loginMenuItem.Header = ((LoginPageViewModel)loginPage).GetUserName();
                 menuItemToPageDict[loginMenuItem] = loginPage;
                 if (loginMenuItemIsCurrent)
                 {
@@ -523,7 +523,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
             }
             // Menu collections are changed on the dispatcher of the thread that built this view
             // model, because device events can arrive on other threads.
-            mainThreadDispatcher.BeginInvoke((Action)(() =>
+            mainThreadDispatcher.BeginInvoke(() =>
             {
                 if (!page.IsPageAvailable)
                 {
@@ -544,12 +544,12 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                 }
                 // If the current menu item was removed, falls back to the first SBX entry. Nothing
                 // changes when there is no SBX entry.
-                if (!IsInAnyMenu(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count>0)
+                if (!IsInAnyMenu(CurrentMenuItemViewModel) && SBXMenuItemViewModels.Count > 0)
                 {
                     CurrentMenuItemViewModel = SBXMenuItemViewModels[0];
                     CurrentPage = menuItemToPageDict[CurrentMenuItemViewModel];
                 }
-            }));
+            });
             // Uses the local copy, so it still sees the voice page even if the queued dispatcher
             // work clears the field first.
             page.moreViewModel.ProductPageNavigatingEventHandler += OnPageNavigatingEventHandler;
@@ -559,7 +559,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
         {
             // The whole refresh is queued, so encoderPage is read and replaced only on the
             // dispatcher thread.
-            mainThreadDispatcher.BeginInvoke((Action)(() =>
+            mainThreadDispatcher.BeginInvoke(() =>
             {
                 if (encoderPage != null)
                 {
@@ -590,7 +590,7 @@ namespace Talrerio.SBConnect2.AE9.ViewModels
                     CurrentMenuItemViewModel = SBXMenuItemViewModels[0];
                     CurrentPage = menuItemToPageDict[CurrentMenuItemViewModel];
                 }
-            }));
+            });
         }
 
         protected virtual void OnPageNavigatingEventHandler(string pageName)
