@@ -220,6 +220,17 @@ namespace Talrerio.App.Features.WFHCommsKit.Tests
         });
 
         [Fact]
+        public Task AnUnmutedMicWhoseDetectorHearsNoVoiceIsSilent() => WithVADMon(async library =>
+        {
+            var device = new Device { Endpoints = { new Endpoint { DeviceEndpointId = "mic", Mixer = new Mixer { Enabled = true } } } };
+            var vm = new VADMonAggregationViewModel { registryUtil = new Switch { On = true } };
+            await vm.StartVADMonitoringAsync(new List<IDevice> { device });
+            library.Notify(true, (uint)MonStatus.Mute, 0f, library.Ids["mic"]);
+            Assert.Equal(EVADMicMode.Silence, vm.VADMonState);
+            await vm.StopVADMonitoring();
+        });
+
+        [Fact]
         public Task StartingAgainWithTheSameDevicesKeepsMonitoring() => WithVADMon(async library =>
         {
             var device = new Device { Endpoints = { new Endpoint { DeviceEndpointId = "mic", Mixer = new Mixer { Enabled = true } } } };

@@ -331,7 +331,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
 
         /// <summary>
         /// Precedence decides the shown state: all muted gives Mute, then no detector running gives
-        /// NotSupport, then any running detector reporting a status gives Speaking, else Silence.
+        /// NotSupport, then any running detector reporting voice (Unmute or Incoming) gives Speaking, else Silence.
         /// All() is true on an empty list, so with no monitored endpoints the state is Mute.
         /// </summary>
         private void UpdateVADMonState()
@@ -350,7 +350,7 @@ namespace Talrerio.App.Features.WFHCommsKit.ViewModels
                 return;
             }
 
-            if (VADMonInfoList.Any(p => p.Value.VADStatus.IsRunning == true && p.Value.VADStatus.Status == CTVADMonLibrary.CTVADMonStatus.Mute))
+            if (VADMonInfoList.Any(p => p.Value.VADStatus.IsRunning == true && p.Value.VADStatus.Status == CTVADMonLibrary.CTVADMonStatus.Incoming))
             {
                 VADMonState = EVADMicMode.Speaking;
                 return;
