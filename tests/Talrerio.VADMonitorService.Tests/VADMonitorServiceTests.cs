@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceProcess;
+using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Externals;
+using Talrerio.Platform.CoreAudio.Interfaces;
 using Talrerio.VADMonitor.Library;
 using Talrerio.VADMonitor.MicDetect;
 using Talrerio.VADMonitor.Utils;
@@ -66,6 +68,24 @@ namespace Talrerio.VADMonitorService.Tests
 
             Assert.Single(detector.GetVADMicList());
             Assert.Equal(0, events);
+        }
+
+        // Core Audio with no capture device: the default lookup fails with E_NOTFOUND.
+        private class NoMicEnumerator : IMMDeviceEnumerator
+        {
+            public int EnumAudioEndpoints(EDataFlow dataFlow, uint stateMask, out IMMDeviceCollection devices) { devices = null; return 1; }
+            public int GetDefaultAudioEndpoint(EDataFlow dataFlow, ERole role, out IMMDevice endpoint) { endpoint = null; return unchecked((int)0x80070490); }
+            public int GetDevice(string id, out IMMDevice device) { device = null; return 1; }
+            public int RegisterEndpointNotificationCallback(IMMNotificationClient client) => 0;
+            public int UnregisterEndpointNotificationCallback(IMMNotificationClient client) => 0;
+        }
+
+        [Fact]
+        public void NoDefaultCaptureEndpointWithoutACaptureDevice()
+        {
+            var detector = new MicDetector();
+            typeof(MicDetector).GetField("DeviceEnumerator", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(detector, new NoMicEnumerator());
+            Assert.Null(detector.GetDefaultCaptureEndpoint(ERole.eCommunications));
         }
 
         [Fact]

@@ -101,12 +101,13 @@ namespace Talrerio.VADMonitor.MicDetect {
         }
 
         /// <summary>
-        /// Returns the ID of the default capture endpoint for the given role.
+        /// Returns the ID of the default capture endpoint for the given role, or null when there is none.
         /// </summary>
         public string GetDefaultCaptureEndpoint(ERole role)
         {
             IMMDevice device;
-            DeviceEnumerator.GetDefaultAudioEndpoint(EDataFlow.eCapture, role, out device);
+            if ((uint)DeviceEnumerator.GetDefaultAudioEndpoint(EDataFlow.eCapture, role, out device) != HRes.S_OK)
+                return null;
             string id;
             device.GetId(out id);
             Marshal.ReleaseComObject(device);
