@@ -9,6 +9,7 @@ using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Externals;
 using Talrerio.Platform.CoreAudio.Interfaces;
 using Talrerio.Platform.Devices.Features.PropKeys;
+using Talrerio.Platform.Devices.Features.SoundCore;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.PropStore;
 using VellaZa.SoundCore;
@@ -79,6 +80,17 @@ namespace Talrerio.Platform.Devices.Tests
 
             var added = Assert.Single(Assert.Single(manager.DiscoveredDevices).DeviceEndpoints);
             Assert.Equal(EndpointFormFactor.UnknownFormFactor, added.EndpointFormFactor);
+        }
+
+        [Fact]
+        public void Eax3FlagsWriteLeavesReverbLevel()
+        {
+            var repo = new SoundCoreRepository(new SoundCoreStandIn(), default(VellaZa._etContext), null);
+
+            repo.SetValue(repo.GetKey("Eax3ReverbEffectParameterId"), 7u);
+            repo.SetValue(repo.GetKey("Eax3FlagsParameterId"), 0x3FUL);
+
+            Assert.Equal(7u, repo.GetValue<uint>(repo.GetKey("Eax3ReverbEffectParameterId")));
         }
 
         /// <summary>A manager as its constructor and Refresh leave it, over the given endpoints.</summary>

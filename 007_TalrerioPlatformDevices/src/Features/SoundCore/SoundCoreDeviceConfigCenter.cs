@@ -126,7 +126,8 @@ namespace Talrerio.Platform.Devices.Features.SoundCore
             {"Eax3HfReferenceEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_EAX3, (uint)VellaZa.ATEax3.eATEax3_HFReference)},
             {"Eax3LfReferenceEffectParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_EAX3, (uint)VellaZa.ATEax3.eATEax3_LFReference)},
             {"Eax3RoomRolloffFactorParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_EAX3, (uint)VellaZa.ATEax3.eATEax3_RoomRolloffFactor)},
-            {"Eax3FlagsParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_EAX3, (uint)VellaZa.ATEax3.eATEax3_ReverbLevel)},
+            // The flags follow the room rolloff factor, as in the property store's EAX3 keys.
+            {"Eax3FlagsParameterId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_Effects_EAX3, (uint)VellaZa.ATEax3.eATEax3_RoomRolloffFactor + 1)},
 
             //Master Control Effects
             {"MasterOnOffFeatureId", new SoundCoreDeviceRepositoryKey(VellaZa._etFeature.eFeature_EfxMasterControl, (uint)VellaZa.Atxefx.eATxefx_Enable)},
