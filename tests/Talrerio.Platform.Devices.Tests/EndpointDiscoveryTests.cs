@@ -83,6 +83,19 @@ namespace Talrerio.Platform.Devices.Tests
         }
 
         [Fact]
+        public void EndpointWithSoundCoreClsidOfClsidTypeIsASoundCoreEndpoint()
+        {
+            var endpoint = new Endpoint("{0.0.0.00000000}.{ae5-speakers}", EDataFlow.eRender, "Speakers (Sound Blaster AE-5)", EndpointFormFactor.Speakers, AE5);
+            endpoint.properties[CTInternalPropKeys.SoundCoreCLSID.ToString()] = new Guid("6A4D2F0E-3C8B-4B5A-9E21-0F3C5D7A8B90");
+            DeviceManager manager = Manager(new[] { endpoint }, new SoundCoreStandIn());
+
+            typeof(DeviceManager).GetMethod("HandleAdding", Private).Invoke(manager, new object[] { endpoint.Id });
+
+            var added = Assert.Single(Assert.Single(manager.DiscoveredDevices).DeviceEndpoints);
+            Assert.Equal(Features.DeviceEndpointType.SoundCore, added.DeviceEndpointType);
+        }
+
+        [Fact]
         public void Eax3FlagsWriteLeavesReverbLevel()
         {
             var repo = new SoundCoreRepository(new SoundCoreStandIn(), default(VellaZa._etContext), null);
@@ -120,7 +133,7 @@ namespace Talrerio.Platform.Devices.Tests
         private static void Set(object target, string name, object value) =>
             (target.GetType().GetField(name, Private) ?? target.GetType().GetField("<" + name + ">k__BackingField", Private)).SetValue(target, value);
 
-        /// <summary>An active endpoint and its property store; a missing property reads as empty.</summary>
+        /// <summary>An active endpoint and its property store (a Guid reads as a CLSID); a missing property reads as empty.</summary>
         private class Endpoint : IMMDevice, IMMEndpoint, IPropertyStore
         {
             private readonly EDataFlow dataFlow;
@@ -154,8 +167,9 @@ namespace Talrerio.Platform.Devices.Tests
                 if (properties.TryGetValue(key.ToString(), out v))
                 {
                     var text = v as string;
-                    value.vt = (ushort)(text != null ? VarEnum.VT_LPWSTR : VarEnum.VT_UI4);
+                    value.vt = (ushort)(text != null ? VarEnum.VT_LPWSTR : v is Guid ? VarEnum.VT_CLSID : VarEnum.VT_UI4);
                     if (text != null) value.Data.AsStringPtr = Marshal.StringToHGlobalUni(text);
+                    else if (v is Guid) Marshal.StructureToPtr(v, value.Data.AsStringPtr = Marshal.AllocHGlobal(16), false);
                     else value.Data.AsUInt32 = (uint)v;
                 }
                 return 0;

@@ -150,10 +150,12 @@ namespace Talrerio.Platform.Devices.PropStore
                     propertyValue = propVariant.Data.AsUInt32;
                     break;
                 case VarEnum.VT_LPWSTR:
+                    propertyValue = Marshal.PtrToStringUni(propVariant.Data.AsStringPtr);
+                    break;
                 case VarEnum.VT_CLSID:
                     // CLSID values are returned as a string here, so callers cast the result to
                     // string.
-                    propertyValue = Marshal.PtrToStringUni(propVariant.Data.AsStringPtr);
+                    propertyValue = ((Guid)Marshal.PtrToStructure(propVariant.Data.AsStringPtr, typeof(Guid))).ToString("B");
                     break;
                 case VarEnum.VT_BLOB:
                     // Blob data stays a pointer into the variant; the caller must read it before
