@@ -161,6 +161,24 @@ namespace Talrerio.Platform.Devices.Tests
             Assert.Equal(DeviceEventType.DefaultDeviceChanged, Assert.Single(events));
         }
 
+        [Fact]
+        public void ScoutOffLeaves3DModeOffWhenItWasOffAtScoutOn()
+        {
+            var render = DemoEndpoint(EDataFlow.eRender);
+            var repo = Factory.CreateFeatureEnrichTarget(render).DeviceRepo;
+            var scout = new ApoScoutFeature(render, repo, "ScoutFeatureId", repo.GetKey("ScoutFeatureId"), false);
+            var reality3D = repo.GetKey("Reality3DFeatureId");
+
+            repo.SetValue(reality3D, true);
+            scout.Enable();
+            scout.Disable();
+            repo.SetValue(reality3D, false);
+            scout.Enable();
+            scout.Disable();
+
+            Assert.False(repo.GetValue<bool>(reality3D));
+        }
+
         /// <summary>Enumerator that has no default endpoint.</summary>
         private class NoDefaultEnumerator : IMMDeviceEnumerator
         {

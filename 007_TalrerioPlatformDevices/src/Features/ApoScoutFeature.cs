@@ -104,17 +104,14 @@ namespace Talrerio.Platform.Devices.Features
         }
 
         /// <summary>
-        /// Unlike the feature-object overload, this writes the last state only when it is true and
-        /// does not disable the feature.
+        /// Like the feature-object overload, this always writes the last state, false included;
+        /// unlike it, this does not disable the feature.
         /// </summary>
         protected void StoreConflictingFeatureStatus(IDeviceRepositoryKey featureEnablePropertykey, IDeviceRepositoryKey lastStatePropertykey)
         {
             bool currentState = DeviceRepository.GetValue<bool>(featureEnablePropertykey, DeviceRepositoryLocation.Talrerio);
-            if (currentState)
-            {
-                // Save last state
-                DeviceRepository.SetValue(lastStatePropertykey, currentState, DeviceRepositoryLocation.Talrerio);
-            }
+            // Save last state
+            DeviceRepository.SetValue(lastStatePropertykey, currentState, DeviceRepositoryLocation.Talrerio);
         }
 
         protected bool GetFeatureEnable(IDeviceRepositoryKey featureEnablePropertykey)
