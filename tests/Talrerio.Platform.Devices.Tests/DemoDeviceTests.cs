@@ -8,6 +8,7 @@ using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Interfaces;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Features.Apo;
+using Talrerio.Platform.Devices.Features.CDCDevices;
 using Talrerio.Platform.Devices.Features.Enrichers;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
@@ -159,6 +160,20 @@ namespace Talrerio.Platform.Devices.Tests
             device.OnDefaultDeviceChanged(EDataFlow.eCapture, ERole.eConsole, "another endpoint");
 
             Assert.Equal(DeviceEventType.DefaultDeviceChanged, Assert.Single(events));
+        }
+
+        [Fact]
+        public void SxfiEnabledOnCaptureEndpointReachesToggleListeners()
+        {
+            var capture = DemoEndpoint(EDataFlow.eCapture);
+            var repo = Factory.CreateFeatureEnrichTarget(capture).DeviceRepo;
+            var sxfi = new ApoCDCSxfiFeature(capture, repo, repo, "SuperXFiFeatureId", repo.GetKey("SuperXFiFeatureId"), false);
+            var values = new List<object>();
+            sxfi.FeatureToggledHandler += e => values.Add(((IPropertyChangedEvent)e).GetValue());
+
+            sxfi.OnPropertyValueChanged(new CDCRepositoryKey<bool, bool>((ICDCGetKey<bool>)null) { CallbackValue = true });
+
+            Assert.Equal(new object[] { true }, values);
         }
 
         [Fact]

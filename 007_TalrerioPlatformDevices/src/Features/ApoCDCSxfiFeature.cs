@@ -64,13 +64,12 @@ namespace Talrerio.Platform.Devices.Features
             {
                 if (sourcePropertyKey.CallbackValue is bool value)
                 {
-                    // A true value on a capture endpoint is not mirrored to the APO repository,
-                    // and the method returns early, skipping the base handler for that change.
-                    if (value && DeviceEndpoint.DataFlow == CoreAudio.Enumerations.EDataFlow.eCapture)
+                    // A true value on a capture endpoint is not mirrored to the APO repository;
+                    // the base handler still runs for that change.
+                    if (!value || DeviceEndpoint.DataFlow != CoreAudio.Enumerations.EDataFlow.eCapture)
                     {
-                        return;
+                        ApoRepository.SetValue(ApoRepository.GetKey("SuperXFiFeatureId"), value, DeviceRepositoryLocation.Talrerio);
                     }
-                    ApoRepository.SetValue(ApoRepository.GetKey("SuperXFiFeatureId"), value, DeviceRepositoryLocation.Talrerio);
                 }
             }
             base.OnPropertyValueChanged(propertykey);
