@@ -225,7 +225,7 @@ namespace SuperXFiCloudServer
                 return Results(new { headProfileClusters = HeadProfileClusters.Where(e => ids.Contains((string)e["id"])) });
             }
             if (At("GET", "/headprofileclusters"))
-                return Results(new { headprofileclusters = HeadProfileClusters.Where(e => q["index"] == null || (string)e["index"] == q["index"]) });
+                return Results(new { headprofileclusters = HeadProfileClusters.Where(e => (q["index"] == null || (string)e["index"] == q["index"]) && (string)e["demo"] == q["demo"]) });
             if (At("GET", "/firmwares"))
             {
                 var product = Firmwares.Where(f => q["productId"] == null || (string)f["productId"] == q["productId"]).OrderByDescending(f => (int)f["verCode"]);

@@ -115,6 +115,15 @@ namespace Talrerio.SuperXFi.CloudSDK.Tests
             var list = await cloud.GetSupportedHeadphones(token, new System.Collections.Generic.Dictionary<string, SortingOrder> { ["name"] = SortingOrder.Descending });
             Assert.Equal(new[] { "h2", "h1" }, list.Select(h => h.hpId));
         }
+
+        [Fact]
+        public async Task GlobalMedianIdAsksForTheDemoOneWhenToldTo()
+        {
+            var token = await SignUp();
+            server.HeadProfileClusters.Add(JObject.FromObject(new { id = "median", index = "0" }));
+            server.HeadProfileClusters.Add(JObject.FromObject(new { id = "demoMedian", index = "0", demo = "1" }));
+            Assert.Equal("demoMedian", await cloud.GetGlobalMedianID(token, "auth", true));
+        }
     }
 
     public class FileFormatTests

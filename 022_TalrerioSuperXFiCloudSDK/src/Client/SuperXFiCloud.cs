@@ -358,8 +358,7 @@ namespace Talrerio.SuperXFi.CloudSDK.Client
 
         public async Task<string> GetGlobalMedianID(string loginToken, string productAuthId, bool bDemo)
         {
-            // The bDemo argument is not forwarded; false is always sent.
-            return await HeadProfileManagement.GetGlobalMedianID(loginToken, productAuthId, false);
+            return await HeadProfileManagement.GetGlobalMedianID(loginToken, productAuthId, bDemo);
         }
 
         public async Task<List<Headphone>> GetSupportedHeadphones(string loginToken, Dictionary<string, SortingOrder> sortby = null)
