@@ -32,13 +32,12 @@ namespace ZalnoBex.SBConV1.ViewModels
         }
 
         /// <summary>
-        /// Content is cleared before the rebuild. Sub-page 0 is always created, whatever argument
-        /// is given.
+        /// Content is cleared before the rebuild, which creates the given sub-page.
         /// </summary>
         public virtual void ReloadPage(uint dwSubPageID)
         {
             if (this.Content != null) this.Content = null;
-            CreatePage(0);
+            CreatePage(dwSubPageID);
         }
 
         public virtual void ReloadPage(FEATURE_PAGE_LIST pageID) { }
