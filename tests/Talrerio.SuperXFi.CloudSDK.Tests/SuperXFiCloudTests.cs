@@ -150,5 +150,12 @@ namespace Talrerio.SuperXFi.CloudSDK.Tests
             Assert.Equal(new byte[] { 7, 8 }, file.Skip(124));
             Assert.Throws<ArgumentException>(() => RRParser.ConvertChannels(Channel.Channel_PCG_7_1));
         }
+
+        [Fact]
+        public void Version3FileHeaderLengthReachesRREN()
+        {
+            var file = Utility.AppendFileHeader("mrr1", "rr1", "a1b2", "000007.1", "MSC007.1", 2, new byte[] { 7, 8 }, 3);
+            Assert.Equal("RREN", Encoding.ASCII.GetString(file, 8 + BitConverter.ToInt32(file, 4), 4));
+        }
     }
 }

@@ -213,9 +213,10 @@ namespace Talrerio.SuperXFi.CloudSDK.Client
 
             result.AddRange(PadRight("RUR2", 4));
 
-            // This writes the same 108 as the version 2 header. The full version 3 header is
-            // 4+4+32+10+64+32+4+4 = 154 bytes.
-            result.AddRange(PadRight(Encoding.ASCII.GetString(BitConverter.GetBytes(108)), 4));
+            // 138 is the size of the fields after it and before "RREN": 32 RRID + 10 mode channels
+            // + 64 key + 32 MRRID. It is written as bytes, as an ASCII round trip would turn 138
+            // into '?'. The full version 3 header is 4+4+32+10+64+32+4+4 = 154 bytes.
+            result.AddRange(PadRight(BitConverter.GetBytes(138), 4));
             result.AddRange(PadRight(RRID, 32));
             result.AddRange(PadRight(modeChanFormat, 10));
             result.AddRange(PadRight(encryptionKeyBytes, 64));
