@@ -50,7 +50,7 @@ namespace Talrerio.SXFiConnect.UI.Views
             Current.DispatcherUnhandledException += CurDispatcherOnUnhandledException;
         }
 
-        private async void GetUserID()
+        private void GetUserID()
         {
             Platform.Cloud.TalrerioAccount.Instance.Token = Platform.Storage.UserManager.Instance.RegistrationInfo.GetAccessToken();
             if (String.IsNullOrEmpty(Platform.Cloud.TalrerioAccount.Instance.Token))
@@ -61,7 +61,7 @@ namespace Talrerio.SXFiConnect.UI.Views
             {
                 try
                 {
-                    if (await Platform.Cloud.TalrerioAccount.Instance.FetchUser())
+                    if (System.Threading.Tasks.Task.Run(() => Platform.Cloud.TalrerioAccount.Instance.FetchUser()).Result)
                     {
                         userID = Platform.Cloud.TalrerioAccount.Instance.User.Email;
                     }
