@@ -1244,7 +1244,7 @@ namespace CTHIDRpALibrary
         STND_GetControl_AudioProfileDefault,
         STND_GetControl_AudioProfile,
         GetKeyboard_PollingRate,
-        // Names 040 uses for the same messages (its macro switch is read as ..._SetPerformanceModeActiveDpiPreset).
+        // Names 040 uses for the same messages. The DPI preset message ..._SetPerformanceModeActiveDpiPreset has no store of its own here and shares the macro switch's value.
         CTHIDGENERALCONTROLSTATUSPROCMSG_GetMacroKeyAssignment = GETGENERALCONTROL_Msg_MacroKeyAssignment,
         CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset = GETGENERALCONTROL_Msg_MacroOnOff,
         Msg_GetLedV2Settings = GETGENERALCONTROL_Msg_GetLedV2Settings,
@@ -1565,7 +1565,7 @@ namespace CTHIDRpALibrary
         CTHIDRPA_SETGENERALCONTROLMSG_LED_V2GROUP_RGBSETTINGS,
         STND_SetControl_AudioProfile,
         SetKeyboard_PollingRate,
-        // Names 040 uses for the same messages (its macro switch is sent as ..._SetPerformanceModeActiveDpiPreset).
+        // Names 040 uses for the same messages. The DPI preset message ..._SetPerformanceModeActiveDpiPreset has no store of its own here and shares the macro switch's value.
         CTHIDGENERALCONTROLPROCMSG_SetMacroKeyAssignment = SETGENERALCONTROL_Msg_MacroKeyAssignment,
         CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset = SETGENERALCONTROL_Msg_MacroOnOff,
         // 008's MacrosMgr names the message HIDControl sends as SETGENERALCONTROL_Msg_MacroKeyAssignment.

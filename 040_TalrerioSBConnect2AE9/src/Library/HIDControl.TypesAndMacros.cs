@@ -352,7 +352,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 			uint dwFlag = 0u;
 			// The returned result is not checked, and nothing frees the buffer if this call
 			// throws.
-			HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset, pParam, dwFlag);
+			HIDCtrl.GetGeneralControlParam(GETGENERALCONTROL_Msg.GETGENERALCONTROL_Msg_MacroOnOff, pParam, dwFlag);
 			CTHIDGENERALCONTROL_Data macroState = (CTHIDGENERALCONTROL_Data)System.Runtime.InteropServices.Marshal.PtrToStructure(pParam, typeof(CTHIDGENERALCONTROL_Data));
 			System.Runtime.InteropServices.Marshal.FreeHGlobal(pParam);
 			return macroState.dwData1 == 1;
@@ -367,7 +367,7 @@ namespace Talrerio.SBConnect2.AE9.Library
 			IntPtr pParam = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(macroState));
 			System.Runtime.InteropServices.Marshal.StructureToPtr(macroState, pParam, fDeleteOld: false);
 			uint dwFlag = 0u;
-			HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.CTHIDGENERALCONTROLSTATUSPROCMSG_SetPerformanceModeActiveDpiPreset, pParam, dwFlag);
+			HIDCtrl.SetGeneralControlParam(SETGENERALCONTROL_Msg.SETGENERALCONTROL_Msg_MacroOnOff, pParam, dwFlag);
 			System.Runtime.InteropServices.Marshal.FreeHGlobal(pParam);
 		}
 
