@@ -95,8 +95,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
             if (!ValidateDACFilterChange(selectedDACFilterIndex))
                 return;
 
-            // The device takes the index into the supported list, not the filter code.
-            aggregatedDACFilterFeature.SetIndex("DACFilterEnumerableFeatureId", (uint)selectedDACFilterIndex);
+            // The device takes the index into its own list, not the filter code.
+            aggregatedDACFilterFeature.SetIndex("DACFilterEnumerableFeatureId", (uint)aggregatedDACFilterFeature.EnumerateList<ushort>("DACFilterEnumerableFeatureId").FindIndex(d => d.Data == (ushort)supportedDACFilters[selectedDACFilterIndex]));
 
             var dacFilterType = supportedDACFilters[selectedDACFilterIndex];
 
@@ -108,8 +108,9 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
 
         protected override void RefreshDACFilter()
         {
-            // will get index in SupportedList
-            selectedDACFilterIndex = (int)aggregatedDACFilterFeature.GetIndex("DACFilterEnumerableFeatureId");
+            // will get index in the device's list, whose filter is then found in supportedDACFilters
+            var deviceFilters = aggregatedDACFilterFeature.EnumerateList<ushort>("DACFilterEnumerableFeatureId");
+            selectedDACFilterIndex = supportedDACFilters.IndexOf((CDCDACFilterEnumerableFeature.DACFilter)deviceFilters.ElementAtOrDefault((int)aggregatedDACFilterFeature.GetIndex("DACFilterEnumerableFeatureId")).Data);
             RaisePropertyChanged(() => SelectedDACFilterIndex);
         }
 
