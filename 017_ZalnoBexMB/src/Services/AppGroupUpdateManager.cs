@@ -134,6 +134,7 @@ public class AppGroupUpdateManager
                         // download connection service first
                         if (numAppsToUpdate == 2 && softwareId.Equals("CONNECTION_SERVICE"))
                         {
+                            softwareUpdateCtrl = sbxAppUpdateManager.softwareUpdateCtrl;
                             sbxAppUpdateManager.BeginDownload();
 
                             Application.Current.Dispatcher.Invoke(delegate
@@ -186,12 +187,14 @@ public class AppGroupUpdateManager
                         // OnAppInstallCompletion.
                         if (HasUpdate(connServiceUpdateCheck))
                         {
+                            softwareUpdateCtrl = connServiceAppUpdateManager.softwareUpdateCtrl;
                             connServiceAppUpdateManager?.BeginDownload();
                             connServiceAppUpdateManager.AppInstallCompletionHandler -= OnAppInstallCompletion;
                             connServiceAppUpdateManager.AppInstallCompletionHandler += OnAppInstallCompletion;
                         }
                         else
                         {
+                            softwareUpdateCtrl = sbxAppUpdateManager?.softwareUpdateCtrl;
                             sbxAppUpdateManager?.BeginDownload();
                         }
                     }

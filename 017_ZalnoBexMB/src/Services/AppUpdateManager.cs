@@ -11,7 +11,7 @@ namespace ZalnoBex.MB.Services
 
     public class AppUpdateManager
     {
-        private CTSwUpd.CCTSoftwareUpdate softwareUpdateCtrl;
+        internal CTSwUpd.CCTSoftwareUpdate softwareUpdateCtrl;
 
         private string DownloadedFilePath = Path.GetTempPath();
         private string DownloadedFilename;
