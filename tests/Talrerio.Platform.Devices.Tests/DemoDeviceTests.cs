@@ -9,6 +9,7 @@ using Talrerio.Platform.CoreAudio.Interfaces;
 using Talrerio.Platform.Devices.Features;
 using Talrerio.Platform.Devices.Features.Apo;
 using Talrerio.Platform.Devices.Features.CDCDevices;
+using Talrerio.Platform.Devices.Features.Effects;
 using Talrerio.Platform.Devices.Features.Enrichers;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
@@ -192,6 +193,27 @@ namespace Talrerio.Platform.Devices.Tests
             scout.Disable();
 
             Assert.False(repo.GetValue<bool>(reality3D));
+        }
+
+        [Fact]
+        public async Task ToggleableAsyncFeatureReachesItsOwnAsyncParameters()
+        {
+            var render = DemoEndpoint(EDataFlow.eRender);
+            var repo = Factory.CreateFeatureEnrichTarget(render).DeviceRepo;
+            var feature = new BasicToggleableFeatureAsync(render, repo, "SVMFeatureId", repo.GetKey("SVMFeatureId"), false);
+            feature.AddEffectParameter(new AsyncParameter(render, repo, "SmartVolumeEffectParameterId", repo.GetKey("SmartVolumeEffectParameterId")));
+
+            await feature.SetValue(0.7f, "SmartVolumeEffectParameterId");
+
+            Assert.Equal(0.7f, await feature.GetValue<float>("SmartVolumeEffectParameterId"));
+        }
+
+        /// <summary>A float parameter with the task-based interface.</summary>
+        private class AsyncParameter : BasicNonIndexedEffectParameter, INonIndexedEffectParameterAsync
+        {
+            public AsyncParameter(DeviceEndpoint endpoint, IDeviceRepository repo, string id, IDeviceRepositoryKey key) : base(endpoint, repo, typeof(float), id, key) { }
+            public Task<T> GetValueAsync<T>() => Task.FromResult(GetValue<T>());
+            public Task SetValueAsync<T>(T value) { SetValue(value); return Task.FromResult(0); }
         }
 
         /// <summary>Enumerator that has no default endpoint.</summary>

@@ -22,10 +22,11 @@ namespace Talrerio.Platform.Devices.Features
 
         public BasicToggleableFeatureAsync(DeviceEndpoint deviceEndpoint, IDeviceRepository deviceRepository, string featureId, IDeviceRepositoryKey enableKey, bool isEnabledDefault) : base(deviceEndpoint, deviceRepository, featureId, enableKey, isEnabledDefault)
         {
-            // The helper has its own, initially empty, EffectParameters list, so parameters added
-            // to this object with AddEffectParameter are not seen by the async GetValue/SetValue
-            // below. Its constructor also registers it with the endpoint.
+            // The helper shares this object's EffectParameters list, so parameters added with
+            // AddEffectParameter are seen by the async GetValue/SetValue below. Its constructor
+            // also registers it with the endpoint.
             basicFeatureAsync = new BasicFeatureAsync(deviceEndpoint, deviceRepository, featureId);
+            basicFeatureAsync.EffectParameters = EffectParameters;
             // For a repository without IDeviceRepositoryAsync, the async DeviceRepository stays
             // null and the async toggle members throw NullReferenceException on first use.
             if (base.DeviceRepository is IDeviceRepositoryAsync)
