@@ -109,8 +109,8 @@ namespace ZalnoBex.UI.Framework.CMDViewModels
             string previousSPSelectedPresetId = UserManager.Instance.GetProductSettings(device.DeviceName).GetSPSelectedPresetId();
             string previousHPSelectedPresetId = UserManager.Instance.GetProductSettings(device.DeviceName).GetHPSelectedPresetId();
 
-            // Both locals refer to the same active profile object, so assigning Id through one
-            // also changes the other.
+            // Both locals start as the same active profile; only the branch for the current mode
+            // may replace one of them.
             EqProfile eqPresetSpeakerStartUpPreset = (EqProfile)eqProfileManager.GetActiveProfile();
             EqProfile eqPresetHPStartUpPreset = (EqProfile)eqProfileManager.GetActiveProfile();
 
@@ -137,16 +137,14 @@ namespace ZalnoBex.UI.Framework.CMDViewModels
                     if (string.IsNullOrEmpty(previousSPSelectedPresetId) == false)
                     {
                         int index1 = eqPresets.FindIndex(p => p.Id == previousSPSelectedPresetId);
-                        // This writes the Id on the shared active profile object, so
-                        // eqPresetHPStartUpPreset.Id changes too. The id saved later for
-                        // headphones is therefore the restored speaker id.
-                        eqPresetSpeakerStartUpPreset.Id = index1 > -1 ? eqPresets[index1].Id : eqPresetSpeakerStartUpPreset.Id;
+                        // GetAllProfiles lists the profiles in the order of GetProfileList.
+                        eqPresetSpeakerStartUpPreset = index1 > -1 ? (EqProfile)eqProfileManager.GetProfileList()[index1] : eqPresetSpeakerStartUpPreset;
                     }
                     eqProfileManager.SetActiveProfileId(eqPresetSpeakerStartUpPreset.Id, false);
                     if (isInit == false)
                     {
-                        // Because the object is shared, this saves the id assigned just above, not
-                        // the preset that was active before.
+                        // eqPresetHPStartUpPreset still holds the preset that was active before
+                        // switching.
                         UserManager.Instance.GetProductSettings(device.DeviceName).SetHPSelectedPresetId(eqPresetHPStartUpPreset.Id);
                     }
                 }
@@ -155,9 +153,7 @@ namespace ZalnoBex.UI.Framework.CMDViewModels
                     if (string.IsNullOrEmpty(previousHPSelectedPresetId) == false)
                     {
                         int index1 = eqPresets.FindIndex(p => p.Id == previousHPSelectedPresetId);
-                        // The same shared-object effect applies here: the speaker id saved below
-                        // becomes the restored headphone id.
-                        eqPresetHPStartUpPreset.Id = index1 > -1 ? eqPresets[index1].Id : eqPresetHPStartUpPreset.Id;
+                        eqPresetHPStartUpPreset = index1 > -1 ? (EqProfile)eqProfileManager.GetProfileList()[index1] : eqPresetHPStartUpPreset;
                     }
                     eqProfileManager.SetActiveProfileId(eqPresetHPStartUpPreset.Id, false);
                     if (isInit == false)
