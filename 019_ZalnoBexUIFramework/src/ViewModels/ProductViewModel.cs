@@ -327,8 +327,8 @@ namespace ZalnoBex.UI.Framework.ViewModels
             {
                 while (backNavigationStack.Count > 0)
                 {
-                    this.currentMenuItemViewModel = backNavigationStack.Pop();
                     forwardNavigationStack.Push(this.currentMenuItemViewModel);
+                    this.currentMenuItemViewModel = backNavigationStack.Pop();
                 }
 
                 RaiseNavigationPropertyChanged();
