@@ -277,9 +277,9 @@ namespace ZalnoBex.UI.Framework.ViewModels
             {
                 backNavigationStack.Push(previousMenuItem);
                 forwardNavigationStack.Clear();
-
-                RaiseNavigationPropertyChanged();
             }
+
+            RaiseNavigationPropertyChanged();
         }
 
         public virtual bool IsSBXTitleShow => false;
