@@ -187,6 +187,7 @@ namespace ZalnoBex.UI.Framework.Services
                     // download and pins the bar at 50.
                     if (this.numAppsToUpdate == 2 && softwareId.Equals("CONNECTION_SERVICE"))
                     {
+                        softwareUpdateCtrl = this.sbxAppUpdateManager.softwareUpdateCtrl;
                         this.sbxAppUpdateManager.BeginDownload();
 
                         Application.Current.Dispatcher.Invoke(new Action(() =>
@@ -234,6 +235,7 @@ namespace ZalnoBex.UI.Framework.Services
                 {
                     if (this.HasUpdate(this.connServiceUpdateCheck))
                     {
+                        softwareUpdateCtrl = this.connServiceAppUpdateManager?.softwareUpdateCtrl;
                         this.connServiceAppUpdateManager?.BeginDownload();
                         // The completion handler is attached when the connection service download
                         // starts. Its install completion is what starts the main app install.
@@ -242,6 +244,7 @@ namespace ZalnoBex.UI.Framework.Services
                     }
                     else
                     {
+                        softwareUpdateCtrl = this.sbxAppUpdateManager?.softwareUpdateCtrl;
                         this.sbxAppUpdateManager?.BeginDownload();
                     }
                     

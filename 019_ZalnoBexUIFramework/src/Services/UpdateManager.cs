@@ -28,7 +28,7 @@ namespace ZalnoBex.UI.Framework.Services
         /// </summary>
         public bool Updating { get; set; }
         private static readonly ILog Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private CCTSoftwareUpdate softwareUpdateCtrl;
+        internal CCTSoftwareUpdate softwareUpdateCtrl;
         private string DownloadedFilePath = System.IO.Path.GetTempPath();
         private string DownloadedFilename; //saved file name
 
