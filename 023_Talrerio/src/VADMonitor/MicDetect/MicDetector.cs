@@ -140,8 +140,11 @@ namespace Talrerio.VADMonitor.MicDetect {
                 break;
 
             case VarEnum.VT_LPWSTR:
-            case VarEnum.VT_CLSID:
                 value = Marshal.PtrToStringUni(propVariant.Data.AsStringPtr);
+                break;
+
+            case VarEnum.VT_CLSID:
+                value = ((Guid)Marshal.PtrToStructure(propVariant.Data.AsStringPtr, typeof(Guid))).ToString("B");
                 break;
 
             case VarEnum.VT_BLOB:
