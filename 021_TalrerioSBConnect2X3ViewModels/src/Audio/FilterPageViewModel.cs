@@ -96,7 +96,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.Audio
                 return;
 
             // The device takes the index into its own list, not the filter code.
-            aggregatedDACFilterFeature.SetIndex("DACFilterEnumerableFeatureId", (uint)aggregatedDACFilterFeature.EnumerateList<ushort>("DACFilterEnumerableFeatureId").FindIndex(d => d.Data == (ushort)supportedDACFilters[selectedDACFilterIndex]));
+            var deviceFilters = aggregatedDACFilterFeature.EnumerateList<ushort>("DACFilterEnumerableFeatureId");
+            aggregatedDACFilterFeature.SetIndex("DACFilterEnumerableFeatureId", (uint)deviceFilters.FindIndex(d => d.Data == (ushort)supportedDACFilters[selectedDACFilterIndex]));
 
             var dacFilterType = supportedDACFilters[selectedDACFilterIndex];
 
