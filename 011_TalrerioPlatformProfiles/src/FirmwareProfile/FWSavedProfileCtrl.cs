@@ -295,8 +295,8 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
 
         /// <summary>
         /// AProfileIndex is a firmware slot number. The entry is replaced with a freshly read
-        /// object, so IsVisible and strProfileNameFromFW go back to their defaults and are not read
-        /// again here.
+        /// object, and its firmware name and visibility are read again as InitializeProfileList
+        /// reads them.
         /// </summary>
         public void UpdateFWSavedProfileInfo(int AProfileIndex, bool AUpdateProfileDetailNow, bool bSendCallback = true)
         {
@@ -313,6 +313,15 @@ namespace Talrerio.Platform.Profiles.FirmwareProfile
                     FWSavedProfileObject FWSavedProfileInfo = new FWSavedProfileObject();
 
                     GetFWSavedProfileInfo(GetProfileinfoParam, ref FWSavedProfileInfo);
+
+                    string FWCustomProfileName = "";
+                    if (hidCtrl.GetTalrerioAudioSlotProfileName((uint)AProfileIndex, ref FWCustomProfileName))
+                    {
+                        FWSavedProfileInfo.strProfileNameFromFW = FWCustomProfileName;
+                    }
+                    Boolean bSlotVisibility = true;
+                    hidCtrl.GetFWSlotVisibility((uint)AProfileIndex, ref bSlotVisibility);
+                    FWSavedProfileInfo.IsVisible = bSlotVisibility;
 
                     FWSavedProfileList[FWSavedProfileListIndex] = null;
                     FWSavedProfileList[FWSavedProfileListIndex] = FWSavedProfileInfo;
