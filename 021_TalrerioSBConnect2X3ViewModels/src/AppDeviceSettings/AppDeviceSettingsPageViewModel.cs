@@ -85,9 +85,8 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
                 tabItem.DotVisibility = updateAvailable ? Visibility.Visible : Visibility.Hidden;
             }
 
-            // Forwards only this source's state; listeners wanting the combined result should read
-            // HasUpdate, as an app update may still be pending.
-            UpdateAvailableHandler?.Invoke(updateAvailable);
+            // Forwards the combined state, as an app update may still be pending.
+            UpdateAvailableHandler?.Invoke(HasUpdate);
         }
 
         private void SettingsPageViewModel_UpdateAvailableHandler(bool updateAvailable)
@@ -98,7 +97,7 @@ namespace Talrerio.SBConnect2.X3.ViewModels.AppDeviceSettings
                 tabItem.DotVisibility = updateAvailable ? Visibility.Visible : Visibility.Hidden;
             }
 
-            UpdateAvailableHandler?.Invoke(updateAvailable);
+            UpdateAvailableHandler?.Invoke(HasUpdate);
         }
 
         protected int AddTabs()

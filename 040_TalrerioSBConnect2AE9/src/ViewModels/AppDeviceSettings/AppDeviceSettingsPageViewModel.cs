@@ -105,9 +105,9 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings
             if (tabItem != null)
                 tabItem.DotVisibility = updateAvailable ? Visibility.Visible : Visibility.Hidden;
 
-            // Passes on only this child's value. A listener that needs the combined state should
-            // read HasUpdate.
-            UpdateAvailableHandler?.Invoke(updateAvailable);
+            // Passes on this child's value together with HasUpdate, so a pending app update is
+            // not lost.
+            UpdateAvailableHandler?.Invoke(updateAvailable || HasUpdate);
         }
 
         private void SettingsPageViewModel_UpdateAvailableHandler(bool updateAvailable)
@@ -116,9 +116,8 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.AppDeviceSettings
             if (tabItem != null)
                 tabItem.DotVisibility = updateAvailable ? Visibility.Visible : Visibility.Hidden;
 
-            // Same rule: a false here can follow a true from the device tab, so use HasUpdate for
-            // the combined state.
-            UpdateAvailableHandler?.Invoke(updateAvailable);
+            // Same rule: a false here can follow a true from the device tab.
+            UpdateAvailableHandler?.Invoke(updateAvailable || HasUpdate);
         }
     }
 }
