@@ -845,7 +845,7 @@ namespace ZalnoBex.UI.Framework.UserControls
                 e.Key == Key.Right)
             {
                 var dataContext = DataContext as EqControlViewModel;
-                dataContext?.PreAmpViewModel.EffectValueCommand?.Execute(null);
+                dataContext?.PreAmpViewModel?.EffectValueCommand?.Execute(null);
             }
         }
 
@@ -857,7 +857,7 @@ namespace ZalnoBex.UI.Framework.UserControls
             {
                 return;
             }
-            dataContext.PreAmpViewModel.EffectValueCommand?.Execute(null);
+            dataContext.PreAmpViewModel?.EffectValueCommand?.Execute(null);
         }
 
         /// <summary>

@@ -400,9 +400,13 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
                 ebvm.Step = 0.1f;
             }
 
-            ControlViewModel.PreAmpViewModel.Minimum = Math.Max(ControlViewModel.PreAmpViewModel.Minimum, min);
-            ControlViewModel.PreAmpViewModel.Maximum = Math.Min(ControlViewModel.PreAmpViewModel.Maximum, max);
-            ControlViewModel.PreAmpViewModel.Step = 0.1f;
+            // The pre-amp is missing when InitializeBands could not build it.
+            if (ControlViewModel.PreAmpViewModel != null)
+            {
+                ControlViewModel.PreAmpViewModel.Minimum = Math.Max(ControlViewModel.PreAmpViewModel.Minimum, min);
+                ControlViewModel.PreAmpViewModel.Maximum = Math.Min(ControlViewModel.PreAmpViewModel.Maximum, max);
+                ControlViewModel.PreAmpViewModel.Step = 0.1f;
+            }
 
             // Subscribed last, so no event arrives before the bands are clamped.
             eqProfileManager.ActiveProfileChangedHandler += OnPresetChanged;
@@ -587,9 +591,9 @@ namespace ZalnoBex.UI.Framework.CMDViewModels.Equalizer
 
                     ControlViewModel.PreAmpViewModel = new PreAmpViewModel(feature, "GraphicPreAmpEffectParameterId");
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    Logger.Error("EqPageViewModel InitializeBands failed", ex);
                 }
 
                 int counter = ControlViewModel.BandViewModels.Count;
