@@ -138,6 +138,10 @@ namespace Talrerio.Platform.Devices.Render
             audioClient.SetEventHandle(sampleReadyEventHandle.SafeWaitHandle.DangerousGetHandle());
             audioClient.Start();
 
+            // Set before the worker starts, so a Stop that comes before the worker runs is kept.
+            isRendering = true;
+            shutdownEventHandle.Reset();
+
             Task.Run(() =>
             {
                 // Buffers are built on this worker thread after Start, so the stream is already
@@ -154,8 +158,6 @@ namespace Talrerio.Platform.Devices.Render
 
                 waitHandles[0] = sampleReadyEventHandle;
                 waitHandles[1] = shutdownEventHandle;
-
-                isRendering = true;
 
                 Stopwatch stopWatch = new Stopwatch();
                 stopWatch.Start();
@@ -250,12 +252,13 @@ namespace Talrerio.Platform.Devices.Render
         }
 
         /// <summary>
-        /// Only clears the flag. The loop notices it when the next event wakes WaitAny, and cleanup
-        /// and action still run.
+        /// Clears the flag and signals the shutdown event, which wakes WaitAny; cleanup and action
+        /// still run.
         /// </summary>
         public void Stop()
         {
             isRendering = false;
+            shutdownEventHandle.Set();
         }
 
         public void Dispose()
