@@ -144,10 +144,19 @@ namespace Talrerio.SBConnect2.AE9.ViewModels.Audio
                     if (isSpeakerMode && Constants.ZSeriesProducts.Contains(device.DeviceName))
                     {
                         // Restores the direct state saved when headphones were selected; false
-                        // when no product settings exist.
+                        // when no product settings exist. As in the IsDirectMode setter, the extra
+                        // physical configs follow it before SetOutput, and the names after.
                         isDirectMode = UserManager.Instance.GetProductSettings(device.DeviceName)?.GetZLastSpDirectOn() ?? false;
+                        InitAdditionalPhysicalSpeakerConfigs();
                     }
                     SetOutput();
+                    if (isSpeakerMode && Constants.ZSeriesProducts.Contains(device.DeviceName))
+                    {
+                        RefreshSpkConfigNames();
+                        RaisePropertyChanged(() => IsShowNormalSpkMode);
+                        RaisePropertyChanged(() => IsDirectMode);
+                        RaisePropertyChanged(() => IsDirectHpAvailable);
+                    }
                 }
             }
         }
