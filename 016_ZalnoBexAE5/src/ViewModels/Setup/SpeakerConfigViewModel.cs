@@ -255,8 +255,10 @@ namespace ZalnoBex.AE5.ViewModels.Setup
         
         private void OnHeadphoneLoadFeatureChange(object parameters)
         {
-            // The device's load value is used directly as a position in HeadphoneLoadDisplay.
-            selectedHeadphoneLoad = HeadphoneLoadDisplay[(int) aggregatedHeadphoneLoadFeature.GetHeadphoneLoad()];
+            // The device's load value is used directly as a position in HeadphoneLoadDisplay. A
+            // load the list doesn't show (330 or 600 ohm) selects nothing.
+            int currentHeadphoneLoad = (int) aggregatedHeadphoneLoadFeature.GetHeadphoneLoad();
+            selectedHeadphoneLoad = currentHeadphoneLoad < HeadphoneLoadDisplay.Count ? HeadphoneLoadDisplay[currentHeadphoneLoad] : null;
             retainHeadphoneLoad = aggregatedHeadphoneLoadFeature.GetHeadphoneLoadRetain();
             RaisePropertyChanged(() => SelectedHeadphoneLoad);
             RaisePropertyChanged(() => RetainHeadphoneLoad);
@@ -429,7 +431,8 @@ namespace ZalnoBex.AE5.ViewModels.Setup
                 }
                 int currentHeadphoneLoad = (int)aggregatedHeadphoneLoadFeature.GetHeadphoneLoad();
                 Logger.Info(string.Format("currentHeadphoneLoad {0}", currentHeadphoneLoad));
-                selectedHeadphoneLoad = HeadphoneLoadDisplay[currentHeadphoneLoad];
+                // A load the list doesn't show selects nothing.
+                selectedHeadphoneLoad = currentHeadphoneLoad < HeadphoneLoadDisplay.Count ? HeadphoneLoadDisplay[currentHeadphoneLoad] : null;
                 RaisePropertyChanged(() => SelectedHeadphoneLoad);
 
                 retainHeadphoneLoad = aggregatedHeadphoneLoadFeature.GetHeadphoneLoadRetain();
