@@ -4,12 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using CTHIDRpALibrary;
 using Newtonsoft.Json;
 using Talrerio.Platform.CoreAudio.Enumerations;
 using Talrerio.Platform.CoreAudio.Interfaces;
 using Talrerio.Platform.Devices.Features.Enrichers;
 using Talrerio.Platform.Devices.Models;
 using Talrerio.Platform.Devices.Selections;
+using Talrerio.Platform.HIDMgr;
 using Talrerio.Platform.Profiles.Eq;
 using Talrerio.Platform.Storage;
 using Xunit;
@@ -183,6 +185,48 @@ namespace Talrerio.Platform.Profiles.Tests
             Assert.Equal(LightingProfile.ProfileType.Factory, manager.GetProfileList().Single().Type);
             manager.DeleteProfile("Wave");
             Assert.Single(manager.GetProfileList());
+        }
+
+        /// <summary>The Katana's HID control (1054/12871) over a stand-in device with four profile slots.</summary>
+        class KatanaHid : HIDControl
+        {
+            public KatanaHid()
+            {
+                nVendorID = 0x041E;
+                nProductID = 12871;
+                var device = new CTHIDRpA { VendorID = 0x041E, ProductID = 12871, NumProfiles = 4 };
+                device.Initialize(0, 0);
+                device.Open(0x041E, 12871, "", 0, 0, null, out _, 0);
+                HIDCtrl = device;
+            }
+        }
+
+        [Fact]
+        public void FirmwareProfileInfoChangeKeepsTheSlotsFirmwareVisibilityAndName()
+        {
+            // Slot 0 is the default and slot 3 the scratch slot, so slots 1 and 2 are listed.
+            var hid = new KatanaHid();
+            hid.SetTalrerioAudioSlotProfileName(1, "Night Drive");
+            hid.SetFWSlotVisibility(2, false);
+            // The SDK loader is not on this machine, so the control is cached as HIDDeviceManager would.
+            var cached = (List<HIDControl>)typeof(HIDDeviceManager).GetField("hidControls", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(HIDDeviceManager.Instance);
+            cached.Add(hid);
+            try
+            {
+                var manager = new FirmwareProfile.AvengerFWProfileManager(new Device(null, null) { DeviceName = "Katana" }, new TempFolderLocator());
+                Assert.Equal("Night Drive", manager.GetProfileList()[0].Id);
+
+                // The firmware reports a profile info change for each slot through the HID callback.
+                var onProfileInfo = (HIDControl.PFNProfileInfo)typeof(HIDControl).GetField("CBProfileInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hid);
+                onProfileInfo(1, 0, 0);
+                onProfileInfo(2, 0, 0);
+                manager.EnumProfileList();
+                Assert.Equal(new[] { "Night Drive", "Talrerio_DeleteSlotProfileName" }, manager.GetProfileList().Select(p => p.Id));
+            }
+            finally
+            {
+                HIDDeviceManager.Instance.RemoveHIDControl(hid);
+            }
         }
     }
 }
